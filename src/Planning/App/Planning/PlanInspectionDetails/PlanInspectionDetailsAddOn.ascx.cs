@@ -1,0 +1,56 @@
+using System;
+using System.Web.UI.WebControls;
+using System.Data.SqlClient;
+using Welririx.Core;
+using Welririx.Core.SearchLib;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+using Welririx.Exception;
+using Welririx.CDR.Planning;
+
+namespace Welririx.CDR.Planning
+{
+	public abstract class PlanInspectionDetailsAddOn : System.Web.UI.UserControl
+	{
+		protected Welririx.UI.Web.Controls.GridColumn gcCondition;
+		protected Welririx.UI.Web.Controls.GridColumn gcConditionKey;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn1;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn3;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn4;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn5;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn6;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn7;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn8;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn9;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn10;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn11;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn12;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn13;
+		protected Welririx.UI.Web.Controls.Grid gridInspectionDetails;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn2;
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+            OnPreRender(e);
+		}
+
+		#region Web Form Designer generated code
+		protected override void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

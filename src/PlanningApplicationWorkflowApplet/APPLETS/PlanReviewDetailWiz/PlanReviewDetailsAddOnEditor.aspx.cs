@@ -1,0 +1,58 @@
+using System;
+using System.ComponentModel;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Controls;
+using Welririx.CDR.Planning;
+using Welririx.UI;
+using Welririx.UI.Web.Config;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Config.Xml;
+using Welririx.UI.Web.Layout;
+using Welririx.UI.Web.Events;
+
+namespace Welririx.CDR.Planning
+	{
+	public class PlanReviewDetailsAddOnEditor : Welririx.UI.Web.Controls.InfoViewerPage
+	{
+	  protected Welririx.UI.Web.Controls.EditBox ebConditionFormula;
+	  protected Welririx.UI.Web.Controls.EditBox ebConditionFormulaKey;
+	  protected Welririx.UI.Web.Controls.EditBox ebDescription;
+	  protected Welririx.UI.Web.Controls.EditBox ebOrderNo;
+	  protected Welririx.UI.Web.Controls.NavigationBar nbDetail;
+	  protected Welririx.UI.Web.Controls.EditBox Path;
+	  protected Welririx.UI.Web.Controls.EditBox ebExpireDate;
+	  protected Welririx.UI.Web.Controls.EditBox ebEffectiveDate;
+	  protected Welririx.UI.Web.Controls.EditBox ReviewTypeEditBox;
+	  protected Welririx.UI.Web.Controls.EditBox DetailPageEditBox;
+	  protected Welririx.UI.Web.Controls.EditBox ebProcessState;
+	  protected Welririx.UI.Web.Controls.Button bSelectPage;
+	  protected Welririx.UI.Web.Controls.GroupBox Groupbox2;
+
+	  private void Page_Load(object sender, System.EventArgs e)
+	  {
+		// Put user code to initialize the page here
+	  }
+
+	  protected override void OnInit(EventArgs e)
+		  {
+		  // CODEGEN: This call is required by the ASP.NET Web Form Designer.
+		  InitializeComponent();
+		  base.OnInit(e);
+		  }
+
+	  /// <summary>
+	  /// Required method for Designer support - do not modify
+	  /// the contents of this method with the code editor.
+	  /// </summary>
+	  private void InitializeComponent()
+		  {
+		  this.Load += new System.EventHandler(this.Page_Load);
+		  }
+	  }
+	}

@@ -1,0 +1,55 @@
+using System;
+using System.ComponentModel;
+
+
+using System.Web;
+using System.Web.UI;
+
+using Welririx.UI.Web.Controls;
+using Welririx.Core;
+using Welririx.Core.Messages;
+using Welririx.UI.Common;
+
+namespace Welririx.CDR.Planning
+{
+	public class PlanningApplicationDetailsPopup : Welririx.UI.Web.Controls.Page
+	{
+		protected Welririx.UI.Web.Controls.GridColumn intName;
+		protected Welririx.UI.Web.Controls.NavigationBar PageNavBar;
+		protected Welririx.UI.Web.Controls.Button button1;
+		protected Welririx.UI.Web.Controls.Button button2;
+		protected Welririx.UI.Web.Controls.Button button3;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn1;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn2;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn3;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn4;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn5;
+		protected Welririx.UI.Web.Controls.Grid DetailTypeGrid;
+		protected Welririx.UI.Web.Controls.GridColumn gridColumn6;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+
+		protected override void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+            this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

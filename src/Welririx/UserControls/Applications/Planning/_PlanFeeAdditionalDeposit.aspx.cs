@@ -1,0 +1,44 @@
+namespace Welririx.CDR.Planning
+{
+    using System;
+    using System.Web;
+    using System.Web.SessionState;
+    using System.Web.UI;
+    using System.Web.UI.HtmlControls;
+    using System.Web.UI.WebControls;
+    using Welririx.CDR.Common.StringResources;
+    using Welririx.CDR.Planning;
+    using Welririx.Common;
+    using Welririx.Common.BusinessComponents;
+    using Welririx.Common.Filter;
+    using Welririx.CSLA.PlanningApplication;
+    using Welririx.Security.Client;
+    using Welririx.UI.Web.ClientScript;
+    using Welririx.UI.Web.Controls;
+
+    public class PlanFeeAdditionalDeposit : Welririx.UI.Web.Controls.Page
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        protected System.Web.UI.HtmlControls.HtmlForm Form1;
+        protected NavigationBar Navigationbar1;
+        protected GroupBox Groupbox2;
+        protected EditBox ebFeeCode;
+        protected EditBox ebFeeDescription;
+        protected EditBox ebFeeGroup;
+        protected EditBox ebProcessState;
+        protected EditBox ebConditionFormula;
+        protected EditBox ebEffectiveDate;
+        protected EditBox ebExpireDate;
+        protected Welririx.UI.Web.Controls.CheckBox cbDelinquencyExempt;
+        protected EditBox ebConditionFormulaKey;
+
+        /// <summary>
+        /// Handles the Load event.
+        /// </summary>
+        protected void Page_Load(object sender, System.EventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace Welririx.CDR.Planning {
+    using System;
+    using Welririx.UI.Web.Controls;
+    using Welririx.Core;
+    using Welririx.UI.Web.Core;
+    using Welririx.CDR.Applet;
+    using Welririx.CDR;
+    
+    /// <summary>
+    ///    This is the popup screen that displays all classifications <p>Electrical Trades are a list of Electrical trades that will deactivate the Work Site Approval Requirement record by setting Status to Denied and Disable Reactivate to &apos;Y&apos;.</p>
+    /// </summary>
+    public partial class PlanProcessManagerAllCheckTypesPopup : Welririx.UI.Web.Controls.Page {
+        
+        private void Page_Load(object sender, System.EventArgs e) {
+        }
+        
+        protected override void OnInit(System.EventArgs e) {
+            //
+            // CODEGEN: This call is required by the ASP.NET Web Form Designer.
+            //
+            this.InitializeComponent();
+            base.OnInit(e);
+        }
+        
+        /// <summary>
+        ///Required method for Designer support - do not modify
+        ///the contents of this method with the code editor.
+        ///</summary>
+        private void InitializeComponent() {
+            this.Load += new System.EventHandler(this.Page_Load);
+        }
+    }
+}
