@@ -2,11 +2,8 @@ namespace Welririx.CDR.Planning
 {
     using Welririx.Core;
     using Welririx.Core.Business;
-    using Welririx.Security.Cryptography;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
-    using Welririx.UI.Web.Events;
-    using Welririx.UI.Web.Internal;
     using System;
     using System.Security.Cryptography;
     using System.Web;

@@ -1,13 +1,7 @@
 using System;
 using Welririx.UI.Web.Controls;
-using Welririx.Content;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Data;
-using Welririx.Core.Data.Paging;
-using Welririx.Core.UILib;
-using Welririx.Core.UILib.Common;
-using Welririx.Core.UILib.DataGrid;
 
 namespace Welririx.CDR.Planning
 {

@@ -7,14 +7,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Controls;
 using Welririx.CDR.Planning;
 using Welririx.UI;
-using Welririx.UI.Web.Config;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Config.Xml;
-using Welririx.UI.Web.Layout;
-using Welririx.UI.Web.Events;
 
 namespace Welririx.CDR.Planning
 {

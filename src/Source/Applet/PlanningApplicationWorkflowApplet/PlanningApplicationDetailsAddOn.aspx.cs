@@ -6,8 +6,6 @@ using System.Web.UI.HtmlControls;
 
 using Welririx.UI.Web.Controls;
 using Welririx.Core;
-using Welririx.Core.Messages;
-using Welririx.UI.Common;
 
 namespace Welririx.CDR.Planning
 {

@@ -7,8 +7,6 @@ using System.Web.UI;
 
 using Welririx.UI.Web.Controls;
 using Welririx.Core;
-using Welririx.Core.Messages;
-using Welririx.UI.Common;
 
 namespace Welririx.CDR.Planning
 {

@@ -1,15 +1,8 @@
 using System;
-using Welririx.CDR.Applicant;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.PackageEngine;
-using Welririx.Core.Search;
-using Welririx.Core.Security;
-using Welririx.Core.SearchLib;
-using Welririx.Data.Layout.Store;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Events;
 
 namespace Welririx.CDR.Planning
 {

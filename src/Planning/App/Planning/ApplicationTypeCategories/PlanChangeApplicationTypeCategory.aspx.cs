@@ -1,14 +1,8 @@
 using Welririx.CDR.Planning;
 using System;
 using Welririx.Core;
-using Welririx.Core.SearchLib;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Events;
-using Welririx.Core.PackageEngine;
-using Welririx.Core.Security;
-using Welririx.Data.Layout.Store;
-using Welririx.Core.Messages;
 
 namespace Welririx.CDR.Planning
 {

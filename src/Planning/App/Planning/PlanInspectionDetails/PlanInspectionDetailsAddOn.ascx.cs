@@ -2,10 +2,7 @@ using System;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using Welririx.Core;
-using Welririx.Core.SearchLib;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Events;
-using Welririx.Exception;
 using Welririx.CDR.Planning;
 
 namespace Welririx.CDR.Planning

@@ -6,14 +6,7 @@ namespace Welririx.CDR.Planning
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
-    using Welririx.CDR.Common.StringResources;
     using Welririx.CDR.Planning;
-    using Welririx.Common;
-    using Welririx.Common.BusinessComponents;
-    using Welririx.Common.Filter;
-    using Welririx.CSLA.PlanningApplication;
-    using Welririx.Security.Client;
-    using Welririx.UI.Web.ClientScript;
     using Welririx.UI.Web.Controls;
 
     public class PlanFeeAdditionalDeposit : Welririx.UI.Web.Controls.Page

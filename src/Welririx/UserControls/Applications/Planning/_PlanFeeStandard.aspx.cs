@@ -4,12 +4,6 @@ namespace Welririx.CDR.Planning
     using System.Web;
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
-    using Welririx.Common;
-    using Welririx.Common.BusinessComponents;
-    using Welririx.Common.Filter;
-    using Welririx.CSLA.PlanningApplication;
-    using Welririx.Security.Client;
-    using Welririx.UI.Web.ClientScript;
     using Welririx.UI.Web.Controls;
 
     public class PlanFeeStandard : Page

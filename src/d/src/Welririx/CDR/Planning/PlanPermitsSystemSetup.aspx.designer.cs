@@ -1,7 +1,6 @@
 namespace Welririx.CDR.Planning {
     using Welririx.UI.Web.Controls;
     using Welririx.Core;
-    using Welririx.UI.Web.Core;
 
     /// <summary>
     ///This page allows you to change the default Submitter and Co-manager of a Work Site. <p>Police Officer Assigned - If marked, an assigned Police Officer is to issue the Permit and which Police Officer it is for the Work Site.</p>

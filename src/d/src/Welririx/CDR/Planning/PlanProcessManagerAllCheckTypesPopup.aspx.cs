@@ -2,8 +2,6 @@ namespace Welririx.CDR.Planning {
     using System;
     using Welririx.UI.Web.Controls;
     using Welririx.Core;
-    using Welririx.UI.Web.Core;
-    using Welririx.CDR.Applet;
     using Welririx.CDR;
     
     /// <summary>

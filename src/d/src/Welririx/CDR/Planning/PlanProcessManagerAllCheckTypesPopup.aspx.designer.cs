@@ -1,7 +1,6 @@
 namespace Welririx.CDR.Planning {
     using Welririx.UI.Web.Controls;
     using Welririx.Core;
-    using Welririx.UI.Web.Core;
 
     /// <summary>
     ///    This is the popup screen that displays all classifications <p>Electrical Trades are a list of Electrical trades that will deactivate the Work Site Approval Requirement record by setting Status to Denied and Disable Reactivate to &apos;Y&apos;.</p>

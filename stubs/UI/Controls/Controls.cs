@@ -1,0 +1,168 @@
+// Stand-in for the Welririx platform: the web controls of applet views, built on System.Web's.
+namespace Welririx.UI.Web.Controls
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+
+	/// <summary>A control whose value the applet reads and sets (GetControlValue, SetControlValue).</summary>
+	public interface IValueControl
+	{
+		object Value { get; set; }
+	}
+
+	/// <summary>The page of an applet view.</summary>
+	public class Page : System.Web.UI.Page
+	{
+		public string HeaderTitle { get; set; }
+	}
+
+	/// <summary>A page shown inside the info viewer.</summary>
+	public class InfoViewerPage : Page
+	{
+	}
+
+	public class EditBox : System.Web.UI.WebControls.TextBox, IValueControl
+	{
+		public object Value
+		{
+			get { return Text; }
+			set { Text = value == null ? "" : value.ToString(); }
+		}
+	}
+
+	public class HTMLComments : EditBox
+	{
+	}
+
+	public class CheckBox : System.Web.UI.WebControls.CheckBox, IValueControl
+	{
+		public bool IsVisible
+		{
+			get { return Visible; }
+			set { Visible = value; }
+		}
+
+		public object Value
+		{
+			get { return Checked; }
+			set { Checked = value is bool ? (bool)value : "true".Equals(Convert.ToString(value), StringComparison.OrdinalIgnoreCase); }
+		}
+	}
+
+	/// <summary>An item that a page declares for a drop-down box.</summary>
+	public class DropDownItem : System.Web.UI.Control
+	{
+		public string Text { get; set; }
+	}
+
+	public class DropDownBox : System.Web.UI.WebControls.WebControl, IValueControl
+	{
+		private string m_Value;
+
+		/// <summary>The choices offered, comma separated in the markup.</summary>
+		public List<string> Choices { get; private set; } = new List<string>();
+
+		public string Items
+		{
+			set { Choices = value.Split(',').Select(s => s.Trim()).ToList(); }
+		}
+
+		public string DefaultValue
+		{
+			get { return m_Value; }
+			set { m_Value = value; }
+		}
+
+		public object Value
+		{
+			get { return m_Value; }
+			set { m_Value = value == null ? null : value.ToString(); }
+		}
+	}
+
+	public class GroupBox : System.Web.UI.WebControls.Panel
+	{
+	}
+
+	public class NavigationBar : System.Web.UI.WebControls.WebControl
+	{
+	}
+
+	public class Button : System.Web.UI.WebControls.Button
+	{
+	}
+
+	public class Label : System.Web.UI.WebControls.Label
+	{
+	}
+
+	public class UserControlContainer : System.Web.UI.WebControls.PlaceHolder
+	{
+	}
+
+	public class GridColumn : System.Web.UI.Control
+	{
+	}
+
+	/// <summary>A grid of rows, each with a key and its column values.</summary>
+	public class Grid : System.Web.UI.WebControls.WebControl
+	{
+		public List<KeyValuePair<string, IDictionary<string, object>>> Rows { get; } = new List<KeyValuePair<string, IDictionary<string, object>>>();
+	}
+
+	/// <summary>A node of a tree.</summary>
+	public class TreeNodeWeb
+	{
+		public TreeNodeWeb(string id, string text)
+		{
+			Id = id;
+			Text = text;
+		}
+
+		public string Id { get; private set; }
+		public string Text { get; set; }
+		public string IconUrl { get; set; }
+		public string ParentId { get; internal set; }
+		public bool NoMoreNodes { get; internal set; }
+	}
+
+	/// <summary>What the user did last on a tree: the node acted on.</summary>
+	public class TreeSelectionState
+	{
+		public string ActionNodeId { get; set; } = Welririx.Core.NullDefault.StringDefault;
+	}
+
+	/// <summary>A tree whose nodes the applet adds with commands.</summary>
+	public class Tree : System.Web.UI.WebControls.WebControl, IValueControl
+	{
+		private readonly TreeSelectionState m_State = new TreeSelectionState();
+
+		public List<TreeNodeWeb> Nodes { get; } = new List<TreeNodeWeb>();
+
+		/// <summary>The root node the page declares: "id" or "id:text".</summary>
+		public string RootNode
+		{
+			set
+			{
+				string[] parts = value.Split(':');
+				Nodes.Add(new TreeNodeWeb(parts[0], parts.Length > 1 ? parts[1] : parts[0]));
+			}
+		}
+
+		public object Value
+		{
+			get { return m_State; }
+			set { m_State.ActionNodeId = value == null ? Welririx.Core.NullDefault.StringDefault : value.ToString(); }
+		}
+
+		internal void RemoveChildren(string nodeId)
+		{
+			foreach (TreeNodeWeb child in Nodes.Where(n => n.ParentId == nodeId).ToList())
+			{
+				RemoveChildren(child.Id);
+				Nodes.Remove(child);
+			}
+		}
+	}
+}

@@ -1,0 +1,285 @@
+// Stand-in for the Welririx platform: the application server, run as a console. It opens
+// applets, shows their views, calls their handlers on typed commands and prints, a line each,
+// what the applets send to the browser.
+namespace Welririx.UI.Web
+{
+	using System;
+	using System.Collections.Generic;
+	using System.IO;
+	using System.Linq;
+	using System.Reflection;
+	using Welririx.Core;
+	using Welririx.Data;
+	using Welririx.UI.Web.Controls;
+
+	/// <summary>The console application server.</summary>
+	public class AppServer
+	{
+		/// <summary>The environment variable that names the store file.</summary>
+		public const string StoreSetting = "WELRIRIX_STORE";
+
+		private readonly Assembly m_Project;
+		private readonly TextWriter m_Output;
+		private readonly List<VisualApplet> m_Applets = new List<VisualApplet>();
+		private List<string> m_Printed = new List<string>();
+
+		/// <summary>A server for the applets of <paramref name="project"/>, on a store in <paramref name="storeFile"/> (null: in memory).</summary>
+		public AppServer(Assembly project, string storeFile, TextWriter output)
+		{
+			m_Project = project;
+			m_Output = output;
+			string seed = project.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith("Seed.xml"));
+			ServerApplication.Store = new DataStore(storeFile, seed == null ? null : project.GetManifestResourceStream(seed));
+			ServerApplication.CurrentUser = new UserContext("admin");
+		}
+
+		/// <summary>Runs the console: opens the applet named by the first argument, then reads commands until "quit" or the end of input.</summary>
+		public static int Run(Assembly project, string[] args)
+		{
+			AppServer server = new AppServer(project, Environment.GetEnvironmentVariable(StoreSetting), Console.Out);
+			if (args.Length > 0)
+				server.Execute("open " + string.Join(" ", args));
+			string line;
+			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+				server.Execute(line);
+			return 0;
+		}
+
+		internal VisualApplet Active
+		{
+			get { return m_Applets.LastOrDefault(); }
+		}
+
+		/// <summary>Carries out one typed command; returns the lines it printed.</summary>
+		public IList<string> Execute(string line)
+		{
+			m_Printed = new List<string>();
+			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			try
+			{
+				if (words.Length == 0)
+					return m_Printed;
+				string rest = words.Length > 2 ? string.Join(" ", words.Skip(2)) : "";
+				switch (words[0])
+				{
+					case "open":
+						Open(words[1], words.Skip(2).Cast<object>().ToArray(), null, null);
+						break;
+					case "set":
+						Set(words[1], rest);
+						break;
+					case "node":
+						Set(words[1], rest);
+						break;
+					case "do":
+						Call(words[1]);
+						break;
+					case "show":
+						Show();
+						break;
+					default:
+						Print("Unknown command: " + words[0]);
+						break;
+				}
+			}
+			catch (Exception e)
+			{
+				if (e is TargetInvocationException)
+					e = e.InnerException;
+				Print("Error: " + e.Message);
+			}
+			return m_Printed;
+		}
+
+		internal void Print(string line)
+		{
+			m_Printed.Add(line);
+			m_Output.WriteLine(line);
+		}
+
+		#region Applets
+		/// <summary>Creates the applet named by class name or moniker and runs its lifecycle; InitView gets the arguments.</summary>
+		internal Result Open(string name, object[] args, VisualApplet parent, EventDelegate closed)
+		{
+			Type type = m_Project.GetTypes().FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(VisualApplet).IsAssignableFrom(t) && !t.IsAbstract);
+			if (type == null)
+				throw new ArgumentException("No applet " + name + ".");
+			VisualApplet applet = (VisualApplet)Activator.CreateInstance(type);
+			applet.Server = this;
+			applet.Parent = parent;
+			applet.Closed = closed;
+			m_Applets.Add(applet);
+			Print("Open " + type.Name);
+			Result result = Report(applet.RunSetDefaultValues());
+			if (result.IsSuccess && m_Applets.Contains(applet))
+				result = Report(InitView(applet, args ?? new object[0]));
+			if (result.IsSuccess && m_Applets.Contains(applet))
+				result = Report(applet.RunInitialLoad());
+			Refresh();
+			return result;
+		}
+
+		private static Result InitView(VisualApplet applet, object[] args)
+		{
+			MethodInfo method = applet.GetType().GetMethods().FirstOrDefault(m => m.Name == "InitView" && m.GetParameters().Length == args.Length);
+			if (method == null)
+				throw new ArgumentException(applet.GetType().Name + " has no InitView of " + args.Length + " arguments.");
+			ParameterInfo[] parameters = method.GetParameters();
+			object[] values = args.Select((a, i) => ToType(a, parameters[i].ParameterType)).ToArray();
+			return (Result)method.Invoke(applet, values);
+		}
+
+		internal Result OpenView(VisualApplet applet, string url, string line)
+		{
+			Print(line);
+			applet.View = new View(m_Project, url);
+			return Result.Success;
+		}
+
+		internal Result Close(VisualApplet applet, string line, object[] args)
+		{
+			Print(line);
+			applet.RunCleanUp();
+			m_Applets.Remove(applet);
+			if (applet.Closed != null)
+				Report(applet.Closed(args ?? new object[0]));
+			return Result.Success;
+		}
+
+		internal void Apply(VisualApplet applet, PageCommand command)
+		{
+			System.Web.UI.Control control = applet.FindControl(command.ControlId);
+			if (control != null)
+				command.Apply(control);
+			Print(command.ToString());
+		}
+
+		private Result Report(Result result)
+		{
+			if (result != null && result.Severity >= ResultSeverity.Warning && result.Message != "")
+				Print("Result: " + result);
+			return result ?? Result.Success;
+		}
+		#endregion
+
+		#region Typed commands
+		private VisualApplet Current()
+		{
+			if (Active == null)
+				throw new InvalidOperationException("No applet is open.");
+			return Active;
+		}
+
+		/// <summary>Calls a public handler of the active applet, as a button or menu command does.</summary>
+		private void Call(string handler)
+		{
+			VisualApplet applet = Current();
+			MethodInfo method = applet.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+			if (method == null || method.ReturnType != typeof(Result))
+				throw new ArgumentException(applet.GetType().Name + " has no handler " + handler + ".");
+			Report((Result)method.Invoke(applet, null));
+			Refresh();
+		}
+
+		/// <summary>Sets a control's value as the user would; a bound control writes its component field, and the control's handler runs.</summary>
+		private void Set(string id, string value)
+		{
+			VisualApplet applet = Current();
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info == null || !(info.Control is IValueControl))
+				throw new ArgumentException("No control " + id + " to set.");
+			((IValueControl)info.Control).Value = value;
+			if (info.Component != null)
+				Bind(applet, info, true);
+			if (info.Handler != null)
+			{
+				applet.VContext.SourceID = id;
+				Call(info.Handler);
+			}
+			else
+			{
+				Refresh();
+			}
+		}
+
+		/// <summary>Fills the bound controls of the active view from their components.</summary>
+		private void Refresh()
+		{
+			VisualApplet applet = Active;
+			if (applet == null || applet.View == null)
+				return;
+			foreach (ControlInfo info in applet.View.Items.Where(i => i.Component != null))
+				Bind(applet, info, false);
+		}
+
+		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
+		{
+			object target = applet.CompList.GetByID(info.Component);
+			string[] path = info.Field.Split('.');
+			for (int i = 0; target != null && i < path.Length - 1; i++)
+				target = target.GetType().GetProperty(path[i]).GetValue(target, null);
+			if (target == null)
+				return;
+			PropertyInfo property = target.GetType().GetProperty(path[path.Length - 1]);
+			IValueControl control = (IValueControl)info.Control;
+			if (toComponent)
+				property.SetValue(target, ToType(control.Value, property.PropertyType), null);
+			else
+				control.Value = property.GetValue(target, null);
+		}
+
+		internal static object ToType(object value, Type type)
+		{
+			if (value == null || type.IsInstanceOfType(value))
+				return value;
+			string text = value.ToString();
+			if (text == "" && type.IsValueType)
+				return Activator.CreateInstance(type);
+			if (type.IsEnum)
+				return Enum.Parse(type, text, true);
+			return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>Prints the active view: its controls and values, tree nodes and grid rows.</summary>
+		private void Show()
+		{
+			VisualApplet applet = Current();
+			Print("Applet " + applet.GetType().Name + (applet.View == null ? "" : ", view " + applet.View.Url));
+			if (applet.View == null)
+				return;
+			foreach (ControlInfo info in applet.View.Items)
+			{
+				System.Web.UI.Control control = info.Control;
+				if (control is Tree)
+				{
+					Print(control.ID + ":");
+					ShowNodes((Tree)control, null, "  ");
+				}
+				else if (control is Grid)
+				{
+					Print(control.ID + ":");
+					foreach (KeyValuePair<string, IDictionary<string, object>> row in ((Grid)control).Rows)
+						Print("  " + row.Key + ": " + string.Join(", ", row.Value.Select(c => c.Key + "=" + c.Value)));
+				}
+				else if (control is DropDownBox)
+				{
+					Print(control.ID + " = " + ((DropDownBox)control).Value + " [" + string.Join(", ", ((DropDownBox)control).Choices) + "]");
+				}
+				else if (control is IValueControl && control.Visible)
+				{
+					Print(control.ID + " = " + ((IValueControl)control).Value);
+				}
+			}
+		}
+
+		private void ShowNodes(Tree tree, string parentId, string indent)
+		{
+			foreach (TreeNodeWeb node in tree.Nodes.Where(n => n.ParentId == parentId))
+			{
+				Print(indent + node.Id + " \"" + node.Text + "\"" + (node.NoMoreNodes ? " (no more nodes)" : ""));
+				ShowNodes(tree, node.Id, indent + "  ");
+			}
+		}
+		#endregion
+	}
+}

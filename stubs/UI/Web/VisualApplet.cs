@@ -1,0 +1,248 @@
+// Stand-in for the Welririx platform: the base classes of applets, run by the application server (AppServer).
+namespace Welririx.UI.Web
+{
+	using System;
+	using System.Collections;
+	using System.Collections.Generic;
+	using Welririx.Core;
+	using Welririx.UI.Web.Controls;
+
+	/// <summary>Called when a child applet closes, with what it hands back.</summary>
+	public delegate Result EventDelegate(params object[] val);
+
+	/// <summary>The components an applet keeps by ID; the page's controls bind to them.</summary>
+	public class ComponentList
+	{
+		private readonly Dictionary<string, object> m_Components = new Dictionary<string, object>();
+
+		public object GetByID(string id)
+		{
+			object component;
+			return m_Components.TryGetValue(id, out component) ? component : null;
+		}
+
+		public void Add(object component, string id)
+		{
+			m_Components[id] = component;
+		}
+	}
+
+	/// <summary>What the current request carries: the control that raised it and the session.</summary>
+	public class ViewContext
+	{
+		public string SourceID { get; internal set; }
+		public Hashtable Session { get; } = new Hashtable();
+	}
+
+	/// <summary>The applet's handle on its page: commands go through it to the browser.</summary>
+	public class AppletPage
+	{
+		private readonly VisualApplet m_Applet;
+
+		internal AppletPage(VisualApplet applet)
+		{
+			m_Applet = applet;
+		}
+
+		/// <summary>Sends a command to the page.</summary>
+		public Result AddCommand(PageCommand command)
+		{
+			m_Applet.Server.Apply(m_Applet, command);
+			return Result.Success;
+		}
+	}
+
+	/// <summary>An applet with a view.</summary>
+	public abstract class VisualApplet
+	{
+		private readonly Dictionary<string, object> m_State = new Dictionary<string, object>();
+
+		protected VisualApplet()
+		{
+			CompList = new ComponentList();
+			Page = new AppletPage(this);
+			VContext = new ViewContext();
+		}
+
+		internal AppServer Server { get; set; }
+		internal View View { get; set; }
+		internal VisualApplet Parent { get; set; }
+		internal EventDelegate Closed { get; set; }
+
+		public ComponentList CompList { get; private set; }
+		public AppletPage Page { get; private set; }
+		public ViewContext VContext { get; private set; }
+
+		public UserContext CurrentUser
+		{
+			get { return ServerApplication.CurrentUser; }
+		}
+
+		/// <summary>The folder of the applet's views.</summary>
+		protected string PagePath
+		{
+			get { return "Planning"; }
+		}
+
+		/// <summary>The view the applet shows first.</summary>
+		protected virtual string PageUrl
+		{
+			get { return null; }
+		}
+
+		#region Lifecycle
+		protected virtual Result SetDefaultValues()
+		{
+			return Result.Success;
+		}
+
+		public virtual Result InitView()
+		{
+			return Result.Success;
+		}
+
+		/// <summary>Shows the applet's page, if no view has been opened yet.</summary>
+		protected virtual Result InitialLoad()
+		{
+			if (View == null && PageUrl != null)
+				return SetViewPage(PageUrl);
+			return Result.Success;
+		}
+
+		protected virtual void CleanUpStateSettings()
+		{
+		}
+
+		internal Result RunSetDefaultValues()
+		{
+			return SetDefaultValues();
+		}
+
+		internal Result RunInitialLoad()
+		{
+			return InitialLoad();
+		}
+
+		internal void RunCleanUp()
+		{
+			CleanUpStateSettings();
+		}
+		#endregion
+
+		#region State
+		public object GetStateValue(string key)
+		{
+			object value;
+			return m_State.TryGetValue(key, out value) ? value : null;
+		}
+
+		public void SaveStateValue(string key, object value)
+		{
+			m_State[key] = value;
+		}
+
+		public void ClearStateValue(string key)
+		{
+			m_State.Remove(key);
+		}
+		#endregion
+
+		#region Views and controls
+		public Result SetViewPage(string url)
+		{
+			return Server.OpenView(this, url, "SetViewPage " + url);
+		}
+
+		public Result OpenModalWindow(string url, int height, int width, string title)
+		{
+			return Server.OpenView(this, url, "OpenModalWindow " + url + " \"" + title + "\"");
+		}
+
+		public Result CloseView()
+		{
+			return Server.Close(this, "CloseView", null);
+		}
+
+		public System.Web.UI.Control FindControl(string id)
+		{
+			return View == null ? null : View.Find(id);
+		}
+
+		public T FindControl<T>(string id) where T : System.Web.UI.Control
+		{
+			return FindControl(id) as T;
+		}
+
+		public object GetControlValue(string id)
+		{
+			IValueControl control = FindControl(id) as IValueControl;
+			return control == null ? null : control.Value;
+		}
+
+		public Result SetControlValue(string id, object value)
+		{
+			IValueControl control = FindControl(id) as IValueControl;
+			if (control == null)
+				return Result.Failure;
+			control.Value = value;
+			Server.Print("SetControlValue " + id + " " + value);
+			return Result.Success;
+		}
+
+		public Result EnableControl(string id, bool enable)
+		{
+			System.Web.UI.WebControls.WebControl control = FindControl(id) as System.Web.UI.WebControls.WebControl;
+			if (control != null)
+				control.Enabled = enable;
+			Server.Print("EnableControl " + id + " " + enable);
+			return Result.Success;
+		}
+
+		public bool ValidatePageControls()
+		{
+			return true;
+		}
+
+		public Result ValidateChildApplets()
+		{
+			return Result.Success;
+		}
+		#endregion
+
+		#region Message boxes
+		public Result OpenMessageBox(string message)
+		{
+			Server.Print("MessageBox: " + message);
+			return Result.Success;
+		}
+
+		public Result OpenErrorBox(Exception exception)
+		{
+			Server.Print("ErrorBox: " + exception.Message);
+			return Result.Success;
+		}
+		#endregion
+
+		#region Components and child applets
+		public object NewComponent(string moniker, params object[] args)
+		{
+			return ServerApplication.NewComponent(moniker, args);
+		}
+
+		/// <summary>Opens a child applet; its InitView gets <paramref name="args"/>, and <paramref name="closed"/> gets what it hands back.</summary>
+		public Result CallChildApplet(string moniker, EventDelegate closed, object[] args)
+		{
+			return Server.Open(moniker, args, this, closed);
+		}
+		#endregion
+	}
+
+	/// <summary>An applet opened by another, closed with what it hands back.</summary>
+	public abstract class ChildVisualApplet : VisualApplet
+	{
+		public Result CloseModalView(bool accepted, object[] args = null)
+		{
+			return Server.Close(this, "CloseModalView " + accepted + (args == null ? "" : " [" + string.Join(", ", args) + "]"), args);
+		}
+	}
+}
