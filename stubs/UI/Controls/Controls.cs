@@ -105,10 +105,89 @@ namespace Welririx.UI.Web.Controls
 	{
 	}
 
-	/// <summary>A grid of rows, each with a key and its column values.</summary>
-	public class Grid : System.Web.UI.WebControls.WebControl
+	/// <summary>A cell of a grid row.</summary>
+	public class GridCell
 	{
-		public List<KeyValuePair<string, IDictionary<string, object>>> Rows { get; } = new List<KeyValuePair<string, IDictionary<string, object>>>();
+		public object Value { get; set; }
+	}
+
+	/// <summary>A grid row: its key and its cells by column id.</summary>
+	public class GridRow
+	{
+		public GridRow(object key)
+		{
+			Key = key;
+		}
+
+		public object Key { get; private set; }
+		public Dictionary<string, GridCell> Cells { get; } = new Dictionary<string, GridCell>();
+	}
+
+	/// <summary>What the user did on a grid: the row selected and the rows added, changed or deleted.</summary>
+	public class GridState
+	{
+		public object SelectedKey { get; set; }
+		public List<GridRow> AddedRows { get; } = new List<GridRow>();
+		public List<GridRow> UpdatedRows { get; } = new List<GridRow>();
+		public List<object> DeletedKeys { get; } = new List<object>();
+
+		/// <summary>Asks for the grid to be shown again from its data.</summary>
+		public void Refresh(bool reload)
+		{
+		}
+	}
+
+	/// <summary>A grid of rows, filled from a DataTable (AddData) or from the component collection it is bound to.</summary>
+	public class Grid : System.Web.UI.WebControls.WebControl, IValueControl
+	{
+		private readonly GridState m_State = new GridState();
+		private System.Data.DataTable m_Data;
+
+		/// <summary>The rows of a bound grid, filled by the host.</summary>
+		public List<GridRow> BoundRows { get; } = new List<GridRow>();
+
+		/// <summary>The columns of a bound grid and the fields they show: "gcA=FieldA,gcB=FieldB" in the markup.</summary>
+		public string Columns { get; set; }
+
+		/// <summary>The column whose value is a row's key.</summary>
+		public string KeyColumn { get; set; }
+
+		public string SortColumn { get; set; }
+		public int AddAccessID { get; set; }
+		public int EditAccessID { get; set; }
+		public int DeleteAccessID { get; set; }
+
+		public object Value
+		{
+			get { return m_State; }
+			set { m_State.SelectedKey = value; }
+		}
+
+		/// <summary>Shows the rows of a table.</summary>
+		public void AddData(System.Data.DataTable data)
+		{
+			m_Data = data;
+		}
+
+		/// <summary>The rows shown.</summary>
+		public IEnumerable<GridRow> Rows
+		{
+			get
+			{
+				if (m_Data == null)
+					return BoundRows;
+				System.Data.DataView view = new System.Data.DataView(m_Data);
+				if (SortColumn != null && m_Data.Columns.Contains(SortColumn))
+					view.Sort = SortColumn;
+				return view.Cast<System.Data.DataRowView>().Select(r =>
+				{
+					GridRow row = new GridRow(r[KeyColumn ?? m_Data.Columns[0].ColumnName]);
+					foreach (System.Data.DataColumn column in m_Data.Columns)
+						row.Cells[column.ColumnName] = new GridCell { Value = r[column.ColumnName] };
+					return row;
+				}).ToList();
+			}
+		}
 	}
 
 	/// <summary>A node of a tree.</summary>

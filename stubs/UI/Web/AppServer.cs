@@ -69,7 +69,13 @@ namespace Welririx.UI.Web
 						Set(words[1], rest);
 						break;
 					case "node":
+					case "row":
 						Set(words[1], rest);
+						break;
+					case "add":
+					case "edit":
+					case "delete":
+						ChangeGrid(words[0], words[1], rest);
 						break;
 					case "do":
 						Call(words[1]);
@@ -189,7 +195,7 @@ namespace Welririx.UI.Web
 			if (info == null || !(info.Control is IValueControl))
 				throw new ArgumentException("No control " + id + " to set.");
 			((IValueControl)info.Control).Value = value;
-			if (info.Component != null)
+			if (info.Component != null && !(info.Control is Grid))
 				Bind(applet, info, true);
 			if (info.Handler != null)
 			{
@@ -202,6 +208,49 @@ namespace Welririx.UI.Web
 			}
 		}
 
+		/// <summary>Posts a grid change as the browser would: "add grid c=v; c=v", "edit grid key c=v; ...", "delete grid key".</summary>
+		private void ChangeGrid(string change, string id, string rest)
+		{
+			VisualApplet applet = Current();
+			Grid grid = applet.FindControl(id) as Grid;
+			if (grid == null)
+				throw new ArgumentException("No grid " + id + ".");
+			GridState state = (GridState)grid.Value;
+			string key = change == "add" ? null : rest.Split(' ')[0];
+			GridRow existing = grid.Rows.FirstOrDefault(r => Convert.ToString(r.Key) == key);
+			if (change != "add" && existing == null)
+				throw new ArgumentException("No row " + key + " in " + id + ".");
+			if (change == "delete")
+			{
+				state.DeletedKeys.Add(existing.Key);
+			}
+			else
+			{
+				GridRow row = new GridRow(existing == null ? null : existing.Key);
+				if (existing != null)
+				{
+					foreach (KeyValuePair<string, GridCell> cell in existing.Cells)
+						row.Cells[cell.Key] = new GridCell { Value = cell.Value.Value };
+				}
+				foreach (string pair in (key == null ? rest : rest.Substring(key.Length)).Split(';'))
+				{
+					int equals = pair.IndexOf('=');
+					if (equals > 0)
+						row.Cells[pair.Substring(0, equals).Trim()] = new GridCell { Value = pair.Substring(equals + 1).Trim() };
+				}
+				foreach (string column in grid.Columns == null ? new string[0] : grid.Columns.Split(','))
+				{
+					string cell = column.Split('=')[0].Trim();
+					if (!row.Cells.ContainsKey(cell))
+						row.Cells[cell] = new GridCell { Value = "" };
+				}
+				(change == "add" ? state.AddedRows : state.UpdatedRows).Add(row);
+			}
+			applet.VContext.SourceID = id;
+			Report(applet.RunGridChange(state));
+			Refresh();
+		}
+
 		/// <summary>Fills the bound controls of the active view from their components.</summary>
 		private void Refresh()
 		{
@@ -209,7 +258,41 @@ namespace Welririx.UI.Web
 			if (applet == null || applet.View == null)
 				return;
 			foreach (ControlInfo info in applet.View.Items.Where(i => i.Component != null))
-				Bind(applet, info, false);
+			{
+				if (info.Control is Grid)
+					BindGrid(applet, (Grid)info.Control, info.Component);
+				else
+					Bind(applet, info, false);
+			}
+		}
+
+		/// <summary>Fills a bound grid with a row for each component of its collection.</summary>
+		private static void BindGrid(VisualApplet applet, Grid grid, string component)
+		{
+			grid.BoundRows.Clear();
+			System.Collections.IEnumerable items = applet.CompList.GetByID(component) as System.Collections.IEnumerable;
+			if (items == null)
+				return;
+			string[][] columns = (grid.Columns ?? "").Split(',').Select(c => c.Split('=').Select(p => p.Trim()).ToArray()).Where(c => c.Length == 2).ToArray();
+			foreach (object item in items)
+			{
+				Dictionary<string, GridCell> cells = columns.ToDictionary(c => c[0], c => new GridCell { Value = FieldValue(item, c[1]) });
+				GridRow row = new GridRow(grid.KeyColumn == null ? null : cells[grid.KeyColumn].Value);
+				foreach (KeyValuePair<string, GridCell> cell in cells)
+					row.Cells.Add(cell.Key, cell.Value);
+				grid.BoundRows.Add(row);
+			}
+		}
+
+		private static object FieldValue(object target, string path)
+		{
+			foreach (string name in path.Split('.'))
+			{
+				if (target == null)
+					return null;
+				target = target.GetType().GetProperty(name).GetValue(target, null);
+			}
+			return target;
 		}
 
 		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
@@ -258,8 +341,8 @@ namespace Welririx.UI.Web
 				else if (control is Grid)
 				{
 					Print(control.ID + ":");
-					foreach (KeyValuePair<string, IDictionary<string, object>> row in ((Grid)control).Rows)
-						Print("  " + row.Key + ": " + string.Join(", ", row.Value.Select(c => c.Key + "=" + c.Value)));
+					foreach (GridRow row in ((Grid)control).Rows)
+						Print("  " + row.Key + ": " + string.Join(", ", row.Cells.Select(c => c.Key + "=" + c.Value.Value)));
 				}
 				else if (control is DropDownBox)
 				{

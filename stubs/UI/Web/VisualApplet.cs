@@ -127,6 +127,39 @@ namespace Welririx.UI.Web
 		{
 			CleanUpStateSettings();
 		}
+
+		/// <summary>Called with the grid's rows that the user added.</summary>
+		protected virtual Result AddGridRows(GridState grid)
+		{
+			return Result.Success;
+		}
+
+		/// <summary>Called with the grid's rows that the user changed.</summary>
+		protected virtual Result UpdateGridRows(GridState grid)
+		{
+			return Result.Success;
+		}
+
+		/// <summary>Called with the keys of the grid's rows that the user deleted.</summary>
+		protected virtual Result DeleteGridRows(GridState grid)
+		{
+			return Result.Success;
+		}
+
+		internal Result RunGridChange(GridState grid)
+		{
+			Result result = Result.Success;
+			if (grid.AddedRows.Count > 0)
+				result += AddGridRows(grid);
+			if (grid.UpdatedRows.Count > 0)
+				result += UpdateGridRows(grid);
+			if (grid.DeletedKeys.Count > 0)
+				result += DeleteGridRows(grid);
+			grid.AddedRows.Clear();
+			grid.UpdatedRows.Clear();
+			grid.DeletedKeys.Clear();
+			return result;
+		}
 		#endregion
 
 		#region State
