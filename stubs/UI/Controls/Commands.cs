@@ -85,7 +85,7 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>Takes a choice out of a drop-down box.</summary>
+	/// <summary>Takes a choice out of a drop-down box: the one the item name begins (item "Asset", choice "Assets").</summary>
 	public class CmdRemoveDropDownSelection : PageCommand
 	{
 		private readonly string m_Choice;
@@ -97,7 +97,7 @@ namespace Welririx.UI.Web.Controls
 
 		public override void Apply(System.Web.UI.Control control)
 		{
-			((DropDownBox)control).Choices.Remove(m_Choice);
+			((DropDownBox)control).Choices.RemoveAll(c => c.StartsWith(m_Choice, System.StringComparison.OrdinalIgnoreCase));
 		}
 
 		public override string ToString()

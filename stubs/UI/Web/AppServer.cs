@@ -188,6 +188,9 @@ namespace Welririx.UI.Web
 			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
 			if (info == null || !(info.Control is IValueControl))
 				throw new ArgumentException("No control " + id + " to set.");
+			DropDownBox dropDown = info.Control as DropDownBox;
+			if (dropDown != null && dropDown.Choices.Count > 0 && !dropDown.Choices.Contains(value))
+				throw new ArgumentException(value + " is not offered in " + id + ".");
 			((IValueControl)info.Control).Value = value;
 			if (info.Component != null)
 				Bind(applet, info, true);

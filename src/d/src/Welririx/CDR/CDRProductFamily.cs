@@ -1,0 +1,10 @@
+namespace Welririx.CDR
+{
+	/// <summary>
+	/// The CDR product families; set-ups and fee libraries are kept per family.
+	/// </summary>
+	public enum CDRProductFamily
+	{
+		Building
+	}
+}
