@@ -13,6 +13,7 @@ namespace Welririx.Data
 		private readonly DataSet m_Data = new DataSet("Store");
 		private readonly DataSet m_Seed = new DataSet("Store");
 		private readonly string m_File;
+		private bool m_InTransaction;
 
 		/// <summary>Opens the store kept in <paramref name="file"/> (null: in memory); seed rows fill tables the store does not hold yet.</summary>
 		public DataStore(string file, Stream seed)
@@ -83,9 +84,32 @@ namespace Welririx.Data
 			return table.Rows.Cast<DataRow>().Where(r => !r.IsNull(keyColumn)).Select(r => Convert.ToInt32(r[keyColumn])).DefaultIfEmpty(0).Max() + 1;
 		}
 
-		/// <summary>Writes the store to its file, if it has one.</summary>
+		/// <summary>Holds the changes from now on until they are committed or rolled back.</summary>
+		public void BeginTransaction()
+		{
+			m_Data.AcceptChanges();
+			m_InTransaction = true;
+		}
+
+		/// <summary>Keeps the changes made since the transaction began.</summary>
+		public void CommitTransaction()
+		{
+			m_InTransaction = false;
+			Save();
+		}
+
+		/// <summary>Undoes the changes made since the transaction began.</summary>
+		public void RollBackTransaction()
+		{
+			m_InTransaction = false;
+			m_Data.RejectChanges();
+		}
+
+		/// <summary>Writes the store to its file, if it has one (in a transaction: at its commit).</summary>
 		public void Save()
 		{
+			if (m_InTransaction)
+				return;
 			m_Data.AcceptChanges();
 			if (m_File != null)
 				m_Data.WriteXml(m_File, XmlWriteMode.WriteSchema);

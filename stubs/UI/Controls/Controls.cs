@@ -12,7 +12,7 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>The page of an applet view.</summary>
-	public class Page : System.Web.UI.Page
+	public class Page : Welririx.UI.Web.AppletPage
 	{
 		public string HeaderTitle { get; set; }
 	}
@@ -131,9 +131,25 @@ namespace Welririx.UI.Web.Controls
 		public List<GridRow> UpdatedRows { get; } = new List<GridRow>();
 		public List<object> DeletedKeys { get; } = new List<object>();
 
+		internal Grid Grid { get; set; }
+
 		/// <summary>Asks for the grid to be shown again from its data.</summary>
 		public void Refresh(bool reload)
 		{
+		}
+
+		/// <summary>Shows the rows of a table in the grid: after its rows (append) or in their place.</summary>
+		public void AddData(System.Data.DataTable data, bool append)
+		{
+			if (append && Grid.Data != null)
+				Grid.Data.Merge(data);
+			else
+				Grid.AddData(data);
+		}
+
+		public override string ToString()
+		{
+			return "SelectedKey=" + SelectedKey;
 		}
 	}
 
@@ -142,6 +158,19 @@ namespace Welririx.UI.Web.Controls
 	{
 		private readonly GridState m_State = new GridState();
 		private System.Data.DataTable m_Data;
+
+		public Grid()
+		{
+			m_State.Grid = this;
+		}
+
+		internal System.Data.DataTable Data
+		{
+			get { return m_Data; }
+		}
+
+		/// <summary>The handler run when the user deletes a row, while its key is in DeletedKeys (markup).</summary>
+		public string DeleteHandler { get; set; }
 
 		/// <summary>The rows of a bound grid, filled by the host.</summary>
 		public List<GridRow> BoundRows { get; } = new List<GridRow>();

@@ -78,7 +78,7 @@ namespace Welririx.UI.Web
 						ChangeGrid(words[0], words[1], rest);
 						break;
 					case "do":
-						Call(words[1]);
+						Call(words[1], words.Skip(2).ToArray());
 						break;
 					case "show":
 						Show();
@@ -107,7 +107,7 @@ namespace Welririx.UI.Web
 		/// <summary>Creates the applet named by class name or moniker and runs its lifecycle; InitView gets the arguments.</summary>
 		internal Result Open(string name, object[] args, VisualApplet parent, EventDelegate closed)
 		{
-			Type type = m_Project.GetTypes().FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(VisualApplet).IsAssignableFrom(t) && !t.IsAbstract);
+			Type type = m_Project.GetTypes().Concat(typeof(VisualApplet).Assembly.GetTypes()).FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(VisualApplet).IsAssignableFrom(t) && !t.IsAbstract);
 			if (type == null)
 				throw new ArgumentException("No applet " + name + ".");
 			VisualApplet applet = (VisualApplet)Activator.CreateInstance(type);
@@ -138,7 +138,7 @@ namespace Welririx.UI.Web
 		internal Result OpenView(VisualApplet applet, string url, string line)
 		{
 			Print(line);
-			applet.View = new View(m_Project, url);
+			applet.View = new View(applet.GetType().Assembly, url);
 			return Result.Success;
 		}
 
@@ -176,15 +176,24 @@ namespace Welririx.UI.Web
 			return Active;
 		}
 
-		/// <summary>Calls a public handler of the active applet, as a button or menu command does.</summary>
-		private void Call(string handler)
+		/// <summary>Calls a public handler of the active applet, as a button or menu command does; a handler taking arguments gets the words typed after it.</summary>
+		private void Call(string handler, params string[] args)
 		{
 			VisualApplet applet = Current();
-			MethodInfo method = applet.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
-			if (method == null || method.ReturnType != typeof(Result))
+			MethodInfo[] methods = applet.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == handler && m.ReturnType == typeof(Result)).ToArray();
+			MethodInfo method = methods.FirstOrDefault(m => !IsParamArray(m) && m.GetParameters().Length == args.Length) ?? methods.FirstOrDefault(IsParamArray);
+			if (method == null)
 				throw new ArgumentException(applet.GetType().Name + " has no handler " + handler + ".");
-			Report((Result)method.Invoke(applet, null));
+			ParameterInfo[] parameters = method.GetParameters();
+			object[] values = IsParamArray(method) ? new object[] { args.Cast<object>().ToArray() } : args.Select((a, i) => ToType(a, parameters[i].ParameterType)).ToArray();
+			Report((Result)method.Invoke(applet, values));
 			Refresh();
+		}
+
+		private static bool IsParamArray(MethodInfo method)
+		{
+			ParameterInfo[] parameters = method.GetParameters();
+			return parameters.Length == 1 && parameters[0].IsDefined(typeof(ParamArrayAttribute), false);
 		}
 
 		/// <summary>Sets a control's value as the user would; a bound control writes its component field, and the control's handler runs.</summary>
@@ -247,6 +256,8 @@ namespace Welririx.UI.Web
 				(change == "add" ? state.AddedRows : state.UpdatedRows).Add(row);
 			}
 			applet.VContext.SourceID = id;
+			if (change == "delete" && grid.DeleteHandler != null)
+				Call(grid.DeleteHandler);
 			Report(applet.RunGridChange(state));
 			Refresh();
 		}

@@ -34,14 +34,23 @@ namespace Welririx.UI.Web
 		public Hashtable Session { get; } = new Hashtable();
 	}
 
-	/// <summary>The applet's handle on its page: commands go through it to the browser.</summary>
-	public class AppletPage
+	/// <summary>The applet's handle on its page: commands go through it to the browser. A view's page (Controls.Page) is one.</summary>
+	public class AppletPage : System.Web.UI.Page
 	{
-		private readonly VisualApplet m_Applet;
+		private VisualApplet m_Applet;
+
+		public AppletPage()
+		{
+		}
 
 		internal AppletPage(VisualApplet applet)
 		{
 			m_Applet = applet;
+		}
+
+		internal VisualApplet Applet
+		{
+			set { m_Applet = value; }
 		}
 
 		/// <summary>Sends a command to the page.</summary>
@@ -56,11 +65,12 @@ namespace Welririx.UI.Web
 	public abstract class VisualApplet
 	{
 		private readonly Dictionary<string, object> m_State = new Dictionary<string, object>();
+		private readonly AppletPage m_Page;
 
 		protected VisualApplet()
 		{
 			CompList = new ComponentList();
-			Page = new AppletPage(this);
+			m_Page = new AppletPage(this);
 			VContext = new ViewContext();
 		}
 
@@ -70,7 +80,20 @@ namespace Welririx.UI.Web
 		internal EventDelegate Closed { get; set; }
 
 		public ComponentList CompList { get; private set; }
-		public AppletPage Page { get; private set; }
+
+		/// <summary>The page of the open view when its code-behind class is a page, else the applet's own handle on the browser.</summary>
+		public AppletPage Page
+		{
+			get
+			{
+				AppletPage view = View == null ? null : View.Instance as AppletPage;
+				if (view == null)
+					return m_Page;
+				view.Applet = this;
+				return view;
+			}
+		}
+
 		public ViewContext VContext { get; private set; }
 
 		public UserContext CurrentUser
@@ -110,6 +133,17 @@ namespace Welririx.UI.Web
 		}
 
 		protected virtual void CleanUpStateSettings()
+		{
+		}
+
+		/// <summary>Restores what the applet keeps between requests (the state is kept in memory here).</summary>
+		protected virtual Result RetrieveStateSettings()
+		{
+			return Result.Success;
+		}
+
+		/// <summary>Keeps what the applet needs between requests (the state is kept in memory here).</summary>
+		protected virtual void SaveStateSettings(bool final)
 		{
 		}
 
@@ -276,6 +310,12 @@ namespace Welririx.UI.Web
 		public Result CloseModalView(bool accepted, object[] args = null)
 		{
 			return Server.Close(this, "CloseModalView " + accepted + (args == null ? "" : " [" + string.Join(", ", args) + "]"), args);
+		}
+
+		/// <summary>Closes the applet and hands <paramref name="args"/> to the parent's delegate.</summary>
+		public Result CloseModalView(params object[] args)
+		{
+			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
 		}
 	}
 }

@@ -7,8 +7,6 @@ namespace Welririx.CDR.Planning
 	using Welririx.Core.Business;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web;
-	using Welririx.UI.Web.Events;
-	using Welririx.LandUse.Business;
 
 	/// <summary>
 	/// Summary description for PlanFeeSetupCalcIDPopupApplet.

@@ -1,0 +1,111 @@
+// Stand-in for the Welririx platform: the events of components and the handlers (calculations)
+// attached to them, kept in the store's EventHandler table.
+namespace Welririx.Core
+{
+	using Welririx.Core.Business;
+
+	/// <summary>An event of a component, named by product family, component and event name.</summary>
+	public interface IWelririxEvent
+	{
+		string ProductFamilyName { get; set; }
+		string BusinessObjectName { get; set; }
+		string Name { get; set; }
+		EventHandlerCollection AssociatedEvents { get; }
+		Result Load();
+	}
+
+	public class WelririxEvent : IWelririxEvent
+	{
+		public WelririxEvent()
+		{
+			AssociatedEvents = new EventHandlerCollection(this);
+		}
+
+		public string ProductFamilyName { get; set; }
+		public string BusinessObjectName { get; set; }
+		public string Name { get; set; }
+
+		/// <summary>The handlers attached to the event.</summary>
+		public EventHandlerCollection AssociatedEvents { get; private set; }
+
+		/// <summary>Loads the event with its handlers; NoDataFound when none is attached.</summary>
+		public Result Load()
+		{
+			return AssociatedEvents.Load();
+		}
+	}
+
+	/// <summary>A calculation attached to an event: its display name, method name and code.</summary>
+	public interface IEventHandler
+	{
+		int HandlerKey { get; set; }
+		string HandlerDisplayName { get; set; }
+		Result Load();
+		Result Delete();
+		Result BeginTransaction();
+		Result CommitTransaction();
+		Result RollBackTransaction();
+	}
+
+	public class EventHandler : BusinessComponent, IEventHandler
+	{
+		protected override string KeyField
+		{
+			get { return "HandlerKey"; }
+		}
+
+		public int HandlerKey { get; set; }
+		public string HandlerDisplayName { get; set; }
+		public string MethodName { get; set; }
+		public string Code { get; set; }
+		public string ProductFamilyName { get; set; }
+		public string BusinessObjectName { get; set; }
+		public string EventName { get; set; }
+
+		/// <summary>Loads the handler whose key is HandlerKey.</summary>
+		public Result Load()
+		{
+			return LoadByKey();
+		}
+
+		public Result BeginTransaction()
+		{
+			ServerApplication.Store.BeginTransaction();
+			return Result.Success;
+		}
+
+		public Result CommitTransaction()
+		{
+			ServerApplication.Store.CommitTransaction();
+			return Result.Success;
+		}
+
+		public Result RollBackTransaction()
+		{
+			ServerApplication.Store.RollBackTransaction();
+			return Result.Success;
+		}
+	}
+
+	/// <summary>The handlers of one event, by display name.</summary>
+	public class EventHandlerCollection : BusinessComponentCollection<EventHandler>
+	{
+		private readonly IWelririxEvent m_Event;
+
+		public EventHandlerCollection(IWelririxEvent welririxEvent)
+		{
+			m_Event = welririxEvent;
+		}
+
+		public override Result Load()
+		{
+			return Load("ProductFamilyName = '" + Quote(m_Event.ProductFamilyName) + "' AND BusinessObjectName = '" + Quote(m_Event.BusinessObjectName)
+				+ "' AND EventName = '" + Quote(m_Event.Name) + "'", "HandlerDisplayName");
+		}
+
+		private static string Quote(string value)
+		{
+			return (value ?? "").Replace("'", "''");
+		}
+	}
+}
