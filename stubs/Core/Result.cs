@@ -24,9 +24,21 @@ namespace Welririx.Core
 			Message = message;
 		}
 
+		/// <summary>A result raised by <paramref name="source"/>, the component it concerns.</summary>
+		public Result(object source, long code, ResultSeverity severity, string message) : this(code, severity, message)
+		{
+		}
+
 		public long Code { get; private set; }
 		public ResultSeverity Severity { get; private set; }
 		public string Message { get; private set; }
+
+		/// <summary>The message, as the suite's results describe themselves.</summary>
+		public string Description
+		{
+			get { return Message; }
+		}
+
 		public bool IsSuccess { get { return Severity < ResultSeverity.Error; } }
 		public bool IsNoDataFound { get { return this == NoDataFound; } }
 

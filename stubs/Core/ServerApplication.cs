@@ -23,6 +23,12 @@ namespace Welririx.Core
 				.FirstOrDefault(t => t != null && !t.IsAbstract);
 			return type == null ? null : Activator.CreateInstance(type);
 		}
+
+		/// <summary>The date of today, as the server keeps it.</summary>
+		public static DateTime GetDateToday()
+		{
+			return DateTime.Today;
+		}
 	}
 
 	/// <summary>The signed-in user. No licence of a separately sold product has been purchased.</summary>
@@ -34,6 +40,12 @@ namespace Welririx.Core
 		}
 
 		public string UserName { get; private set; }
+
+		/// <summary>The database the user's data is kept in.</summary>
+		public Welririx.Core.Data.DataProvider GetProvider()
+		{
+			return new Welririx.Core.Data.DataProvider();
+		}
 
 		public object UserInfo
 		{

@@ -13,6 +13,7 @@ namespace Welririx.Data
 		private readonly DataSet m_Data = new DataSet("Store");
 		private readonly DataSet m_Seed = new DataSet("Store");
 		private readonly string m_File;
+		private int m_Transactions;
 
 		/// <summary>Opens the store kept in <paramref name="file"/> (null: in memory); seed rows fill tables the store does not hold yet.</summary>
 		public DataStore(string file, Stream seed)
@@ -22,6 +23,7 @@ namespace Welririx.Data
 				m_Seed.ReadXml(seed, XmlReadMode.InferSchema);
 			if (file != null && File.Exists(file))
 				m_Data.ReadXml(file, XmlReadMode.Auto);
+			m_Data.AcceptChanges();
 		}
 
 		/// <summary>The table of a component class, with a column for each field it keeps.</summary>
@@ -46,6 +48,7 @@ namespace Welririx.Data
 						row[typed] = ToColumnValue(row[existing], column.Item2);
 					table.Columns.Remove(existing);
 					typed.ColumnName = column.Item1;
+					table.AcceptChanges();
 				}
 			}
 			if (created && m_Seed.Tables.Contains(name))
@@ -60,6 +63,7 @@ namespace Welririx.Data
 					}
 					table.Rows.Add(row);
 				}
+				table.AcceptChanges();
 			}
 			return table;
 		}
@@ -80,12 +84,44 @@ namespace Welririx.Data
 		/// <summary>The next free number of an integer key column.</summary>
 		public int NextKey(DataTable table, string keyColumn)
 		{
-			return table.Rows.Cast<DataRow>().Where(r => !r.IsNull(keyColumn)).Select(r => Convert.ToInt32(r[keyColumn])).DefaultIfEmpty(0).Max() + 1;
+			return table.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted && !r.IsNull(keyColumn)).Select(r => Convert.ToInt32(r[keyColumn])).DefaultIfEmpty(0).Max() + 1;
 		}
 
-		/// <summary>Writes the store to its file, if it has one.</summary>
+		/// <summary>The relation from a column holding keys (child) to the key column of the table they point to (parent), for Parent(name) in filters.</summary>
+		public string Relation(DataColumn parentKey, DataColumn child)
+		{
+			string name = child.Table.TableName + "_" + child.ColumnName;
+			if (!m_Data.Relations.Contains(name))
+				m_Data.Relations.Add(name, parentKey, child, false);
+			return name;
+		}
+
+		/// <summary>Starts a transaction; one started inside another ends with the outermost.</summary>
+		public void BeginTransaction()
+		{
+			m_Transactions++;
+		}
+
+		/// <summary>Ends a transaction; the outermost keeps the changes made since it started.</summary>
+		public void CommitTransaction()
+		{
+			if (m_Transactions > 0)
+				m_Transactions--;
+			Save();
+		}
+
+		/// <summary>Undoes every change made since the outermost transaction started.</summary>
+		public void RollBackTransaction()
+		{
+			m_Transactions = 0;
+			m_Data.RejectChanges();
+		}
+
+		/// <summary>Writes the store to its file, if it has one; inside a transaction, when it ends.</summary>
 		public void Save()
 		{
+			if (m_Transactions > 0)
+				return;
 			m_Data.AcceptChanges();
 			if (m_File != null)
 				m_Data.WriteXml(m_File, XmlWriteMode.WriteSchema);

@@ -19,6 +19,9 @@ namespace Welririx.Core.Business
 		Result Delete();
 		Result LoadByKey();
 		void Clear();
+		Result BeginTransaction(string name);
+		Result CommitTransaction(string name);
+		Result RollBackTransaction(string name);
 	}
 
 	/// <summary>A component kept as one row of its class's table.</summary>
@@ -28,6 +31,12 @@ namespace Welririx.Core.Business
 		protected virtual string KeyField
 		{
 			get { return GetType().Name + "Key"; }
+		}
+
+		/// <summary>The fields no two rows may share, as a unique key of the database would refuse.</summary>
+		protected virtual string[] UniqueFields
+		{
+			get { return new string[0]; }
 		}
 
 		/// <summary>The key value of this component.</summary>
@@ -50,6 +59,9 @@ namespace Welririx.Core.Business
 				key.SetValue(this, ServerApplication.Store.NextKey(table, KeyField), null);
 			if (FindRow(table) != null)
 				return new Result(2601, ResultSeverity.Error, "A " + GetType().Name + " with this key already exists.");
+			Result duplicate = Duplicate(table, null);
+			if (duplicate != null)
+				return duplicate;
 			DataRow row = table.NewRow();
 			WriteRow(row);
 			table.Rows.Add(row);
@@ -63,6 +75,9 @@ namespace Welririx.Core.Business
 			DataRow row = FindRow(Table);
 			if (row == null)
 				return Result.NoDataFound;
+			Result duplicate = Duplicate(row.Table, row);
+			if (duplicate != null)
+				return duplicate;
 			WriteRow(row);
 			ServerApplication.Store.Save();
 			return Result.Success;
@@ -107,6 +122,39 @@ namespace Welririx.Core.Business
 				property.SetValue(this, property.PropertyType.IsValueType ? Activator.CreateInstance(property.PropertyType) : null, null);
 		}
 
+		/// <summary>Starts a transaction of the store (named for the reader; transactions nest).</summary>
+		public Result BeginTransaction(string name)
+		{
+			ServerApplication.Store.BeginTransaction();
+			return Result.Success;
+		}
+
+		/// <summary>Ends a transaction of the store.</summary>
+		public Result CommitTransaction(string name)
+		{
+			ServerApplication.Store.CommitTransaction();
+			return Result.Success;
+		}
+
+		/// <summary>Undoes the changes made since the outermost transaction started.</summary>
+		public Result RollBackTransaction(string name)
+		{
+			ServerApplication.Store.RollBackTransaction();
+			return Result.Success;
+		}
+
+		/// <summary>The refusal of a value of a unique field that another row holds (text compared without regard to case, as SQL Server does); null when there is none.</summary>
+		private Result Duplicate(DataTable table, DataRow own)
+		{
+			foreach (string field in UniqueFields)
+			{
+				string value = Convert.ToString(GetType().GetProperty(field).GetValue(this, null));
+				if (table.Rows.Cast<DataRow>().Any(r => r != own && r.RowState != DataRowState.Deleted && string.Equals(Convert.ToString(r[field]), value, StringComparison.OrdinalIgnoreCase)))
+					return new Result(2627, ResultSeverity.Error, GetType().Name + "." + field + " " + value + ": Record already exists.");
+			}
+			return null;
+		}
+
 		private DataRow FindRow(DataTable table)
 		{
 			object key = KeyValue;
@@ -122,6 +170,8 @@ namespace Welririx.Core.Business
 					value = ((BusinessComponent)value).KeyValue;
 				if (value is Enum)
 					value = Convert.ToInt32(value);
+				if (value is DateTime && (DateTime)value == DateTime.MinValue)
+					value = null;
 				row[property.Name] = value ?? DBNull.Value;
 			}
 		}
@@ -171,6 +221,33 @@ namespace Welririx.Core.Business
 			return null;
 		}
 
+		/// <summary>The components of a class whose rows match a DataTable.Select filter.</summary>
+		internal static List<BusinessComponent> Select(Type type, string filter, string sort)
+		{
+			BusinessComponent prototype = (BusinessComponent)Activator.CreateInstance(type);
+			List<BusinessComponent> items = new List<BusinessComponent>();
+			foreach (DataRow row in ServerApplication.Store.Select(prototype.Table, filter, sort))
+			{
+				BusinessComponent item = (BusinessComponent)Activator.CreateInstance(type);
+				item.ReadRow(row);
+				items.Add(item);
+			}
+			return items;
+		}
+
+		/// <summary>The filter expression of a field path of a component class: a field, or a field of the component it holds.</summary>
+		internal static string ColumnExpression(Type type, string[] path)
+		{
+			if (path.Length == 1)
+				return "[" + path[0] + "]";
+			BusinessComponent prototype = (BusinessComponent)Activator.CreateInstance(type);
+			BusinessComponent reference = (BusinessComponent)type.GetProperty(path[0]).GetValue(prototype, null);
+			if (path.Length == 2 && path[1] == reference.KeyField)
+				return "[" + path[0] + "]";
+			string relation = ServerApplication.Store.Relation(reference.Table.Columns[reference.KeyField], prototype.Table.Columns[path[0]]);
+			return "Parent(" + relation + ")." + string.Join(".", path.Skip(1));
+		}
+
 		internal static Tuple<string, Type>[] Columns(Type type)
 		{
 			return Stored(type).Select(p => Tuple.Create(p.Name, ColumnType(p.PropertyType))).ToArray();
@@ -181,6 +258,9 @@ namespace Welririx.Core.Business
 	public abstract class BusinessComponentCollection<T> : IEnumerable where T : BusinessComponent, new()
 	{
 		protected readonly List<T> m_Items = new List<T>();
+
+		/// <summary>Whether the collection has been loaded.</summary>
+		public bool IsLoaded { get; private set; }
 
 		public int Count
 		{
@@ -201,6 +281,7 @@ namespace Welririx.Core.Business
 		/// <summary>Loads the components whose rows match a DataTable.Select filter; NoDataFound when none do.</summary>
 		protected Result Load(string filter, string sort)
 		{
+			IsLoaded = true;
 			m_Items.Clear();
 			T prototype = new T();
 			foreach (DataRow row in ServerApplication.Store.Select(prototype.Table, filter, sort))
@@ -210,6 +291,25 @@ namespace Welririx.Core.Business
 				m_Items.Add(item);
 			}
 			return m_Items.Count == 0 ? Result.NoDataFound : Result.Success;
+		}
+
+		/// <summary>Loads the components that match the criteria; NoDataFound when none do.</summary>
+		public Result Load(Welririx.Core.Data.DBOperativeCollection criteria)
+		{
+			return Load(criteria.Filter(typeof(T)), null);
+		}
+
+		/// <summary>Adds a component to the list (the component itself is stored by its own Add).</summary>
+		public Result Add(T item)
+		{
+			m_Items.Add(item);
+			return Result.Success;
+		}
+
+		/// <summary>Takes a component out of the list.</summary>
+		public Result Remove(T item)
+		{
+			return m_Items.Remove(item) ? Result.Success : Result.NoDataFound;
 		}
 
 		public IEnumerator GetEnumerator()

@@ -135,6 +135,12 @@ namespace Welririx.UI.Web.Controls
 		public void Refresh(bool reload)
 		{
 		}
+
+		/// <summary>The key of the row selected.</summary>
+		public override string ToString()
+		{
+			return Convert.ToString(SelectedKey);
+		}
 	}
 
 	/// <summary>A grid of rows, filled from a DataTable (AddData) or from the component collection it is bound to.</summary>

@@ -139,6 +139,7 @@ namespace Welririx.UI.Web
 		{
 			Print(line);
 			applet.View = new View(m_Project, url);
+			Post(applet);
 			return Result.Success;
 		}
 
@@ -264,6 +265,15 @@ namespace Welririx.UI.Web
 				else
 					Bind(applet, info, false);
 			}
+			Post(applet);
+		}
+
+		/// <summary>Keeps the values of the view's controls as the page posts them with the next request.</summary>
+		private static void Post(VisualApplet applet)
+		{
+			applet.VContext.ControlValues.Clear();
+			foreach (ControlInfo info in applet.View.Items.Where(i => i.Control is IValueControl))
+				applet.VContext.ControlValues[info.Control.ID] = ((IValueControl)info.Control).Value;
 		}
 
 		/// <summary>Fills a bound grid with a row for each component of its collection.</summary>
@@ -276,12 +286,18 @@ namespace Welririx.UI.Web
 			string[][] columns = (grid.Columns ?? "").Split(',').Select(c => c.Split('=').Select(p => p.Trim()).ToArray()).Where(c => c.Length == 2).ToArray();
 			foreach (object item in items)
 			{
-				Dictionary<string, GridCell> cells = columns.ToDictionary(c => c[0], c => new GridCell { Value = FieldValue(item, c[1]) });
+				Dictionary<string, GridCell> cells = columns.ToDictionary(c => c[0], c => new GridCell { Value = ShownValue(FieldValue(item, c[1])) });
 				GridRow row = new GridRow(grid.KeyColumn == null ? null : cells[grid.KeyColumn].Value);
 				foreach (KeyValuePair<string, GridCell> cell in cells)
 					row.Cells.Add(cell.Key, cell.Value);
 				grid.BoundRows.Add(row);
 			}
+		}
+
+		/// <summary>A date left empty (the component's DateTime.MinValue) is shown empty.</summary>
+		private static object ShownValue(object value)
+		{
+			return value is DateTime && (DateTime)value == DateTime.MinValue ? "" : value;
 		}
 
 		private static object FieldValue(object target, string path)

@@ -31,7 +31,14 @@ namespace Welririx.UI.Web
 	public class ViewContext
 	{
 		public string SourceID { get; internal set; }
+
+		/// <summary>The id of the applet instance the request is for.</summary>
+		public string InstanceId { get; } = Guid.NewGuid().ToString("N");
+
 		public Hashtable Session { get; } = new Hashtable();
+
+		/// <summary>The values of the view's controls, by their decorated names, as the page posted them.</summary>
+		public Hashtable ControlValues { get; } = new Hashtable();
 	}
 
 	/// <summary>The applet's handle on its page: commands go through it to the browser.</summary>
@@ -98,6 +105,13 @@ namespace Welririx.UI.Web
 
 		public virtual Result InitView()
 		{
+			return Result.Success;
+		}
+
+		/// <summary>The pages of the applet and the components they show.</summary>
+		public virtual Result GetMainBusObjPageCollection(out BusObjPageCollection BusObjColl)
+		{
+			BusObjColl = new BusObjPageCollection();
 			return Result.Success;
 		}
 
@@ -229,6 +243,40 @@ namespace Welririx.UI.Web
 				control.Enabled = enable;
 			Server.Print("EnableControl " + id + " " + enable);
 			return Result.Success;
+		}
+
+		/// <summary>The decorated name under which the page posts a control; null when the view has none.</summary>
+		public string GetDecoratedName(string id)
+		{
+			foreach (object name in VContext.ControlValues.Keys)
+			{
+				if (name.ToString().EndsWith(id))
+					return name.ToString();
+			}
+			return null;
+		}
+
+		/// <summary>Marks a control (a grid cell as "grid!column") with a validation message.</summary>
+		public void SetValidationMessage(string control, string message)
+		{
+			Server.Print("Validation " + control + ": " + message);
+		}
+
+		/// <summary>A string of the local resources of the applet's view (App_LocalResources/&lt;view&gt;.resx), filled with <paramref name="args"/>.</summary>
+		public string LoadLocalString(string name, params string[] args)
+		{
+			System.Reflection.Assembly project = GetType().Assembly;
+			string view = View == null ? null : "." + System.IO.Path.GetFileName(View.Url) + ".resources";
+			string resource = view == null ? null : Array.Find(project.GetManifestResourceNames(), n => n.EndsWith(view));
+			string text = null;
+			if (resource != null)
+			{
+				using (System.Resources.ResourceSet strings = new System.Resources.ResourceSet(project.GetManifestResourceStream(resource)))
+					text = strings.GetString(name);
+			}
+			if (text == null)
+				throw new ArgumentException("No local string " + name + ".");
+			return args.Length > 0 ? string.Format(text, args) : text;
 		}
 
 		public bool ValidatePageControls()

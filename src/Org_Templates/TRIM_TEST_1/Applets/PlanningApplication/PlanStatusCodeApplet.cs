@@ -9,12 +9,9 @@ using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.AccessControl;
 
-using Welririx.CDR.Applets;
-
 using Welririx.UI;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.WebConnect;
 
 namespace Welririx.CDR.Planning
 {

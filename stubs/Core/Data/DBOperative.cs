@@ -1,0 +1,149 @@
+// Stand-in for the Welririx platform: query criteria on components, each naming a field by the
+// common id of its module and a path (component, then fields), run on the store as a
+// DataTable.Select filter.
+namespace Welririx.Core.Data
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Globalization;
+	using System.Linq;
+	using System.Text.RegularExpressions;
+	using Welririx.Core.Business;
+
+	/// <summary>How a criterion compares its field with its value.</summary>
+	public enum ComparisonOperator
+	{
+		EqualTo,
+		Equal,
+		LEQ,
+		GEQ,
+		Null,
+		StrStartsLike
+	}
+
+	/// <summary>How criteria are joined; None: as their collection does by default.</summary>
+	public enum Concatinator
+	{
+		None,
+		And,
+		Or
+	}
+
+	/// <summary>A criterion of a query.</summary>
+	public abstract class DBOperative
+	{
+		/// <summary>How this criterion joins the one before it.</summary>
+		public Concatinator Concatinator { get; set; }
+
+		/// <summary>The value the field is compared with.</summary>
+		public object Value { get; set; }
+
+		internal abstract string Filter(Type component);
+
+		internal abstract IDOperativeByCommonID First { get; }
+	}
+
+	/// <summary>A field compared with a value: the field named by the common id of its module ("CDR.Planning") and its path ("StatusCodeLink.StatusCode.Code").</summary>
+	public class IDOperativeByCommonID : DBOperative
+	{
+		public IDOperativeByCommonID(string commonId, string field, ComparisonOperator comparison, object value)
+		{
+			CommonID = commonId;
+			Field = field;
+			Comparison = comparison;
+			Value = value;
+		}
+
+		public string CommonID { get; private set; }
+		public string Field { get; private set; }
+		public ComparisonOperator Comparison { get; private set; }
+
+		/// <summary>The moniker of the component the criterion is on.</summary>
+		internal string Moniker
+		{
+			get { return "Welririx." + CommonID + "." + Field.Split('.')[0]; }
+		}
+
+		internal override IDOperativeByCommonID First
+		{
+			get { return this; }
+		}
+
+		internal override string Filter(Type component)
+		{
+			string column = BusinessComponent.ColumnExpression(component, Field.Split('.').Skip(1).ToArray());
+			switch (Comparison)
+			{
+				case ComparisonOperator.Null:
+					return column + " IS NULL";
+				case ComparisonOperator.LEQ:
+					return column + " <= " + Literal(Value);
+				case ComparisonOperator.GEQ:
+					return column + " >= " + Literal(Value);
+				case ComparisonOperator.StrStartsLike:
+					return column + " LIKE " + Literal(Regex.Replace(Convert.ToString(Value), @"[\*%\[\]]", "[$0]") + "%");
+				default:
+					return column + " = " + Literal(Value);
+			}
+		}
+
+		private static string Literal(object value)
+		{
+			if (value is string)
+				return "'" + ((string)value).Replace("'", "''") + "'";
+			if (value is DateTime)
+				return "#" + ((DateTime)value).ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#";
+			return Convert.ToString(value, CultureInfo.InvariantCulture);
+		}
+	}
+
+	/// <summary>Criteria in brackets, alternatives of one another unless <c>inner</c> says otherwise.</summary>
+	public class IDOpNestCollection : DBOperative
+	{
+		private readonly DBOperativeCollection m_Items;
+		private readonly Concatinator m_Inner;
+
+		/// <summary>The criteria <paramref name="items"/>, joined to those before by <paramref name="outer"/> and to one another by <paramref name="inner"/> (None: OR).</summary>
+		public IDOpNestCollection(DBOperativeCollection items, Concatinator outer, Concatinator inner)
+		{
+			m_Items = items;
+			m_Inner = inner == Concatinator.None ? Concatinator.Or : inner;
+			Concatinator = outer;
+		}
+
+		internal override IDOperativeByCommonID First
+		{
+			get { return m_Items.Select(i => i.First).FirstOrDefault(i => i != null); }
+		}
+
+		internal override string Filter(Type component)
+		{
+			return "(" + m_Items.Filter(component, m_Inner) + ")";
+		}
+	}
+
+	/// <summary>The criteria of a query, joined by AND unless a criterion says otherwise.</summary>
+	public class DBOperativeCollection : List<DBOperative>
+	{
+		/// <summary>The type of the component the first criterion is on; null without criteria.</summary>
+		internal Type ComponentType()
+		{
+			IDOperativeByCommonID first = this.Select(i => i.First).FirstOrDefault(i => i != null);
+			object component = first == null ? null : ServerApplication.NewComponent(first.Moniker);
+			return component == null ? null : component.GetType();
+		}
+
+		/// <summary>The DataTable.Select filter of the criteria on the table of <paramref name="component"/>.</summary>
+		internal string Filter(Type component, Concatinator join = Concatinator.And)
+		{
+			string filter = "";
+			foreach (DBOperative item in this)
+			{
+				if (filter != "")
+					filter += (item.Concatinator == Concatinator.None ? join : item.Concatinator) == Concatinator.Or ? " OR " : " AND ";
+				filter += item.Filter(component);
+			}
+			return filter;
+		}
+	}
+}
