@@ -28,7 +28,7 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute(Open);
 			Assert.Equal(new[] { "CalcGrid:", "  " + flat + ": dispName=Flat, intName=" + flat }, host.Execute("show").Skip(1));
 			host.Execute("row CalcGrid " + flat);
-			Assert.Contains("CloseModalView [SelectedKey=" + flat + "]", host.Execute("do OnNavSelect"));
+			Assert.Contains("CloseModalView [" + flat + "]", host.Execute("do OnNavSelect"));
 		}
 
 		[Fact]

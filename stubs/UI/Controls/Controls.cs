@@ -147,9 +147,10 @@ namespace Welririx.UI.Web.Controls
 				Grid.AddData(data);
 		}
 
+		/// <summary>The key of the row selected.</summary>
 		public override string ToString()
 		{
-			return "SelectedKey=" + SelectedKey;
+			return Convert.ToString(SelectedKey);
 		}
 	}
 
