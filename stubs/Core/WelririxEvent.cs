@@ -70,20 +70,17 @@ namespace Welririx.Core
 
 		public Result BeginTransaction()
 		{
-			ServerApplication.Store.BeginTransaction();
-			return Result.Success;
+			return BeginTransaction(null);
 		}
 
 		public Result CommitTransaction()
 		{
-			ServerApplication.Store.CommitTransaction();
-			return Result.Success;
+			return CommitTransaction(null);
 		}
 
 		public Result RollBackTransaction()
 		{
-			ServerApplication.Store.RollBackTransaction();
-			return Result.Success;
+			return RollBackTransaction(null);
 		}
 	}
 

@@ -107,19 +107,21 @@ namespace Welririx.Core.Business
 		/// <summary>Sets every property back to its empty value.</summary>
 		public virtual void Clear()
 		{
-			foreach (PropertyInfo property in Stored(GetType()))
-			{
-				if (property.PropertyType.IsInterface)
-					((BusinessComponent)property.GetValue(this, null)).ClearValues();
-				else
-					property.SetValue(this, property.PropertyType.IsValueType ? Activator.CreateInstance(property.PropertyType) : null, null);
-			}
+			foreach (PropertyInfo property in Stored(GetType()).Where(p => p.PropertyType.IsInterface))
+				((BusinessComponent)property.GetValue(this, null)).ClearValues();
+			ClearValues();
 		}
 
+		/// <summary>Sets the properties of plain types back to their empty value, leaving the components held.</summary>
 		private void ClearValues()
 		{
 			foreach (PropertyInfo property in Stored(GetType()).Where(p => !p.PropertyType.IsInterface))
-				property.SetValue(this, property.PropertyType.IsValueType ? Activator.CreateInstance(property.PropertyType) : null, null);
+				property.SetValue(this, Empty(property.PropertyType), null);
+		}
+
+		private static object Empty(Type type)
+		{
+			return type.IsValueType ? Activator.CreateInstance(type) : null;
 		}
 
 		/// <summary>Starts a transaction of the store (named for the reader; transactions nest).</summary>
@@ -193,7 +195,7 @@ namespace Welririx.Core.Business
 				}
 				else if (value == DBNull.Value)
 				{
-					property.SetValue(this, property.PropertyType.IsValueType ? Activator.CreateInstance(property.PropertyType) : null, null);
+					property.SetValue(this, Empty(property.PropertyType), null);
 				}
 				else
 				{
@@ -283,13 +285,7 @@ namespace Welririx.Core.Business
 		{
 			IsLoaded = true;
 			m_Items.Clear();
-			T prototype = new T();
-			foreach (DataRow row in ServerApplication.Store.Select(prototype.Table, filter, sort))
-			{
-				T item = new T();
-				item.ReadRow(row);
-				m_Items.Add(item);
-			}
+			m_Items.AddRange(BusinessComponent.Select(typeof(T), filter, sort).Cast<T>());
 			return m_Items.Count == 0 ? Result.NoDataFound : Result.Success;
 		}
 

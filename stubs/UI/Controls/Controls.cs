@@ -179,6 +179,16 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The columns of a bound grid and the fields they show: "gcA=FieldA,gcB=FieldB" in the markup.</summary>
 		public string Columns { get; set; }
 
+		/// <summary>The bound columns: each column id with the field path it shows.</summary>
+		internal IEnumerable<KeyValuePair<string, string>> ColumnFields
+		{
+			get
+			{
+				return (Columns ?? "").Split(',').Select(c => c.Split('=')).Where(c => c.Length == 2)
+					.Select(c => new KeyValuePair<string, string>(c[0].Trim(), c[1].Trim()));
+			}
+		}
+
 		/// <summary>The column whose value is a row's key.</summary>
 		public string KeyColumn { get; set; }
 

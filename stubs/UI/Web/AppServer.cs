@@ -63,11 +63,9 @@ namespace Welririx.UI.Web
 				switch (words[0])
 				{
 					case "open":
-						Open(words[1], words.Skip(2).Cast<object>().ToArray(), null, null);
+						Open(words[1], words.Skip(2).Cast<object>().ToArray(), null);
 						break;
 					case "set":
-						Set(words[1], rest);
-						break;
 					case "node":
 					case "row":
 						Set(words[1], rest);
@@ -105,14 +103,13 @@ namespace Welririx.UI.Web
 
 		#region Applets
 		/// <summary>Creates the applet named by class name or moniker and runs its lifecycle; InitView gets the arguments.</summary>
-		internal Result Open(string name, object[] args, VisualApplet parent, EventDelegate closed)
+		internal Result Open(string name, object[] args, EventDelegate closed)
 		{
 			Type type = m_Project.GetTypes().Concat(typeof(VisualApplet).Assembly.GetTypes()).FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(VisualApplet).IsAssignableFrom(t) && !t.IsAbstract);
 			if (type == null)
 				throw new ArgumentException("No applet " + name + ".");
 			VisualApplet applet = (VisualApplet)Activator.CreateInstance(type);
 			applet.Server = this;
-			applet.Parent = parent;
 			applet.Closed = closed;
 			m_Applets.Add(applet);
 			Print("Open " + type.Name);
@@ -251,11 +248,10 @@ namespace Welririx.UI.Web
 					if (equals > 0)
 						row.Cells[pair.Substring(0, equals).Trim()] = new GridCell { Value = pair.Substring(equals + 1).Trim() };
 				}
-				foreach (string column in grid.Columns == null ? new string[0] : grid.Columns.Split(','))
+				foreach (KeyValuePair<string, string> column in grid.ColumnFields)
 				{
-					string cell = column.Split('=')[0].Trim();
-					if (!row.Cells.ContainsKey(cell))
-						row.Cells[cell] = new GridCell { Value = "" };
+					if (!row.Cells.ContainsKey(column.Key))
+						row.Cells[column.Key] = new GridCell { Value = "" };
 				}
 				(change == "add" ? state.AddedRows : state.UpdatedRows).Add(row);
 			}
@@ -297,10 +293,9 @@ namespace Welririx.UI.Web
 			System.Collections.IEnumerable items = applet.CompList.GetByID(component) as System.Collections.IEnumerable;
 			if (items == null)
 				return;
-			string[][] columns = (grid.Columns ?? "").Split(',').Select(c => c.Split('=').Select(p => p.Trim()).ToArray()).Where(c => c.Length == 2).ToArray();
 			foreach (object item in items)
 			{
-				Dictionary<string, GridCell> cells = columns.ToDictionary(c => c[0], c => new GridCell { Value = ShownValue(FieldValue(item, c[1])) });
+				Dictionary<string, GridCell> cells = grid.ColumnFields.ToDictionary(c => c.Key, c => new GridCell { Value = ShownValue(FieldValue(item, c.Value.Split('.'))) });
 				GridRow row = new GridRow(grid.KeyColumn == null ? null : cells[grid.KeyColumn].Value);
 				foreach (KeyValuePair<string, GridCell> cell in cells)
 					row.Cells.Add(cell.Key, cell.Value);
@@ -314,9 +309,10 @@ namespace Welririx.UI.Web
 			return value is DateTime && (DateTime)value == DateTime.MinValue ? "" : value;
 		}
 
-		private static object FieldValue(object target, string path)
+		/// <summary>The value at the end of a path of properties; null where the path meets null.</summary>
+		private static object FieldValue(object target, IEnumerable<string> path)
 		{
-			foreach (string name in path.Split('.'))
+			foreach (string name in path)
 			{
 				if (target == null)
 					return null;
@@ -327,10 +323,8 @@ namespace Welririx.UI.Web
 
 		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
 		{
-			object target = applet.CompList.GetByID(info.Component);
 			string[] path = info.Field.Split('.');
-			for (int i = 0; target != null && i < path.Length - 1; i++)
-				target = target.GetType().GetProperty(path[i]).GetValue(target, null);
+			object target = FieldValue(applet.CompList.GetByID(info.Component), path.Take(path.Length - 1));
 			if (target == null)
 				return;
 			PropertyInfo property = target.GetType().GetProperty(path[path.Length - 1]);

@@ -83,7 +83,6 @@ namespace Welririx.UI.Web
 
 		internal AppServer Server { get; set; }
 		internal View View { get; set; }
-		internal VisualApplet Parent { get; set; }
 		internal EventDelegate Closed { get; set; }
 
 		public ComponentList CompList { get; private set; }
@@ -347,7 +346,7 @@ namespace Welririx.UI.Web
 		/// <summary>Opens a child applet; its InitView gets <paramref name="args"/>, and <paramref name="closed"/> gets what it hands back.</summary>
 		public Result CallChildApplet(string moniker, EventDelegate closed, object[] args)
 		{
-			return Server.Open(moniker, args, this, closed);
+			return Server.Open(moniker, args, closed);
 		}
 		#endregion
 	}
