@@ -1,10 +1,10 @@
 using Welririx.Core;
+using Welririx.UI.Web.Events;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.CDR.Planning;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Events;
 using System;
 using System.Collections.Generic;
 using System.Web;

@@ -6,11 +6,8 @@ using Welririx.UI.Web.Controls;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
-using Welririx.Core.Search;
-using Welririx.Core.WorkflowDefinition;
-using Welririx.Core.UserRole.Workflow;
 using Welririx.CDR;
-using CDRCommonApplet;
+using Welririx.CDR.CDRCommonApplet;
 
 namespace Welririx.CDR.Planning
 {

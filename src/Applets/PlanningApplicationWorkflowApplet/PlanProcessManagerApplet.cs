@@ -11,8 +11,7 @@ namespace Welririx.CDR.Planning {
 	using Welririx.Core.Data;
 	using Welririx.Core.Business;
 	using Welririx.UI.Web.Controls;
-	using CDRCommonApplet;
-	using Welririx.CDR.Common;
+	using Welririx.CDR.CDRCommonApplet;
 
 	public partial class PlanProcessManagerApplet : CDRProcessManagerAppletBase {
 

@@ -2,14 +2,12 @@ using System;
 using System.Collections;
 
 using Welririx.Core;
-using Welririx.Core.ErrorHandling;
+using Welririx.UI.Web.Events;
 using Welririx.Core.Business;
 using Welririx.Core.AccessControl;
 using Welririx.UI.Web;
-using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
-using CDRCommonApplet;
-using Welririx.Core.Workflow;
+using Welririx.CDR.CDRCommonApplet;
 using Welririx.CDR;
 
 namespace Welririx.CDR.Planning

@@ -1,12 +1,9 @@
 using System;
 using Welririx.CDR.CDRCommonApplet;
+using Welririx.UI.Web.Events;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Web.Attributes;
-using Welririx.Database;
-using Welririx.UI.Cache;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Events;
 
 namespace Welririx.CDR.Planning
 {

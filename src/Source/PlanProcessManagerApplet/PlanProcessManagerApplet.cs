@@ -5,11 +5,7 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.CDR.Common;
 using Welririx.Search;
-using Welririx.Search.Query;
-using Welririx.XmlUtilities;
-using Welririx.Billing;
 
 namespace Welririx.CDR.Planning
 {

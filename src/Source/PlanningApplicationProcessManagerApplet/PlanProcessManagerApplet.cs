@@ -3,26 +3,17 @@ using System.Collections.Generic;
 using System.Web.UI;
 
 using Welririx.Core;
-using Welririx.Core.Security;
 using Welririx.CDR;
-using Welririx.Core.Utility;
-using Welririx.Core.Exceptions;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.BaseClasses.DragNDrop;
 
-using ComponentIds = Welririx.UI.Web.BaseClasses.UIComponentIds;
-using StateKeys = Welririx.UI.Web.BaseClasses.UIStateKeys;
 
-using CDRCommonApplet;
+using Welririx.CDR.CDRCommonApplet;
 
 namespace Welririx.CDR.Planning
 {
 	public partial class PlanProcessManagerApplet : CDRProcessManagerAppletBase
 	{
-		public PlanProcessManagerApplet()
-		{ }
-
 		public Result OnUpdateFeeType(int FeeTypeKey)
 		{	
 			Result result = Result.Success;

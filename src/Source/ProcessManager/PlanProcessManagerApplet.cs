@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
 using Welririx.Core;
+using Welririx.UI.Web.Events;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
-using Welririx.Core.SqlDataAccess;
-using Welririx.Utility;
 using Welririx.UI.Web;
-using Welririx.UI.Web.Events;
-using Welririx.Core.Business.Search;
 
 namespace Welririx.CDR.Planning
 {

@@ -22,6 +22,21 @@ namespace Welririx.Core.Business
 		Result BeginTransaction(string name);
 		Result CommitTransaction(string name);
 		Result RollBackTransaction(string name);
+		Result BeginTransaction();
+		Result CommitTransaction();
+		Result RollBackTransaction();
+		object PrimaryKey { get; set; }
+		bool IsLoaded { get; }
+		bool ProcessCollectionsRecursively { get; set; }
+		Result LoadByID();
+		Result SetProperty(string bind, object value);
+	}
+
+	/// <summary>A collection of the components that belong to another (its child collection), saved with it.</summary>
+	public interface IChildCollection
+	{
+		Result SaveItems(BusinessComponent parent);
+		Result DeleteItems();
 	}
 
 	/// <summary>A component kept as one row of its class's table.</summary>
@@ -45,6 +60,23 @@ namespace Welririx.Core.Business
 			get { return GetType().GetProperty(KeyField).GetValue(this, null); }
 		}
 
+		/// <summary>The key value, set as any type the key converts from.</summary>
+		public object PrimaryKey
+		{
+			get { return KeyValue; }
+			set
+			{
+				PropertyInfo key = GetType().GetProperty(KeyField);
+				key.SetValue(this, value == null ? Empty(key.PropertyType) : Convert.ChangeType(value, key.PropertyType), null);
+			}
+		}
+
+		/// <summary>Whether the component has been loaded from, or added to, the store.</summary>
+		public bool IsLoaded { get; private set; }
+
+		/// <summary>Whether Add, Update and Delete also save the child collections of the component.</summary>
+		public bool ProcessCollectionsRecursively { get; set; }
+
 		internal DataTable Table
 		{
 			get { return ServerApplication.Store.Table(GetType().Name, Columns(GetType())); }
@@ -65,8 +97,10 @@ namespace Welririx.Core.Business
 			DataRow row = table.NewRow();
 			WriteRow(row);
 			table.Rows.Add(row);
+			IsLoaded = true;
+			Result result = ProcessCollectionsRecursively ? SaveChildren() : Result.Success;
 			ServerApplication.Store.Save();
-			return Result.Success;
+			return result;
 		}
 
 		/// <summary>Writes this component over its row.</summary>
@@ -79,16 +113,26 @@ namespace Welririx.Core.Business
 			if (duplicate != null)
 				return duplicate;
 			WriteRow(row);
+			Result result = ProcessCollectionsRecursively ? SaveChildren() : Result.Success;
 			ServerApplication.Store.Save();
-			return Result.Success;
+			return result;
 		}
 
-		/// <summary>Removes the row of this component.</summary>
+		/// <summary>Removes the row of this component (with the rows of its child collections, when recursive).</summary>
 		public virtual Result Delete()
 		{
 			DataRow row = FindRow(Table);
 			if (row == null)
 				return Result.NoDataFound;
+			if (ProcessCollectionsRecursively)
+			{
+				foreach (IChildCollection children in Children())
+				{
+					Result result = children.DeleteItems();
+					if (!result.IsSuccess)
+						return result;
+				}
+			}
 			row.Delete();
 			ServerApplication.Store.Save();
 			return Result.Success;
@@ -101,7 +145,84 @@ namespace Welririx.Core.Business
 			if (row == null)
 				return Result.NoDataFound;
 			ReadRow(row);
+			IsLoaded = true;
 			return Result.Success;
+		}
+
+		/// <summary>Loads the component by its key (PrimaryKey).</summary>
+		public virtual Result LoadByID()
+		{
+			return LoadByKey();
+		}
+
+		/// <summary>Sets the field named by a bind ("Component.Field" or "Field"); a field holding a component takes its key, and loads it.</summary>
+		public Result SetProperty(string bind, object value)
+		{
+			string[] path = bind.Split('.');
+			string name = path[path.Length - 1];
+			PropertyInfo property = GetType().GetProperty(name);
+			if (property == null)
+				return new Result(-1, ResultSeverity.Error, GetType().Name + " has no field " + name + ".");
+			if (property.PropertyType.IsInterface && typeof(IBusinessComponent).IsAssignableFrom(property.PropertyType))
+			{
+				BusinessComponent reference = (BusinessComponent)property.GetValue(this, null);
+				reference.ClearValues();
+				if (value == null || value == DBNull.Value || Convert.ToString(value) == "")
+					return Result.Success;
+				reference.PrimaryKey = value;
+				reference.LoadByKey();
+				return Result.Success;
+			}
+			if (value == null || value == DBNull.Value || (Convert.ToString(value) == "" && property.PropertyType != typeof(string)))
+				value = Empty(property.PropertyType);
+			else if (property.PropertyType.IsEnum)
+				value = value is string ? Enum.Parse(property.PropertyType, (string)value, true) : Enum.ToObject(property.PropertyType, value);
+			else if (property.PropertyType == typeof(bool) && !(value is bool))
+				value = "true".Equals(Convert.ToString(value), StringComparison.OrdinalIgnoreCase) || "1".Equals(Convert.ToString(value)) || "Y".Equals(Convert.ToString(value), StringComparison.OrdinalIgnoreCase);
+			else
+				value = Convert.ChangeType(value, property.PropertyType, System.Globalization.CultureInfo.InvariantCulture);
+			property.SetValue(this, value, null);
+			return Result.Success;
+		}
+
+		/// <summary>The child collections of the component.</summary>
+		private IEnumerable<IChildCollection> Children()
+		{
+			return GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+				.Where(p => p.DeclaringType != typeof(BusinessComponent) && p.GetIndexParameters().Length == 0 && p.PropertyType != typeof(string) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType))
+				.Select(p => p.GetValue(this, null) as IChildCollection).Where(c => c != null);
+		}
+
+		private Result SaveChildren()
+		{
+			Result result = Result.Success;
+			foreach (IChildCollection children in Children())
+				result += children.SaveItems(this);
+			return result;
+		}
+
+		/// <summary>Makes this component point to <paramref name="parent"/> through its field that holds a component of the parent's kind.</summary>
+		internal void LinkTo(BusinessComponent parent)
+		{
+			foreach (PropertyInfo property in Stored(GetType()).Where(p => p.PropertyType.IsInterface && p.PropertyType.IsInstanceOfType(parent)))
+				((BusinessComponent)property.GetValue(this, null)).PrimaryKey = parent.KeyValue;
+		}
+
+		/// <summary>Copies the fields of another component of the class, the key left empty.</summary>
+		internal void CopyValues(BusinessComponent source)
+		{
+			foreach (PropertyInfo property in Stored(GetType()))
+			{
+				if (property.PropertyType.IsInterface)
+					((BusinessComponent)property.GetValue(this, null)).PrimaryKey = ((BusinessComponent)property.GetValue(source, null)).KeyValue;
+				else if (property.Name != KeyField)
+					property.SetValue(this, property.GetValue(source, null), null);
+			}
+		}
+
+		internal bool Exists()
+		{
+			return FindRow(Table) != null;
 		}
 
 		/// <summary>Sets every property back to its empty value.</summary>
@@ -143,6 +264,21 @@ namespace Welririx.Core.Business
 		{
 			ServerApplication.Store.RollBackTransaction();
 			return Result.Success;
+		}
+
+		public Result BeginTransaction()
+		{
+			return BeginTransaction(null);
+		}
+
+		public Result CommitTransaction()
+		{
+			return CommitTransaction(null);
+		}
+
+		public Result RollBackTransaction()
+		{
+			return RollBackTransaction(null);
 		}
 
 		/// <summary>The refusal of a value of a unique field that another row holds (text compared without regard to case, as SQL Server does); null when there is none.</summary>
@@ -257,9 +393,11 @@ namespace Welririx.Core.Business
 	}
 
 	/// <summary>A list of components loaded from their class's table.</summary>
-	public abstract class BusinessComponentCollection<T> : IEnumerable where T : BusinessComponent, new()
+	public abstract class BusinessComponentCollection<T> : IEnumerable, IChildCollection where T : BusinessComponent, new()
 	{
 		protected readonly List<T> m_Items = new List<T>();
+		private readonly List<T> m_Removed = new List<T>();
+		private string m_Sort;
 
 		/// <summary>Whether the collection has been loaded.</summary>
 		public bool IsLoaded { get; private set; }
@@ -285,7 +423,8 @@ namespace Welririx.Core.Business
 		{
 			IsLoaded = true;
 			m_Items.Clear();
-			m_Items.AddRange(BusinessComponent.Select(typeof(T), filter, sort).Cast<T>());
+			m_Removed.Clear();
+			m_Items.AddRange(BusinessComponent.Select(typeof(T), filter, sort ?? m_Sort).Cast<T>());
 			return m_Items.Count == 0 ? Result.NoDataFound : Result.Success;
 		}
 
@@ -302,10 +441,81 @@ namespace Welririx.Core.Business
 			return Result.Success;
 		}
 
-		/// <summary>Takes a component out of the list.</summary>
+		/// <summary>Takes a component out of the list; a recursive save of the parent deletes it.</summary>
 		public Result Remove(T item)
 		{
-			return m_Items.Remove(item) ? Result.Success : Result.NoDataFound;
+			if (!m_Items.Remove(item))
+				return Result.NoDataFound;
+			m_Removed.Add(item);
+			return Result.Success;
+		}
+
+		/// <summary>Takes the component of a key out of the list (after it has been deleted).</summary>
+		public Result RemoveByKey(object key)
+		{
+			T item = m_Items.FirstOrDefault(i => Equals(Convert.ToString(i.KeyValue), Convert.ToString(key)));
+			return item != null && m_Items.Remove(item) ? Result.Success : Result.NoDataFound;
+		}
+
+		/// <summary>Empties the list; a recursive save of the parent deletes what it held.</summary>
+		public void Clear()
+		{
+			m_Removed.AddRange(m_Items);
+			m_Items.Clear();
+		}
+
+		/// <summary>Fills the list with copies of the components of another, to be added as new ones.</summary>
+		public Result CopyFrom(BusinessComponentCollection<T> source)
+		{
+			foreach (T item in source.m_Items)
+			{
+				T copy = new T();
+				copy.CopyValues(item);
+				m_Items.Add(copy);
+			}
+			return Result.Success;
+		}
+
+		/// <summary>The order Load lists the components in: a field, ascending unless <paramref name="descending"/>.</summary>
+		public void SetOrderBy(string field, bool descending = false)
+		{
+			m_Sort = "[" + field.Split('.').Last() + "]" + (descending ? " DESC" : "");
+		}
+
+		/// <summary>Saves the list with its parent: deletes what was taken out, adds new components and updates the others.</summary>
+		public Result SaveItems(BusinessComponent parent)
+		{
+			Result result = Result.Success;
+			foreach (T item in m_Removed)
+			{
+				if (item.Exists())
+					result += item.Delete();
+			}
+			m_Removed.Clear();
+			foreach (T item in m_Items)
+			{
+				item.LinkTo(parent);
+				item.ProcessCollectionsRecursively = true;
+				result += item.Exists() ? item.Update() : item.Add();
+			}
+			return result;
+		}
+
+		/// <summary>Deletes every component of the list (loading it first) with its own children.</summary>
+		public Result DeleteItems()
+		{
+			if (!IsLoaded)
+				Load();
+			Result result = Result.Success;
+			foreach (T item in m_Items.Concat(m_Removed).ToList())
+			{
+				item.ProcessCollectionsRecursively = true;
+				if (item.Exists())
+					result += item.Delete();
+			}
+			m_Items.Clear();
+			m_Removed.Clear();
+			return result;
 		}
 
 		public IEnumerator GetEnumerator()

@@ -284,4 +284,14 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 	}
+
+	/// <summary>A command of a context menu: its text, the handler it runs and the access it needs.</summary>
+	public class MenuCommand
+	{
+	}
+
+	/// <summary>The commands of a context menu.</summary>
+	public class MenuCommandCollection : List<MenuCommand>
+	{
+	}
 }

@@ -11,6 +11,7 @@ namespace Welririx.UI.Web
 	using Welririx.Core;
 	using Welririx.Data;
 	using Welririx.UI.Web.Controls;
+	using Welririx.UI.Web.Events;
 
 	/// <summary>The console application server.</summary>
 	public class AppServer

@@ -6,9 +6,7 @@ namespace Welririx.UI.Web
 	using System.Collections.Generic;
 	using Welririx.Core;
 	using Welririx.UI.Web.Controls;
-
-	/// <summary>Called when a child applet closes, with what it hands back.</summary>
-	public delegate Result EventDelegate(params object[] val);
+	using Welririx.UI.Web.Events;
 
 	/// <summary>The components an applet keeps by ID; the page's controls bind to them.</summary>
 	public class ComponentList

@@ -2,17 +2,11 @@ using System;
 using System.Collections;
 
 using Welririx.Core;
-using Welririx.Core.Security;
-using Welririx.Core.Utils;
 using Welririx.Core.Business;
-using Welririx.Core.Configuration;
-using Welririx.Unity.Configuration;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.CDR;
-using Welririx.CDR.Security;
-using Welririx.Billing;
-using CDRCommonApplet;
+using Welririx.CDR.CDRCommonApplet;
 
 namespace Welririx.CDR.Planning
 {

@@ -4,20 +4,15 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using Welririx.Core;
-using Welririx.Core.Sequences;
+using Welririx.UI.Web.Events;
 using Welririx.Core.AccessControl;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Welririx.UI.Web;
 using Welririx.CDR;
 using Welririx.Core.Business;
-using Welririx.Core.Messages;
 using System.Data.SqlClient;
 using Welririx.CDR.Planning;
-using Welririx.CDR.Search;
-using CDRCommonApplet;
-using Welririx.Core.Diagnostics;
+using Welririx.CDR.CDRCommonApplet;
 
 namespace Welririx.CDR.Planning
 {

@@ -1,15 +1,13 @@
 #region Using directives
 
 using Welririx.Core;
-using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
+using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 
 using Welririx.Core.Business;
-using Welririx.UI.Web.Utility;
 using System;
 
-using Welririx.CDR.CodeEnforcement;
 
 
 #endregion Using directives

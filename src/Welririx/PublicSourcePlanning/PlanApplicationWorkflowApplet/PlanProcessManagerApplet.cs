@@ -3,17 +3,12 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using Welririx.Common;
 using Welririx.UI.Web;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI;
-using Welririx.Core.UserInterface;
 using Welririx.UI.Web.Controls;
-using CDR.Common;
-using CDRCommonApplet;
-using System.Web.Services;
-using Welririx.Security;
+using Welririx.CDR.CDRCommonApplet;
 
 namespace Welririx.CDR.Planning
 {

@@ -1,24 +1,14 @@
 using System;
 using System.Web;
 
-using Welririx.Core.Base;
 using Welririx.Core.Business;
 
-using SB.PlanningAMS.AccessControl;
-using SB.PlanningAMS;
-using SB.PlanningAMS.UI.Controls;
-using SB.PlanningAMS.UI.Web.Events;
 using Welririx.Core;
 using Welririx.UI.Web.Controls;
-using Welririx.Core.Util;
 using Welririx.UI.Web;
-using Welririx.Core.Util.SBLogger;
-using Welririx.UI.Event;
 using Welririx.CDR;
 using System.Collections.Generic;
 
-using Welririx.Data.Provider.Oracle;
-using Welririx.Data.Provider.SqlServer;
 
 namespace Welririx.CDR.Planning {
     public partial class PlanProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase

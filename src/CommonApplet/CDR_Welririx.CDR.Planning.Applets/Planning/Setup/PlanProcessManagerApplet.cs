@@ -1,10 +1,10 @@
 using System;
 using Welririx.Core;
+using Welririx.UI.Web.Events;
 using Welririx.Core.Business;
 using Welririx.Core.AccessControl;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Events;
-using CDRCommonApplet;
+using Welririx.CDR.CDRCommonApplet;
 using Welririx.CDR;
 
 namespace Welririx.CDR.Planning

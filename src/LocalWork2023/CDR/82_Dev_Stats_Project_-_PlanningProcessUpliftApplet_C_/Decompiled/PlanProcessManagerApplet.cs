@@ -6,11 +6,11 @@ namespace Welririx.CDR.Planning
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using Welririx.Core;
+    using Welririx.UI.Web.Events;
     using Welririx.Core.AccessControl;
     using Welririx.Core.Business;
     using Welririx.UI.Web;
     using Welririx.UI.Web.Controls;
-    using Welririx.UI.Web.Events;
 
     public partial class PlanProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
     {

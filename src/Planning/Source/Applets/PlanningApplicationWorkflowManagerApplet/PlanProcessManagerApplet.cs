@@ -1,11 +1,11 @@
 using System;
 using System.Collections;
 using Welririx.Core;
+using Welririx.UI.Web.Events;
 using Welririx.Core.AccessControl;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Events;
-using CDRCommonApplet;
+using Welririx.CDR.CDRCommonApplet;
 
 namespace Welririx.CDR.Planning
 {

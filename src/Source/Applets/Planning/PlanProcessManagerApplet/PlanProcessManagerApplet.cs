@@ -3,13 +3,11 @@
 using System;
 using System.Collections;
 using Welririx.Core;
+using Welririx.UI.Web.Events;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
-using Welririx.Ocean.Books;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Events;
-using CDRCommonApplet;
-using CDRCommon;
+using Welririx.CDR.CDRCommonApplet;
 
 #endregion
 

@@ -8,35 +8,13 @@ namespace Welririx.CDR.Planning
 	using System.Web.UI;
 	using System.Text;
 	using Welririx.Core;
-	using Welririx.Core.Access.Entity;
-	using Welririx.Core.Configuration;
-	using Welririx.Core.Configuration.Status;
 	using Welririx.Core.Data;
-	using Welririx.Core.Reporting;
-	using Welririx.Core.Rules;
-	using Welririx.Core.Server;
-    using Welririx.Core.Server.Configuration;
-	using Welririx.Core.Server.Data;
-	using Welririx.Core.Server.Reporting;
-	using Welririx.Core.UI.Server;
-	using Welririx.Core.UI.Server.Reporting;
-    using Welririx.Core.UI.Server.Session;
-    using Welririx.Core.Workflow;
-    using Welririx.Core.Systems;
     using Welririx.Core.AccessControl;
-    using Welririx.Core.Application;
-	using Welririx.UI.XmlserializerCache;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 
-    using HAEU = Welririx.UI.Web.AppletEvent.Update;
-    using HAR = Welririx.UI.Web.AppletRule;
-    using HCCD = Welririx.Core.Configuration.CommonData;
-    using HCSS = Welririx.Core.Server.Session;
-    using HUWAT = Welririx.UI.Web.AppletTab;
 
-    using Welririx.Billing;
-    using CDRCommonApplet;
+    using Welririx.CDR.CDRCommonApplet;
     #endregion
 
     public partial class PlanProcessManagerApplet: CDRProcessManagerAppletBase

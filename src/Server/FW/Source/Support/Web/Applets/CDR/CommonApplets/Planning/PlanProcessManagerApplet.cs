@@ -1,13 +1,12 @@
 using System;
 using System.Collections;
 using Welririx.Core;
+using Welririx.UI.Web.Events;
 using Welririx.Core.Business;
-using Welririx.LegacyUtils;
 using Welririx.UI;
 using Welririx.UI.Web;
-using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
-using CDRCommonApplet;
+using Welririx.CDR.CDRCommonApplet;
 
 namespace Welririx.CDR.Planning
 {

@@ -1,0 +1,1 @@
+namespace Welririx.CDR.Planning { public interface IConstraintCollection {} public interface IConstraint {} public class CloningRule {} }

@@ -1,0 +1,1 @@
+namespace Welririx.CDR.Planning { public interface IFeeType {} public enum ApplicationFeeType { None } }

@@ -1,0 +1,1 @@
+namespace Welririx.CDR.Planning { public interface IInspectionType {} public interface IReviewType {} }
