@@ -7,6 +7,12 @@ namespace Welririx.Core
 	/// <summary>Converts values, giving the "no value" default for null.</summary>
 	public static class Converter
 	{
+		/// <summary>The value as text; NullDefault.StringDefault when there is none.</summary>
+		public static string CastToString(object value)
+		{
+			return value == null || value == DBNull.Value ? NullDefault.StringDefault : value.ToString();
+		}
+
 		/// <summary>The value as an integer; NullDefault.IntDefault when there is none.</summary>
 		public static int CastToInt(object value)
 		{

@@ -6,8 +6,13 @@ namespace Welririx.Core
 	{
 		Success,
 		Information,
+		Debug,
 		Warning,
-		Error
+		Error,
+		ERROR = Error,
+		Stop,
+		Critical,
+		Fatal
 	}
 
 	/// <summary>A code, a severity and a message; "+" keeps the more serious of two results.</summary>
@@ -29,6 +34,11 @@ namespace Welririx.Core
 		{
 		}
 
+		/// <summary>A result raised by an exception.</summary>
+		public Result(long code, ResultSeverity severity, string message, System.Exception exception) : this(code, severity, message + ": " + exception.Message)
+		{
+		}
+
 		public long Code { get; private set; }
 		public ResultSeverity Severity { get; private set; }
 		public string Message { get; private set; }
@@ -40,6 +50,7 @@ namespace Welririx.Core
 		}
 
 		public bool IsSuccess { get { return Severity < ResultSeverity.Error; } }
+		public bool HasFailed { get { return !IsSuccess; } }
 		public bool IsNoDataFound { get { return this == NoDataFound; } }
 
 		public static Result operator +(Result a, Result b)
@@ -82,5 +93,45 @@ namespace Welririx.Core
 	{
 		public const string StringDefault = "";
 		public const int IntDefault = 0;
+	}
+
+	/// <summary>An exception that carries a result.</summary>
+	public class ResultException : System.Exception
+	{
+		public ResultException(string message, Result result) : base(message + (result == null ? "" : " (" + result + ")"))
+		{
+			Result = result;
+		}
+
+		public Result Result { get; private set; }
+	}
+
+	/// <summary>The platform's result codes.</summary>
+	public enum CoreResult
+	{
+		InvalidProcessParameter = 30100
+	}
+
+	/// <summary>The error codes of node handling.</summary>
+	public enum ErrorCodes
+	{
+		BadNodeSelection = 30200
+	}
+
+	/// <summary>The access ids of the suite's features.</summary>
+	public enum Feature
+	{
+		WORKFLOWDETAILS = 1700,
+		INSPECTION = 1701,
+		REVIEW = 1702
+	}
+
+	/// <summary>The access ids of the Planning administration's features.</summary>
+	public enum ApplicationFeature
+	{
+		PlanAdminAddApplicationType = 1710,
+		PlanAdminAccessStage = 1711,
+		PlanAdminDeleteStage = 1712,
+		PlanAdminAccessStatusCheck = 1713
 	}
 }

@@ -14,8 +14,14 @@ namespace Welririx.Core
 		Result Load();
 	}
 
-	public class WelririxEvent : IWelririxEvent
+	public class WelririxEvent : IWelririxEvent, IComponent
 	{
+		/// <summary>An event is always in effect.</summary>
+		public bool IsEffective
+		{
+			get { return true; }
+		}
+
 		public WelririxEvent()
 		{
 			AssociatedEvents = new EventHandlerCollection(this);
@@ -67,25 +73,21 @@ namespace Welririx.Core
 		{
 			return LoadByKey();
 		}
+	}
 
-		public Result BeginTransaction()
-		{
-			return BeginTransaction(null);
-		}
+	/// <summary>The handlers of an event.</summary>
+	public interface IEventHandlerCollection : System.Collections.IEnumerable
+	{
+	}
 
-		public Result CommitTransaction()
-		{
-			return CommitTransaction(null);
-		}
-
-		public Result RollBackTransaction()
-		{
-			return RollBackTransaction(null);
-		}
+	/// <summary>The reserved keys of event handlers.</summary>
+	public enum EventHandlerReservedKey
+	{
+		None = 0
 	}
 
 	/// <summary>The handlers of one event, by display name.</summary>
-	public class EventHandlerCollection : BusinessComponentCollection<EventHandler>
+	public class EventHandlerCollection : BusinessComponentCollection<EventHandler>, IEventHandlerCollection
 	{
 		private readonly IWelririxEvent m_Event;
 

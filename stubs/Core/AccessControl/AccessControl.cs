@@ -4,6 +4,8 @@
 namespace Welririx.Core.AccessControl
 {
 	using System.Collections;
+	using System.Collections.Generic;
+	using System.Linq;
 	using Welririx.Core.Business;
 	using Welririx.Core.Data;
 
@@ -11,18 +13,106 @@ namespace Welririx.Core.AccessControl
 	public interface IAccessGroup : IBusinessComponent
 	{
 		int AccessGroupKey { get; set; }
+		string AccessGroupName { get; set; }
+		IAccessGroup AccessGroupParent { get; }
+		int SourceGroupKey { get; set; }
+		bool Display { get; set; }
+		Result addAccessGrp(ref int accessGroupKey);
+		Result UpdateAccessGroup();
+		Result DeleteAccessGrp(int accessGroupKey);
 	}
 
 	/// <summary>The Welririx.Core.AccessControl.AccessGroup component.</summary>
 	public class AccessGroup : BusinessComponent, IAccessGroup
 	{
+		private IAccessGroup m_AccessGroupParent;
+
 		public int AccessGroupKey { get; set; }
+
+		/// <summary>The name of the group, one step of an access path.</summary>
+		public string AccessGroupName { get; set; }
+
+		/// <summary>The group this one is filed under.</summary>
+		public IAccessGroup AccessGroupParent
+		{
+			get
+			{
+				if (m_AccessGroupParent == null)
+					m_AccessGroupParent = new AccessGroup();
+				return m_AccessGroupParent;
+			}
+		}
 
 		/// <summary>The group a virtual group repeats.</summary>
 		public int SourceGroupKey { get; set; }
 
 		/// <summary>"Y" for a virtual group.</summary>
 		public string IsVirtual { get; set; }
+
+		/// <summary>Whether the group is shown in the access tree.</summary>
+		public bool Display { get; set; }
+
+		/// <summary>Adds the group under its parent; a group with a source group repeats it, with a virtual item for each of the source's items.</summary>
+		public Result addAccessGrp(ref int accessGroupKey)
+		{
+			IsVirtual = SourceGroupKey > 0 ? "Y" : null;
+			Result result = Add();
+			if (!result.IsSuccess)
+				return result;
+			accessGroupKey = AccessGroupKey;
+			if (SourceGroupKey > 0)
+			{
+				foreach (AccessItem source in Items(SourceGroupKey))
+				{
+					AccessItem item = new AccessItem { AccessName = source.AccessName, SourceId = source.AccessId, GroupPermission = source.GroupPermission };
+					item.AccessGroup.AccessGroupKey = AccessGroupKey;
+					result += item.Add();
+				}
+			}
+			return result;
+		}
+
+		/// <summary>Saves the group's name and place.</summary>
+		public Result UpdateAccessGroup()
+		{
+			return Update();
+		}
+
+		/// <summary>Deletes a group with its items and the groups under it.</summary>
+		public Result DeleteAccessGrp(int accessGroupKey)
+		{
+			Result result = Result.Success;
+			foreach (AccessGroup child in Children(accessGroupKey))
+				result += DeleteAccessGrp(child.AccessGroupKey);
+			foreach (AccessItem item in Items(accessGroupKey))
+				result += item.Delete();
+			AccessGroup group = new AccessGroup { AccessGroupKey = accessGroupKey };
+			return result + group.Delete();
+		}
+
+		internal static IEnumerable<AccessGroup> Children(int parentKey)
+		{
+			return Select(typeof(AccessGroup), "AccessGroupParent = " + parentKey, null).Cast<AccessGroup>();
+		}
+
+		internal static IEnumerable<AccessItem> Items(int groupKey)
+		{
+			return Select(typeof(AccessItem), "AccessGroup = " + groupKey, null).Cast<AccessItem>();
+		}
+
+		/// <summary>The key of the group at the end of a path of group names from the top of the tree; 0 when there is none.</summary>
+		internal static int GroupAt(IEnumerable<string> path)
+		{
+			int key = 0;
+			foreach (string name in path)
+			{
+				AccessGroup group = Children(key).FirstOrDefault(g => string.Equals(g.AccessGroupName, name, System.StringComparison.OrdinalIgnoreCase));
+				if (group == null)
+					return 0;
+				key = group.AccessGroupKey;
+			}
+			return key;
+		}
 	}
 
 	/// <summary>A permission filed under an access group.</summary>
@@ -70,11 +160,27 @@ namespace Welririx.Core.AccessControl
 	public interface IAccessGroupCollection : IEnumerable
 	{
 		Result Load(DBOperativeCollection criteria);
+		Result CopyGroups(int sourceGroupKey, int destinationGroupKey, out int accessGroupKey);
 	}
 
 	/// <summary>The Welririx.Core.AccessControl.AccessGroupCollection component.</summary>
 	public class AccessGroupCollection : BusinessComponentCollection<AccessGroup>, IAccessGroupCollection
 	{
+		/// <summary>Repeats the groups under a source group under another group, each a virtual group of its source; gives the key of the last group made.</summary>
+		public Result CopyGroups(int sourceGroupKey, int destinationGroupKey, out int accessGroupKey)
+		{
+			Result result = Result.Success;
+			accessGroupKey = 0;
+			foreach (AccessGroup source in AccessGroup.Children(sourceGroupKey))
+			{
+				AccessGroup copy = new AccessGroup { AccessGroupName = source.AccessGroupName, SourceGroupKey = source.AccessGroupKey, Display = source.Display };
+				copy.AccessGroupParent.AccessGroupKey = destinationGroupKey;
+				result += copy.addAccessGrp(ref accessGroupKey);
+				int inner;
+				result += CopyGroups(source.AccessGroupKey, copy.AccessGroupKey, out inner);
+			}
+			return result;
+		}
 	}
 
 	public interface IAccessItemCollection : IEnumerable

@@ -18,7 +18,7 @@ namespace Welririx.Core.Business
 		Result Update();
 		Result Delete();
 		Result LoadByKey();
-		void Clear();
+		Result Clear();
 		Result BeginTransaction(string name);
 		Result CommitTransaction(string name);
 		Result RollBackTransaction(string name);
@@ -32,6 +32,25 @@ namespace Welririx.Core.Business
 		Result SetProperty(string bind, object value);
 	}
 
+	/// <summary>A component as rules see it: whether it is in effect today.</summary>
+	public interface IComponent
+	{
+		bool IsEffective { get; }
+	}
+
+	/// <summary>A component or collection that can be loaded.</summary>
+	public interface IReadOnlyComponent
+	{
+		Result Load();
+	}
+
+	/// <summary>The order of a sort.</summary>
+	public enum OrderByDirection
+	{
+		Ascending,
+		Descending
+	}
+
 	/// <summary>A collection of the components that belong to another (its child collection), saved with it.</summary>
 	public interface IChildCollection
 	{
@@ -40,7 +59,7 @@ namespace Welririx.Core.Business
 	}
 
 	/// <summary>A component kept as one row of its class's table.</summary>
-	public abstract class BusinessComponent : IBusinessComponent
+	public abstract class BusinessComponent : IBusinessComponent, IComponent
 	{
 		/// <summary>The name of the key property: by default the class name followed by "Key".</summary>
 		protected virtual string KeyField
@@ -73,6 +92,20 @@ namespace Welririx.Core.Business
 
 		/// <summary>Whether the component has been loaded from, or added to, the store.</summary>
 		public bool IsLoaded { get; private set; }
+
+		/// <summary>Whether the component is in effect today: after its EffectiveDate and before its ExpireDate, where it has them.</summary>
+		public bool IsEffective
+		{
+			get
+			{
+				PropertyInfo effective = GetType().GetProperty("EffectiveDate");
+				PropertyInfo expire = GetType().GetProperty("ExpireDate");
+				DateTime today = ServerApplication.GetDateToday();
+				DateTime from = effective == null ? DateTime.MinValue : (DateTime)effective.GetValue(this, null);
+				DateTime to = expire == null ? DateTime.MinValue : (DateTime)expire.GetValue(this, null);
+				return from <= today && (to == DateTime.MinValue || to > today);
+			}
+		}
 
 		/// <summary>Whether Add, Update and Delete also save the child collections of the component.</summary>
 		public bool ProcessCollectionsRecursively { get; set; }
@@ -226,11 +259,13 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>Sets every property back to its empty value.</summary>
-		public virtual void Clear()
+		public virtual Result Clear()
 		{
 			foreach (PropertyInfo property in Stored(GetType()).Where(p => p.PropertyType.IsInterface))
 				((BusinessComponent)property.GetValue(this, null)).ClearValues();
 			ClearValues();
+			IsLoaded = false;
+			return Result.Success;
 		}
 
 		/// <summary>Sets the properties of plain types back to their empty value, leaving the components held.</summary>
@@ -393,8 +428,14 @@ namespace Welririx.Core.Business
 	}
 
 	/// <summary>A list of components loaded from their class's table.</summary>
-	public abstract class BusinessComponentCollection<T> : IEnumerable, IChildCollection where T : BusinessComponent, new()
+	public abstract class BusinessComponentCollection<T> : IEnumerable, IChildCollection, IReadOnlyComponent, IComponent where T : BusinessComponent, new()
 	{
+		/// <summary>A collection is always in effect.</summary>
+		public bool IsEffective
+		{
+			get { return true; }
+		}
+
 		protected readonly List<T> m_Items = new List<T>();
 		private readonly List<T> m_Removed = new List<T>();
 		private string m_Sort;
@@ -480,6 +521,11 @@ namespace Welririx.Core.Business
 		public void SetOrderBy(string field, bool descending = false)
 		{
 			m_Sort = "[" + field.Split('.').Last() + "]" + (descending ? " DESC" : "");
+		}
+
+		public void SetOrderBy(string field, OrderByDirection direction)
+		{
+			SetOrderBy(field, direction == OrderByDirection.Descending);
 		}
 
 		/// <summary>Saves the list with its parent: deletes what was taken out, adds new components and updates the others.</summary>

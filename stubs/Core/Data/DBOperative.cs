@@ -18,7 +18,11 @@ namespace Welririx.Core.Data
 		LEQ,
 		GEQ,
 		Null,
-		StrStartsLike
+		StrStartsLike,
+		Greater,
+		GreaterThan,
+		Is,
+		Like
 	}
 
 	/// <summary>How criteria are joined; None: as their collection does by default.</summary>
@@ -76,6 +80,13 @@ namespace Welririx.Core.Data
 			{
 				case ComparisonOperator.Null:
 					return column + " IS NULL";
+				case ComparisonOperator.Is:
+					return column + (Value == null ? " IS NULL" : " = " + Literal(Value));
+				case ComparisonOperator.Greater:
+				case ComparisonOperator.GreaterThan:
+					return column + " > " + Literal(Value);
+				case ComparisonOperator.Like:
+					return column + " LIKE " + Literal(Value);
 				case ComparisonOperator.LEQ:
 					return column + " <= " + Literal(Value);
 				case ComparisonOperator.GEQ:

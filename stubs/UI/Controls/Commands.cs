@@ -50,9 +50,15 @@ namespace Welririx.UI.Web.Controls
 			m_Node = node;
 		}
 
+		/// <summary>Adds a node; <paramref name="expand"/>: the parent is shown open.</summary>
+		public CmdAddTreeNode(string treeId, string parentId, TreeNodeWeb node, bool expand) : this(treeId, parentId, node)
+		{
+		}
+
 		public override void Apply(System.Web.UI.Control control)
 		{
 			m_Node.ParentId = m_ParentId;
+			((Tree)control).Nodes.RemoveAll(n => n.Id == m_Node.Id);
 			((Tree)control).Nodes.Add(m_Node);
 		}
 
@@ -103,6 +109,132 @@ namespace Welririx.UI.Web.Controls
 		public override string ToString()
 		{
 			return "RemoveDropDownSelection " + ControlId + " " + m_Choice;
+		}
+	}
+
+	/// <summary>Puts a user control into a container of the page.</summary>
+	public class CmdSwapView : PageCommand
+	{
+		public CmdSwapView(string containerId, string url) : base(containerId)
+		{
+			Url = url;
+		}
+
+		public string Url { get; private set; }
+
+		public override void Apply(System.Web.UI.Control control)
+		{
+		}
+
+		public override string ToString()
+		{
+			return "SwapView " + ControlId + " " + Url;
+		}
+	}
+
+	/// <summary>Gives a tree node its context menu.</summary>
+	public class CmdAddTreeContextMenuCommands : PageCommand
+	{
+		private readonly string m_NodeId;
+		private readonly MenuCommandCollection m_Commands;
+
+		public CmdAddTreeContextMenuCommands(string treeId, string nodeId, bool replace, MenuCommandCollection commands) : base(treeId)
+		{
+			m_NodeId = nodeId;
+			m_Commands = commands;
+		}
+
+		public override void Apply(System.Web.UI.Control control)
+		{
+			((Tree)control).Menus[m_NodeId] = m_Commands;
+		}
+
+		public override string ToString()
+		{
+			return "ContextMenu " + ControlId + " " + m_NodeId + " [" + string.Join(", ", m_Commands.Select(c => c.Text)) + "]";
+		}
+	}
+
+	/// <summary>Takes a node and its children out of a tree.</summary>
+	public class CmdTreeDeleteNode : PageCommand
+	{
+		private readonly string m_NodeId;
+
+		public CmdTreeDeleteNode(string treeId, string nodeId) : base(treeId)
+		{
+			m_NodeId = nodeId;
+		}
+
+		public override void Apply(System.Web.UI.Control control)
+		{
+			((Tree)control).RemoveChildren(m_NodeId);
+			((Tree)control).Nodes.RemoveAll(n => n.Id == m_NodeId);
+		}
+
+		public override string ToString()
+		{
+			return "DeleteTreeNode " + ControlId + " " + m_NodeId;
+		}
+	}
+
+	/// <summary>Puts a new node in the place of a tree node.</summary>
+	public class CmdTreeReplaceNode : PageCommand
+	{
+		private readonly string m_NodeId;
+		private readonly TreeNodeWeb m_Node;
+
+		public CmdTreeReplaceNode(string treeId, string nodeId, TreeNodeWeb node) : base(treeId)
+		{
+			m_NodeId = nodeId;
+			m_Node = node;
+		}
+
+		public override void Apply(System.Web.UI.Control control)
+		{
+			Tree tree = (Tree)control;
+			TreeNodeWeb old = tree.Nodes.FirstOrDefault(n => n.Id == m_NodeId);
+			if (old == null)
+				return;
+			m_Node.ParentId = old.ParentId;
+			tree.Nodes[tree.Nodes.IndexOf(old)] = m_Node;
+		}
+
+		public override string ToString()
+		{
+			return "ReplaceTreeNode " + ControlId + " " + m_NodeId + " " + m_Node.Id + " \"" + m_Node.Text + "\"";
+		}
+	}
+
+	/// <summary>Puts the focus on a control.</summary>
+	public class CmdSetFocus : PageCommand
+	{
+		public CmdSetFocus(string controlId) : base(controlId)
+		{
+		}
+
+		public override void Apply(System.Web.UI.Control control)
+		{
+		}
+
+		public override string ToString()
+		{
+			return "SetFocus " + ControlId;
+		}
+	}
+
+	/// <summary>The kinds and buttons of message boxes.</summary>
+	public class CmdShowMessageBox
+	{
+		public enum MessageBoxType
+		{
+			OK,
+			YesNo
+		}
+
+		public enum MessageBoxButton
+		{
+			YES,
+			NO
 		}
 	}
 }

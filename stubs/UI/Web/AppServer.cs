@@ -71,6 +71,15 @@ namespace Welririx.UI.Web
 					case "row":
 						Set(words[1], rest);
 						break;
+					case "expand":
+						Expand(words[1], rest);
+						break;
+					case "menu":
+						Menu(words[1], words[2], string.Join(" ", words.Skip(3)));
+						break;
+					case "answer":
+						Answer(words[1]);
+						break;
 					case "add":
 					case "edit":
 					case "delete":
@@ -104,11 +113,21 @@ namespace Welririx.UI.Web
 
 		#region Applets
 		/// <summary>Creates the applet named by class name or moniker and runs its lifecycle; InitView gets the arguments.</summary>
-		internal Result Open(string name, object[] args, EventDelegate closed)
+		/// <summary>The applet class named by class name or moniker.</summary>
+		internal static Type AppletType(string name)
 		{
-			Type type = m_Project.GetTypes().Concat(typeof(VisualApplet).Assembly.GetTypes()).FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(VisualApplet).IsAssignableFrom(t) && !t.IsAbstract);
+			Type type = AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name.StartsWith("Welririx")).SelectMany(a => a.GetTypes()).FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(VisualApplet).IsAssignableFrom(t) && !t.IsAbstract);
 			if (type == null)
 				throw new ArgumentException("No applet " + name + ".");
+			return type;
+		}
+
+		/// <summary>The handler waiting for the answer to the open message box.</summary>
+		internal EventDelegate Question { get; set; }
+
+		internal Result Open(string name, object[] args, EventDelegate closed)
+		{
+			Type type = AppletType(name);
 			VisualApplet applet = (VisualApplet)Activator.CreateInstance(type);
 			applet.Server = this;
 			applet.Closed = closed;
@@ -133,16 +152,34 @@ namespace Welririx.UI.Web
 			return (Result)method.Invoke(applet, values);
 		}
 
-		internal Result OpenView(VisualApplet applet, string url, string line)
+		internal Result OpenView(VisualApplet applet, string url, string line, bool modal)
 		{
 			Print(line);
-			applet.View = new View(applet.GetType().Assembly, url);
+			View view = new View(applet.GetType().Assembly, url);
+			if (!modal && applet.Views.Count > 0)
+				applet.Views[applet.Views.Count - 1] = view;
+			else
+				applet.Views.Add(view);
 			Post(applet);
 			return Result.Success;
 		}
 
+		/// <summary>Closes the modal view of an applet and runs the applet's handler that the first argument names, with the other arguments.</summary>
+		internal Result CloseModal(VisualApplet applet, string line, object[] args)
+		{
+			Print(line);
+			applet.Views.RemoveAt(applet.Views.Count - 1);
+			Post(applet);
+			string handler = args != null && args.Length > 0 ? args[0] as string : null;
+			if (handler == null || Handlers(applet, handler).Length == 0)
+				return Result.Success;
+			return Invoke(applet, handler, args.Skip(1).ToArray());
+		}
+
 		internal Result Close(VisualApplet applet, string line, object[] args)
 		{
+			if (!m_Applets.Contains(applet))
+				return Result.Success;
 			Print(line);
 			applet.RunCleanUp();
 			m_Applets.Remove(applet);
@@ -153,10 +190,17 @@ namespace Welririx.UI.Web
 
 		internal void Apply(VisualApplet applet, PageCommand command)
 		{
+			Print(command.ToString());
+			CmdSwapView swap = command as CmdSwapView;
+			if (swap != null && applet.View != null)
+			{
+				applet.View.Swap(applet.GetType().Assembly, swap.ControlId, swap.Url);
+				Post(applet);
+				return;
+			}
 			System.Web.UI.Control control = applet.FindControl(command.ControlId);
 			if (control != null)
 				command.Apply(control);
-			Print(command.ToString());
 		}
 
 		private Result Report(Result result)
@@ -178,14 +222,64 @@ namespace Welririx.UI.Web
 		/// <summary>Calls a public handler of the active applet, as a button or menu command does; a handler taking arguments gets the words typed after it.</summary>
 		private void Call(string handler, params string[] args)
 		{
-			VisualApplet applet = Current();
-			MethodInfo[] methods = applet.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == handler && m.ReturnType == typeof(Result)).ToArray();
+			Report(Invoke(Current(), handler, args));
+			Refresh();
+		}
+
+		private static MethodInfo[] Handlers(VisualApplet applet, string handler)
+		{
+			return applet.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == handler && (m.ReturnType == typeof(Result) || m.ReturnType == typeof(void))).ToArray();
+		}
+
+		/// <summary>Runs a public handler of an applet (returning Result or void) with the arguments given.</summary>
+		private static Result Invoke(VisualApplet applet, string handler, object[] args)
+		{
+			MethodInfo[] methods = Handlers(applet, handler);
 			MethodInfo method = methods.FirstOrDefault(m => !IsParamArray(m) && m.GetParameters().Length == args.Length) ?? methods.FirstOrDefault(IsParamArray);
 			if (method == null)
 				throw new ArgumentException(applet.GetType().Name + " has no handler " + handler + ".");
 			ParameterInfo[] parameters = method.GetParameters();
-			object[] values = IsParamArray(method) ? new object[] { args.Cast<object>().ToArray() } : args.Select((a, i) => ToType(a, parameters[i].ParameterType)).ToArray();
-			Report((Result)method.Invoke(applet, values));
+			object[] values = IsParamArray(method) ? new object[] { args } : args.Select((a, i) => ToType(a, parameters[i].ParameterType)).ToArray();
+			return method.Invoke(applet, values) as Result ?? Result.Success;
+		}
+
+		/// <summary>Opens a tree node: sets the tree's ActionNodeId and runs the tree's expand handler.</summary>
+		private void Expand(string treeId, string nodeId)
+		{
+			VisualApplet applet = Current();
+			ControlInfo info = applet.View.Info(treeId);
+			Tree tree = info == null ? null : info.Control as Tree;
+			if (tree == null || tree.ExpandHandler == null)
+				throw new ArgumentException("No tree " + treeId + " to expand.");
+			tree.Value = nodeId;
+			applet.VContext.SourceID = treeId;
+			Call(tree.ExpandHandler);
+		}
+
+		/// <summary>Runs a command of a tree node's context menu, by its handler or text, with the node as the tree's ActionNodeId.</summary>
+		private void Menu(string treeId, string nodeId, string command)
+		{
+			VisualApplet applet = Current();
+			Tree tree = applet.FindControl(treeId) as Tree;
+			MenuCommandCollection commands;
+			if (tree == null || !tree.Menus.TryGetValue(nodeId, out commands))
+				throw new ArgumentException("No context menu on " + nodeId + ".");
+			MenuCommand menuCommand = commands.FirstOrDefault(c => c.Handler == command || c.Text == command);
+			if (menuCommand == null)
+				throw new ArgumentException("The menu of " + nodeId + " has no " + command + ".");
+			tree.Value = nodeId;
+			applet.VContext.SourceID = treeId;
+			Call(menuCommand.Handler);
+		}
+
+		/// <summary>Answers the open message box: its handler gets "Yes" or "No".</summary>
+		private void Answer(string answer)
+		{
+			EventDelegate question = Question;
+			if (question == null)
+				throw new InvalidOperationException("No message box is open.");
+			Question = null;
+			Report(question(answer.Equals("yes", StringComparison.OrdinalIgnoreCase) ? "Yes" : "No"));
 			Refresh();
 		}
 
@@ -228,7 +322,7 @@ namespace Welririx.UI.Web
 				throw new ArgumentException("No grid " + id + ".");
 			GridState state = (GridState)grid.Value;
 			string key = change == "add" ? null : rest.Split(' ')[0];
-			GridRow existing = grid.Rows.FirstOrDefault(r => Convert.ToString(r.Key) == key);
+			GridState.GridRow existing = grid.Rows.FirstOrDefault(r => Convert.ToString(r.Key) == key);
 			if (change != "add" && existing == null)
 				throw new ArgumentException("No row " + key + " in " + id + ".");
 			if (change == "delete")
@@ -237,29 +331,40 @@ namespace Welririx.UI.Web
 			}
 			else
 			{
-				GridRow row = new GridRow(existing == null ? null : existing.Key);
+				GridState.GridRow row = new GridState.GridRow(existing == null ? null : existing.Key);
+				GridState.GridColumnCollection columns = grid.GridColumns;
 				if (existing != null)
 				{
-					foreach (KeyValuePair<string, GridCell> cell in existing.Cells)
-						row.Cells[cell.Key] = new GridCell { Value = cell.Value.Value };
+					foreach (string cellId in existing.Cells.Keys)
+						row.Cells[cellId] = new GridState.GridCell { Value = existing.Cells[cellId].Value, Column = columns[cellId] };
 				}
+				foreach (KeyValuePair<string, object> value in grid.EditorValues)
+					row.Cells[value.Key] = new GridState.GridCell { Value = value.Value, Column = columns[value.Key] };
+				grid.EditorValues.Clear();
 				foreach (string pair in (key == null ? rest : rest.Substring(key.Length)).Split(';'))
 				{
 					int equals = pair.IndexOf('=');
 					if (equals > 0)
-						row.Cells[pair.Substring(0, equals).Trim()] = new GridCell { Value = pair.Substring(equals + 1).Trim() };
+						row.Cells[pair.Substring(0, equals).Trim()] = new GridState.GridCell { Value = pair.Substring(equals + 1).Trim(), Column = columns[pair.Substring(0, equals).Trim()] };
 				}
 				foreach (KeyValuePair<string, string> column in grid.ColumnFields)
 				{
 					if (!row.Cells.ContainsKey(column.Key))
-						row.Cells[column.Key] = new GridCell { Value = "" };
+						row.Cells[column.Key] = new GridState.GridCell { Value = "", Column = columns[column.Key] };
 				}
 				(change == "add" ? state.AddedRows : state.UpdatedRows).Add(row);
 			}
 			applet.VContext.SourceID = id;
-			if (change == "delete" && grid.DeleteHandler != null)
-				Call(grid.DeleteHandler);
-			Report(applet.RunGridChange(state));
+			string handler = change == "add" ? grid.AddHandler : change == "edit" ? grid.UpdateHandler : grid.DeleteHandler;
+			if (handler != null)
+			{
+				Call(handler);
+				state.AcceptEdits();
+			}
+			else
+			{
+				Report(applet.RunGridChange(state));
+			}
 			Refresh();
 		}
 
@@ -296,10 +401,10 @@ namespace Welririx.UI.Web
 				return;
 			foreach (object item in items)
 			{
-				Dictionary<string, GridCell> cells = grid.ColumnFields.ToDictionary(c => c.Key, c => new GridCell { Value = ShownValue(FieldValue(item, c.Value.Split('.'))) });
-				GridRow row = new GridRow(grid.KeyColumn == null ? null : cells[grid.KeyColumn].Value);
-				foreach (KeyValuePair<string, GridCell> cell in cells)
-					row.Cells.Add(cell.Key, cell.Value);
+				Dictionary<string, GridState.GridCell> cells = grid.GridColumns.ToDictionary(c => c.ID, c => new GridState.GridCell { Value = ShownValue(FieldValue(item, c.Bind.Split('.'))), Column = c });
+				GridState.GridRow row = new GridState.GridRow(grid.KeyColumn == null ? null : cells[grid.KeyColumn].Value);
+				foreach (KeyValuePair<string, GridState.GridCell> cell in cells)
+					row.Cells[cell.Key] = cell.Value;
 				grid.BoundRows.Add(row);
 			}
 		}
@@ -355,8 +460,12 @@ namespace Welririx.UI.Web
 			Print("Applet " + applet.GetType().Name + (applet.View == null ? "" : ", view " + applet.View.Url));
 			if (applet.View == null)
 				return;
+			string container = null;
 			foreach (ControlInfo info in applet.View.Items)
 			{
+				if (info.Container != container && info.Container != null)
+					Print(info.Container + ": " + applet.View.Swapped[info.Container]);
+				container = info.Container;
 				System.Web.UI.Control control = info.Control;
 				if (control is Tree)
 				{
@@ -366,8 +475,8 @@ namespace Welririx.UI.Web
 				else if (control is Grid)
 				{
 					Print(control.ID + ":");
-					foreach (GridRow row in ((Grid)control).Rows)
-						Print("  " + row.Key + ": " + string.Join(", ", row.Cells.Select(c => c.Key + "=" + c.Value.Value)));
+					foreach (GridState.GridRow row in ((Grid)control).Rows)
+						Print("  " + row.Key + ": " + string.Join(", ", row.Cells.Keys.Select(c => c + "=" + row.Cells[c].Value)));
 				}
 				else if (control is DropDownBox)
 				{

@@ -20,6 +20,9 @@ namespace Welririx.UI.Web
 		public string Component;
 		public string Field;
 		public string Handler;
+
+		/// <summary>The container the control was swapped into; null for a control of the view itself.</summary>
+		public string Container;
 	}
 
 	/// <summary>A view open in the browser.</summary>
@@ -30,8 +33,11 @@ namespace Welririx.UI.Web
 		public View(Assembly project, string url)
 		{
 			Url = url;
-			string name = Path.GetFileNameWithoutExtension(url);
-			Type type = project.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Control).IsAssignableFrom(t)) ?? typeof(Welririx.UI.Web.Controls.Page);
+			string name = Path.GetFileNameWithoutExtension(url.Split('?')[0]);
+			string markup = Markup(project, Path.GetFileName(url.Split('?')[0]));
+			Match inherits = Regex.Match(markup ?? "", @"Inherits\s*=\s*""([^""]+)""");
+			Type type = project.GetTypes().FirstOrDefault(t => typeof(Control).IsAssignableFrom(t) && (inherits.Success ? t.FullName == inherits.Groups[1].Value : string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase)))
+				?? typeof(Welririx.UI.Web.Controls.Page);
 			Instance = (Control)Activator.CreateInstance(type.IsAbstract ? Concrete(type) : type);
 			for (Type t = type; t != null && t.Assembly == project; t = t.BaseType)
 			{
@@ -46,9 +52,37 @@ namespace Welririx.UI.Web
 					}
 				}
 			}
-			ReadMarkup(project, Path.GetFileName(url));
+			ReadMarkup(markup);
 			Invoke("OnInit");
 			Invoke("OnLoad");
+		}
+
+		/// <summary>The user control in each container, by container id.</summary>
+		public Dictionary<string, string> Swapped { get; } = new Dictionary<string, string>();
+
+		/// <summary>Puts the controls of a user control into a container of the view, in the place of those it held.</summary>
+		public void Swap(Assembly project, string containerId, string url)
+		{
+			RemoveContainer(containerId);
+			View part = new View(project, url);
+			int index = Items.FindIndex(i => i.Control.ID == containerId);
+			foreach (ControlInfo info in part.Items)
+				info.Container = info.Container ?? containerId;
+			foreach (KeyValuePair<string, string> inner in part.Swapped)
+				Swapped[inner.Key] = inner.Value;
+			Items.InsertRange(index < 0 ? Items.Count : index + 1, part.Items);
+			Swapped[containerId] = url;
+		}
+
+		private void RemoveContainer(string containerId)
+		{
+			foreach (ControlInfo info in Items.Where(i => i.Container == containerId).ToList())
+			{
+				if (Swapped.ContainsKey(info.Control.ID))
+					RemoveContainer(info.Control.ID);
+				Items.Remove(info);
+			}
+			Swapped.Remove(containerId);
 		}
 
 		public string Url { get; private set; }
@@ -72,12 +106,19 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Reads the tags with an id from the markup: &lt;wx:Type id="x" Component="c" Field="f" Handler="h" Property="value" /&gt;.</summary>
-		private void ReadMarkup(Assembly project, string fileName)
+		private static string Markup(Assembly project, string fileName)
 		{
-			Stream stream = project.GetManifestResourceStream(fileName);
-			if (stream == null)
+			string resource = project.GetManifestResourceNames().FirstOrDefault(n => string.Equals(n, fileName, StringComparison.OrdinalIgnoreCase));
+			if (resource == null)
+				return null;
+			using (StreamReader reader = new StreamReader(project.GetManifestResourceStream(resource)))
+				return reader.ReadToEnd();
+		}
+
+		private void ReadMarkup(string markup)
+		{
+			if (markup == null)
 				return;
-			string markup = new StreamReader(stream).ReadToEnd();
 			foreach (Match tag in Regex.Matches(markup, @"<\w+:(\w+)\b([^>]*)>"))
 			{
 				Dictionary<string, string> attributes = Regex.Matches(tag.Groups[2].Value, @"(\w+)\s*=\s*""([^""]*)""")

@@ -4,6 +4,7 @@ namespace Welririx.UI.Web
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
+	using System.Linq;
 	using Welririx.Core;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web.Events;
@@ -23,15 +24,70 @@ namespace Welririx.UI.Web
 		{
 			m_Components[id] = component;
 		}
+
+		/// <summary>Forgets the component kept under an id.</summary>
+		public void RemoveByID(string id)
+		{
+			m_Components.Remove(id);
+		}
+
+		/// <summary>Forgets a component, under whatever id it is kept.</summary>
+		public void Remove(object component)
+		{
+			foreach (string id in m_Components.Where(c => c.Value == component).Select(c => c.Key).ToList())
+				m_Components.Remove(id);
+		}
+
+		public void Clear()
+		{
+			m_Components.Clear();
+		}
+	}
+
+	/// <summary>How the page validates its controls before a request.</summary>
+	public enum PageValidationMode
+	{
+		ClientAndServer,
+		ClientOnly,
+		None
+	}
+
+	/// <summary>The context of a request: the instance of the applet it is for.</summary>
+	public class Context
+	{
+		/// <summary>The id of the applet instance the request is for.</summary>
+		public string InstanceId { get; } = Guid.NewGuid().ToString("N");
+	}
+
+	/// <summary>The context in which to run a handler of another applet (CallEventProc): the applet's moniker and what it is given.</summary>
+	public class VisualContext : Context
+	{
+		public VisualContext(string sourceId, AppletPage page, Hashtable parameters, object parent, string moniker, object data, object state)
+		{
+			SourceID = sourceId;
+			Page = page;
+			Parameters = parameters;
+			Moniker = moniker;
+			Data = data;
+		}
+
+		public string SourceID { get; private set; }
+		public AppletPage Page { get; private set; }
+		public Hashtable Parameters { get; private set; }
+		public string Moniker { get; private set; }
+		public object Data { get; private set; }
 	}
 
 	/// <summary>What the current request carries: the control that raised it and the session.</summary>
-	public class ViewContext
+	public class ViewContext : Context
 	{
 		public string SourceID { get; internal set; }
 
-		/// <summary>The id of the applet instance the request is for.</summary>
-		public string InstanceId { get; } = Guid.NewGuid().ToString("N");
+		/// <summary>The page of the request.</summary>
+		public AppletPage Page { get; internal set; }
+
+		/// <summary>The data of the request.</summary>
+		public object Data { get; internal set; }
 
 		public Hashtable Session { get; } = new Hashtable();
 
@@ -55,6 +111,7 @@ namespace Welririx.UI.Web
 
 		internal VisualApplet Applet
 		{
+			get { return m_Applet; }
 			set { m_Applet = value; }
 		}
 
@@ -76,11 +133,19 @@ namespace Welririx.UI.Web
 		{
 			CompList = new ComponentList();
 			m_Page = new AppletPage(this);
-			VContext = new ViewContext();
+			VContext = new ViewContext { Page = m_Page };
 		}
 
 		internal AppServer Server { get; set; }
-		internal View View { get; set; }
+
+		/// <summary>The views open, the page first and the modal views opened over it after.</summary>
+		internal List<View> Views { get; } = new List<View>();
+
+		/// <summary>The view shown: the last one opened.</summary>
+		internal View View
+		{
+			get { return Views.LastOrDefault(); }
+		}
 		internal EventDelegate Closed { get; set; }
 
 		public ComponentList CompList { get; private set; }
@@ -214,6 +279,13 @@ namespace Welririx.UI.Web
 			return m_State.TryGetValue(key, out value) ? value : null;
 		}
 
+		/// <summary>A value kept under a key, as type <typeparamref name="T"/>; its default when none is kept.</summary>
+		public T GetStateValue<T>(string key)
+		{
+			object value = GetStateValue(key);
+			return value == null ? default(T) : (T)value;
+		}
+
 		public void SaveStateValue(string key, object value)
 		{
 			m_State[key] = value;
@@ -228,12 +300,13 @@ namespace Welririx.UI.Web
 		#region Views and controls
 		public Result SetViewPage(string url)
 		{
-			return Server.OpenView(this, url, "SetViewPage " + url);
+			return Server.OpenView(this, url, "SetViewPage " + url, false);
 		}
 
+		/// <summary>Opens a modal view: the applet's first view, or one over the view it shows.</summary>
 		public Result OpenModalWindow(string url, int height, int width, string title)
 		{
-			return Server.OpenView(this, url, "OpenModalWindow " + url + " \"" + title + "\"");
+			return Server.OpenView(this, url, "OpenModalWindow " + url + " \"" + title + "\"", true);
 		}
 
 		public Result CloseView()
@@ -288,9 +361,10 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Marks a control (a grid cell as "grid!column") with a validation message.</summary>
-		public void SetValidationMessage(string control, string message)
+		public Result SetValidationMessage(string control, string message)
 		{
 			Server.Print("Validation " + control + ": " + message);
+			return Result.Success;
 		}
 
 		/// <summary>A string of the local resources of the applet's view (App_LocalResources/&lt;view&gt;.resx), filled with <paramref name="args"/>.</summary>
@@ -308,6 +382,19 @@ namespace Welririx.UI.Web
 			if (text == null)
 				throw new ArgumentException("No local string " + name + ".");
 			return args.Length > 0 ? string.Format(text, args) : text;
+		}
+
+		/// <summary>A string of the local resources of the applet's view (the strings of <paramref name="owner"/>).</summary>
+		public string LoadLocalString(string name, Type owner)
+		{
+			return LoadLocalString(name);
+		}
+
+		/// <summary>A string of the local resources of the applet's view, into <paramref name="text"/>.</summary>
+		public Result LoadLocalString(ref string text, string name)
+		{
+			text = LoadLocalString(name);
+			return Result.Success;
 		}
 
 		public bool ValidatePageControls()
@@ -328,6 +415,14 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		/// <summary>Opens a message box that asks; the answer ("Yes" or "No") goes to <paramref name="answered"/>.</summary>
+		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate answered, CmdShowMessageBox.MessageBoxButton defaultButton)
+		{
+			Server.Print("MessageBox " + type + ": " + message);
+			Server.Question = answered;
+			return Result.Success;
+		}
+
 		public Result OpenErrorBox(Exception exception)
 		{
 			Server.Print("ErrorBox: " + exception.Message);
@@ -341,8 +436,23 @@ namespace Welririx.UI.Web
 			return ServerApplication.NewComponent(moniker, args);
 		}
 
+		/// <summary>Makes the component of an interface: the class of the interface's name without its "I".</summary>
+		public T NewComponent<T>()
+		{
+			return (T)ServerApplication.NewComponent(typeof(T).Namespace + "." + typeof(T).Name.Substring(1));
+		}
+
+		/// <summary>Runs a public handler of the applet a context names, as that applet would run it for the context's request.</summary>
+		public static Result CallEventProc(VisualContext context, string handler, object state, object[] args)
+		{
+			Type type = AppServer.AppletType(context.Moniker);
+			VisualApplet applet = (VisualApplet)Activator.CreateInstance(type);
+			applet.Server = ((VisualApplet)context.Page.Applet).Server;
+			return (Result)type.GetMethod(handler).Invoke(applet, args);
+		}
+
 		/// <summary>Opens a child applet; its InitView gets <paramref name="args"/>, and <paramref name="closed"/> gets what it hands back.</summary>
-		public Result CallChildApplet(string moniker, EventDelegate closed, object[] args)
+		public Result CallChildApplet(string moniker, EventDelegate closed, params object[] args)
 		{
 			return Server.Open(moniker, args, closed);
 		}
@@ -354,12 +464,17 @@ namespace Welririx.UI.Web
 	{
 		public Result CloseModalView(bool accepted, object[] args = null)
 		{
+			if (Views.Count > 1)
+				return Server.CloseModal(this, "CloseModalView " + accepted, args);
 			return Server.Close(this, "CloseModalView " + accepted + (args == null ? "" : " [" + string.Join(", ", args) + "]"), args);
 		}
 
-		/// <summary>Closes the applet and hands <paramref name="args"/> to the parent's delegate.</summary>
+		/// <summary>Closes the modal view that the applet opened over its view, and runs the handler of the applet that the first argument names, with the others;
+		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate.</summary>
 		public Result CloseModalView(params object[] args)
 		{
+			if (Views.Count > 1)
+				return Server.CloseModal(this, "CloseModalView" + (args.Length > 0 ? " " + args[0] : ""), args);
 			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
 		}
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 
 using Welririx.Core;
+using Welririx.Core.Configuration;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;

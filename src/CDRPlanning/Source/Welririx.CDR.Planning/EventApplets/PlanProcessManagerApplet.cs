@@ -2,6 +2,8 @@ using System;
 using System.Web;
 
 using Welririx.Core.Business;
+using Welririx.UI.Web.Events;
+using Welririx.Core.AccessControl;
 
 using Welririx.Core;
 using Welririx.UI.Web.Controls;

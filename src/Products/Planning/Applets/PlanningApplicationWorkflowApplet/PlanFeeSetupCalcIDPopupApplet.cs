@@ -4,6 +4,7 @@ namespace Welririx.CDR.Planning
 	using System.Web;
 	using System.Data;
 	using Welririx.Core;
+	using Welririx.UI.Web.Events;
 	using Welririx.Core.Business;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web;

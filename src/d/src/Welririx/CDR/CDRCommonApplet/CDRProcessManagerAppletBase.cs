@@ -1,15 +1,122 @@
 namespace Welririx.CDR.CDRCommonApplet
 {
+	using System;
 	using Welririx.Core;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
+	using Welririx.UI.Web.Events;
 
 	/// <summary>
-	/// The base of the CDR process manager applets: views swapped into containers, controls found by part of their id, searches.
+	/// The base of the CDR process manager applets: user controls swapped into containers of the view,
+	/// controls found by part of their id, the generic search popup.
 	/// </summary>
 	public abstract class CDRProcessManagerAppletBase : ChildVisualApplet
 	{
-		protected virtual Result BindAddedGridRows(GridState grid, out bool handled) { handled = false; return Result.Success; }
-		protected virtual Result BindUpdatedGridRows(GridState grid, out bool handled) { handled = false; return Result.Success; }
+		/// <summary>The moniker of the platform's generic search popup.</summary>
+		private const string GenericSearchMoniker = "Welririx.Search.GenericSearchApplet";
+
+		#region Properties
+		/// <summary>Whether the page has no unsaved changes (the browser does not ask before leaving it).</summary>
+		public bool IsClean { get; set; }
+
+		/// <summary>Whether an application type is being cloned.</summary>
+		public bool IsCloningApplication { get; set; }
+
+		/// <summary>Whether commands go to the window rather than to the frame of the applet.</summary>
+		public bool PerformToWindow { get; set; }
+
+		/// <summary>How the page validates its controls.</summary>
+		public PageValidationMode PageValidationMode { get; set; }
+		#endregion
+
+		#region Swapped views
+		/// <summary>Puts the user control <paramref name="url"/> into the container <paramref name="containerId"/> of the view.</summary>
+		public Result SwapView(string containerId, string url)
+		{
+			CmdSwapView swapView;
+			return SwapView(containerId, url, out swapView);
+		}
+
+		/// <summary>Puts the user control <paramref name="url"/> into the container <paramref name="containerId"/> of the view; <paramref name="swapView"/> is the command sent.</summary>
+		public Result SwapView(string containerId, string url, out CmdSwapView swapView)
+		{
+			swapView = new CmdSwapView(containerId, url);
+			return Page.AddCommand(swapView);
+		}
+		#endregion
+
+		#region Controls by part of their id
+		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>; null when there is none.</summary>
+		public object GetControlValueContaining(string idPart)
+		{
+			string id = ControlIdContaining(idPart);
+			return id == null ? null : GetControlValue(id);
+		}
+
+		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>.</summary>
+		public object GetControlValContaining(string idPart)
+		{
+			return GetControlValueContaining(idPart);
+		}
+
+		/// <summary>Sets the value of the first control of the view whose id contains <paramref name="idPart"/>.</summary>
+		public Result SetControlValueContaining(string idPart, object value)
+		{
+			string id = ControlIdContaining(idPart);
+			return id == null ? Result.NoDataFound : SetControlValue(id, value);
+		}
+
+		private string ControlIdContaining(string idPart)
+		{
+			foreach (object name in VContext.ControlValues.Keys)
+			{
+				if (name.ToString().IndexOf(idPart, StringComparison.Ordinal) >= 0)
+					return name.ToString();
+			}
+			return null;
+		}
+
+		/// <summary>Offers the responsible account holders in the drop-down <paramref name="controlId"/>.</summary>
+		public Result SetRespAccountHolderDropDownProperties(string controlId)
+		{
+			DropDownBox dropDown = FindControl(controlId) as DropDownBox;
+			if (dropDown == null)
+				return Result.NoDataFound;
+			dropDown.Choices.Clear();
+			foreach (CDRRespAccountHolder holder in Enum.GetValues(typeof(CDRRespAccountHolder)))
+				dropDown.Choices.Add(holder.ToString());
+			return Result.Success;
+		}
+		#endregion
+
+		#region Searches
+		/// <summary>Opens the platform's search of the components of <paramref name="moniker"/>, listing <paramref name="field"/>; the grid of the row picked goes to <paramref name="closed"/>.</summary>
+		public Result SystemPopupSearch(string moniker, string field, EventDelegate closed)
+		{
+			return CallChildApplet(GenericSearchMoniker, closed, moniker, field);
+		}
+
+		/// <summary>Opens the platform's search of the components of <paramref name="moniker"/> in a window of its own.</summary>
+		public Result OpenGenericSearchWindow(EventDelegate closed, bool modal, bool searchAtOnce, string moniker, string field)
+		{
+			return SystemPopupSearch(moniker, field, closed);
+		}
+		#endregion
+
+		#region Grid rows
+		/// <summary>Binds the rows the user added to a grid to their components; <paramref name="handled"/>: nothing else need be done.</summary>
+		protected virtual Result BindAddedGridRows(GridState grid, out bool handled)
+		{
+			handled = false;
+			return Result.Success;
+		}
+
+		/// <summary>Binds the rows the user changed in a grid to their components; <paramref name="handled"/>: nothing else need be done.</summary>
+		protected virtual Result BindUpdatedGridRows(GridState grid, out bool handled)
+		{
+			handled = false;
+			return Result.Success;
+		}
+		#endregion
 	}
 }

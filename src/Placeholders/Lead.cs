@@ -1,0 +1,1 @@
+namespace Welririx.CDR { public enum CDRRespAccountHolder { None } }
