@@ -1,4 +1,5 @@
 using System;
+using Welririx.Billing;
 using System.Web.UI.WebControls;
 using System.ComponentModel;
 using Welririx.Core;

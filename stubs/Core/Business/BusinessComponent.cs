@@ -110,9 +110,15 @@ namespace Welririx.Core.Business
 		/// <summary>Whether Add, Update and Delete also save the child collections of the component.</summary>
 		public bool ProcessCollectionsRecursively { get; set; }
 
+		/// <summary>The name of the component's table: by default its class name.</summary>
+		protected virtual string TableName
+		{
+			get { return GetType().Name; }
+		}
+
 		internal DataTable Table
 		{
-			get { return ServerApplication.Store.Table(GetType().Name, Columns(GetType())); }
+			get { return ServerApplication.Store.Table(TableName, Columns(GetType())); }
 		}
 
 		/// <summary>Adds this component as a new row; an integer key left at 0 is numbered.</summary>

@@ -1,4 +1,5 @@
 using System;
+using Welririx.Billing;
 using System.Collections;
 
 using Welririx.Core;

@@ -1,5 +1,6 @@
 #region Using directives
 
+using Welririx.CDR.CodeEnforcement;
 using Welririx.Core;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web;

@@ -6,7 +6,9 @@ namespace Welririx.CDR.Planning
     using Welririx.UI.Web.Controls;
     using Welririx.Core;
     using Welririx.Core.Data;
+    using Welririx.Core.Data.Paging;
     using Welririx.Core.Business;
+    using Welririx.Billing;
 
     public partial class PlanProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
     {

@@ -8,11 +8,13 @@ namespace Welririx.CDR.Planning
 	using System.Web.UI;
 	using System.Text;
 	using Welririx.Core;
+	using Welririx.Core.Configuration;
 	using Welririx.Core.Data;
     using Welririx.Core.AccessControl;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 
+    using Welririx.Billing;
 
     using Welririx.CDR.CDRCommonApplet;
     #endregion
