@@ -489,29 +489,35 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The handler run when a node is opened (markup).</summary>
 		public string ExpandHandler { get; set; }
 
-		/// <summary>The context menu of a node declared by the page: "nodeId:Text=Handler;Text=Handler".</summary>
+		/// <summary>The context menus of nodes declared by the page: "nodeId:Text=Handler;Text=Handler", several separated by "|".</summary>
 		public string NodeMenu
 		{
 			set
 			{
-				string[] parts = value.Split(new[] { ':' }, 2);
-				MenuCommandCollection commands = new MenuCommandCollection();
-				foreach (string command in parts[1].Split(';'))
+				foreach (string menu in value.Split('|'))
 				{
-					string[] pair = command.Split('=');
-					commands.Add(new MenuCommand(pair[0].Trim(), pair[1].Trim()));
+					string[] parts = menu.Split(new[] { ':' }, 2);
+					MenuCommandCollection commands = new MenuCommandCollection();
+					foreach (string command in parts[1].Split(';'))
+					{
+						string[] pair = command.Split('=');
+						commands.Add(new MenuCommand(pair[0].Trim(), pair[1].Trim()));
+					}
+					Menus[parts[0].Trim()] = commands;
 				}
-				Menus[parts[0]] = commands;
 			}
 		}
 
-		/// <summary>The root node the page declares: "id" or "id:text".</summary>
+		/// <summary>The root nodes the page declares: "id" or "id:text", several separated by ";".</summary>
 		public string RootNode
 		{
 			set
 			{
-				string[] parts = value.Split(':');
-				Nodes.Add(new TreeNodeWeb(parts[0], parts.Length > 1 ? parts[1] : parts[0]));
+				foreach (string node in value.Split(';'))
+				{
+					string[] parts = node.Split(':');
+					Nodes.Add(new TreeNodeWeb(parts[0], parts.Length > 1 ? parts[1] : parts[0]));
+				}
 			}
 		}
 
