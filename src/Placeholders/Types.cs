@@ -1,1 +1,0 @@
-namespace Welririx.CDR.Planning { public interface IInspectionType {} public interface IReviewType {} }
