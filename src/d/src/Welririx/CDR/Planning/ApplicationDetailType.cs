@@ -118,7 +118,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>The key of the application type whose detail types are loaded (0: any).</summary>
 		public int ApplicationType { get; set; }
 
-		/// <summary>The key of the milestone whose detail types are loaded (0: any).</summary>
+		/// <summary>The key of the milestone whose detail types are loaded (1 or less: any).</summary>
 		public int AddOnProcessState { get; set; }
 
 		/// <summary>Loads the detail types matching the filters that are set.</summary>
@@ -127,7 +127,7 @@ namespace Welririx.CDR.Planning
 			string filter = "";
 			if (ApplicationType > 0)
 				filter = "ApplicationType = " + ApplicationType;
-			if (AddOnProcessState > 0)
+			if (AddOnProcessState > 1)
 				filter += (filter.Length > 0 ? " AND " : "") + "AddOnProcessState = " + AddOnProcessState;
 			return Load(filter.Length > 0 ? filter : null, null);
 		}

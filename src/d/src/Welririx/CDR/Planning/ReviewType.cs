@@ -113,12 +113,14 @@ namespace Welririx.CDR.Planning
 		}
 
 		/// <summary>
-		/// Loads the review type of the same code at the same milestone of the same application
-		/// type; NoDataFound when there is none.
+		/// Loads the review type of the same code at the same milestone (key 1 or less: none) of
+		/// the same application type; NoDataFound when there is none.
 		/// </summary>
 		public override Result LoadByID()
 		{
-			return LoadFirst("ApplicationType = " + ApplicationType.PrimaryKey + " AND AddOnProcessState = " + AddOnProcessState.PrimaryKey
+			int milestone = Convert.ToInt32(AddOnProcessState.PrimaryKey);
+			return LoadFirst("ApplicationType = " + ApplicationType.PrimaryKey
+				+ (milestone > 1 ? " AND AddOnProcessState = " + milestone : " AND (AddOnProcessState IS NULL OR AddOnProcessState <= 1)")
 				+ " AND Code = '" + Quote(Code) + "'");
 		}
 
@@ -204,7 +206,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>The key of the application type whose review types are loaded (0: any).</summary>
 		public int ApplicationType { get; set; }
 
-		/// <summary>The key of the milestone whose review types are loaded (0: any).</summary>
+		/// <summary>The key of the milestone whose review types are loaded (1 or less: any).</summary>
 		public int AddOnProcessState { get; set; }
 
 		/// <summary>Loads the review types matching the filters that are set.</summary>
@@ -213,7 +215,7 @@ namespace Welririx.CDR.Planning
 			string filter = "";
 			if (ApplicationType > 0)
 				filter = "ApplicationType = " + ApplicationType;
-			if (AddOnProcessState > 0)
+			if (AddOnProcessState > 1)
 				filter += (filter.Length > 0 ? " AND " : "") + "AddOnProcessState = " + AddOnProcessState;
 			return Load(filter.Length > 0 ? filter : null, null);
 		}
