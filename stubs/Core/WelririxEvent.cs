@@ -12,6 +12,7 @@ namespace Welririx.Core
 		string Name { get; set; }
 		EventHandlerCollection AssociatedEvents { get; }
 		Result Load();
+		Result LoadByID();
 	}
 
 	public class WelririxEvent : IWelririxEvent, IComponent
@@ -39,18 +40,21 @@ namespace Welririx.Core
 		{
 			return AssociatedEvents.Load();
 		}
+
+		/// <summary>Loads the event named by its product family, component and name.</summary>
+		public Result LoadByID()
+		{
+			return Load();
+		}
 	}
 
 	/// <summary>A calculation attached to an event: its display name, method name and code.</summary>
-	public interface IEventHandler
+	public interface IEventHandler : IBusinessComponent
 	{
 		int HandlerKey { get; set; }
 		string HandlerDisplayName { get; set; }
+		IWelririxEvent Event { get; }
 		Result Load();
-		Result Delete();
-		Result BeginTransaction();
-		Result CommitTransaction();
-		Result RollBackTransaction();
 	}
 
 	public class EventHandler : BusinessComponent, IEventHandler
@@ -67,6 +71,19 @@ namespace Welririx.Core
 		public string ProductFamilyName { get; set; }
 		public string BusinessObjectName { get; set; }
 		public string EventName { get; set; }
+
+		/// <summary>The event the handler is attached to.</summary>
+		public IWelririxEvent Event
+		{
+			get
+			{
+				if (m_Event == null)
+					m_Event = new WelririxEvent();
+				return m_Event;
+			}
+		}
+
+		private IWelririxEvent m_Event;
 
 		/// <summary>Loads the handler whose key is HandlerKey.</summary>
 		public Result Load()

@@ -123,6 +123,7 @@ namespace Welririx.Core.AccessControl
 		IAccessGroup AccessGroup { get; set; }
 		bool GroupPermission { get; set; }
 		int SourceId { get; set; }
+		int AccessNameColumnLength { get; }
 	}
 
 	/// <summary>The Welririx.Core.AccessControl.AccessItem component.</summary>
@@ -155,6 +156,12 @@ namespace Welririx.Core.AccessControl
 
 		/// <summary>For an item of a virtual group: the AccessId of the item it repeats.</summary>
 		public int SourceId { get; set; }
+
+		/// <summary>The longest name an item may have.</summary>
+		public int AccessNameColumnLength
+		{
+			get { return 50; }
+		}
 	}
 
 	public interface IAccessGroupCollection : IEnumerable

@@ -281,8 +281,11 @@ namespace Welririx.Core.Business
 				property.SetValue(this, Empty(property.PropertyType), null);
 		}
 
+		/// <summary>The empty value of a field: "" for text (NullDefault.StringDefault).</summary>
 		private static object Empty(Type type)
 		{
+			if (type == typeof(string))
+				return NullDefault.StringDefault;
 			return type.IsValueType ? Activator.CreateInstance(type) : null;
 		}
 
@@ -349,7 +352,7 @@ namespace Welririx.Core.Business
 					value = ((BusinessComponent)value).KeyValue;
 				if (value is Enum)
 					value = Convert.ToInt32(value);
-				if (value is DateTime && (DateTime)value == DateTime.MinValue)
+				if ((value is DateTime && (DateTime)value == DateTime.MinValue) || "".Equals(value))
 					value = null;
 				row[property.Name] = value ?? DBNull.Value;
 			}
