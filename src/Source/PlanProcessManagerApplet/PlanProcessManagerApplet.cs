@@ -372,8 +372,7 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
             
             result += CallChildApplet("Welririx.CDR.Planning.CategoryLookupApplet",
-                new Welririx.UI.Web.Events.EventDelegate(OnCategoryPopupClose), 
-                true);
+                new Welririx.UI.Web.Events.EventDelegate(OnCategoryPopupClose));
 
             return result;
         }

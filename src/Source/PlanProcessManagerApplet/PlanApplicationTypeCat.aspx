@@ -1,0 +1,2 @@
+<%@ Page language="c#" %>
+<wx:EditBox id="ebCatName" Component="ApplicationTypeCategory" Field="CategoryName" runat="server" />
