@@ -5,6 +5,11 @@ namespace Welririx.CDR
 	/// </summary>
 	public enum CDRProductFamily
 	{
-		Building
+		Building,
+		Planning,
+		/// <summary>Planning, by its former name.</summary>
+		PlanDev = Planning,
+		/// <summary>Planning, by its former name.</summary>
+		PlanningAndZoning = Planning
 	}
 }

@@ -1,15 +1,31 @@
 namespace Welririx.CDR.Planning
 {
+	using System;
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Core.Data;
 
 	/// <summary>
 	/// A milestone of the process of an application type: the status an application reaches with it.
+	/// Key 1 is reserved (<see cref="ApplicationProcessStateReservedKey.Continuous"/>: no milestone).
 	/// </summary>
 	public interface IApplicationProcessState : IBusinessComponent
 	{
-		IApplicationType ApplicationType { get; }
+		int ProcessStateKey { get; set; }
+		string Code { get; set; }
+		string Description { get; set; }
+		int DisplayOrder { get; set; }
+		DateTime EffectiveDate { get; set; }
+		DateTime ExpireDate { get; set; }
+		bool IsInitialProcessState { get; set; }
+		bool IsCompletedProcessState { get; set; }
+		IApplicationType ApplicationType { get; set; }
 		IStatusCode PlanApplicationStatus { get; }
+		IApplicationProcessState DefaultNextState { get; set; }
+		IEventHandler NextStateFormula { get; }
+		IConstraintCollection Constraints { get; }
+		Result Load();
+		Result AddConstraints();
 	}
 
 	/// <summary>
@@ -19,9 +35,39 @@ namespace Welririx.CDR.Planning
 	{
 		private IStatusCode m_PlanApplicationStatus;
 		private IApplicationType m_ApplicationType;
+		private IApplicationProcessState m_DefaultNextState;
+		private IEventHandler m_NextStateFormula;
+		private ConstraintCollection m_Constraints;
+
+		/// <summary>The key is ProcessStateKey.</summary>
+		protected override string KeyField
+		{
+			get { return "ProcessStateKey"; }
+		}
 
 		/// <summary>The key of the milestone.</summary>
-		public int ApplicationProcessStateKey { get; set; }
+		public int ProcessStateKey { get; set; }
+
+		/// <summary>The code of the milestone (unique within its application type).</summary>
+		public string Code { get; set; }
+
+		/// <summary>What the milestone is.</summary>
+		public string Description { get; set; }
+
+		/// <summary>Where the milestone comes in the process of its application type.</summary>
+		public int DisplayOrder { get; set; }
+
+		/// <summary>The date from which the milestone is in use.</summary>
+		public DateTime EffectiveDate { get; set; }
+
+		/// <summary>The last date on which the milestone is in use.</summary>
+		public DateTime ExpireDate { get; set; }
+
+		/// <summary>Whether applications start at this milestone (one per application type).</summary>
+		public bool IsInitialProcessState { get; set; }
+
+		/// <summary>Whether applications are completed at this milestone (one per application type).</summary>
+		public bool IsCompletedProcessState { get; set; }
 
 		/// <summary>The application type whose process it belongs to.</summary>
 		public IApplicationType ApplicationType
@@ -32,6 +78,7 @@ namespace Welririx.CDR.Planning
 					m_ApplicationType = new ApplicationType();
 				return m_ApplicationType;
 			}
+			set { m_ApplicationType = value; }
 		}
 
 		/// <summary>The status an application is in at this milestone.</summary>
@@ -44,15 +91,131 @@ namespace Welririx.CDR.Planning
 				return m_PlanApplicationStatus;
 			}
 		}
+
+		/// <summary>The milestone an application goes to next unless the next state formula says otherwise (Continuous: none).</summary>
+		public IApplicationProcessState DefaultNextState
+		{
+			get
+			{
+				if (m_DefaultNextState == null)
+					m_DefaultNextState = new ApplicationProcessState();
+				return m_DefaultNextState;
+			}
+			set { m_DefaultNextState = value; }
+		}
+
+		/// <summary>The calculation of the milestone an application goes to next.</summary>
+		public IEventHandler NextStateFormula
+		{
+			get
+			{
+				if (m_NextStateFormula == null)
+					m_NextStateFormula = new Welririx.Core.EventHandler();
+				return m_NextStateFormula;
+			}
+		}
+
+		/// <summary>The constraints of the application's page at this milestone (none loaded before the milestone is added).</summary>
+		public IConstraintCollection Constraints
+		{
+			get
+			{
+				if (m_Constraints == null || (m_Constraints.Milestone != 0 && m_Constraints.Milestone != ProcessStateKey))
+				{
+					m_Constraints = new ConstraintCollection();
+					m_Constraints.ApplicationTypeKey = (int)ApplicationProcessStateReservedKey.Continuous;
+					m_Constraints.Milestone = ProcessStateKey;
+					if (ProcessStateKey != 0)
+						m_Constraints.Load();
+				}
+				return m_Constraints;
+			}
+		}
+
+		/// <summary>Sets every field back to its empty value and lets the child collections load again.</summary>
+		public override void Clear()
+		{
+			base.Clear();
+			m_Constraints = null;
+		}
+
+		/// <summary>Loads the row of the key, letting the child collections load again for it.</summary>
+		public override Result LoadByKey()
+		{
+			m_Constraints = null;
+			return base.LoadByKey();
+		}
+
+		/// <summary>Loads the milestone by its code within its application type, or by its key when it has no code.</summary>
+		public Result Load()
+		{
+			return LoadByID();
+		}
+
+		/// <summary>Loads the milestone by its code within its application type (by its key when it has no code); NoDataFound when there is none.</summary>
+		public override Result LoadByID()
+		{
+			if (string.IsNullOrEmpty(Code) || Code.Trim().Length == 0)
+				return LoadByKey();
+
+			ApplicationProcessStateCollection states = new ApplicationProcessStateCollection();
+			DBOperativeCollection criteria = new DBOperativeCollection();
+			criteria.Add(new IDOperativeByCommonID("CDR.Planning", "ApplicationProcessState.Code", ComparisonOperator.Equal, Code));
+			if (ApplicationType.ApplicationTypeKey != 0)
+				criteria.Add(new IDOperativeByCommonID("CDR.Planning", "ApplicationProcessState.ApplicationType", ComparisonOperator.Equal, ApplicationType.ApplicationTypeKey));
+			Result result = states.Load(criteria);
+			if (result.IsNoDataFound || !result.IsSuccess)
+				return result;
+
+			ProcessStateKey = states[0].ProcessStateKey;
+			return LoadByKey();
+		}
+
+		/// <summary>Deletes the milestone; refused (6012) while another milestone has it as its default next milestone.</summary>
+		public override Result Delete()
+		{
+			ApplicationProcessStateCollection states = new ApplicationProcessStateCollection();
+			DBOperativeCollection criteria = new DBOperativeCollection();
+			criteria.Add(new IDOperativeByCommonID("CDR.Planning", "ApplicationProcessState.DefaultNextState", ComparisonOperator.Equal, ProcessStateKey));
+			states.Load(criteria);
+			foreach (ApplicationProcessState state in states)
+			{
+				if (state.ProcessStateKey != ProcessStateKey)
+					return new Result(this, 6012, ResultSeverity.Error, "Milestone " + Code + " is the default next milestone of milestone " + state.Code + ".");
+			}
+			return base.Delete();
+		}
+
+		/// <summary>Gives the milestone a constraint, set to Default, for each part of the page it has none for yet (saved with the milestone).</summary>
+		public Result AddConstraints()
+		{
+			Result result = Result.Success;
+			ConstraintCollection constraints = (ConstraintCollection)Constraints;
+			foreach (CDRConstraintControlEnum control in Enum.GetValues(typeof(CDRConstraintControlEnum)))
+			{
+				if (constraints.Contains(control))
+					continue;
+				Constraint constraint = Constraint.NewConstraint(control);
+				constraint.ApplicationTypeKey.ApplicationTypeKey = (int)ApplicationProcessStateReservedKey.Continuous;
+				constraint.Milestone.ProcessStateKey = ProcessStateKey;
+				result += constraints.Add(constraint);
+			}
+			return result;
+		}
 	}
 
 	/// <summary>
-	/// All the milestones of all application types.
+	/// The milestones, or those of one application type.
 	/// </summary>
 	public interface IApplicationProcessStateCollection : System.Collections.IEnumerable
 	{
+		int ApplicationType { get; set; }
 		bool IsLoaded { get; }
+		int Count { get; }
 		Result Load();
+		Result Add(IApplicationProcessState state);
+		Result RemoveByKey(object key);
+		Result CopyFrom(IApplicationProcessStateCollection source);
 	}
 
 	/// <summary>
@@ -60,5 +223,23 @@ namespace Welririx.CDR.Planning
 	/// </summary>
 	public class ApplicationProcessStateCollection : BusinessComponentCollection<ApplicationProcessState>, IApplicationProcessStateCollection
 	{
+		/// <summary>The key of the application type whose milestones are loaded; 0: all.</summary>
+		public int ApplicationType { get; set; }
+
+		/// <summary>Loads the milestones of <see cref="ApplicationType"/> (all when it is 0).</summary>
+		public override Result Load()
+		{
+			return Load(ApplicationType == 0 ? null : "ApplicationType = " + ApplicationType, null);
+		}
+
+		Result IApplicationProcessStateCollection.Add(IApplicationProcessState state)
+		{
+			return Add((ApplicationProcessState)state);
+		}
+
+		Result IApplicationProcessStateCollection.CopyFrom(IApplicationProcessStateCollection source)
+		{
+			return CopyFrom((ApplicationProcessStateCollection)source);
+		}
 	}
 }

@@ -2,6 +2,7 @@ namespace Welririx.CDR.Planning
 {
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Core.Data;
 
 	/// <summary>
 	/// A category of application types. Categories form a tree under the root category (key 1).
@@ -11,6 +12,7 @@ namespace Welririx.CDR.Planning
 		int ApplicationTypeCategoryKey { get; set; }
 		string CategoryName { get; set; }
 		IApplicationTypeCategory ParentCategory { get; }
+		Result Load();
 	}
 
 	/// <summary>
@@ -35,6 +37,23 @@ namespace Welririx.CDR.Planning
 					m_ParentCategory = new ApplicationTypeCategory();
 				return m_ParentCategory;
 			}
+		}
+
+		/// <summary>Loads the category by its key, or by its name when no key is set; NoDataFound when there is none.</summary>
+		public Result Load()
+		{
+			if (ApplicationTypeCategoryKey != 0 || string.IsNullOrEmpty(CategoryName))
+				return LoadByKey();
+
+			ApplicationTypeCategoryCollection categories = new ApplicationTypeCategoryCollection();
+			DBOperativeCollection criteria = new DBOperativeCollection();
+			criteria.Add(new IDOperativeByCommonID("CDR.Planning", "ApplicationTypeCategory.CategoryName", ComparisonOperator.Equal, CategoryName));
+			Result result = categories.Load(criteria);
+			if (result.IsNoDataFound || !result.IsSuccess)
+				return result;
+
+			ApplicationTypeCategoryKey = categories[0].ApplicationTypeCategoryKey;
+			return LoadByKey();
 		}
 	}
 

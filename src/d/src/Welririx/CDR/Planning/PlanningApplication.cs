@@ -8,6 +8,7 @@ namespace Welririx.CDR.Planning
 	/// </summary>
 	public interface IPlanningApplication : IBusinessComponent
 	{
+		IApplicationType ApplicationType { get; }
 		IStatusCode PlanApplicationStatus { get; }
 	}
 
@@ -17,9 +18,21 @@ namespace Welririx.CDR.Planning
 	public class PlanningApplication : BusinessComponent, IPlanningApplication
 	{
 		private IStatusCode m_PlanApplicationStatus;
+		private IApplicationType m_ApplicationType;
 
 		/// <summary>The key of the application.</summary>
 		public int PlanningApplicationKey { get; set; }
+
+		/// <summary>The type of the application.</summary>
+		public IApplicationType ApplicationType
+		{
+			get
+			{
+				if (m_ApplicationType == null)
+					m_ApplicationType = new ApplicationType();
+				return m_ApplicationType;
+			}
+		}
 
 		/// <summary>The status the application is in.</summary>
 		public IStatusCode PlanApplicationStatus
@@ -34,10 +47,11 @@ namespace Welririx.CDR.Planning
 	}
 
 	/// <summary>
-	/// All the planning applications.
+	/// The planning applications, or those of one application type.
 	/// </summary>
 	public interface IPlanningApplicationCollection : System.Collections.IEnumerable
 	{
+		int ApplicationType { get; set; }
 		bool IsLoaded { get; }
 		Result Load();
 	}
@@ -47,5 +61,13 @@ namespace Welririx.CDR.Planning
 	/// </summary>
 	public class PlanningApplicationCollection : BusinessComponentCollection<PlanningApplication>, IPlanningApplicationCollection
 	{
+		/// <summary>The key of the application type whose applications are loaded; 0: all.</summary>
+		public int ApplicationType { get; set; }
+
+		/// <summary>Loads the applications of <see cref="ApplicationType"/> (all when it is 0).</summary>
+		public override Result Load()
+		{
+			return Load(ApplicationType == 0 ? null : "ApplicationType = " + ApplicationType, null);
+		}
 	}
 }

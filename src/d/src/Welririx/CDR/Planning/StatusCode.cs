@@ -18,6 +18,7 @@ namespace Welririx.CDR.Planning
 		DateTime EffectiveDate { get; set; }
 		DateTime ExpireDate { get; set; }
 		IAccessItem AccessItem { get; }
+		Result Load();
 		Result RemoveVirtualItems();
 	}
 
@@ -60,6 +61,23 @@ namespace Welririx.CDR.Planning
 			}
 		}
 
+		/// <summary>Loads the status code by its code, or by its key when it has no code; NoDataFound when there is none.</summary>
+		public Result Load()
+		{
+			if (string.IsNullOrEmpty(Code))
+				return LoadByKey();
+
+			StatusCodeCollection statusCodes = new StatusCodeCollection();
+			DBOperativeCollection criteria = new DBOperativeCollection();
+			criteria.Add(new IDOperativeByCommonID("CDR.Planning", "StatusCode.Code", ComparisonOperator.Equal, Code));
+			Result result = statusCodes.Load(criteria);
+			if (result.IsNoDataFound || !result.IsSuccess)
+				return result;
+
+			StatusCodeKey = statusCodes[0].StatusCodeKey;
+			return LoadByKey();
+		}
+
 		/// <summary>Deletes the virtual access items that repeat the code's access item.</summary>
 		public Result RemoveVirtualItems()
 		{
@@ -95,6 +113,7 @@ namespace Welririx.CDR.Planning
 		Result Load();
 		Result Add(IStatusCode status);
 		Result Remove(IStatusCode status);
+		Result Clear();
 	}
 
 	/// <summary>
@@ -110,6 +129,12 @@ namespace Welririx.CDR.Planning
 		Result IStatusCodeCollection.Remove(IStatusCode status)
 		{
 			return Remove((StatusCode)status);
+		}
+
+		Result IStatusCodeCollection.Clear()
+		{
+			Clear();
+			return Result.Success;
 		}
 	}
 }

@@ -1,1 +1,0 @@
-namespace Welririx.CDR.Planning { public interface IConstraintCollection {} public interface IConstraint {} public class CloningRule {} }

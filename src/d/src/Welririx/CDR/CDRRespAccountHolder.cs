@@ -1,0 +1,12 @@
+namespace Welririx.CDR
+{
+	/// <summary>
+	/// Who holds the account responsible for the fees of an application.
+	/// </summary>
+	public enum CDRRespAccountHolder
+	{
+		Applicant,
+		Owner,
+		Contractor
+	}
+}

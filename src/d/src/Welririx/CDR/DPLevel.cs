@@ -1,0 +1,12 @@
+namespace Welririx.CDR
+{
+	/// <summary>
+	/// Who the dynamic portal shows a type to.
+	/// </summary>
+	public enum DPLevel
+	{
+		NotDisplayed,
+		GeneralPublic,
+		RegisteredUsers
+	}
+}
