@@ -1,1 +1,0 @@
-namespace Welririx.CDR { public enum CDRRespAccountHolder { None } }
