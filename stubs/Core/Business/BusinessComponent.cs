@@ -358,7 +358,27 @@ namespace Welririx.Core.Business
 			}
 		}
 
+		/// <summary>The rows being read, so that components that point to each other are not loaded round and round.</summary>
+		[ThreadStatic]
+		private static HashSet<DataRow> s_Reading;
+
 		internal void ReadRow(DataRow row)
+		{
+			if (s_Reading == null)
+				s_Reading = new HashSet<DataRow>();
+			if (!s_Reading.Add(row))
+				return;
+			try
+			{
+				ReadFields(row);
+			}
+			finally
+			{
+				s_Reading.Remove(row);
+			}
+		}
+
+		private void ReadFields(DataRow row)
 		{
 			foreach (PropertyInfo property in Stored(GetType()))
 			{

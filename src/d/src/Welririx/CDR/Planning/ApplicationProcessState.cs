@@ -133,10 +133,11 @@ namespace Welririx.CDR.Planning
 		}
 
 		/// <summary>Sets every field back to its empty value and lets the child collections load again.</summary>
-		public override void Clear()
+		public override Result Clear()
 		{
-			base.Clear();
+			Result result = base.Clear();
 			m_Constraints = null;
+			return result;
 		}
 
 		/// <summary>Loads the row of the key, letting the child collections load again for it.</summary>

@@ -25,7 +25,6 @@ namespace Welririx.CDR.Planning
 		IApplicationProcessStateCollection ApplicationProcessStates { get; }
 		IStatusCodeLinkCollection StatusCodes { get; }
 		IConstraintCollection Constraints { get; }
-		new Result Clear();
 		Result Load();
 		Result AddStatusCodes();
 		Result AddConstraints();
@@ -151,16 +150,11 @@ namespace Welririx.CDR.Planning
 		}
 
 		/// <summary>Sets every field back to its empty value and lets the child collections load again.</summary>
-		public override void Clear()
+		public override Result Clear()
 		{
-			base.Clear();
+			Result result = base.Clear();
 			ClearChildren();
-		}
-
-		Result IApplicationType.Clear()
-		{
-			Clear();
-			return Result.Success;
+			return result;
 		}
 
 		/// <summary>Loads the row of the key, letting the child collections load again for it.</summary>
