@@ -118,7 +118,7 @@ namespace Welririx.CDR.Planning
         {
             Result result = Result.Success;
 
-            IFeeType feeTypeLib = (IFeeType)CompList.GetByID(m_FeeTypeLib);
+            Welririx.CDR.IFeeType feeTypeLib = (Welririx.CDR.IFeeType)CompList.GetByID(m_FeeTypeLib);
             IFeeType feeType = (IFeeType)CompList.GetByID(m_FeeType);
 
 

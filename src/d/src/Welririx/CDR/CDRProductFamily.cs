@@ -5,6 +5,12 @@ namespace Welririx.CDR
 	/// </summary>
 	public enum CDRProductFamily
 	{
-		Building
+		Building,
+		/// <summary>Planning (product family 3).</summary>
+		Planning = 3,
+		/// <summary>Another name of Planning.</summary>
+		PlanDev = Planning,
+		/// <summary>Another name of Planning.</summary>
+		PlanningAndZoning = Planning
 	}
 }

@@ -1,1 +1,0 @@
-namespace Welririx.CDR.Planning { public interface IFeeType {} public enum ApplicationFeeType { None } }
