@@ -265,7 +265,24 @@ namespace Welririx.CDR.Planning
 		{
 			if (FeeTypeKey <= 1)
 				FeeTypeKey = 0;
+			LoadFeeGroup();
 			return base.Add();
+		}
+
+		/// <summary>Writes the fee type over its row.</summary>
+		public override Result Update()
+		{
+			LoadFeeGroup();
+			return base.Update();
+		}
+
+		/// <summary>Loads the fee group named by the code entered for it, so that the fee type keeps its key; no code: no group.</summary>
+		private void LoadFeeGroup()
+		{
+			if (FeeGroup.Code.Trim().Length > 0)
+				FeeGroup.LoadByID();
+			else
+				FeeGroup.Clear();
 		}
 
 		/// <summary>Loads the fee type whose key is FeeTypeKey, its inspection and review types loaded afresh on access.</summary>
