@@ -6,10 +6,11 @@ namespace Welririx.CDR
 	public enum CDRProductFamily
 	{
 		Building,
-		Planning,
-		/// <summary>Planning, by its former name.</summary>
+		/// <summary>Planning (product family 3).</summary>
+		Planning = 3,
+		/// <summary>Another name of Planning.</summary>
 		PlanDev = Planning,
-		/// <summary>Planning, by its former name.</summary>
+		/// <summary>Another name of Planning.</summary>
 		PlanningAndZoning = Planning
 	}
 }
