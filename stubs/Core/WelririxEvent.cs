@@ -97,10 +97,10 @@ namespace Welririx.Core
 	{
 	}
 
-	/// <summary>The reserved keys of event handlers.</summary>
+	/// <summary>The reserved keys of event handlers: key 1 is the handler that does nothing.</summary>
 	public enum EventHandlerReservedKey
 	{
-		None = 0
+		None = 1
 	}
 
 	/// <summary>The handlers of one event, by display name.</summary>

@@ -31,10 +31,10 @@ namespace Welririx.UI.Web
 			m_Components.Remove(id);
 		}
 
-		/// <summary>Forgets a component, under whatever id it is kept.</summary>
-		public void Remove(object component)
+		/// <summary>Forgets a component kept under an id.</summary>
+		public void Remove(object component, string id)
 		{
-			foreach (string id in m_Components.Where(c => c.Value == component).Select(c => c.Key).ToList())
+			if (GetByID(id) == component)
 				m_Components.Remove(id);
 		}
 

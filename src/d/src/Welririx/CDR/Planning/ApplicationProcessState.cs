@@ -24,6 +24,9 @@ namespace Welririx.CDR.Planning
 		IApplicationProcessState DefaultNextState { get; set; }
 		IEventHandler NextStateFormula { get; }
 		IConstraintCollection Constraints { get; }
+		IInspectionTypeCollection InspectionTypes { get; }
+		IReviewTypeCollection ReviewTypes { get; }
+		IPlanHearingTypeCollection HearingTypes { get; }
 		Result Load();
 		Result AddConstraints();
 	}
@@ -38,6 +41,9 @@ namespace Welririx.CDR.Planning
 		private IApplicationProcessState m_DefaultNextState;
 		private IEventHandler m_NextStateFormula;
 		private ConstraintCollection m_Constraints;
+		private InspectionTypeCollection m_InspectionTypes;
+		private ReviewTypeCollection m_ReviewTypes;
+		private PlanHearingTypeCollection m_HearingTypes;
 
 		/// <summary>The key is ProcessStateKey.</summary>
 		protected override string KeyField
@@ -132,11 +138,65 @@ namespace Welririx.CDR.Planning
 			}
 		}
 
+		/// <summary>The inspection types added at this milestone.</summary>
+		public IInspectionTypeCollection InspectionTypes
+		{
+			get
+			{
+				if (m_InspectionTypes == null || (m_InspectionTypes.AddOnProcessState != 0 && m_InspectionTypes.AddOnProcessState != ProcessStateKey))
+				{
+					m_InspectionTypes = new InspectionTypeCollection();
+					m_InspectionTypes.ApplicationType = ApplicationType.ApplicationTypeKey;
+					m_InspectionTypes.AddOnProcessState = ProcessStateKey;
+					if (ProcessStateKey != 0)
+						m_InspectionTypes.Load();
+				}
+				return m_InspectionTypes;
+			}
+		}
+
+		/// <summary>The review types added at this milestone.</summary>
+		public IReviewTypeCollection ReviewTypes
+		{
+			get
+			{
+				if (m_ReviewTypes == null || (m_ReviewTypes.AddOnProcessState != 0 && m_ReviewTypes.AddOnProcessState != ProcessStateKey))
+				{
+					m_ReviewTypes = new ReviewTypeCollection();
+					m_ReviewTypes.ApplicationType = ApplicationType.ApplicationTypeKey;
+					m_ReviewTypes.AddOnProcessState = ProcessStateKey;
+					if (ProcessStateKey != 0)
+						m_ReviewTypes.Load();
+				}
+				return m_ReviewTypes;
+			}
+		}
+
+		/// <summary>The hearing types added at this milestone.</summary>
+		public IPlanHearingTypeCollection HearingTypes
+		{
+			get
+			{
+				if (m_HearingTypes == null || (m_HearingTypes.AddOnProcessState != 0 && m_HearingTypes.AddOnProcessState != ProcessStateKey))
+				{
+					m_HearingTypes = new PlanHearingTypeCollection();
+					m_HearingTypes.ApplicationType = ApplicationType.ApplicationTypeKey;
+					m_HearingTypes.AddOnProcessState = ProcessStateKey;
+					if (ProcessStateKey != 0)
+						m_HearingTypes.Load();
+				}
+				return m_HearingTypes;
+			}
+		}
+
 		/// <summary>Sets every field back to its empty value and lets the child collections load again.</summary>
 		public override Result Clear()
 		{
 			Result result = base.Clear();
 			m_Constraints = null;
+			m_InspectionTypes = null;
+			m_ReviewTypes = null;
+			m_HearingTypes = null;
 			return result;
 		}
 
@@ -144,6 +204,9 @@ namespace Welririx.CDR.Planning
 		public override Result LoadByKey()
 		{
 			m_Constraints = null;
+			m_InspectionTypes = null;
+			m_ReviewTypes = null;
+			m_HearingTypes = null;
 			return base.LoadByKey();
 		}
 
@@ -217,6 +280,7 @@ namespace Welririx.CDR.Planning
 		Result Add(IApplicationProcessState state);
 		Result RemoveByKey(object key);
 		Result CopyFrom(IApplicationProcessStateCollection source);
+		void SetOrderBy(string field, OrderByDirection direction);
 	}
 
 	/// <summary>

@@ -25,6 +25,13 @@ namespace Welririx.CDR.Planning
 		IApplicationProcessStateCollection ApplicationProcessStates { get; }
 		IStatusCodeLinkCollection StatusCodes { get; }
 		IConstraintCollection Constraints { get; }
+		IFeeTypeCollection FeeTypes { get; }
+		IInspectionTypeCollection InspectionTypes { get; }
+		IReviewTypeCollection ReviewTypes { get; }
+		IConditionTypeCollection ConditionTypes { get; }
+		IPlanHearingTypeCollection HearingTypes { get; }
+		IApplicationDetailTypeCollection ApplicationDetailTypes { get; }
+		IApplTypeGroupLinkCollection FilterGroupLinks { get; }
 		Result Load();
 		Result AddStatusCodes();
 		Result AddConstraints();
@@ -43,6 +50,13 @@ namespace Welririx.CDR.Planning
 		private ApplicationProcessStateCollection m_ApplicationProcessStates;
 		private StatusCodeLinkCollection m_StatusCodes;
 		private ConstraintCollection m_Constraints;
+		private FeeTypeCollection m_FeeTypes;
+		private InspectionTypeCollection m_InspectionTypes;
+		private ReviewTypeCollection m_ReviewTypes;
+		private ConditionTypeCollection m_ConditionTypes;
+		private PlanHearingTypeCollection m_HearingTypes;
+		private ApplicationDetailTypeCollection m_ApplicationDetailTypes;
+		private ApplTypeGroupLinkCollection m_FilterGroupLinks;
 
 		/// <summary>The key of the application type.</summary>
 		public int ApplicationTypeKey { get; set; }
@@ -146,6 +160,118 @@ namespace Welririx.CDR.Planning
 						m_Constraints.Load();
 				}
 				return m_Constraints;
+			}
+		}
+
+		/// <summary>The fees of the type and of its milestones.</summary>
+		public IFeeTypeCollection FeeTypes
+		{
+			get
+			{
+				if (m_FeeTypes == null || IsStale(m_FeeTypes.ApplicationType))
+				{
+					m_FeeTypes = new FeeTypeCollection();
+					m_FeeTypes.ApplicationType = ApplicationTypeKey;
+					if (ApplicationTypeKey != 0)
+						m_FeeTypes.Load();
+				}
+				return m_FeeTypes;
+			}
+		}
+
+		/// <summary>The inspection types of the type and of its milestones.</summary>
+		public IInspectionTypeCollection InspectionTypes
+		{
+			get
+			{
+				if (m_InspectionTypes == null || IsStale(m_InspectionTypes.ApplicationType))
+				{
+					m_InspectionTypes = new InspectionTypeCollection();
+					m_InspectionTypes.ApplicationType = ApplicationTypeKey;
+					if (ApplicationTypeKey != 0)
+						m_InspectionTypes.Load();
+				}
+				return m_InspectionTypes;
+			}
+		}
+
+		/// <summary>The review types of the type and of its milestones.</summary>
+		public IReviewTypeCollection ReviewTypes
+		{
+			get
+			{
+				if (m_ReviewTypes == null || IsStale(m_ReviewTypes.ApplicationType))
+				{
+					m_ReviewTypes = new ReviewTypeCollection();
+					m_ReviewTypes.ApplicationType = ApplicationTypeKey;
+					if (ApplicationTypeKey != 0)
+						m_ReviewTypes.Load();
+				}
+				return m_ReviewTypes;
+			}
+		}
+
+		/// <summary>The condition types of the type and of its milestones.</summary>
+		public IConditionTypeCollection ConditionTypes
+		{
+			get
+			{
+				if (m_ConditionTypes == null || IsStale(m_ConditionTypes.ApplicationType))
+				{
+					m_ConditionTypes = new ConditionTypeCollection();
+					m_ConditionTypes.ApplicationType = ApplicationTypeKey;
+					if (ApplicationTypeKey != 0)
+						m_ConditionTypes.Load();
+				}
+				return m_ConditionTypes;
+			}
+		}
+
+		/// <summary>The hearing types of the type and of its milestones.</summary>
+		public IPlanHearingTypeCollection HearingTypes
+		{
+			get
+			{
+				if (m_HearingTypes == null || IsStale(m_HearingTypes.ApplicationType))
+				{
+					m_HearingTypes = new PlanHearingTypeCollection();
+					m_HearingTypes.ApplicationType = ApplicationTypeKey;
+					if (ApplicationTypeKey != 0)
+						m_HearingTypes.Load();
+				}
+				return m_HearingTypes;
+			}
+		}
+
+		/// <summary>The detail types of the type's applications.</summary>
+		public IApplicationDetailTypeCollection ApplicationDetailTypes
+		{
+			get
+			{
+				if (m_ApplicationDetailTypes == null || IsStale(m_ApplicationDetailTypes.ApplicationType))
+				{
+					m_ApplicationDetailTypes = new ApplicationDetailTypeCollection();
+					m_ApplicationDetailTypes.ApplicationType = ApplicationTypeKey;
+					if (ApplicationTypeKey != 0)
+						m_ApplicationDetailTypes.Load();
+				}
+				return m_ApplicationDetailTypes;
+			}
+		}
+
+		/// <summary>The filter groups the type is in.</summary>
+		public IApplTypeGroupLinkCollection FilterGroupLinks
+		{
+			get
+			{
+				if (m_FilterGroupLinks == null || IsStale(m_FilterGroupLinks.ApplicationType))
+				{
+					m_FilterGroupLinks = new ApplTypeGroupLinkCollection();
+					m_FilterGroupLinks.ApplicationType = ApplicationTypeKey;
+					if (ApplicationTypeKey != 0)
+						m_FilterGroupLinks.Load();
+				}
+				return m_FilterGroupLinks;
 			}
 		}
 
@@ -329,6 +455,13 @@ namespace Welririx.CDR.Planning
 			m_ApplicationProcessStates = null;
 			m_StatusCodes = null;
 			m_Constraints = null;
+			m_FeeTypes = null;
+			m_InspectionTypes = null;
+			m_ReviewTypes = null;
+			m_ConditionTypes = null;
+			m_HearingTypes = null;
+			m_ApplicationDetailTypes = null;
+			m_FilterGroupLinks = null;
 		}
 	}
 

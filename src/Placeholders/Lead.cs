@@ -1,0 +1,1 @@
+namespace Welririx.CDR.Planning { public interface IProcessStateFeeStatusCheck {} public interface IProcessStateConditionStatusCheck {} }
