@@ -415,14 +415,17 @@ namespace Welririx.UI.Web
 			return value is DateTime && (DateTime)value == DateTime.MinValue ? "" : value;
 		}
 
-		/// <summary>The value at the end of a path of properties; null where the path meets null.</summary>
+		/// <summary>The value at the end of a path of properties ("Component.Field": the component's own field); null where the path meets null.</summary>
 		private static object FieldValue(object target, IEnumerable<string> path)
 		{
 			foreach (string name in path)
 			{
 				if (target == null)
 					return null;
-				target = target.GetType().GetProperty(name).GetValue(target, null);
+				PropertyInfo property = target.GetType().GetProperty(name);
+				if (property == null && name == target.GetType().Name)
+					continue;
+				target = property.GetValue(target, null);
 			}
 			return target;
 		}
