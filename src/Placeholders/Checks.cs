@@ -1,1 +1,0 @@
-namespace Welririx.CDR.Planning { public enum PlanningProcessStateCheckType { None } public interface IProcessStateStatusCheck {} public interface IProcessStateHearingStatusCheck {} public interface IProcessStateInspectionStatusCheck {} public interface IProcessStateReviewStatusCheck {} public interface IProcessStateCaseStatusCheck {} }

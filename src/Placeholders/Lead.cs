@@ -1,1 +1,0 @@
-namespace Welririx.CDR.Planning { public interface IProcessStateFeeStatusCheck {} public interface IProcessStateConditionStatusCheck {} }
