@@ -273,7 +273,7 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>The component of a collection whose key is <paramref name="key"/>.</summary>
-		public Welririx.Core.Result FindSelectedComponent(object key, System.Collections.IEnumerable collection, out object component)
+		public Welririx.Core.Result FindSelectedComponent(object key, System.Collections.IEnumerable collection, out Welririx.Core.Business.IComponent component)
 		{
 			component = collection.Cast<Welririx.Core.Business.BusinessComponent>().FirstOrDefault(c => Convert.ToString(c.KeyValue) == Convert.ToString(key));
 			return component == null ? Welririx.Core.Result.NoDataFound : Welririx.Core.Result.Success;

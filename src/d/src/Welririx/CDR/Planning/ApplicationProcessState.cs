@@ -27,6 +27,7 @@ namespace Welririx.CDR.Planning
 		IInspectionTypeCollection InspectionTypes { get; }
 		IReviewTypeCollection ReviewTypes { get; }
 		IPlanHearingTypeCollection HearingTypes { get; }
+		IProcessStateStatusCheckCollection ProcessStateStatusChecks { get; }
 		Result Load();
 		Result AddConstraints();
 	}
@@ -44,6 +45,7 @@ namespace Welririx.CDR.Planning
 		private InspectionTypeCollection m_InspectionTypes;
 		private ReviewTypeCollection m_ReviewTypes;
 		private PlanHearingTypeCollection m_HearingTypes;
+		private ProcessStateStatusCheckCollection m_ProcessStateStatusChecks;
 
 		/// <summary>The key is ProcessStateKey.</summary>
 		protected override string KeyField
@@ -189,6 +191,22 @@ namespace Welririx.CDR.Planning
 			}
 		}
 
+		/// <summary>The status checks an application must pass to leave the milestone.</summary>
+		public IProcessStateStatusCheckCollection ProcessStateStatusChecks
+		{
+			get
+			{
+				if (m_ProcessStateStatusChecks == null || (m_ProcessStateStatusChecks.ProcessState != 0 && m_ProcessStateStatusChecks.ProcessState != ProcessStateKey))
+				{
+					m_ProcessStateStatusChecks = new ProcessStateStatusCheckCollection();
+					m_ProcessStateStatusChecks.ProcessState = ProcessStateKey;
+					if (ProcessStateKey != 0)
+						m_ProcessStateStatusChecks.Load();
+				}
+				return m_ProcessStateStatusChecks;
+			}
+		}
+
 		/// <summary>Sets every field back to its empty value and lets the child collections load again.</summary>
 		public override Result Clear()
 		{
@@ -197,6 +215,7 @@ namespace Welririx.CDR.Planning
 			m_InspectionTypes = null;
 			m_ReviewTypes = null;
 			m_HearingTypes = null;
+			m_ProcessStateStatusChecks = null;
 			return result;
 		}
 
@@ -207,6 +226,7 @@ namespace Welririx.CDR.Planning
 			m_InspectionTypes = null;
 			m_ReviewTypes = null;
 			m_HearingTypes = null;
+			m_ProcessStateStatusChecks = null;
 			return base.LoadByKey();
 		}
 
