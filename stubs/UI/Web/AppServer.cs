@@ -80,6 +80,9 @@ namespace Welririx.UI.Web
 					case "answer":
 						Answer(words[1]);
 						break;
+					case "cancel":
+						Cancel();
+						break;
 					case "add":
 					case "edit":
 					case "delete":
@@ -270,6 +273,22 @@ namespace Welririx.UI.Web
 			tree.Value = nodeId;
 			applet.VContext.SourceID = treeId;
 			Call(menuCommand.Handler);
+		}
+
+		/// <summary>Closes the window shown, as its close box does: a modal view the applet opened over its view, or else the popup applet, which hands nothing back.</summary>
+		private void Cancel()
+		{
+			VisualApplet applet = Current();
+			if (applet.Views.Count > 1)
+			{
+				CloseModal(applet, "CloseModalView", null);
+			}
+			else
+			{
+				applet.Closed = null;
+				Close(applet, "CloseView", null);
+			}
+			Refresh();
 		}
 
 		/// <summary>Answers the open message box: its handler gets "Yes" or "No".</summary>
