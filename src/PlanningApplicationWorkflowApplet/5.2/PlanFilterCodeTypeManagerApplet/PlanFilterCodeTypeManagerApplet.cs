@@ -1998,9 +1998,9 @@ namespace Welririx.CDR.Planning
             Welririx.Core.Result result = Welririx.Core.Result.Success;
 
             if(info != null && info.Length > 0
-                && info[0] is string)
+                && info[0] is GridState)
             {
-                int nKey = Converter.CastToInt(info[0]);
+                int nKey = Converter.CastToInt(((GridState)info[0]).SelectedKey);
                 result = AddPlanHearingTypeGroupLinkGridRow(nKey);
             }
 
