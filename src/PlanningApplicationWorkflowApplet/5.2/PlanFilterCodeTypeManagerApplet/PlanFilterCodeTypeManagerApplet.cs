@@ -5,10 +5,7 @@ using Welririx.Core.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events ;
-using Welririx.UI.Web.WebCommand ;
-using Welririx.SessionManager;
 using Welririx.CDR;
-using Welririx.CDR.ServerApplets.Services.AppletServices;
 using Welririx.CDR.Planning;
 using System.Collections;
 

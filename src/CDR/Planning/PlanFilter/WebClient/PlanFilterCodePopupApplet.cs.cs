@@ -1196,7 +1196,7 @@ namespace Welririx.CDR.Planning
 					if(sCode.Trim() == "")
 					{
 						isValidated = false;
-						SetValidationMessage("grid!gcCode", "Enter a code.");
+						SetValidationMessage("gFilterCodePopup!gcCode", "Enter a code.");
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
@@ -1222,7 +1222,7 @@ namespace Welririx.CDR.Planning
 					}
 					else{
 						isValidated = false;
-						SetValidationMessage("grid!gcCode", "Cannot find updating code.");
+						SetValidationMessage("gFilterCodePopup!gcCode", "Cannot find updating code.");
 					}
 				}
 			}
@@ -1258,7 +1258,7 @@ namespace Welririx.CDR.Planning
 					if(sCode.Trim() == "")
 					{
 						isValidated = false;
-						SetValidationMessage("grid!gcCode", "Enter a code.");
+						SetValidationMessage("gFilterCodePopup!gcCode", "Enter a code.");
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
@@ -1284,7 +1284,7 @@ namespace Welririx.CDR.Planning
 					}
 					else{
 						isValidated = false;
-						SetValidationMessage("grid!gcCode", "Cannot find updating code.");
+						SetValidationMessage("gFilterCodePopup!gcCode", "Cannot find updating code.");
 					}
 				}
 			}
@@ -1320,7 +1320,7 @@ namespace Welririx.CDR.Planning
 					if(sCode.Trim() == "")
 					{
 						isValidated = false;
-						SetValidationMessage("grid!gcCode", "Enter a code.");
+						SetValidationMessage("gFilterCodePopup!gcCode", "Enter a code.");
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
@@ -1346,7 +1346,7 @@ namespace Welririx.CDR.Planning
 					}
 					else{
 						isValidated = false;
-						SetValidationMessage("grid!gcCode", "Cannot find updating code.");
+						SetValidationMessage("gFilterCodePopup!gcCode", "Cannot find updating code.");
 					}
 				}
 			}
@@ -1382,7 +1382,7 @@ namespace Welririx.CDR.Planning
 					if(sCode.Trim() == "")
 					{
 						isValidated = false;
-						SetValidationMessage("grid!gcCode", "Enter a code.");
+						SetValidationMessage("gFilterCodePopup!gcCode", "Enter a code.");
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
@@ -1408,7 +1408,7 @@ namespace Welririx.CDR.Planning
 					}
 					else{
 						isValidated = false;
-						SetValidationMessage("grid!gcCode", "Cannot find updating code.");
+						SetValidationMessage("gFilterCodePopup!gcCode", "Cannot find updating code.");
 					}
 				}
 			}
@@ -1444,7 +1444,7 @@ namespace Welririx.CDR.Planning
 					if(sCode.Trim() == "")
 					{
 						isValidated = false;
-						SetValidationMessage("grid!gcCode", "Enter a code.");
+						SetValidationMessage("gFilterCodePopup!gcCode", "Enter a code.");
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
@@ -1470,7 +1470,7 @@ namespace Welririx.CDR.Planning
 					}
 					else{
 						isValidated = false;
-						SetValidationMessage("grid!gcCode", "Cannot find updating code.");
+						SetValidationMessage("gFilterCodePopup!gcCode", "Cannot find updating code.");
 					}
 				}
 			}

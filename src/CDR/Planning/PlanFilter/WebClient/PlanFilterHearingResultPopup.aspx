@@ -1,0 +1,5 @@
+<%@ Page language="c#" %>
+<wx:EditBox id="ebCode" runat="server" />
+<wx:EditBox id="ebDesc" runat="server" />
+<wx:CheckBox id="cbEffectiveOnly" Checked="true" runat="server" />
+<wx:Grid id="gFilterCodePopup" Component="FilterCodeCollection" Columns="gcCode=PlanHearingResult.Code,gcDescription=PlanHearingResult.Description,gcEffectiveDate=PlanHearingResult.EffectiveDate,gcExpireDate=PlanHearingResult.ExpireDate" KeyColumn="gcCode" Handler="OnSelect" AddHandler="OnRowAdd" UpdateHandler="OnRowChange" DeleteHandler="OnRowDelete" runat="server" />

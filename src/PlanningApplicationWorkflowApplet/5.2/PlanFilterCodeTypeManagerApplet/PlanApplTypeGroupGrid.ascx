@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="grApplTypeGroupLink" Component="ApplTypeGroupLinkCollection" Bind="ApplTypeGroupLinkCollection" Columns="gcKey=ApplTypeGroupLink.ApplicationType.ApplicationTypeKey,gcName=ApplTypeGroupLink.ApplicationType.ApplicationTypeName,gcDescription=ApplTypeGroupLink.ApplicationType.Description,gcApplType=ApplTypeGroupLink.ApplicationType" KeyColumn="gcKey" DeleteHandler="OnDeleteApplTypeGroupLink" runat="server" />

@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="grPlanHearingResultGroupLink" Component="PlanHearingResultGroupLinkCollection" Bind="PlanHearingResultGroupLinkCollection" Columns="gcPlanHearingResult=HearingResultGroupLink.HearingResult.Code,gcDescription=HearingResultGroupLink.HearingResult.Description" KeyColumn="gcPlanHearingResult" DeleteHandler="OnDeletePlanHearingResultGroupLink" runat="server" />

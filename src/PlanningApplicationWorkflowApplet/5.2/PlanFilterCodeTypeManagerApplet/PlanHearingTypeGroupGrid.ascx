@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="grPlanHearingTypeGroupLink" Component="PlanHearingTypeGroupLinkCollection" Bind="PlanHearingTypeGroupLinkCollection" Columns="gcKey=HearingTypeGroupLink.HearingType.HearingTypeKey,gcPlanHearingType=HearingTypeGroupLink.HearingType.HearingType,gcDescription=HearingTypeGroupLink.HearingType.Description" KeyColumn="gcKey" DeleteHandler="OnDeletePlanHearingTypeGroupLink" runat="server" />

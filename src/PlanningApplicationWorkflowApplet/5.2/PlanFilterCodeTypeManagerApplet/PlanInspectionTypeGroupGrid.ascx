@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="grInspectionTypeGroupLink" Component="InspectionTypeGroupLinkCollection" Bind="InspectionTypeGroupLinkCollection" Columns="gcKey=InspectionTypeGroupLink.InspectionType.InspectionTypeKey,gcInspectionType=InspectionTypeGroupLink.InspectionType.Code,gcDescription=InspectionTypeGroupLink.InspectionType.Description" KeyColumn="gcKey" DeleteHandler="OnDeleteInspectionTypeGroupLink" runat="server" />
