@@ -182,6 +182,9 @@ namespace Welririx.CDR.Planning
 		/// <summary>Deletes the group with its links to codes (the links between work and occupancy groups are the caller's to remove first).</summary>
 		public override Result Delete()
 		{
+			if (FilterGroupKey == 0)
+				return Result.NoDataFound;
+
 			Result result = Result.Success;
 			ApplTypeGroupLinkCollection applTypes = new ApplTypeGroupLinkCollection();
 			applTypes.FilterGroup = FilterGroupKey;
