@@ -3,6 +3,7 @@ namespace Welririx.CDR.Planning
 	using System;
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Core.Data;
 
 	/// <summary>
 	/// A result an inspection can have, keyed by its code.
@@ -60,13 +61,17 @@ namespace Welririx.CDR.Planning
 	}
 
 	/// <summary>
-	/// The inspection results.
+	/// The inspection results, all of them or those that match criteria.
 	/// </summary>
 	public interface IInspectionResultCollection : System.Collections.IEnumerable
 	{
 		int Count { get; }
 		bool IsLoaded { get; }
 		Result Load();
+		Result Load(DBOperativeCollection criteria);
+		Result Add(object component);
+		Result Clear();
+		Result FindByKey(object key, ref IComponent component);
 	}
 
 	/// <summary>
@@ -74,6 +79,34 @@ namespace Welririx.CDR.Planning
 	/// </summary>
 	public class InspectionResultCollection : BusinessComponentCollection<InspectionResult>, IInspectionResultCollection
 	{
+		/// <summary>Adds a inspection result to the list.</summary>
+		public Result Add(object component)
+		{
+			return Add((InspectionResult)component);
+		}
+
+		/// <summary>Empties the list.</summary>
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+
+		/// <summary>The inspection result of a code in the list, into <paramref name="component"/> (null when there is none).</summary>
+		public Result FindByKey(object key, ref IComponent component)
+		{
+			component = null;
+			foreach (InspectionResult code in m_Items)
+			{
+				if (code.Code == Convert.ToString(key))
+				{
+					component = code;
+					return Result.Success;
+				}
+			}
+			return Result.NoDataFound;
+		}
+
 		/// <summary>Loads the result of a code, compared without regard to case.</summary>
 		internal Result LoadByCode(string code)
 		{
