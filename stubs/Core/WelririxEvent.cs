@@ -12,10 +12,17 @@ namespace Welririx.Core
 		string Name { get; set; }
 		EventHandlerCollection AssociatedEvents { get; }
 		Result Load();
+		Result LoadByID();
 	}
 
-	public class WelririxEvent : IWelririxEvent
+	public class WelririxEvent : IWelririxEvent, IComponent
 	{
+		/// <summary>An event is always in effect.</summary>
+		public bool IsEffective
+		{
+			get { return true; }
+		}
+
 		public WelririxEvent()
 		{
 			AssociatedEvents = new EventHandlerCollection(this);
@@ -33,18 +40,21 @@ namespace Welririx.Core
 		{
 			return AssociatedEvents.Load();
 		}
+
+		/// <summary>Loads the event named by its product family, component and name.</summary>
+		public Result LoadByID()
+		{
+			return Load();
+		}
 	}
 
 	/// <summary>A calculation attached to an event: its display name, method name and code.</summary>
-	public interface IEventHandler
+	public interface IEventHandler : IBusinessComponent
 	{
 		int HandlerKey { get; set; }
 		string HandlerDisplayName { get; set; }
+		IWelririxEvent Event { get; }
 		Result Load();
-		Result Delete();
-		Result BeginTransaction();
-		Result CommitTransaction();
-		Result RollBackTransaction();
 	}
 
 	public class EventHandler : BusinessComponent, IEventHandler
@@ -62,30 +72,39 @@ namespace Welririx.Core
 		public string BusinessObjectName { get; set; }
 		public string EventName { get; set; }
 
+		/// <summary>The event the handler is attached to.</summary>
+		public IWelririxEvent Event
+		{
+			get
+			{
+				if (m_Event == null)
+					m_Event = new WelririxEvent();
+				return m_Event;
+			}
+		}
+
+		private IWelririxEvent m_Event;
+
 		/// <summary>Loads the handler whose key is HandlerKey.</summary>
 		public Result Load()
 		{
 			return LoadByKey();
 		}
+	}
 
-		public Result BeginTransaction()
-		{
-			return BeginTransaction(null);
-		}
+	/// <summary>The handlers of an event.</summary>
+	public interface IEventHandlerCollection : System.Collections.IEnumerable
+	{
+	}
 
-		public Result CommitTransaction()
-		{
-			return CommitTransaction(null);
-		}
-
-		public Result RollBackTransaction()
-		{
-			return RollBackTransaction(null);
-		}
+	/// <summary>The reserved keys of event handlers: key 1 is the handler that does nothing.</summary>
+	public enum EventHandlerReservedKey
+	{
+		None = 1
 	}
 
 	/// <summary>The handlers of one event, by display name.</summary>
-	public class EventHandlerCollection : BusinessComponentCollection<EventHandler>
+	public class EventHandlerCollection : BusinessComponentCollection<EventHandler>, IEventHandlerCollection
 	{
 		private readonly IWelririxEvent m_Event;
 

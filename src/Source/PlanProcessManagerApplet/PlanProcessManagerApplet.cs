@@ -1,15 +1,12 @@
 using System;
+using Welririx.Billing;
 using System.Web.UI.WebControls;
 using System.ComponentModel;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.CDR.Common;
 using Welririx.Search;
-using Welririx.Search.Query;
-using Welririx.XmlUtilities;
-using Welririx.Billing;
 
 namespace Welririx.CDR.Planning
 {
@@ -375,8 +372,7 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
             
             result += CallChildApplet("Welririx.CDR.Planning.CategoryLookupApplet",
-                new Welririx.UI.Web.Events.EventDelegate(OnCategoryPopupClose), 
-                true);
+                new Welririx.UI.Web.Events.EventDelegate(OnCategoryPopupClose));
 
             return result;
         }

@@ -5,10 +5,7 @@ using Welririx.Core.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events ;
-using Welririx.UI.Web.WebCommand ;
-using Welririx.SessionManager;
 using Welririx.CDR;
-using Welririx.CDR.ServerApplets.Services.AppletServices;
 using Welririx.CDR.Planning;
 using System.Collections;
 
@@ -1998,9 +1995,9 @@ namespace Welririx.CDR.Planning
             Welririx.Core.Result result = Welririx.Core.Result.Success;
 
             if(info != null && info.Length > 0
-                && info[0] is string)
+                && info[0] is GridState)
             {
-                int nKey = Converter.CastToInt(info[0]);
+                int nKey = Converter.CastToInt(((GridState)info[0]).SelectedKey);
                 result = AddPlanHearingTypeGroupLinkGridRow(nKey);
             }
 
