@@ -87,6 +87,8 @@ namespace Welririx.CDR.Planning.Tests
 			AppServer host = NewHost();
 			StatusCode open = AddStatusCode("OPEN", DateTime.MinValue, DateTime.MinValue);
 			AddLink(open, 3);
+			AccessItemCollection items = new AccessItemCollection();
+			items.Load();
 			host.Execute("open PlanStatusCodeApplet");
 
 			Assert.Contains("Validation gStatusCode!gcStatus: Status code length exceeds maximum length of 10.", host.Execute("add gStatusCode gcStatus=WITHDRAWN01"));
@@ -98,7 +100,9 @@ namespace Welririx.CDR.Planning.Tests
 			var screen = host.Execute("show");
 			Assert.Equal(3, screen.Count);
 			Assert.StartsWith("  OPEN: ", screen[2]);
-			Assert.True(new AccessItemCollection().Load().IsNoDataFound);
+			AccessItemCollection after = new AccessItemCollection();
+			after.Load();
+			Assert.Equal(items.Count, after.Count);
 		}
 	}
 }

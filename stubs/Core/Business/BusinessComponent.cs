@@ -534,13 +534,14 @@ namespace Welririx.Core.Business
 			m_Items.Clear();
 		}
 
-		/// <summary>Fills the list with copies of the components of another, to be added as new ones.</summary>
+		/// <summary>Fills the list with copies of the components of another, keys included.</summary>
 		public Result CopyFrom(BusinessComponentCollection<T> source)
 		{
 			foreach (T item in source.m_Items)
 			{
 				T copy = new T();
 				copy.CopyValues(item);
+				copy.PrimaryKey = item.KeyValue;
 				m_Items.Add(copy);
 			}
 			return Result.Success;

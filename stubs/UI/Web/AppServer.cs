@@ -141,6 +141,7 @@ namespace Welririx.UI.Web
 				result = Report(InitView(applet, args ?? new object[0]));
 			if (result.IsSuccess && m_Applets.Contains(applet))
 				result = Report(applet.RunInitialLoad());
+			applet.Loaded = true;
 			Refresh();
 			return result;
 		}
@@ -164,7 +165,8 @@ namespace Welririx.UI.Web
 			else
 				applet.Views.Add(view);
 			Post(applet);
-			return Result.Success;
+			// a page the applet opens once it runs is loaded as its first page is
+			return applet.Loaded ? Report(applet.RunInitialLoad()) : Result.Success;
 		}
 
 		/// <summary>Closes the modal view of an applet and runs the applet's handler that the first argument names, with the other arguments.</summary>
@@ -225,7 +227,11 @@ namespace Welririx.UI.Web
 		/// <summary>Calls a public handler of the active applet, as a button or menu command does; a handler taking arguments gets the words typed after it.</summary>
 		private void Call(string handler, params string[] args)
 		{
-			Report(Invoke(Current(), handler, args));
+			VisualApplet applet = Current();
+			ControlInfo lookup = applet.View == null ? null : applet.View.Items.FirstOrDefault(i => i.Lookup == handler);
+			if (lookup != null)
+				applet.VContext.SourceID = lookup.Control.ID;
+			Report(Invoke(applet, handler, args));
 			Refresh();
 		}
 
@@ -460,7 +466,7 @@ namespace Welririx.UI.Web
 			if (toComponent)
 				property.SetValue(target, ToType(control.Value, property.PropertyType), null);
 			else
-				control.Value = property.GetValue(target, null);
+				control.Value = ShownValue(property.GetValue(target, null));
 		}
 
 		internal static object ToType(object value, Type type)
@@ -499,6 +505,9 @@ namespace Welririx.UI.Web
 					Print(control.ID + ":");
 					foreach (GridState.GridRow row in ((Grid)control).Rows)
 						Print("  " + row.Key + ": " + string.Join(", ", row.Cells.Keys.Select(c => c + "=" + row.Cells[c].Value)));
+				}
+				else if (!control.Visible)
+				{
 				}
 				else if (control is DropDownBox)
 				{

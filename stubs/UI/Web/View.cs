@@ -23,6 +23,9 @@ namespace Welririx.UI.Web
 
 		/// <summary>The container the control was swapped into; null for a control of the view itself.</summary>
 		public string Container;
+
+		/// <summary>The handler of the control's lookup button (a popup that fills the control).</summary>
+		public string Lookup;
 	}
 
 	/// <summary>A view open in the browser.</summary>
@@ -149,6 +152,9 @@ namespace Welririx.UI.Web
 							break;
 						case "handler":
 							info.Handler = attribute.Value;
+							break;
+						case "lookup":
+							info.Lookup = attribute.Value;
 							break;
 						default:
 							PropertyInfo property = info.Control.GetType().GetProperty(attribute.Key);

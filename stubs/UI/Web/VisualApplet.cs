@@ -138,6 +138,9 @@ namespace Welririx.UI.Web
 
 		internal AppServer Server { get; set; }
 
+		/// <summary>Whether the applet's lifecycle has run: each page it opens then runs InitialLoad.</summary>
+		internal bool Loaded { get; set; }
+
 		/// <summary>The views open, the page first and the modal views opened over it after.</summary>
 		internal List<View> Views { get; } = new List<View>();
 
