@@ -50,7 +50,7 @@ namespace Welririx.CDR.Planning
                     psFeeStatusCheckRule.m_oReferenceRepairItems.Add(m_PlanProcessStateStatusCheck);
 				
 					CloningRule psCaseStatusCheckRule = new CloningRule("ProcessStateCaseStatusChecks");
-					psCaseStatusCheckRule.m_oReferenceRepairItems.Add("ProcessStateStatusCheckKey");
+					psCaseStatusCheckRule.m_oReferenceRepairItems.Add(m_PlanProcessStateStatusCheck);
 					
 					rule.m_oReferenceRepairItems.Add(m_ApplTypeCompId);
 					ProcessStateCheckRule.m_oReferenceRepairItems.Add("ProcessState");
