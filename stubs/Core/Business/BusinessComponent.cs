@@ -450,9 +450,16 @@ namespace Welririx.Core.Business
 			return "Parent(" + relation + ")." + string.Join(".", path.Skip(1));
 		}
 
+		/// <summary>The columns of a component class; a field holding a component takes the type of that component's key.</summary>
 		internal static Tuple<string, Type>[] Columns(Type type)
 		{
-			return Stored(type).Select(p => Tuple.Create(p.Name, ColumnType(p.PropertyType))).ToArray();
+			BusinessComponent prototype = (BusinessComponent)Activator.CreateInstance(type);
+			return Stored(type).Select(p => Tuple.Create(p.Name, p.PropertyType.IsInterface ? KeyType((BusinessComponent)p.GetValue(prototype, null)) : ColumnType(p.PropertyType))).ToArray();
+		}
+
+		private static Type KeyType(BusinessComponent reference)
+		{
+			return ColumnType(reference.GetType().GetProperty(reference.KeyField).PropertyType);
 		}
 	}
 
