@@ -393,6 +393,14 @@ namespace Welririx.UI.Web
 			Refresh();
 		}
 
+		/// <summary>A value the applet set in a bound control is posted back with the next request: it goes into the control's component field.</summary>
+		internal void Posted(VisualApplet applet, string id)
+		{
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info != null && info.Component != null && !(info.Control is Grid))
+				Bind(applet, info, true);
+		}
+
 		/// <summary>Fills the bound controls of the active view from their components.</summary>
 		private void Refresh()
 		{
@@ -402,7 +410,7 @@ namespace Welririx.UI.Web
 			foreach (ControlInfo info in applet.View.Items.Where(i => i.Component != null))
 			{
 				if (info.Control is Grid)
-					BindGrid(applet, (Grid)info.Control, info.Component);
+					BindGrid(applet, (Grid)info.Control, info);
 				else
 					Bind(applet, info, false);
 			}
@@ -418,10 +426,11 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Fills a bound grid with a row for each component of its collection.</summary>
-		private static void BindGrid(VisualApplet applet, Grid grid, string component)
+		private static void BindGrid(VisualApplet applet, Grid grid, ControlInfo info)
 		{
 			grid.BoundRows.Clear();
-			System.Collections.IEnumerable items = applet.CompList.GetByID(component) as System.Collections.IEnumerable;
+			object component = applet.CompList.GetByID(info.Component);
+			System.Collections.IEnumerable items = (info.Field == null ? component : FieldValue(component, info.Field.Split('.'))) as System.Collections.IEnumerable;
 			if (items == null)
 				return;
 			foreach (object item in items)

@@ -338,7 +338,12 @@ namespace Welririx.UI.Web
 			IValueControl control = FindControl(id) as IValueControl;
 			if (control == null)
 				return Result.Failure;
-			control.Value = value;
+			Grid grid = control as Grid;
+			if (grid != null && grid.LookupColumn != null)
+				grid.EditorValues[grid.LookupColumn] = value;
+			else
+				control.Value = value;
+			Server.Posted(this, id);
 			Server.Print("SetControlValue " + id + " " + value);
 			return Result.Success;
 		}
