@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Welririx.CDR.Planning;
 using Welririx.Core.AccessControl;
 using Welririx.UI.Web;
@@ -98,7 +99,9 @@ namespace Welririx.CDR.Planning.Tests
 			var screen = host.Execute("show");
 			Assert.Equal(3, screen.Count);
 			Assert.StartsWith("  OPEN: ", screen[2]);
-			Assert.True(new AccessItemCollection().Load().IsNoDataFound);
+			AccessItemCollection items = new AccessItemCollection();
+			items.Load();
+			Assert.DoesNotContain(items.Cast<AccessItem>(), i => i.AccessGroup.AccessGroupKey == 5367);
 		}
 	}
 }

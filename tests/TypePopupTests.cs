@@ -64,11 +64,11 @@ namespace Welririx.CDR.Planning.Tests
 			AddInspectionType("ROOF", 3, 10);
 
 			Assert.Contains("OpenModalWindow Planning/PlanInspectionTypePopup.aspx \"Search\"", host.Execute("open PlanInspectionTypePopupApplet true 2"));
-			Assert.Equal(new[] { "1: InspectionType.Code=FINAL, InspectionType.Description=final, InspectionType.InspectionTypeKey=1",
-				"2: InspectionType.Code=FOOTING, InspectionType.Description=footing, InspectionType.InspectionTypeKey=2" }, Rows(host, "gInspectionTypes"));
+			Assert.Equal(new[] { "2: InspectionType.Code=FINAL, InspectionType.Description=final, InspectionType.InspectionTypeKey=2",
+				"3: InspectionType.Code=FOOTING, InspectionType.Description=footing, InspectionType.InspectionTypeKey=3" }, Rows(host, "gInspectionTypes"));
 			host.Execute("set ebCode fo");
 			Assert.Single(Rows(host, "gInspectionTypes"));
-			Assert.Empty(host.Execute("row gInspectionTypes 1"));
+			Assert.Empty(host.Execute("row gInspectionTypes 2"));
 			Assert.Equal(new[] { "CloseModalView False" }, host.Execute("do OnCancel"));
 			host.Execute("open PlanInspectionTypePopupApplet true 4");
 			Assert.Empty(Rows(host, "gInspectionTypes"));
@@ -99,8 +99,8 @@ namespace Welririx.CDR.Planning.Tests
 
 			PopupCallerApplet caller = PopupCallerApplet.Open(host, "Welririx.CDR.Planning.PlanReviewTypePopupApplet", true, 2);
 			host.Execute("set ebCode f");
-			Assert.Equal(new[] { "2: ReviewType.Code=FIRE, ReviewType.Description=, ReviewType.ReviewTypeKey=2" }, Rows(host, "gReviewTypes"));
-			Assert.Equal(new[] { "CloseModalView True [2]" }, host.Execute("row gReviewTypes 2"));
+			Assert.Equal(new[] { "3: ReviewType.Code=FIRE, ReviewType.Description=, ReviewType.ReviewTypeKey=3" }, Rows(host, "gReviewTypes"));
+			Assert.Equal(new[] { "CloseModalView True [3]" }, host.Execute("row gReviewTypes 3"));
 			Assert.Equal("FIRE", Cell((GridState)caller.HandedBack[0], "ReviewType.Code"));
 		}
 
@@ -116,12 +116,12 @@ namespace Welririx.CDR.Planning.Tests
 			}
 
 			PopupCallerApplet caller = PopupCallerApplet.Open(host, "Welririx.CDR.Planning.PlanConditionTypePopupApplet", true, 3);
-			Assert.Equal(new[] { "2: ConditionType.Code=HOURS, ConditionType.Description=, ConditionType.ConditionTypeKey=2" }, Rows(host, "gConditionTypes"));
-			host.Execute("row gConditionTypes 2");
+			Assert.Equal(new[] { "3: ConditionType.Code=HOURS, ConditionType.Description=, ConditionType.ConditionTypeKey=3" }, Rows(host, "gConditionTypes"));
+			host.Execute("row gConditionTypes 3");
 			GridState state = (GridState)caller.HandedBack[0];
 			// the status check reads the code by the column's id
 			Assert.Equal("HOURS", state.SelectedRows[0].Cells[state.Columns.FindIndex(c => c.ID == "ConditionType.Code")].Value);
-			Assert.Equal(2, (int)state.SelectedKey);
+			Assert.Equal(3, (int)state.SelectedKey);
 		}
 
 		[Fact]

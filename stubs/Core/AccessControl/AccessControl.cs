@@ -81,6 +81,8 @@ namespace Welririx.Core.AccessControl
 		/// <summary>Deletes a group with its items and the groups under it.</summary>
 		public Result DeleteAccessGrp(int accessGroupKey)
 		{
+			if (!new AccessGroup { AccessGroupKey = accessGroupKey }.Exists())
+				return Result.NoDataFound;
 			Result result = Result.Success;
 			foreach (AccessGroup child in Children(accessGroupKey))
 				result += DeleteAccessGrp(child.AccessGroupKey);

@@ -119,6 +119,9 @@ namespace Welririx.UI.Web.Controls
 	public class GridColumn : System.Web.UI.Control
 	{
 		public string Bind { get; set; }
+
+		/// <summary>The other name by which the applet finds the column's cells (GetByInternalColumnID).</summary>
+		public string InternalColumnID { get; set; }
 	}
 
 	/// <summary>What the user did on a grid: the row selected and the rows added, changed or deleted.</summary>
@@ -151,7 +154,7 @@ namespace Welririx.UI.Web.Controls
 			/// <summary>The cell of the column whose id is <paramref name="id"/>.</summary>
 			public GridCell GetByInternalColumnID(string id)
 			{
-				return this[id];
+				return m_Cells.Where(c => c.Value.Column.InternalColumnID == id).Select(c => c.Value).FirstOrDefault() ?? this[id];
 			}
 
 			/// <summary>The cell at a position.</summary>
@@ -334,6 +337,22 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The columns of a bound grid and the fields they show: "gcA=FieldA,gcB=FieldB" in the markup.</summary>
 		public string Columns { get; set; }
 
+		/// <summary>The columns whose cell has a picker, a handler that fills it: "gcA=OnPickA,gcB=OnPickB" in the markup.</summary>
+		public string Pickers { get; set; }
+
+		/// <summary>Each column id with the handler of its picker.</summary>
+		internal IEnumerable<KeyValuePair<string, string>> PickerHandlers
+		{
+			get
+			{
+				return (Pickers ?? "").Split(',').Select(c => c.Split('=')).Where(c => c.Length == 2)
+					.Select(c => new KeyValuePair<string, string>(c[0].Trim(), c[1].Trim()));
+			}
+		}
+
+		/// <summary>The internal ids of columns: "gcA=InternalA" in the markup; a column not in Columns is added for each.</summary>
+		public string InternalColumnIDs { get; set; }
+
 		/// <summary>The bound columns: each column id with the field path it shows.</summary>
 		internal IEnumerable<KeyValuePair<string, string>> ColumnFields
 		{
@@ -351,6 +370,12 @@ namespace Welririx.UI.Web.Controls
 			{
 				GridState.GridColumnCollection columns = new GridState.GridColumnCollection();
 				columns.AddRange(ColumnFields.Select(c => new GridColumn { ID = c.Key, Bind = c.Value }));
+				foreach (string[] pair in (InternalColumnIDs ?? "").Split(',').Select(c => c.Split('=')).Where(c => c.Length == 2))
+				{
+					if (columns[pair[0].Trim()] == null)
+						columns.Add(new GridColumn { ID = pair[0].Trim(), Bind = pair[0].Trim() });
+					columns[pair[0].Trim()].InternalColumnID = pair[1].Trim();
+				}
 				return columns;
 			}
 		}

@@ -89,6 +89,7 @@ namespace Welririx.UI.Web
 						ChangeGrid(words[0], words[1], rest);
 						break;
 					case "do":
+						Pick(words[1]);
 						Call(words[1], words.Skip(2).ToArray());
 						break;
 					case "show":
@@ -227,6 +228,23 @@ namespace Welririx.UI.Web
 		{
 			Report(Invoke(Current(), handler, args));
 			Refresh();
+		}
+
+		/// <summary>A handler that a grid of the view names as the picker of a column is run from that column's cell: the request's source is "grid!column".</summary>
+		private void Pick(string handler)
+		{
+			VisualApplet applet = Current();
+			if (applet.View == null)
+				return;
+			foreach (Grid grid in applet.View.Items.Select(i => i.Control).OfType<Grid>())
+			{
+				KeyValuePair<string, string> picker = grid.PickerHandlers.FirstOrDefault(p => p.Value == handler);
+				if (picker.Key != null)
+				{
+					applet.VContext.SourceID = grid.ID + "!" + picker.Key;
+					return;
+				}
+			}
 		}
 
 		private static MethodInfo[] Handlers(VisualApplet applet, string handler)

@@ -333,6 +333,14 @@ namespace Welririx.UI.Web
 		public Result SetControlValue(string id, object value)
 		{
 			IValueControl control = FindControl(id) as IValueControl;
+			if (control == null && id != null && id.Contains("!") && FindControl(id.Split('!')[0]) is Grid)
+			{
+				// "grid!column": the cell of the row the user is adding or editing (a picker's choice)
+				Grid grid = (Grid)FindControl(id.Split('!')[0]);
+				grid.SetCellValue(Grid.EditorRecord, new GridColumn { ID = id.Split('!')[1] }, value);
+				Server.Print("SetControlValue " + id + " " + value);
+				return Result.Success;
+			}
 			if (control == null)
 				return Result.Failure;
 			control.Value = value;

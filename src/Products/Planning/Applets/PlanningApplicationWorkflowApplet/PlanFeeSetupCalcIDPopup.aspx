@@ -1,2 +1,2 @@
 <%@ Page language="c#" Inherits="Welririx.CDR.Planning.PlanFeeSetupCalcIDPopup" %>
-<wx:Grid id="CalcGrid" DeleteHandler="OnDeleteCalculation" runat="server" />
+<wx:Grid id="CalcGrid" InternalColumnIDs="dispName=FormulaName" DeleteHandler="OnDeleteCalculation" runat="server" />
