@@ -328,9 +328,6 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The collection the grid is bound to (markup).</summary>
 		public string Bind { get; set; }
 
-		/// <summary>The column that a popup opened from the grid (its lookup) fills in the row the user adds next (markup).</summary>
-		public string LookupColumn { get; set; }
-
 		/// <summary>The rows of a bound grid, filled by the host.</summary>
 		public List<GridState.GridRow> BoundRows { get; } = new List<GridState.GridRow>();
 

@@ -346,11 +346,7 @@ namespace Welririx.UI.Web
 			}
 			if (control == null)
 				return Result.Failure;
-			Grid grid = control as Grid;
-			if (grid != null && grid.LookupColumn != null)
-				grid.EditorValues[grid.LookupColumn] = value;
-			else
-				control.Value = value;
+			control.Value = value;
 			Server.Posted(this, id);
 			Server.Print("SetControlValue " + id + " " + value);
 			return Result.Success;
