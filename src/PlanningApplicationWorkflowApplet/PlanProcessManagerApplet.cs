@@ -516,6 +516,7 @@ namespace Welririx.CDR.Planning
 					OpenMessageBox("Failed to create FeeTypeCollection component.");
 					return bRetVal;
 				}
+				feeTypes.FeeGroup = sGroupCode.Replace("@FS", "");
 				eResult = feeTypes.Load ();
 
 				if(eResult.IsSuccess  && eResult != Result.NoDataFound)
@@ -615,6 +616,7 @@ namespace Welririx.CDR.Planning
 							
 							if (dr[1] != System.DBNull.Value)
 								strGroup = ((string)dr[1]);
+							AddFeeGroupTreeCommands(strGroup, strGroupCode);
 						}
 					}
 				}

@@ -355,6 +355,9 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
+		/// <summary>Of a bound grid, the items shown: "Field.Path=Value" (markup); none: all of them.</summary>
+		public string Filter { get; set; }
+
 		/// <summary>The column whose value is a row's key.</summary>
 		public string KeyColumn { get; set; }
 

@@ -91,6 +91,9 @@ namespace Welririx.UI.Web
 					case "do":
 						Call(words[1], words.Skip(2).ToArray());
 						break;
+					case "popup":
+						Popup(words[1]);
+						break;
 					case "show":
 						Show();
 						break;
@@ -291,6 +294,17 @@ namespace Welririx.UI.Web
 			Refresh();
 		}
 
+		/// <summary>Clicks the popup button of a control (a lookup box, a grid's add button): runs the handler its markup names (PopupHandler) with the control as the source.</summary>
+		private void Popup(string id)
+		{
+			VisualApplet applet = Current();
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info == null || info.PopupHandler == null)
+				throw new ArgumentException("No popup button on " + id + ".");
+			applet.VContext.SourceID = id;
+			Call(info.PopupHandler);
+		}
+
 		/// <summary>Answers the open message box: its handler gets "Yes" or "No".</summary>
 		private void Answer(string answer)
 		{
@@ -415,11 +429,15 @@ namespace Welririx.UI.Web
 		private static void BindGrid(VisualApplet applet, Grid grid, string component)
 		{
 			grid.BoundRows.Clear();
-			System.Collections.IEnumerable items = applet.CompList.GetByID(component) as System.Collections.IEnumerable;
+			string[] path = component.Split('.');
+			System.Collections.IEnumerable items = (applet.CompList.GetByID(component) ?? FieldValue(applet.CompList.GetByID(path[0]), path.Skip(1))) as System.Collections.IEnumerable;
 			if (items == null)
 				return;
+			string[] filter = grid.Filter == null ? null : grid.Filter.Split('=');
 			foreach (object item in items)
 			{
+				if (filter != null && Convert.ToString(FieldValue(item, filter[0].Split('.'))) != filter[1])
+					continue;
 				Dictionary<string, GridState.GridCell> cells = grid.GridColumns.ToDictionary(c => c.ID, c => new GridState.GridCell { Value = ShownValue(FieldValue(item, c.Bind.Split('.'))), Column = c });
 				GridState.GridRow row = new GridState.GridRow(grid.KeyColumn == null ? null : cells[grid.KeyColumn].Value);
 				foreach (KeyValuePair<string, GridState.GridCell> cell in cells)

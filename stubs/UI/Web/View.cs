@@ -21,6 +21,9 @@ namespace Welririx.UI.Web
 		public string Field;
 		public string Handler;
 
+		/// <summary>The handler of the control's popup button (a lookup box, a grid's add button).</summary>
+		public string PopupHandler;
+
 		/// <summary>The container the control was swapped into; null for a control of the view itself.</summary>
 		public string Container;
 	}
@@ -149,6 +152,9 @@ namespace Welririx.UI.Web
 							break;
 						case "handler":
 							info.Handler = attribute.Value;
+							break;
+						case "popuphandler":
+							info.PopupHandler = attribute.Value;
 							break;
 						default:
 							PropertyInfo property = info.Control.GetType().GetProperty(attribute.Key);

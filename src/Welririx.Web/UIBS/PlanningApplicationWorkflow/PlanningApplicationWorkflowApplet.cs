@@ -594,6 +594,10 @@ namespace Welririx.CDR.Planning
 					//Application Fee Schedule
 					r = GetFeeScheduleChildNodes(strNodeId);
 				}
+                else if (strNodeId == m_FEESCHEDULES_ID)
+                {
+                    r = GetFeeGroupChildNodes(strNodeId);
+                }
                 else if (strNodeId.StartsWith("GRP_"))
                 {
                     r = PopulateCodeViolationGroup(strNodeId);

@@ -49,4 +49,16 @@ namespace Welririx.CDR.Planning
 			return table.Rows.Count == 0 ? Result.NoDataFound : Result.Success;
 		}
 	}
+
+	/// <summary>
+	/// The Welririx.CDR.Planning.FeeGroupCollection component: every fee group, by code.
+	/// </summary>
+	public class FeeGroupCollection : Welririx.Core.Business.BusinessComponentCollection<FeeGroup>
+	{
+		/// <summary>Loads every fee group, by code; NoDataFound when there are none.</summary>
+		public override Result Load()
+		{
+			return Load(null, "[Code]");
+		}
+	}
 }

@@ -331,6 +331,7 @@ namespace Welririx.CDR.Planning
 	{
 		int ApplicationType { get; set; }
 		int AddOnProcessState { get; set; }
+		string FeeGroup { get; set; }
 		IFeeTypeCollection GetApplicationTypeFeeType { get; }
 		int Count { get; }
 		Result Load();
@@ -351,13 +352,16 @@ namespace Welririx.CDR.Planning
 		/// <summary>The key of the milestone whose fee types are loaded (0: those of every milestone and none).</summary>
 		public int AddOnProcessState { get; set; }
 
+		/// <summary>The code of the fee group whose fee types are loaded (none: those of every group and none).</summary>
+		public string FeeGroup { get; set; }
+
 		/// <summary>The criteria of the fee types of an application type (its ApplicationType and AddOnProcessState): those of this collection.</summary>
 		public IFeeTypeCollection GetApplicationTypeFeeType
 		{
 			get { return this; }
 		}
 
-		/// <summary>Loads the fee types of <see cref="ApplicationType"/> and <see cref="AddOnProcessState"/>, those set.</summary>
+		/// <summary>Loads the fee types of <see cref="ApplicationType"/>, <see cref="AddOnProcessState"/> and <see cref="FeeGroup"/>, those set.</summary>
 		public override Result Load()
 		{
 			string filter = "[ApplicationType] IS NOT NULL";
@@ -365,6 +369,13 @@ namespace Welririx.CDR.Planning
 				filter += " AND [ApplicationType] = " + ApplicationType;
 			if (AddOnProcessState > 0)
 				filter += " AND [AddOnProcessState] = " + AddOnProcessState;
+			if (!string.IsNullOrEmpty(FeeGroup))
+			{
+				FeeGroup group = new FeeGroup();
+				group.Code = FeeGroup;
+				group.LoadByID();
+				filter += " AND [FeeGroup] = " + group.FeeGroupKey;
+			}
 			return Load(filter, null);
 		}
 
