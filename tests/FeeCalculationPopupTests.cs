@@ -41,9 +41,9 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("set MethodName AreaFee");
 			host.Execute("set HandlerDisplayName Fee by area");
 			Assert.Contains("CloseModalView True", host.Execute("do OnSave"));
-			Assert.Contains("  1: dispName=Fee by area, intName=1", host.Execute("show"));
+			Assert.Contains("  2: dispName=Fee by area, intName=2", host.Execute("show"));
 
-			host.Execute("delete CalcGrid 1");
+			host.Execute("delete CalcGrid 2");
 			host.Execute("do RefreshGrid");
 			Assert.Equal(new[] { "CalcGrid:" }, host.Execute("show").Skip(1));
 		}

@@ -166,18 +166,18 @@ namespace Welririx.CDR.Planning.Tests
 			}
 
 			host.Execute("open PlanFeeDescPopupApplet true 2");
-			Assert.Equal(new[] { "2: gcFeeTypeKey=2, gcFeeCode=BLD, gcFeeDescription=Building fee", "4: gcFeeTypeKey=4, gcFeeCode=DEP, gcFeeDescription=Deposit" },
+			Assert.Equal(new[] { "3: gcFeeTypeKey=3, gcFeeCode=BLD, gcFeeDescription=Building fee", "5: gcFeeTypeKey=5, gcFeeCode=DEP, gcFeeDescription=Deposit" },
 				Rows(host, "gFeeTypes"));
 
 			FeeType asked = new FeeType { FeeDescription = "dep" };
 			asked.ApplicationType.ApplicationTypeKey = 2;
 			PopupCallerApplet caller = PopupCallerApplet.Open(host, FeeDescPopupMoniker, asked);
 			Assert.Single(Rows(host, "gFeeTypes"));
-			host.Execute("row gFeeTypes 4");
+			host.Execute("row gFeeTypes 5");
 			GridState state = (GridState)caller.HandedBack[0];
 			Assert.Equal("Deposit", state.SelectedRows[0].Cells[2].Value);
 			Assert.Equal("DEP", Cell(state, "FeeType.FeeLibraryType.FeeCode"));
-			Assert.Equal(4, Cell(state, "FeeType.FeeTypeKey"));
+			Assert.Equal(5, Cell(state, "FeeType.FeeTypeKey"));
 		}
 
 		private const string FeeDescPopupMoniker = PlanFeeDescPopupApplet.MonikerName;

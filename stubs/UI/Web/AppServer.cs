@@ -338,6 +338,7 @@ namespace Welririx.UI.Web
 			if (info.Handler != null)
 			{
 				applet.VContext.SourceID = id;
+				Post(applet);
 				Call(info.Handler);
 			}
 			else
@@ -467,7 +468,7 @@ namespace Welririx.UI.Web
 			return target;
 		}
 
-		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
+		internal static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
 		{
 			string[] path = info.Field.Split('.');
 			object target = FieldValue(applet.CompList.GetByID(info.Component), path.Take(path.Length - 1));
@@ -478,7 +479,7 @@ namespace Welririx.UI.Web
 			if (toComponent)
 				property.SetValue(target, ToType(control.Value, property.PropertyType), null);
 			else
-				control.Value = property.GetValue(target, null);
+				control.Value = ShownValue(property.GetValue(target, null));
 		}
 
 		internal static object ToType(object value, Type type)

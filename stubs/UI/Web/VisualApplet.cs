@@ -330,12 +330,16 @@ namespace Welririx.UI.Web
 			return control == null ? null : control.Value;
 		}
 
+		/// <summary>Sets a control's value; a bound control's component field takes it, as the page posts it back with the next request.</summary>
 		public Result SetControlValue(string id, object value)
 		{
 			IValueControl control = FindControl(id) as IValueControl;
 			if (control == null)
 				return Result.Failure;
 			control.Value = value;
+			ControlInfo info = View.Info(id);
+			if (info.Component != null && !(control is Grid))
+				AppServer.Bind(this, info, true);
 			Server.Print("SetControlValue " + id + " " + value);
 			return Result.Success;
 		}

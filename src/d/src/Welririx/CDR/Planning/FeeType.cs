@@ -82,7 +82,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_AddOnProcessState == null)
+				{
 					m_AddOnProcessState = new ApplicationProcessState();
+					m_AddOnProcessState.Clear();
+				}
 				return m_AddOnProcessState;
 			}
 		}
@@ -93,7 +96,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_AdditionalDepositMilestone == null)
+				{
 					m_AdditionalDepositMilestone = new ApplicationProcessState();
+					m_AdditionalDepositMilestone.Clear();
+				}
 				return m_AdditionalDepositMilestone;
 			}
 		}
@@ -104,7 +110,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_PayFeeMilestone == null)
+				{
 					m_PayFeeMilestone = new ApplicationProcessState();
+					m_PayFeeMilestone.Clear();
+				}
 				return m_PayFeeMilestone;
 			}
 		}
@@ -190,7 +199,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_AddOnConditionFormula == null)
+				{
 					m_AddOnConditionFormula = new Welririx.Core.EventHandler();
+					m_AddOnConditionFormula.Clear();
+				}
 				return m_AddOnConditionFormula;
 			}
 		}
@@ -201,7 +213,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_QuantityFormula == null)
+				{
 					m_QuantityFormula = new Welririx.Core.EventHandler();
+					m_QuantityFormula.Clear();
+				}
 				return m_QuantityFormula;
 			}
 		}
@@ -212,7 +227,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_ValueFormula == null)
+				{
 					m_ValueFormula = new Welririx.Core.EventHandler();
+					m_ValueFormula.Clear();
+				}
 				return m_ValueFormula;
 			}
 		}
@@ -223,7 +241,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_MinimumBalanceFormula == null)
+				{
 					m_MinimumBalanceFormula = new Welririx.Core.EventHandler();
+					m_MinimumBalanceFormula.Clear();
+				}
 				return m_MinimumBalanceFormula;
 			}
 		}

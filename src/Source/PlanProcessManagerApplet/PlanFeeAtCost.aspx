@@ -1,0 +1,15 @@
+<%@ Page language="c#" %>
+<wx:EditBox id="ebFeeCode" Component="FeeType" Field="FeeCode" PopupHandler="OnFeeLibraryPopup" runat="server" />
+<wx:EditBox id="ebFeeDescription" Component="FeeType" Field="FeeDescription" PopupHandler="OnAtCostFeeTypePopup" runat="server" />
+<wx:EditBox id="ebFeeGroup" Component="FeeType" Field="FeeGroup.Code" runat="server" />
+<wx:EditBox id="ebProcessState" Component="FeeType" Field="AddOnProcessState.Code" runat="server" />
+<wx:EditBox id="ebConditionFormula" Component="FeeType" Field="AddOnConditionFormula.HandlerDisplayName" PopupHandler="OnFeeConditionFormulaPopup" runat="server" />
+<wx:EditBox id="ebEffectiveDate" Component="FeeType" Field="EffectiveDate" runat="server" />
+<wx:EditBox id="ebExpireDate" Component="FeeType" Field="ExpireDate" runat="server" />
+<wx:EditBox id="ebConditionFormulaKey" Visible="false" runat="server" />
+<wx:EditBox id="ebUsedFor" runat="server" />
+<wx:DropDownBox id="ddbFeeQty" Items="QtyDecimalValue,QtyCalculationID" DefaultValue="QtyDecimalValue" Handler="OnAtCostFeeQtyValueSwap" runat="server" />
+<wx:UserControlContainer id="uccQtySwap" runat="server" />
+<wx:DropDownBox id="ddbFeeValue" Items="ValDecimalValue,ValCalculationID" DefaultValue="ValDecimalValue" Handler="OnAtCostFeeQtyValueSwap" runat="server" />
+<wx:UserControlContainer id="uccValueSwap" runat="server" />
+<wx:UserControlContainer id="uccSwapInspectionReview" runat="server" />

@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:EditBox id="ebValue" Component="FeeType" Field="Value" runat="server" />

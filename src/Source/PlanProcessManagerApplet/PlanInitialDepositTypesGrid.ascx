@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="gridFeeTypes" Component="ApplType.FeeTypes" Filter="FeeClass=InitialDeposit" Bind="FeeTypes.InitialDepositFee" Columns="gcKey=FeeType.FeeTypeKey,gcFeeCode=FeeType.FeeCode,gcDescription=FeeType.FeeDescription,gcFeeGroup=FeeType.FeeGroup.Code,gcProcess1=FeeType.AddOnProcessState.Code,gcQuantity=FeeType.Quantity,gcValue=FeeType.Value" KeyColumn="gcKey" DeleteHandler="OnDeleteFeeType" runat="server" />
