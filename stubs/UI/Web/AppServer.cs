@@ -92,6 +92,9 @@ namespace Welririx.UI.Web
 						Pick(words[1]);
 						Call(words[1], words.Skip(2).ToArray());
 						break;
+					case "popup":
+						Popup(words[1]);
+						break;
 					case "show":
 						Show();
 						break;
@@ -228,11 +231,7 @@ namespace Welririx.UI.Web
 		/// <summary>Calls a public handler of the active applet, as a button or menu command does; a handler taking arguments gets the words typed after it.</summary>
 		private void Call(string handler, params string[] args)
 		{
-			VisualApplet applet = Current();
-			ControlInfo lookup = applet.View == null ? null : applet.View.Items.FirstOrDefault(i => i.Lookup == handler);
-			if (lookup != null)
-				applet.VContext.SourceID = lookup.Control.ID;
-			Report(Invoke(applet, handler, args));
+			Report(Invoke(Current(), handler, args));
 			Refresh();
 		}
 
@@ -315,6 +314,17 @@ namespace Welririx.UI.Web
 			Refresh();
 		}
 
+		/// <summary>Clicks the popup button of a control (a lookup box, a grid's add button): runs the handler its markup names (PopupHandler) with the control as the source.</summary>
+		private void Popup(string id)
+		{
+			VisualApplet applet = Current();
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info == null || info.PopupHandler == null)
+				throw new ArgumentException("No popup button on " + id + ".");
+			applet.VContext.SourceID = id;
+			Call(info.PopupHandler);
+		}
+
 		/// <summary>Answers the open message box: its handler gets "Yes" or "No".</summary>
 		private void Answer(string answer)
 		{
@@ -348,6 +358,7 @@ namespace Welririx.UI.Web
 			if (info.Handler != null)
 			{
 				applet.VContext.SourceID = id;
+				Post(applet);
 				Call(info.Handler);
 			}
 			else
@@ -448,11 +459,16 @@ namespace Welririx.UI.Web
 		{
 			grid.BoundRows.Clear();
 			object component = applet.CompList.GetByID(info.Component);
+			if (component == null && info.Component.Contains("."))
+				component = FieldValue(applet.CompList.GetByID(info.Component.Split('.')[0]), info.Component.Split('.').Skip(1));
 			System.Collections.IEnumerable items = (info.Field == null ? component : FieldValue(component, info.Field.Split('.'))) as System.Collections.IEnumerable;
 			if (items == null)
 				return;
+			string[] filter = grid.Filter == null ? null : grid.Filter.Split('=');
 			foreach (object item in items)
 			{
+				if (filter != null && Convert.ToString(FieldValue(item, filter[0].Split('.'))) != filter[1])
+					continue;
 				Dictionary<string, GridState.GridCell> cells = grid.GridColumns.ToDictionary(c => c.ID, c => new GridState.GridCell { Value = ShownValue(FieldValue(item, c.Bind.Split('.'))), Column = c });
 				GridState.GridRow row = new GridState.GridRow(grid.KeyColumn == null ? null : cells[grid.KeyColumn].Value);
 				foreach (KeyValuePair<string, GridState.GridCell> cell in cells)
@@ -482,7 +498,7 @@ namespace Welririx.UI.Web
 			return target;
 		}
 
-		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
+		internal static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
 		{
 			string[] path = info.Field.Split('.');
 			object target = FieldValue(applet.CompList.GetByID(info.Component), path.Take(path.Length - 1));

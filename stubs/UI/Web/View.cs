@@ -21,11 +21,11 @@ namespace Welririx.UI.Web
 		public string Field;
 		public string Handler;
 
+		/// <summary>The handler of the control's popup button (a lookup box, a grid's add button).</summary>
+		public string PopupHandler;
+
 		/// <summary>The container the control was swapped into; null for a control of the view itself.</summary>
 		public string Container;
-
-		/// <summary>The handler of the control's lookup button (a popup that fills the control).</summary>
-		public string Lookup;
 	}
 
 	/// <summary>A view open in the browser.</summary>
@@ -153,8 +153,8 @@ namespace Welririx.UI.Web
 						case "handler":
 							info.Handler = attribute.Value;
 							break;
-						case "lookup":
-							info.Lookup = attribute.Value;
+						case "popuphandler":
+							info.PopupHandler = attribute.Value;
 							break;
 						default:
 							PropertyInfo property = info.Control.GetType().GetProperty(attribute.Key);

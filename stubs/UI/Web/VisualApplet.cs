@@ -333,6 +333,7 @@ namespace Welririx.UI.Web
 			return control == null ? null : control.Value;
 		}
 
+		/// <summary>Sets a control's value; a bound control's component field takes it, as the page posts it back with the next request.</summary>
 		public Result SetControlValue(string id, object value)
 		{
 			IValueControl control = FindControl(id) as IValueControl;
