@@ -38,6 +38,21 @@ namespace Welririx.Core.Business
 		bool IsEffective { get; }
 	}
 
+	/// <summary>A component kept by a code.</summary>
+	public interface IComponentCode
+	{
+		string Code { get; set; }
+	}
+
+	/// <summary>A collection of components, as code that does not know their kind uses it.</summary>
+	public interface IComponentCollection : IEnumerable
+	{
+		Result Clear();
+		Result Add(object component);
+		Result FindByKey(object key, ref IComponent component);
+		Result Load(Welririx.Core.Data.DBOperativeCollection criteria);
+	}
+
 	/// <summary>A component or collection that can be loaded.</summary>
 	public interface IReadOnlyComponent
 	{
@@ -452,7 +467,52 @@ namespace Welririx.Core.Business
 
 		internal static Tuple<string, Type>[] Columns(Type type)
 		{
-			return Stored(type).Select(p => Tuple.Create(p.Name, ColumnType(p.PropertyType))).ToArray();
+			return Stored(type).Select(p => Tuple.Create(p.Name, p.PropertyType.IsInterface ? ReferenceKeyType(type, p) : ColumnType(p.PropertyType))).ToArray();
+		}
+
+		/// <summary>The column type of a field holding another component: the type of that component's key (a code is kept as text).</summary>
+		private static Type ReferenceKeyType(Type type, PropertyInfo property)
+		{
+			BusinessComponent reference = property.GetValue(Activator.CreateInstance(type), null) as BusinessComponent;
+			return reference == null ? typeof(int) : reference.GetType().GetProperty(reference.KeyField).PropertyType;
+		}
+
+		/// <summary>The type of the field at the end of a path of a component class; null when the path names none.</summary>
+		internal static Type FieldType(Type type, string[] path)
+		{
+			object target = Activator.CreateInstance(type);
+			for (int i = 0; i < path.Length; i++)
+			{
+				PropertyInfo property = target == null ? null : target.GetType().GetProperty(path[i]);
+				if (property == null)
+					return null;
+				if (i == path.Length - 1)
+					return property.PropertyType;
+				target = property.GetValue(target, null);
+			}
+			return null;
+		}
+
+		/// <summary>The filter of a field path that goes through a child collection of the component ("ApplicationTypeLinks.ApplicationType"):
+		/// the rows having a child that matches <paramref name="childFilter"/> (given the child class and the rest of the path); null when the path starts with no collection.</summary>
+		internal static string ChildrenFilter(Type type, string[] path, Func<Type, string[], string> childFilter)
+		{
+			PropertyInfo property = path.Length > 1 ? type.GetProperty(path[0]) : null;
+			if (property == null || property.PropertyType == typeof(string) || !typeof(IEnumerable).IsAssignableFrom(property.PropertyType))
+				return null;
+			BusinessComponent prototype = (BusinessComponent)Activator.CreateInstance(type);
+			Type collection = property.GetValue(prototype, null).GetType();
+			while (!collection.IsGenericType || collection.GetGenericTypeDefinition() != typeof(BusinessComponentCollection<>))
+				collection = collection.BaseType;
+			Type child = collection.GetGenericArguments()[0];
+			HashSet<string> matching = new HashSet<string>(Select(child, childFilter(child, path.Skip(1).ToArray()), null).Select(c => Convert.ToString(c.KeyValue)));
+			List<string> keys = new List<string>();
+			foreach (BusinessComponent owner in Select(type, null, null))
+			{
+				if (((IEnumerable)property.GetValue(owner, null)).Cast<BusinessComponent>().Any(c => matching.Contains(Convert.ToString(c.KeyValue))))
+					keys.Add(owner.KeyValue is string ? "'" + ((string)owner.KeyValue).Replace("'", "''") + "'" : Convert.ToString(owner.KeyValue));
+			}
+			return keys.Count == 0 ? "1 = 0" : "[" + prototype.KeyField + "] IN (" + string.Join(", ", keys) + ")";
 		}
 	}
 

@@ -22,7 +22,13 @@ namespace Welririx.Core.Data
 		Greater,
 		GreaterThan,
 		Is,
-		Like
+		Like,
+		/// <summary>The field holds the value anywhere in its text.</summary>
+		CONTAINS,
+		EQUAL = Equal,
+		ISNULL = Null,
+		LESSTHANEQUAL = LEQ,
+		GREATERTHAN = GreaterThan
 	}
 
 	/// <summary>How criteria are joined; None: as their collection does by default.</summary>
@@ -30,7 +36,9 @@ namespace Welririx.Core.Data
 	{
 		None,
 		And,
-		Or
+		Or,
+		AND = And,
+		OR = Or
 	}
 
 	/// <summary>A criterion of a query.</summary>
@@ -58,6 +66,11 @@ namespace Welririx.Core.Data
 			Value = value;
 		}
 
+		/// <summary>A field alone, as a sort criterion names it.</summary>
+		public IDOperativeByCommonID(string commonId, string field) : this(commonId, field, ComparisonOperator.Equal, null)
+		{
+		}
+
 		public string CommonID { get; private set; }
 		public string Field { get; private set; }
 		public ComparisonOperator Comparison { get; private set; }
@@ -75,9 +88,19 @@ namespace Welririx.Core.Data
 
 		internal override string Filter(Type component)
 		{
-			string column = BusinessComponent.ColumnExpression(component, Field.Split('.').Skip(1).ToArray());
+			string[] path = Field.Split('.').Skip(1).ToArray();
+			// a path through a child collection ("FilterGroup.ApplicationTypeLinks.ApplicationType"): the rows having a child that matches
+			string children = BusinessComponent.ChildrenFilter(component, path, (child, rest) => new IDOperativeByCommonID(CommonID, child.Name + "." + string.Join(".", rest), Comparison, Value).Filter(child));
+			if (children != null)
+				return children;
+			// a "Y"/"N" flag compared with a yes/no field
+			if (Value is string && BusinessComponent.FieldType(component, path) == typeof(bool))
+				Value = "Y".Equals((string)Value, StringComparison.OrdinalIgnoreCase) || "true".Equals((string)Value, StringComparison.OrdinalIgnoreCase);
+			string column = BusinessComponent.ColumnExpression(component, path);
 			switch (Comparison)
 			{
+				case ComparisonOperator.CONTAINS:
+					return column + " LIKE " + Literal("%" + Regex.Replace(Convert.ToString(Value), @"[\*%\[\]]", "[$0]") + "%");
 				case ComparisonOperator.Null:
 					return column + " IS NULL";
 				case ComparisonOperator.Is:

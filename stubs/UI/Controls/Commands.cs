@@ -55,6 +55,12 @@ namespace Welririx.UI.Web.Controls
 		{
 		}
 
+		/// <summary>The node added (its context menu is given to it with it).</summary>
+		public TreeNodeWeb Node
+		{
+			get { return m_Node; }
+		}
+
 		public override void Apply(System.Web.UI.Control control)
 		{
 			m_Node.ParentId = m_ParentId;
@@ -65,6 +71,19 @@ namespace Welririx.UI.Web.Controls
 		public override string ToString()
 		{
 			return "AddTreeNode " + ControlId + " " + m_ParentId + " " + m_Node.Id + " \"" + m_Node.Text + "\"";
+		}
+	}
+
+	/// <summary>Adds a node at the top of a tree.</summary>
+	public class CmdAddRootTreeNode : CmdAddTreeNode
+	{
+		public CmdAddRootTreeNode(string treeId, TreeNodeWeb node) : base(treeId, null, node)
+		{
+		}
+
+		public override string ToString()
+		{
+			return "AddRootTreeNode " + ControlId + " " + Node.Id + " \"" + Node.Text + "\"";
 		}
 	}
 
@@ -228,13 +247,15 @@ namespace Welririx.UI.Web.Controls
 		public enum MessageBoxType
 		{
 			OK,
-			YesNo
+			YesNo,
+			OK_Cancel
 		}
 
 		public enum MessageBoxButton
 		{
 			YES,
-			NO
+			NO,
+			Yes = YES
 		}
 	}
 }

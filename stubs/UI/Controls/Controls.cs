@@ -234,16 +234,18 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>Asks for the grid to be shown again from its data.</summary>
-		public void Refresh(bool reload = true)
+		public Welririx.Core.Result Refresh(bool reload = true)
 		{
+			return Welririx.Core.Result.Success;
 		}
 
 		/// <summary>Takes the user's additions, changes and deletions as done.</summary>
-		public void AcceptEdits()
+		public Welririx.Core.Result AcceptEdits()
 		{
 			AddedRows.Clear();
 			UpdatedRows.Clear();
 			DeletedKeys.Clear();
+			return Welririx.Core.Result.Success;
 		}
 
 		/// <summary>Sets a cell of a row ("_EDITOR_RECORD_": the row the user is adding or editing) to a value.</summary>
@@ -455,7 +457,18 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		public string Id { get; private set; }
+
+		/// <summary>The id of the node (its Id).</summary>
+		public string NodeId
+		{
+			get { return Id; }
+		}
+
 		public string Text { get; set; }
+
+		/// <summary>Whether the node is shown open when the tree is first shown.</summary>
+		public bool IsInitiallyExpanded { get; set; }
+
 		public string IconUrl { get; set; }
 		public string ParentId { get; internal set; }
 		public bool NoMoreNodes { get; internal set; }

@@ -64,7 +64,8 @@ namespace Welririx.UI.Web
 				switch (words[0])
 				{
 					case "open":
-						Open(words[1], words.Skip(2).Cast<object>().ToArray(), null);
+						// "" stands for an empty argument
+						Open(words[1], words.Skip(2).Select(w => w == "\"\"" ? "" : w).Cast<object>().ToArray(), null);
 						break;
 					case "set":
 					case "node":
@@ -145,14 +146,33 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
+		/// <summary>Runs the InitView of as many parameters as there are arguments; of two such, the one whose parameters take the arguments, typed ones (an enumeration, a number) before text.</summary>
 		private static Result InitView(VisualApplet applet, object[] args)
 		{
-			MethodInfo method = applet.GetType().GetMethods().FirstOrDefault(m => m.Name == "InitView" && m.GetParameters().Length == args.Length);
+			MethodInfo[] methods = applet.GetType().GetMethods().Where(m => m.Name == "InitView" && m.GetParameters().Length == args.Length)
+				.OrderBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(string) || p.ParameterType == typeof(object))).ToArray();
+			MethodInfo method = methods.FirstOrDefault(m => Takes(m, args)) ?? methods.FirstOrDefault();
 			if (method == null)
 				throw new ArgumentException(applet.GetType().Name + " has no InitView of " + args.Length + " arguments.");
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] values = args.Select((a, i) => ToType(a, parameters[i].ParameterType)).ToArray();
 			return (Result)method.Invoke(applet, values);
+		}
+
+		/// <summary>Whether each argument converts to the type of its parameter.</summary>
+		private static bool Takes(MethodInfo method, object[] args)
+		{
+			ParameterInfo[] parameters = method.GetParameters();
+			try
+			{
+				for (int i = 0; i < args.Length; i++)
+					ToType(args[i], parameters[i].ParameterType);
+				return true;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
 		}
 
 		internal Result OpenView(VisualApplet applet, string url, string line, bool modal)
@@ -204,6 +224,9 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control control = applet.FindControl(command.ControlId);
 			if (control != null)
 				command.Apply(control);
+			CmdAddTreeNode added = command as CmdAddTreeNode;
+			if (added != null && added.Node.ContextMenu.Count > 0)
+				Apply(applet, new CmdAddTreeContextMenuCommands(command.ControlId, added.Node.Id, true, added.Node.ContextMenu));
 		}
 
 		private Result Report(Result result)

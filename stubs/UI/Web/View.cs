@@ -60,10 +60,12 @@ namespace Welririx.UI.Web
 		/// <summary>The user control in each container, by container id.</summary>
 		public Dictionary<string, string> Swapped { get; } = new Dictionary<string, string>();
 
-		/// <summary>Puts the controls of a user control into a container of the view, in the place of those it held.</summary>
+		/// <summary>Puts the controls of a user control into a container of the view, in the place of those it held; a null url empties the container.</summary>
 		public void Swap(Assembly project, string containerId, string url)
 		{
 			RemoveContainer(containerId);
+			if (url == null)
+				return;
 			View part = new View(project, url);
 			int index = Items.FindIndex(i => i.Control.ID == containerId);
 			foreach (ControlInfo info in part.Items)

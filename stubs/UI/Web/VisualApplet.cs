@@ -25,6 +25,12 @@ namespace Welririx.UI.Web
 			m_Components[id] = component;
 		}
 
+		/// <summary>Makes the component of a moniker and keeps it under an id.</summary>
+		public void Add(string moniker, string id)
+		{
+			Add(ServerApplication.NewComponent(moniker), id);
+		}
+
 		/// <summary>Forgets the component kept under an id.</summary>
 		public void RemoveByID(string id)
 		{
@@ -50,13 +56,6 @@ namespace Welririx.UI.Web
 		ClientAndServer,
 		ClientOnly,
 		None
-	}
-
-	/// <summary>The context of a request: the instance of the applet it is for.</summary>
-	public class Context
-	{
-		/// <summary>The id of the applet instance the request is for.</summary>
-		public string InstanceId { get; } = Guid.NewGuid().ToString("N");
 	}
 
 	/// <summary>The context in which to run a handler of another applet (CallEventProc): the applet's moniker and what it is given.</summary>
@@ -121,6 +120,16 @@ namespace Welririx.UI.Web
 			m_Applet.Server.Apply(m_Applet, command);
 			return Result.Success;
 		}
+
+		/// <summary>The scripts the page includes.</summary>
+		public PageScriptManager ScriptMgr { get; } = new PageScriptManager();
+	}
+
+	/// <summary>The scripts a page includes (such as "CALENDAR", the date picker).</summary>
+	public class PageScriptManager
+	{
+		/// <summary>The names of the scripts included.</summary>
+		public System.Collections.Generic.List<string> Includes { get; } = new System.Collections.Generic.List<string>();
 	}
 
 	/// <summary>An applet with a view.</summary>
@@ -314,6 +323,29 @@ namespace Welririx.UI.Web
 			return Server.Close(this, "CloseView", null);
 		}
 
+		/// <summary>Closes the modal view that the applet opened over its view, and runs the handler of the applet that the first argument names, with the others;
+		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate.</summary>
+		public Result CloseModalView(params object[] args)
+		{
+			if (Views.Count > 1)
+				return Server.CloseModal(this, "CloseModalView" + (args.Length > 0 ? " " + args[0] : ""), args);
+			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
+		}
+
+		/// <summary>Puts the user control <paramref name="url"/> into the container <paramref name="containerId"/> of the view; a null url empties the container.</summary>
+		public Result SwapView(string containerId, string url)
+		{
+			CmdSwapView swapView;
+			return SwapView(containerId, url, out swapView);
+		}
+
+		/// <summary>Puts the user control <paramref name="url"/> into the container <paramref name="containerId"/> of the view; <paramref name="swapView"/> is the command sent.</summary>
+		public Result SwapView(string containerId, string url, out CmdSwapView swapView)
+		{
+			swapView = new CmdSwapView(containerId, url);
+			return Page.AddCommand(swapView);
+		}
+
 		public System.Web.UI.Control FindControl(string id)
 		{
 			return View == null ? null : View.Find(id);
@@ -347,6 +379,36 @@ namespace Welririx.UI.Web
 				control.Enabled = enable;
 			Server.Print("EnableControl " + id + " " + enable);
 			return Result.Success;
+		}
+
+		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>; null when there is none.</summary>
+		public object GetControlValueContaining(string idPart)
+		{
+			string id = ControlIdContaining(idPart);
+			return id == null ? null : GetControlValue(id);
+		}
+
+		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>.</summary>
+		public object GetControlValContaining(string idPart)
+		{
+			return GetControlValueContaining(idPart);
+		}
+
+		/// <summary>Sets the value of the first control of the view whose id contains <paramref name="idPart"/>.</summary>
+		public Result SetControlValueContaining(string idPart, object value)
+		{
+			string id = ControlIdContaining(idPart);
+			return id == null ? Result.NoDataFound : SetControlValue(id, value);
+		}
+
+		private string ControlIdContaining(string idPart)
+		{
+			foreach (object name in VContext.ControlValues.Keys)
+			{
+				if (name.ToString().IndexOf(idPart, StringComparison.Ordinal) >= 0)
+					return name.ToString();
+			}
+			return null;
 		}
 
 		/// <summary>The decorated name under which the page posts a control; null when the view has none.</summary>
@@ -397,9 +459,19 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		/// <summary>Checks the controls of the view as the page's validators do: a required edit box left empty is marked and fails.</summary>
 		public bool ValidatePageControls()
 		{
-			return true;
+			bool valid = true;
+			foreach (EditBox box in View == null ? new EditBox[0] : View.Items.Select(i => i.Control).OfType<EditBox>())
+			{
+				if (box.Required && box.Text.Trim() == "")
+				{
+					SetValidationMessage(box.ID, "A value is required.");
+					valid = false;
+				}
+			}
+			return valid;
 		}
 
 		public Result ValidateChildApplets()
@@ -467,15 +539,6 @@ namespace Welririx.UI.Web
 			if (Views.Count > 1)
 				return Server.CloseModal(this, "CloseModalView " + accepted, args);
 			return Server.Close(this, "CloseModalView " + accepted + (args == null ? "" : " [" + string.Join(", ", args) + "]"), args);
-		}
-
-		/// <summary>Closes the modal view that the applet opened over its view, and runs the handler of the applet that the first argument names, with the others;
-		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate.</summary>
-		public Result CloseModalView(params object[] args)
-		{
-			if (Views.Count > 1)
-				return Server.CloseModal(this, "CloseModalView" + (args.Length > 0 ? " " + args[0] : ""), args);
-			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
 		}
 	}
 }

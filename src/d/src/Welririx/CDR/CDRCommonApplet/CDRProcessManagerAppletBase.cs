@@ -29,53 +29,7 @@ namespace Welririx.CDR.CDRCommonApplet
 		public PageValidationMode PageValidationMode { get; set; }
 		#endregion
 
-		#region Swapped views
-		/// <summary>Puts the user control <paramref name="url"/> into the container <paramref name="containerId"/> of the view.</summary>
-		public Result SwapView(string containerId, string url)
-		{
-			CmdSwapView swapView;
-			return SwapView(containerId, url, out swapView);
-		}
-
-		/// <summary>Puts the user control <paramref name="url"/> into the container <paramref name="containerId"/> of the view; <paramref name="swapView"/> is the command sent.</summary>
-		public Result SwapView(string containerId, string url, out CmdSwapView swapView)
-		{
-			swapView = new CmdSwapView(containerId, url);
-			return Page.AddCommand(swapView);
-		}
-		#endregion
-
-		#region Controls by part of their id
-		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>; null when there is none.</summary>
-		public object GetControlValueContaining(string idPart)
-		{
-			string id = ControlIdContaining(idPart);
-			return id == null ? null : GetControlValue(id);
-		}
-
-		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>.</summary>
-		public object GetControlValContaining(string idPart)
-		{
-			return GetControlValueContaining(idPart);
-		}
-
-		/// <summary>Sets the value of the first control of the view whose id contains <paramref name="idPart"/>.</summary>
-		public Result SetControlValueContaining(string idPart, object value)
-		{
-			string id = ControlIdContaining(idPart);
-			return id == null ? Result.NoDataFound : SetControlValue(id, value);
-		}
-
-		private string ControlIdContaining(string idPart)
-		{
-			foreach (object name in VContext.ControlValues.Keys)
-			{
-				if (name.ToString().IndexOf(idPart, StringComparison.Ordinal) >= 0)
-					return name.ToString();
-			}
-			return null;
-		}
-
+		#region Controls
 		/// <summary>Offers the responsible account holders in the drop-down <paramref name="controlId"/>.</summary>
 		public Result SetRespAccountHolderDropDownProperties(string controlId)
 		{

@@ -20,7 +20,7 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// The Welririx.CDR.Planning.InspectionResult component.
 	/// </summary>
-	public class InspectionResult : BusinessComponent, IInspectionResult
+	public class InspectionResult : BusinessComponent, IInspectionResult, IComponentCode
 	{
 		/// <summary>The key is the code.</summary>
 		protected override string KeyField
@@ -77,7 +77,7 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// The Welririx.CDR.Planning.InspectionResultCollection component.
 	/// </summary>
-	public class InspectionResultCollection : BusinessComponentCollection<InspectionResult>, IInspectionResultCollection
+	public class InspectionResultCollection : BusinessComponentCollection<InspectionResult>, IInspectionResultCollection, IComponentCollection
 	{
 		/// <summary>Adds a inspection result to the list.</summary>
 		public Result Add(object component)

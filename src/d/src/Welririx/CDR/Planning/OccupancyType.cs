@@ -57,7 +57,7 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// The Welririx.CDR.Planning.OccupancyTypeCollection component.
 	/// </summary>
-	public class OccupancyTypeCollection : BusinessComponentCollection<OccupancyType>, IOccupancyTypeCollection
+	public class OccupancyTypeCollection : BusinessComponentCollection<OccupancyType>, IOccupancyTypeCollection, IComponentCollection
 	{
 		/// <summary>Adds a occupancy type to the list.</summary>
 		public Result Add(object component)

@@ -20,7 +20,7 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// The Welririx.CDR.Planning.PlanHearingResult component.
 	/// </summary>
-	public class PlanHearingResult : BusinessComponent, IPlanHearingResult
+	public class PlanHearingResult : BusinessComponent, IPlanHearingResult, IComponentCode
 	{
 		/// <summary>The key is the code.</summary>
 		protected override string KeyField
@@ -77,7 +77,7 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// The Welririx.CDR.Planning.PlanHearingResultCollection component.
 	/// </summary>
-	public class PlanHearingResultCollection : BusinessComponentCollection<PlanHearingResult>, IPlanHearingResultCollection
+	public class PlanHearingResultCollection : BusinessComponentCollection<PlanHearingResult>, IPlanHearingResultCollection, IComponentCollection
 	{
 		/// <summary>Adds a hearing result to the list.</summary>
 		public Result Add(object component)

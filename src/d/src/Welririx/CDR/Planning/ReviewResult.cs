@@ -20,7 +20,7 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// The Welririx.CDR.Planning.ReviewResult component.
 	/// </summary>
-	public class ReviewResult : BusinessComponent, IReviewResult
+	public class ReviewResult : BusinessComponent, IReviewResult, IComponentCode
 	{
 		/// <summary>The key is the code.</summary>
 		protected override string KeyField
@@ -77,7 +77,7 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// The Welririx.CDR.Planning.ReviewResultCollection component.
 	/// </summary>
-	public class ReviewResultCollection : BusinessComponentCollection<ReviewResult>, IReviewResultCollection
+	public class ReviewResultCollection : BusinessComponentCollection<ReviewResult>, IReviewResultCollection, IComponentCollection
 	{
 		/// <summary>Adds a review result to the list.</summary>
 		public Result Add(object component)

@@ -57,7 +57,7 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// The Welririx.CDR.Planning.WorkTypeCollection component.
 	/// </summary>
-	public class WorkTypeCollection : BusinessComponentCollection<WorkType>, IWorkTypeCollection
+	public class WorkTypeCollection : BusinessComponentCollection<WorkType>, IWorkTypeCollection, IComponentCollection
 	{
 		/// <summary>Adds a work type to the list.</summary>
 		public Result Add(object component)
