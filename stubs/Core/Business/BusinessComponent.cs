@@ -352,9 +352,12 @@ namespace Welririx.Core.Business
 			return null;
 		}
 
+		/// <summary>The row of this component's key (a code compared without regard to case, as SQL Server does).</summary>
 		private DataRow FindRow(DataTable table)
 		{
 			object key = KeyValue;
+			if (key is string)
+				return table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && string.Equals(r[KeyField] as string, (string)key, StringComparison.OrdinalIgnoreCase));
 			return table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && Equals(r[KeyField], key is Enum ? Convert.ToInt32(key) : key));
 		}
 

@@ -125,6 +125,8 @@ namespace Welririx.Core.Data
 		{
 			if (value is string)
 				return "'" + ((string)value).Replace("'", "''") + "'";
+			if (value is Enum)
+				return Convert.ToInt32(value).ToString(CultureInfo.InvariantCulture);
 			if (value is DateTime)
 				return "#" + ((DateTime)value).ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#";
 			return Convert.ToString(value, CultureInfo.InvariantCulture);

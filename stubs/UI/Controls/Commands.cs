@@ -66,6 +66,9 @@ namespace Welririx.UI.Web.Controls
 			m_Node.ParentId = m_ParentId;
 			((Tree)control).Nodes.RemoveAll(n => n.Id == m_Node.Id);
 			((Tree)control).Nodes.Add(m_Node);
+			// a node given a child has more nodes
+			foreach (TreeNodeWeb parent in ((Tree)control).Nodes.Where(n => n.Id == m_ParentId))
+				parent.NoMoreNodes = false;
 		}
 
 		public override string ToString()
