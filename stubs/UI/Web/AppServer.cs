@@ -39,7 +39,7 @@ namespace Welririx.UI.Web
 		{
 			AppServer server = new AppServer(project, Environment.GetEnvironmentVariable(StoreSetting), Console.Out);
 			if (args.Length > 0)
-				server.Execute("open " + string.Join(" ", args));
+				server.Execute("open " + string.Join(" ", args.Select(a => a == "" ? "\"\"" : a)));
 			string line;
 			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 				server.Execute(line);

@@ -268,7 +268,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Adds a group to the list.</summary>
 		public Result Add(IFilterGroup group)
 		{
-			return Add((FilterGroup)group);
+			return base.Add((FilterGroup)group);
 		}
 
 		/// <summary>Empties the list.</summary>

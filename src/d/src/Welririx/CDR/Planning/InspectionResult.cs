@@ -82,7 +82,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Adds a inspection result to the list.</summary>
 		public Result Add(object component)
 		{
-			return Add((InspectionResult)component);
+			return base.Add((InspectionResult)component);
 		}
 
 		/// <summary>Empties the list.</summary>

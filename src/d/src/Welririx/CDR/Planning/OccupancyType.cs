@@ -62,7 +62,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Adds a occupancy type to the list.</summary>
 		public Result Add(object component)
 		{
-			return Add((OccupancyType)component);
+			return base.Add((OccupancyType)component);
 		}
 
 		/// <summary>Empties the list.</summary>

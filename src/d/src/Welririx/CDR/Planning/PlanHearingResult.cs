@@ -82,7 +82,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Adds a hearing result to the list.</summary>
 		public Result Add(object component)
 		{
-			return Add((PlanHearingResult)component);
+			return base.Add((PlanHearingResult)component);
 		}
 
 		/// <summary>Empties the list.</summary>

@@ -82,7 +82,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Adds a review result to the list.</summary>
 		public Result Add(object component)
 		{
-			return Add((ReviewResult)component);
+			return base.Add((ReviewResult)component);
 		}
 
 		/// <summary>Empties the list.</summary>

@@ -62,7 +62,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Adds a work type to the list.</summary>
 		public Result Add(object component)
 		{
-			return Add((WorkType)component);
+			return base.Add((WorkType)component);
 		}
 
 		/// <summary>Empties the list.</summary>
