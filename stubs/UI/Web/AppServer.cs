@@ -155,7 +155,9 @@ namespace Welririx.UI.Web
 			if (method == null)
 				throw new ArgumentException(applet.GetType().Name + " has no InitView of " + args.Length + " arguments.");
 			ParameterInfo[] parameters = method.GetParameters();
-			object[] values = args.Select((a, i) => ToType(a, parameters[i].ParameterType)).ToArray();
+			// a whole number typed for a parameter of any type is given as a number (a key)
+			int number;
+			object[] values = args.Select((a, i) => parameters[i].ParameterType == typeof(object) && a is string && int.TryParse((string)a, out number) ? number : ToType(a, parameters[i].ParameterType)).ToArray();
 			return (Result)method.Invoke(applet, values);
 		}
 
