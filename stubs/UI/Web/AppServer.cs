@@ -462,11 +462,16 @@ namespace Welririx.UI.Web
 		/// <summary>The value at the end of a path of properties ("Component.Field": the component's own field); null where the path meets null.</summary>
 		private static object FieldValue(object target, IEnumerable<string> path)
 		{
+			bool first = true;
 			foreach (string name in path)
 			{
 				if (target == null)
 					return null;
 				PropertyInfo property = target.GetType().GetProperty(name);
+				// after the start, a field the class keeps under another name for its interface ("ApplicationType" of an application type)
+				if (property == null && !(first && name == target.GetType().Name))
+					property = target.GetType().GetInterfaces().Select(i => i.GetProperty(name)).FirstOrDefault(p => p != null);
+				first = false;
 				if (property == null && name == target.GetType().Name)
 					continue;
 				target = property.GetValue(target, null);
