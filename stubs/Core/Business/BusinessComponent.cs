@@ -468,16 +468,16 @@ namespace Welririx.Core.Business
 			return "Parent(" + relation + ")." + string.Join(".", path.Skip(1));
 		}
 
+		/// <summary>The columns of a component class; a field holding a component takes the type of that component's key.</summary>
 		internal static Tuple<string, Type>[] Columns(Type type)
 		{
-			return Stored(type).Select(p => Tuple.Create(p.Name, p.PropertyType.IsInterface ? ReferenceKeyType(type, p) : ColumnType(p.PropertyType))).ToArray();
+			BusinessComponent prototype = (BusinessComponent)Activator.CreateInstance(type);
+			return Stored(type).Select(p => Tuple.Create(p.Name, p.PropertyType.IsInterface ? KeyType((BusinessComponent)p.GetValue(prototype, null)) : ColumnType(p.PropertyType))).ToArray();
 		}
 
-		/// <summary>The column type of a field holding another component: the type of that component's key (a code is kept as text).</summary>
-		private static Type ReferenceKeyType(Type type, PropertyInfo property)
+		private static Type KeyType(BusinessComponent reference)
 		{
-			BusinessComponent reference = property.GetValue(Activator.CreateInstance(type), null) as BusinessComponent;
-			return reference == null ? typeof(int) : reference.GetType().GetProperty(reference.KeyField).PropertyType;
+			return ColumnType(reference.GetType().GetProperty(reference.KeyField).PropertyType);
 		}
 
 		/// <summary>The type of the field at the end of a path of a component class; null when the path names none.</summary>
@@ -597,13 +597,14 @@ namespace Welririx.Core.Business
 			m_Items.Clear();
 		}
 
-		/// <summary>Fills the list with copies of the components of another, to be added as new ones.</summary>
+		/// <summary>Fills the list with copies of the components of another, keys included.</summary>
 		public Result CopyFrom(BusinessComponentCollection<T> source)
 		{
 			foreach (T item in source.m_Items)
 			{
 				T copy = new T();
 				copy.CopyValues(item);
+				copy.PrimaryKey = item.KeyValue;
 				m_Items.Add(copy);
 			}
 			return Result.Success;

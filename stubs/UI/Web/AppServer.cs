@@ -142,6 +142,7 @@ namespace Welririx.UI.Web
 				result = Report(InitView(applet, args ?? new object[0]));
 			if (result.IsSuccess && m_Applets.Contains(applet))
 				result = Report(applet.RunInitialLoad());
+			applet.Loaded = true;
 			Refresh();
 			return result;
 		}
@@ -186,7 +187,8 @@ namespace Welririx.UI.Web
 			else
 				applet.Views.Add(view);
 			Post(applet);
-			return Result.Success;
+			// a page the applet opens once it runs is loaded as its first page is
+			return applet.Loaded ? Report(applet.RunInitialLoad()) : Result.Success;
 		}
 
 		/// <summary>Closes the modal view of an applet and runs the applet's handler that the first argument names, with the other arguments.</summary>
@@ -250,7 +252,11 @@ namespace Welririx.UI.Web
 		/// <summary>Calls a public handler of the active applet, as a button or menu command does; a handler taking arguments gets the words typed after it.</summary>
 		private void Call(string handler, params string[] args)
 		{
-			Report(Invoke(Current(), handler, args));
+			VisualApplet applet = Current();
+			ControlInfo lookup = applet.View == null ? null : applet.View.Items.FirstOrDefault(i => i.Lookup == handler);
+			if (lookup != null)
+				applet.VContext.SourceID = lookup.Control.ID;
+			Report(Invoke(applet, handler, args));
 			Refresh();
 		}
 
@@ -412,6 +418,14 @@ namespace Welririx.UI.Web
 			Refresh();
 		}
 
+		/// <summary>A value the applet set in a bound control is posted back with the next request: it goes into the control's component field.</summary>
+		internal void Posted(VisualApplet applet, string id)
+		{
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info != null && info.Component != null && !(info.Control is Grid))
+				Bind(applet, info, true);
+		}
+
 		/// <summary>Fills the bound controls of the active view from their components.</summary>
 		private void Refresh()
 		{
@@ -421,7 +435,7 @@ namespace Welririx.UI.Web
 			foreach (ControlInfo info in applet.View.Items.Where(i => i.Component != null))
 			{
 				if (info.Control is Grid)
-					BindGrid(applet, (Grid)info.Control, info.Component);
+					BindGrid(applet, (Grid)info.Control, info);
 				else
 					Bind(applet, info, false);
 			}
@@ -437,10 +451,11 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Fills a bound grid with a row for each component of its collection.</summary>
-		private static void BindGrid(VisualApplet applet, Grid grid, string component)
+		private static void BindGrid(VisualApplet applet, Grid grid, ControlInfo info)
 		{
 			grid.BoundRows.Clear();
-			System.Collections.IEnumerable items = applet.CompList.GetByID(component) as System.Collections.IEnumerable;
+			object component = applet.CompList.GetByID(info.Component);
+			System.Collections.IEnumerable items = (info.Field == null ? component : FieldValue(component, info.Field.Split('.'))) as System.Collections.IEnumerable;
 			if (items == null)
 				return;
 			foreach (object item in items)
@@ -490,7 +505,7 @@ namespace Welririx.UI.Web
 			if (toComponent)
 				property.SetValue(target, ToType(control.Value, property.PropertyType), null);
 			else
-				control.Value = property.GetValue(target, null);
+				control.Value = ShownValue(property.GetValue(target, null));
 		}
 
 		internal static object ToType(object value, Type type)
@@ -529,6 +544,9 @@ namespace Welririx.UI.Web
 					Print(control.ID + ":");
 					foreach (GridState.GridRow row in ((Grid)control).Rows)
 						Print("  " + row.Key + ": " + string.Join(", ", row.Cells.Keys.Select(c => c + "=" + row.Cells[c].Value)));
+				}
+				else if (!control.Visible)
+				{
 				}
 				else if (control is DropDownBox)
 				{

@@ -147,6 +147,9 @@ namespace Welririx.UI.Web
 
 		internal AppServer Server { get; set; }
 
+		/// <summary>Whether the applet's lifecycle has run: each page it opens then runs InitialLoad.</summary>
+		internal bool Loaded { get; set; }
+
 		/// <summary>The views open, the page first and the modal views opened over it after.</summary>
 		internal List<View> Views { get; } = new List<View>();
 
@@ -367,7 +370,12 @@ namespace Welririx.UI.Web
 			IValueControl control = FindControl(id) as IValueControl;
 			if (control == null)
 				return Result.Failure;
-			control.Value = value;
+			Grid grid = control as Grid;
+			if (grid != null && grid.LookupColumn != null)
+				grid.EditorValues[grid.LookupColumn] = value;
+			else
+				control.Value = value;
+			Server.Posted(this, id);
 			Server.Print("SetControlValue " + id + " " + value);
 			return Result.Success;
 		}
