@@ -39,7 +39,7 @@ namespace Welririx.UI.Web
 		{
 			AppServer server = new AppServer(project, Environment.GetEnvironmentVariable(StoreSetting), Console.Out);
 			if (args.Length > 0)
-				server.Execute("open " + string.Join(" ", args));
+				server.Execute("open " + string.Join(" ", args.Select(a => a == "" ? "\"\"" : a)));
 			string line;
 			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 				server.Execute(line);
@@ -64,7 +64,8 @@ namespace Welririx.UI.Web
 				switch (words[0])
 				{
 					case "open":
-						Open(words[1], words.Skip(2).Cast<object>().ToArray(), null);
+						// "" stands for an empty argument
+						Open(words[1], words.Skip(2).Select(w => w == "\"\"" ? "" : w).Cast<object>().ToArray(), null);
 						break;
 					case "set":
 					case "node":
@@ -150,14 +151,35 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
+		/// <summary>Runs the InitView of as many parameters as there are arguments; of two such, the one whose parameters take the arguments, typed ones (an enumeration, a number) before text.</summary>
 		private static Result InitView(VisualApplet applet, object[] args)
 		{
-			MethodInfo method = applet.GetType().GetMethods().FirstOrDefault(m => m.Name == "InitView" && m.GetParameters().Length == args.Length);
+			MethodInfo[] methods = applet.GetType().GetMethods().Where(m => m.Name == "InitView" && m.GetParameters().Length == args.Length)
+				.OrderBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(string) || p.ParameterType == typeof(object))).ToArray();
+			MethodInfo method = methods.FirstOrDefault(m => Takes(m, args)) ?? methods.FirstOrDefault();
 			if (method == null)
 				throw new ArgumentException(applet.GetType().Name + " has no InitView of " + args.Length + " arguments.");
 			ParameterInfo[] parameters = method.GetParameters();
-			object[] values = args.Select((a, i) => ToType(a, parameters[i].ParameterType)).ToArray();
+			// a whole number typed for a parameter of any type is given as a number (a key)
+			int number;
+			object[] values = args.Select((a, i) => parameters[i].ParameterType == typeof(object) && a is string && int.TryParse((string)a, out number) ? number : ToType(a, parameters[i].ParameterType)).ToArray();
 			return (Result)method.Invoke(applet, values);
+		}
+
+		/// <summary>Whether each argument converts to the type of its parameter.</summary>
+		private static bool Takes(MethodInfo method, object[] args)
+		{
+			ParameterInfo[] parameters = method.GetParameters();
+			try
+			{
+				for (int i = 0; i < args.Length; i++)
+					ToType(args[i], parameters[i].ParameterType);
+				return true;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
 		}
 
 		internal Result OpenView(VisualApplet applet, string url, string line, bool modal)
@@ -210,6 +232,9 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control control = applet.FindControl(command.ControlId);
 			if (control != null)
 				command.Apply(control);
+			CmdAddTreeNode added = command as CmdAddTreeNode;
+			if (added != null && added.Node.ContextMenu.Count > 0)
+				Apply(applet, new CmdAddTreeContextMenuCommands(command.ControlId, added.Node.Id, true, added.Node.ContextMenu));
 		}
 
 		private Result Report(Result result)
@@ -486,11 +511,16 @@ namespace Welririx.UI.Web
 		/// <summary>The value at the end of a path of properties ("Component.Field": the component's own field); null where the path meets null.</summary>
 		private static object FieldValue(object target, IEnumerable<string> path)
 		{
+			bool first = true;
 			foreach (string name in path)
 			{
 				if (target == null)
 					return null;
 				PropertyInfo property = target.GetType().GetProperty(name);
+				// after the start, a field the class keeps under another name for its interface ("ApplicationType" of an application type)
+				if (property == null && !(first && name == target.GetType().Name))
+					property = target.GetType().GetInterfaces().Select(i => i.GetProperty(name)).FirstOrDefault(p => p != null);
+				first = false;
 				if (property == null && name == target.GetType().Name)
 					continue;
 				target = property.GetValue(target, null);
