@@ -142,12 +142,12 @@ namespace Welririx.CDR.Planning.Tests
 			Assert.Equal(3, Rows(host, "gHearingTypes").Length);
 
 			PopupCallerApplet caller = PopupCallerApplet.Open(host, "Welririx.CDR.Planning.PlanningHearingTypePopupApplet", "Planning", 2, 10);
-			Assert.Equal(new[] { "1: gcHearingType=PC, DESCRIPT=Planning commission, gcHearingTypeKey=1" }, Rows(host, "gHearingTypes"));
+			Assert.Equal(new[] { "2: gcHearingType=PC, DESCRIPT=Planning commission, gcHearingTypeKey=2" }, Rows(host, "gHearingTypes"));
 			host.Execute("set ebDescription ");
 			Assert.Equal(2, Rows(host, "gHearingTypes").Length);
-			host.Execute("row gHearingTypes 2");
+			host.Execute("row gHearingTypes 3");
 			GridState state = (GridState)caller.HandedBack[0];
-			Assert.Equal(2, (int)state.SelectedKey);
+			Assert.Equal(3, (int)state.SelectedKey);
 			Assert.Equal("City council", state.SelectedRows[0].Cells["DESCRIPT"].Value);
 		}
 

@@ -10,7 +10,6 @@ using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Data;
-using Welririx.Providers;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
@@ -349,7 +348,7 @@ namespace Welririx.CDR.Planning
 							{
 								int nNumberOfGroupsAdded = 0;
 
-								returnResult += accessGroupCollection.CopyGroups(nSourceGroupKey, oAccessGroup.AccessGroupKey, ref nNumberOfGroupsAdded);
+								returnResult += accessGroupCollection.CopyGroups(nSourceGroupKey, oAccessGroup.AccessGroupKey, out nNumberOfGroupsAdded);
 							}
 						}
 					}
@@ -648,7 +647,7 @@ namespace Welririx.CDR.Planning
 							if(null != oType)
 								oType.AddOnConditionFormula.HandlerKey = nFormulaKey;
 
-							returnResult = SetControlValue("ebCondFormula", oGS.SelectedRows[0].Cells.GetByInternalColumnID("FormulaName").Value);
+							returnResult = SetControlValue("ebCondFormula", oGS.SelectedRows[0].Cells.GetByInternalColumnID("dispName").Value);
 						}
 					}
 				}

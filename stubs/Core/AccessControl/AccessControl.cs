@@ -78,9 +78,11 @@ namespace Welririx.Core.AccessControl
 			return Update();
 		}
 
-		/// <summary>Deletes a group with its items and the groups under it.</summary>
+		/// <summary>Deletes a group with its items and the groups under it (key 0, no group: nothing).</summary>
 		public Result DeleteAccessGrp(int accessGroupKey)
 		{
+			if (accessGroupKey == 0)
+				return Result.NoDataFound;
 			Result result = Result.Success;
 			foreach (AccessGroup child in Children(accessGroupKey))
 				result += DeleteAccessGrp(child.AccessGroupKey);

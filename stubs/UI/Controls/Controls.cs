@@ -113,6 +113,11 @@ namespace Welririx.UI.Web.Controls
 
 	public class UserControlContainer : System.Web.UI.WebControls.PlaceHolder
 	{
+		/// <summary>The moniker of the child applet the container holds (markup); the host opens it with the view.</summary>
+		public string Applet { get; set; }
+
+		/// <summary>The child applet the container holds.</summary>
+		internal Welririx.UI.Web.VisualApplet Child { get; set; }
 	}
 
 	/// <summary>A column of a grid: its id and the field path it binds.</summary>

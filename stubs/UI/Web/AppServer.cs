@@ -159,12 +159,24 @@ namespace Welririx.UI.Web
 		{
 			Print(line);
 			View view = new View(applet.GetType().Assembly, url);
+			foreach (UserControlContainer container in view.Items.Select(i => i.Control).OfType<UserControlContainer>().Where(c => c.Applet != null))
+				container.Child = OpenChild(container.Applet);
 			if (!modal && applet.Views.Count > 0)
 				applet.Views[applet.Views.Count - 1] = view;
 			else
 				applet.Views.Add(view);
 			Post(applet);
 			return Result.Success;
+		}
+
+		/// <summary>Opens the child applet a container of a view holds: it runs within its parent's view, which stays the one shown.</summary>
+		private VisualApplet OpenChild(string moniker)
+		{
+			VisualApplet child = (VisualApplet)Activator.CreateInstance(AppletType(moniker));
+			child.Server = this;
+			Report(child.RunSetDefaultValues());
+			Report(InitView(child, new object[0]));
+			return child;
 		}
 
 		/// <summary>Closes the modal view of an applet and runs the applet's handler that the first argument names, with the other arguments.</summary>
@@ -235,7 +247,7 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Runs a public handler of an applet (returning Result or void) with the arguments given.</summary>
-		private static Result Invoke(VisualApplet applet, string handler, object[] args)
+		internal static Result Invoke(VisualApplet applet, string handler, object[] args)
 		{
 			MethodInfo[] methods = Handlers(applet, handler);
 			MethodInfo method = methods.FirstOrDefault(m => !IsParamArray(m) && m.GetParameters().Length == args.Length) ?? methods.FirstOrDefault(IsParamArray);
@@ -449,7 +461,7 @@ namespace Welririx.UI.Web
 			return target;
 		}
 
-		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
+		internal static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
 		{
 			string[] path = info.Field.Split('.');
 			object target = FieldValue(applet.CompList.GetByID(info.Component), path.Take(path.Length - 1));
@@ -460,7 +472,7 @@ namespace Welririx.UI.Web
 			if (toComponent)
 				property.SetValue(target, ToType(control.Value, property.PropertyType), null);
 			else
-				control.Value = property.GetValue(target, null);
+				control.Value = ShownValue(property.GetValue(target, null));
 		}
 
 		internal static object ToType(object value, Type type)
@@ -506,7 +518,7 @@ namespace Welririx.UI.Web
 				}
 				else if (control is IValueControl && control.Visible)
 				{
-					Print(control.ID + " = " + ((IValueControl)control).Value);
+					Print(control.ID + " = " + ((IValueControl)control).Value + (control is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)control).Enabled ? " (disabled)" : ""));
 				}
 			}
 		}

@@ -38,9 +38,10 @@ namespace Welririx.UI.Web
 				m_Components.Remove(id);
 		}
 
-		public void Clear()
+		public Result Clear()
 		{
 			m_Components.Clear();
+			return Result.Success;
 		}
 	}
 
@@ -337,6 +338,10 @@ namespace Welririx.UI.Web
 				return Result.Failure;
 			control.Value = value;
 			Server.Print("SetControlValue " + id + " " + value);
+			// a bound control: the page posts the value into its component field with the next request
+			ControlInfo info = View.Info(id);
+			if (info.Component != null && !(control is Grid))
+				AppServer.Bind(this, info, true);
 			return Result.Success;
 		}
 
@@ -456,7 +461,39 @@ namespace Welririx.UI.Web
 		{
 			return Server.Open(moniker, args, closed);
 		}
+
+		/// <summary>The child applet of a moniker that a container of the view holds; null when there is none.</summary>
+		public VisualDelegate FindChild(string moniker)
+		{
+			if (View == null)
+				return null;
+			UserControlContainer container = View.Items.Select(i => i.Control).OfType<UserControlContainer>().FirstOrDefault(c => c.Child != null && c.Applet == moniker);
+			return container == null ? null : new VisualDelegate(container.Child);
+		}
+
+		/// <summary>Runs a public handler of a child applet with <paramref name="args"/>.</summary>
+		public Result CallChildApplet(VisualDelegate child, string handler, params object[] args)
+		{
+			return AppServer.Invoke(child.Applet, handler, args);
+		}
+
+		/// <summary>The value of a public property of a child applet.</summary>
+		public object GetDelegateProperty(VisualDelegate child, string property)
+		{
+			return child.Applet.GetType().GetProperty(property).GetValue(child.Applet, null);
+		}
 		#endregion
+	}
+
+	/// <summary>A handle on a child applet that a container of a view holds.</summary>
+	public class VisualDelegate
+	{
+		internal VisualDelegate(VisualApplet applet)
+		{
+			Applet = applet;
+		}
+
+		internal VisualApplet Applet { get; private set; }
 	}
 
 	/// <summary>An applet opened by another, closed with what it hands back.</summary>

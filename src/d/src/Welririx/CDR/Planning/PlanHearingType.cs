@@ -3,6 +3,7 @@ namespace Welririx.CDR.Planning
 	using System;
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Resources;
 
 	/// <summary>
 	/// A type of hearing (a hearing template) that applications of an application type go through,
@@ -19,6 +20,8 @@ namespace Welririx.CDR.Planning
 		IApplicationProcessState AddOnProcessState { get; set; }
 		IEventHandler AddOnConditionFormula { get; }
 		IHearingDetailTypeCollection HearingDetailTypes { get; }
+		ITimeSchedule TimeSchedule { get; }
+		bool AutoLoad { get; set; }
 		string CheckCollectionConstraints();
 		Result DeleteHearingType();
 	}
@@ -32,6 +35,7 @@ namespace Welririx.CDR.Planning
 		private IApplicationProcessState m_AddOnProcessState;
 		private IEventHandler m_AddOnConditionFormula;
 		private HearingDetailTypeCollection m_HearingDetailTypes;
+		private ITimeSchedule m_TimeSchedule;
 
 		/// <summary>The key is HearingTypeKey.</summary>
 		protected override string KeyField
@@ -103,6 +107,20 @@ namespace Welririx.CDR.Planning
 				return m_HearingDetailTypes;
 			}
 		}
+
+		/// <summary>The schedule on which hearings of the type are held.</summary>
+		public ITimeSchedule TimeSchedule
+		{
+			get
+			{
+				if (m_TimeSchedule == null)
+					m_TimeSchedule = new TimeSchedule();
+				return m_TimeSchedule;
+			}
+		}
+
+		/// <summary>Whether the hearing type is loaded as soon as its key is bound; the hearing template applet loads it itself.</summary>
+		public bool AutoLoad { get; set; }
 
 		/// <summary>
 		/// What still hangs on the hearing type, so that it cannot be deleted: its detail types. Empty
