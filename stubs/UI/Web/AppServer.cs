@@ -141,6 +141,7 @@ namespace Welririx.UI.Web
 				result = Report(InitView(applet, args ?? new object[0]));
 			if (result.IsSuccess && m_Applets.Contains(applet))
 				result = Report(applet.RunInitialLoad());
+			applet.Loaded = true;
 			Refresh();
 			return result;
 		}
@@ -166,7 +167,8 @@ namespace Welririx.UI.Web
 			else
 				applet.Views.Add(view);
 			Post(applet);
-			return Result.Success;
+			// a page the applet opens once it runs is loaded as its first page is
+			return applet.Loaded ? Report(applet.RunInitialLoad()) : Result.Success;
 		}
 
 		/// <summary>Opens the child applet a container of a view holds: it runs within its parent's view, which stays the one shown.</summary>
@@ -237,7 +239,11 @@ namespace Welririx.UI.Web
 		/// <summary>Calls a public handler of the active applet, as a button or menu command does; a handler taking arguments gets the words typed after it.</summary>
 		private void Call(string handler, params string[] args)
 		{
-			Report(Invoke(Current(), handler, args));
+			VisualApplet applet = Current();
+			ControlInfo lookup = applet.View == null ? null : applet.View.Items.FirstOrDefault(i => i.Lookup == handler);
+			if (lookup != null)
+				applet.VContext.SourceID = lookup.Control.ID;
+			Report(Invoke(applet, handler, args));
 			Refresh();
 		}
 
@@ -511,6 +517,9 @@ namespace Welririx.UI.Web
 					Print(control.ID + ":");
 					foreach (GridState.GridRow row in ((Grid)control).Rows)
 						Print("  " + row.Key + ": " + string.Join(", ", row.Cells.Keys.Select(c => c + "=" + row.Cells[c].Value)));
+				}
+				else if (!control.Visible)
+				{
 				}
 				else if (control is DropDownBox)
 				{
