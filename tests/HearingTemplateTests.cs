@@ -47,8 +47,8 @@ namespace Welririx.CDR.Planning.Tests
 		public void AddsChangesAndDeletesHearingTypesWithTheirAccessGroups()
 		{
 			AppServer host = OpenHearings();
-			int group = 0;
-			foreach (string name in DeckHearing.Split('/'))
+			int group = 2178; // CDR/Planning/Application Types, from the seed
+			foreach (string name in new[] { "Deck", "Hearing" })
 			{
 				AccessGroup child = new AccessGroup { AccessGroupName = name };
 				child.AccessGroupParent.AccessGroupKey = group;
