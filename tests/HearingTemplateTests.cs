@@ -87,6 +87,8 @@ namespace Welririx.CDR.Planning.Tests
 			Assert.DoesNotContain("gcKey=3", Show(host));
 			Assert.True(new PlanHearingType { HearingTypeKey = 3 }.LoadByKey().IsNoDataFound);
 			Assert.Equal(0, GroupId(DeckHearing + "/ADM"));
+			host.Execute("node trProcessManagerTree HCAT_2@AT");
+			Assert.Contains("2: gcKey=2, gcHearingType=PUB", Show(host));
 		}
 
 		[Fact]

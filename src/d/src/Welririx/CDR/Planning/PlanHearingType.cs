@@ -180,6 +180,14 @@ namespace Welririx.CDR.Planning
 			return Load(filter.Length > 0 ? filter : null, null);
 		}
 
+		/// <summary>Empties the list and its filters, to be loaded for the filters set next (the process manager sets the milestone only for a milestone's list).</summary>
+		void IPlanHearingTypeCollection.Clear()
+		{
+			ApplicationType = 0;
+			AddOnProcessState = 0;
+			Clear();
+		}
+
 		Result IPlanHearingTypeCollection.Add(IPlanHearingType hearingType)
 		{
 			return Add((PlanHearingType)hearingType);
