@@ -78,10 +78,10 @@ namespace Welririx.Core.AccessControl
 			return Update();
 		}
 
-		/// <summary>Deletes a group with its items and the groups under it (key 0, no group: nothing).</summary>
+		/// <summary>Deletes a group with its items and the groups under it.</summary>
 		public Result DeleteAccessGrp(int accessGroupKey)
 		{
-			if (accessGroupKey == 0)
+			if (!new AccessGroup { AccessGroupKey = accessGroupKey }.Exists())
 				return Result.NoDataFound;
 			Result result = Result.Success;
 			foreach (AccessGroup child in Children(accessGroupKey))

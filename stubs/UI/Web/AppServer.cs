@@ -89,6 +89,7 @@ namespace Welririx.UI.Web
 						ChangeGrid(words[0], words[1], rest);
 						break;
 					case "do":
+						Pick(words[1]);
 						Call(words[1], words.Skip(2).ToArray());
 						break;
 					case "show":
@@ -245,6 +246,23 @@ namespace Welririx.UI.Web
 				applet.VContext.SourceID = lookup.Control.ID;
 			Report(Invoke(applet, handler, args));
 			Refresh();
+		}
+
+		/// <summary>A handler that a grid of the view names as the picker of a column is run from that column's cell: the request's source is "grid!column".</summary>
+		private void Pick(string handler)
+		{
+			VisualApplet applet = Current();
+			if (applet.View == null)
+				return;
+			foreach (Grid grid in applet.View.Items.Select(i => i.Control).OfType<Grid>())
+			{
+				KeyValuePair<string, string> picker = grid.PickerHandlers.FirstOrDefault(p => p.Value == handler);
+				if (picker.Key != null)
+				{
+					applet.VContext.SourceID = grid.ID + "!" + picker.Key;
+					return;
+				}
+			}
 		}
 
 		private static MethodInfo[] Handlers(VisualApplet applet, string handler)
@@ -405,6 +423,14 @@ namespace Welririx.UI.Web
 			Refresh();
 		}
 
+		/// <summary>A value the applet set in a bound control is posted back with the next request: it goes into the control's component field.</summary>
+		internal void Posted(VisualApplet applet, string id)
+		{
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info != null && info.Component != null && !(info.Control is Grid))
+				Bind(applet, info, true);
+		}
+
 		/// <summary>Fills the bound controls of the active view from their components.</summary>
 		private void Refresh()
 		{
@@ -414,7 +440,7 @@ namespace Welririx.UI.Web
 			foreach (ControlInfo info in applet.View.Items.Where(i => i.Component != null))
 			{
 				if (info.Control is Grid)
-					BindGrid(applet, (Grid)info.Control, info.Component);
+					BindGrid(applet, (Grid)info.Control, info);
 				else
 					Bind(applet, info, false);
 			}
@@ -430,10 +456,11 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Fills a bound grid with a row for each component of its collection.</summary>
-		private static void BindGrid(VisualApplet applet, Grid grid, string component)
+		private static void BindGrid(VisualApplet applet, Grid grid, ControlInfo info)
 		{
 			grid.BoundRows.Clear();
-			System.Collections.IEnumerable items = applet.CompList.GetByID(component) as System.Collections.IEnumerable;
+			object component = applet.CompList.GetByID(info.Component);
+			System.Collections.IEnumerable items = (info.Field == null ? component : FieldValue(component, info.Field.Split('.'))) as System.Collections.IEnumerable;
 			if (items == null)
 				return;
 			foreach (object item in items)
@@ -467,7 +494,7 @@ namespace Welririx.UI.Web
 			return target;
 		}
 
-		internal static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
+		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
 		{
 			string[] path = info.Field.Split('.');
 			object target = FieldValue(applet.CompList.GetByID(info.Component), path.Take(path.Length - 1));

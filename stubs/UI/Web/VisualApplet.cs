@@ -337,14 +337,23 @@ namespace Welririx.UI.Web
 		public Result SetControlValue(string id, object value)
 		{
 			IValueControl control = FindControl(id) as IValueControl;
+			if (control == null && id != null && id.Contains("!") && FindControl(id.Split('!')[0]) is Grid)
+			{
+				// "grid!column": the cell of the row the user is adding or editing (a picker's choice)
+				Grid cellGrid = (Grid)FindControl(id.Split('!')[0]);
+				cellGrid.SetCellValue(Grid.EditorRecord, new GridColumn { ID = id.Split('!')[1] }, value);
+				Server.Print("SetControlValue " + id + " " + value);
+				return Result.Success;
+			}
 			if (control == null)
 				return Result.Failure;
-			control.Value = value;
+			Grid grid = control as Grid;
+			if (grid != null && grid.LookupColumn != null)
+				grid.EditorValues[grid.LookupColumn] = value;
+			else
+				control.Value = value;
+			Server.Posted(this, id);
 			Server.Print("SetControlValue " + id + " " + value);
-			// a bound control: the page posts the value into its component field with the next request
-			ControlInfo info = View.Info(id);
-			if (info.Component != null && !(control is Grid))
-				AppServer.Bind(this, info, true);
 			return Result.Success;
 		}
 
