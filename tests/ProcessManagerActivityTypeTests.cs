@@ -19,7 +19,8 @@ namespace Welririx.CDR.Planning.Tests
 			review.ApplicationType.ApplicationTypeKey = deck.ApplicationTypeKey;
 			Assert.True(review.Add().IsSuccess);
 			// the access group a type gets when it is created: a copy of the source group 2077
-			int deckGroup = AddGroup("Deck", AddGroup("Application Types", AddGroup("Planning", AddGroup("CDR", 0, 0), 0), 0), 2077);
+			// under CDR/Planning/Application Types (2178), from the seed
+			int deckGroup = AddGroup("Deck", 2178, 2077);
 			int last;
 			Assert.True(new AccessGroupCollection().CopyGroups(2077, deckGroup, out last).IsSuccess);
 			host.Execute("open PlanProcessManagerApplet");

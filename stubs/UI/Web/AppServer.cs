@@ -186,6 +186,8 @@ namespace Welririx.UI.Web
 		{
 			Print(line);
 			View view = new View(applet.GetType().Assembly, url);
+			foreach (UserControlContainer container in view.Items.Select(i => i.Control).OfType<UserControlContainer>().Where(c => c.Applet != null))
+				container.Child = OpenChild(container.Applet);
 			if (!modal && applet.Views.Count > 0)
 				applet.Views[applet.Views.Count - 1] = view;
 			else
@@ -193,6 +195,16 @@ namespace Welririx.UI.Web
 			Post(applet);
 			// a page the applet opens once it runs is loaded as its first page is
 			return applet.Loaded ? Report(applet.RunInitialLoad()) : Result.Success;
+		}
+
+		/// <summary>Opens the child applet a container of a view holds: it runs within its parent's view, which stays the one shown.</summary>
+		private VisualApplet OpenChild(string moniker)
+		{
+			VisualApplet child = (VisualApplet)Activator.CreateInstance(AppletType(moniker));
+			child.Server = this;
+			Report(child.RunSetDefaultValues());
+			Report(InitView(child, new object[0]));
+			return child;
 		}
 
 		/// <summary>Closes the modal view of an applet and runs the applet's handler that the first argument names, with the other arguments.</summary>
@@ -283,7 +295,7 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Runs a public handler of an applet (returning Result or void) with the arguments given.</summary>
-		private static Result Invoke(VisualApplet applet, string handler, object[] args)
+		internal static Result Invoke(VisualApplet applet, string handler, object[] args)
 		{
 			MethodInfo[] methods = Handlers(applet, handler);
 			MethodInfo method = methods.FirstOrDefault(m => !IsParamArray(m) && m.GetParameters().Length == args.Length) ?? methods.FirstOrDefault(IsParamArray);
@@ -588,7 +600,7 @@ namespace Welririx.UI.Web
 				}
 				else if (control is IValueControl && control.Visible)
 				{
-					Print(control.ID + " = " + ((IValueControl)control).Value);
+					Print(control.ID + " = " + ((IValueControl)control).Value + (control is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)control).Enabled ? " (disabled)" : ""));
 				}
 			}
 		}

@@ -44,9 +44,10 @@ namespace Welririx.UI.Web
 				m_Components.Remove(id);
 		}
 
-		public void Clear()
+		public Result Clear()
 		{
 			m_Components.Clear();
+			return Result.Success;
 		}
 	}
 
@@ -372,8 +373,8 @@ namespace Welririx.UI.Web
 			if (control == null && id != null && id.Contains("!") && FindControl(id.Split('!')[0]) is Grid)
 			{
 				// "grid!column": the cell of the row the user is adding or editing (a picker's choice)
-				Grid grid = (Grid)FindControl(id.Split('!')[0]);
-				grid.SetCellValue(Grid.EditorRecord, new GridColumn { ID = id.Split('!')[1] }, value);
+				Grid cellGrid = (Grid)FindControl(id.Split('!')[0]);
+				cellGrid.SetCellValue(Grid.EditorRecord, new GridColumn { ID = id.Split('!')[1] }, value);
 				Server.Print("SetControlValue " + id + " " + value);
 				return Result.Success;
 			}
@@ -541,7 +542,39 @@ namespace Welririx.UI.Web
 		{
 			return Server.Open(moniker, args, closed);
 		}
+
+		/// <summary>The child applet of a moniker that a container of the view holds; null when there is none.</summary>
+		public VisualDelegate FindChild(string moniker)
+		{
+			if (View == null)
+				return null;
+			UserControlContainer container = View.Items.Select(i => i.Control).OfType<UserControlContainer>().FirstOrDefault(c => c.Child != null && c.Applet == moniker);
+			return container == null ? null : new VisualDelegate(container.Child);
+		}
+
+		/// <summary>Runs a public handler of a child applet with <paramref name="args"/>.</summary>
+		public Result CallChildApplet(VisualDelegate child, string handler, params object[] args)
+		{
+			return AppServer.Invoke(child.Applet, handler, args);
+		}
+
+		/// <summary>The value of a public property of a child applet.</summary>
+		public object GetDelegateProperty(VisualDelegate child, string property)
+		{
+			return child.Applet.GetType().GetProperty(property).GetValue(child.Applet, null);
+		}
 		#endregion
+	}
+
+	/// <summary>A handle on a child applet that a container of a view holds.</summary>
+	public class VisualDelegate
+	{
+		internal VisualDelegate(VisualApplet applet)
+		{
+			Applet = applet;
+		}
+
+		internal VisualApplet Applet { get; private set; }
 	}
 
 	/// <summary>An applet opened by another, closed with what it hands back.</summary>
