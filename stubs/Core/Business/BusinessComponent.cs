@@ -446,6 +446,10 @@ namespace Welririx.Core.Business
 			BusinessComponent reference = (BusinessComponent)type.GetProperty(path[0]).GetValue(prototype, null);
 			if (path.Length == 2 && path[1] == reference.KeyField)
 				return "[" + path[0] + "]";
+			// the key of a component that the held one holds is the held one's column
+			BusinessComponent inner = path.Length == 3 ? reference.GetType().GetProperty(path[1]).GetValue(reference, null) as BusinessComponent : null;
+			if (inner != null && path[2] == inner.KeyField)
+				path = path.Take(2).ToArray();
 			string relation = ServerApplication.Store.Relation(reference.Table.Columns[reference.KeyField], prototype.Table.Columns[path[0]]);
 			return "Parent(" + relation + ")." + string.Join(".", path.Skip(1));
 		}

@@ -104,6 +104,8 @@ namespace Welririx.Core.Data
 				return "'" + ((string)value).Replace("'", "''") + "'";
 			if (value is DateTime)
 				return "#" + ((DateTime)value).ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#";
+			if (value is Enum)
+				return Convert.ToInt32(value).ToString(CultureInfo.InvariantCulture);
 			return Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 	}

@@ -455,7 +455,7 @@ namespace Welririx.UI.Web
 			return target;
 		}
 
-		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
+		internal static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
 		{
 			string[] path = info.Field.Split('.');
 			object target = FieldValue(applet.CompList.GetByID(info.Component), path.Take(path.Length - 1));

@@ -340,6 +340,10 @@ namespace Welririx.UI.Web
 				return Result.Failure;
 			control.Value = value;
 			Server.Print("SetControlValue " + id + " " + value);
+			// the page posts the value back with the next request: a bound control writes its field
+			ControlInfo info = View.Info(id);
+			if (info.Component != null && !(control is Grid))
+				AppServer.Bind(this, info, true);
 			return Result.Success;
 		}
 
@@ -400,9 +404,19 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		/// <summary>Whether the controls of the view hold valid values: a required box left empty is marked and refused.</summary>
 		public bool ValidatePageControls()
 		{
-			return true;
+			bool valid = true;
+			foreach (EditBox box in View == null ? new EditBox[0] : View.Items.Select(i => i.Control).OfType<EditBox>())
+			{
+				if (box.Required && box.Visible && box.Text.Trim().Length == 0)
+				{
+					SetValidationMessage(box.ID, "A value is required.");
+					valid = false;
+				}
+			}
+			return valid;
 		}
 
 		public Result ValidateChildApplets()

@@ -623,7 +623,7 @@ namespace Welririx.CDR.Planning
                             {
                                 oPS.Code = ps;
 
-                                res = oPS.LoadByKey();
+                                res = oPS.LoadByID();
                                 if (res.IsSuccess && res != Result.NoDataFound)
                                 {
                                     OpenMessageBox("Milestone " + ps + " already exists.");

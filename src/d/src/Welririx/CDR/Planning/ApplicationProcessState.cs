@@ -207,9 +207,13 @@ namespace Welririx.CDR.Planning
 			}
 		}
 
-		/// <summary>Sets every field back to its empty value and lets the child collections load again.</summary>
+		/// <summary>Sets every field back to its empty value, lets go of the components it holds (which other components may share) and lets the child collections load again.</summary>
 		public override Result Clear()
 		{
+			m_ApplicationType = null;
+			m_PlanApplicationStatus = null;
+			m_DefaultNextState = null;
+			m_NextStateFormula = null;
 			Result result = base.Clear();
 			m_Constraints = null;
 			m_InspectionTypes = null;
@@ -219,15 +223,31 @@ namespace Welririx.CDR.Planning
 			return result;
 		}
 
-		/// <summary>Loads the row of the key, letting the child collections load again for it.</summary>
+		/// <summary>Loads the row of the key with components of its own for those the row holds (the ones it held may be shared), letting the child collections load again for it.</summary>
 		public override Result LoadByKey()
 		{
+			IApplicationType applicationType = m_ApplicationType;
+			IStatusCode planApplicationStatus = m_PlanApplicationStatus;
+			IApplicationProcessState defaultNextState = m_DefaultNextState;
+			IEventHandler nextStateFormula = m_NextStateFormula;
+			m_ApplicationType = null;
+			m_PlanApplicationStatus = null;
+			m_DefaultNextState = null;
+			m_NextStateFormula = null;
 			m_Constraints = null;
 			m_InspectionTypes = null;
 			m_ReviewTypes = null;
 			m_HearingTypes = null;
 			m_ProcessStateStatusChecks = null;
-			return base.LoadByKey();
+			Result result = base.LoadByKey();
+			if (result.IsNoDataFound)
+			{
+				m_ApplicationType = applicationType;
+				m_PlanApplicationStatus = planApplicationStatus;
+				m_DefaultNextState = defaultNextState;
+				m_NextStateFormula = nextStateFormula;
+			}
+			return result;
 		}
 
 		/// <summary>Loads the milestone by its code within its application type, or by its key when it has no code.</summary>
