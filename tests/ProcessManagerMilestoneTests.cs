@@ -63,7 +63,7 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("menu trProcessManagerTree IPS_" + type + "@PS OnCreateProcessState");
 			host.Execute("set ebProcessState SUBMIT");
 			host.Execute("set ebDescription Submitted");
-			host.Execute("do OnRuleStatusSearch");
+			host.Execute("popup ebApplicationStatus");
 			host.Execute("row gStatusCodes OPEN");
 			Assert.Contains("AddTreeNode trProcessManagerTree IPS_" + type + "@PS PS@2 \"SUBMIT\"", host.Execute("do OnProcessStateSave"));
 			Assert.Contains("AddTreeNode trProcessManagerTree IPS_" + type + "@PS PS@3 \"REVIEW\"", Create(host, type, "REVIEW", 2));
@@ -71,7 +71,7 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("menu trProcessManagerTree PS@2 OnEditProcessState");
 			Assert.Contains("ebApplicationStatus = OPEN", host.Execute("show"));
 			host.Execute("set ebDescription Submitted online");
-			host.Execute("do OnProcessDefultMileStone");
+			host.Execute("popup ebDefaultNextState");
 			host.Execute("row gProcessStates REVIEW");
 			Assert.Contains("CloseModalView UpdateProcessState", host.Execute("do OnProcessStateSave"));
 			Assert.Equal("Submitted online", Milestone(2).Description);

@@ -57,12 +57,12 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// The Welririx.CDR.Planning.WorkTypeCollection component.
 	/// </summary>
-	public class WorkTypeCollection : BusinessComponentCollection<WorkType>, IWorkTypeCollection
+	public class WorkTypeCollection : BusinessComponentCollection<WorkType>, IWorkTypeCollection, IComponentCollection
 	{
 		/// <summary>Adds a work type to the list.</summary>
 		public Result Add(object component)
 		{
-			return Add((WorkType)component);
+			return base.Add((WorkType)component);
 		}
 
 		/// <summary>Empties the list.</summary>
