@@ -194,10 +194,16 @@ namespace Welririx.Core.Business
 			return LoadByKey();
 		}
 
-		/// <summary>Sets the field named by a bind ("Component.Field" or "Field"); a field holding a component takes its key, and loads it.</summary>
+		/// <summary>Sets the field named by a bind ("Component.Field" or "Field"); a field holding a component takes its key, and loads it.
+		/// A bind through a field holding a component ("InspectionType.Code") sets the field of that component.</summary>
 		public Result SetProperty(string bind, object value)
 		{
 			string[] path = bind.Split('.');
+			// a bind may start with the name of the component's class
+			int first = path.Length > 1 && path[0] == GetType().Name && GetType().GetProperty(path[0]) == null ? 1 : 0;
+			PropertyInfo through = path.Length - first > 1 ? GetType().GetProperty(path[first]) : null;
+			if (through != null && through.PropertyType.IsInterface && typeof(IBusinessComponent).IsAssignableFrom(through.PropertyType))
+				return ((BusinessComponent)through.GetValue(this, null)).SetProperty(string.Join(".", path.Skip(first + 1)), value);
 			string name = path[path.Length - 1];
 			PropertyInfo property = GetType().GetProperty(name);
 			if (property == null)

@@ -203,9 +203,9 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		public object SelectedKey { get; set; }
-		public List<GridRow> AddedRows { get; } = new List<GridRow>();
-		public List<GridRow> UpdatedRows { get; } = new List<GridRow>();
-		public List<object> DeletedKeys { get; } = new List<object>();
+		public List<GridRow> AddedRows { get; private set; } = new List<GridRow>();
+		public List<GridRow> UpdatedRows { get; private set; } = new List<GridRow>();
+		public List<object> DeletedKeys { get; private set; } = new List<object>();
 
 		internal Grid Grid { get; set; }
 
@@ -238,12 +238,12 @@ namespace Welririx.UI.Web.Controls
 		{
 		}
 
-		/// <summary>Takes the user's additions, changes and deletions as done.</summary>
+		/// <summary>Takes the user's additions, changes and deletions as done (a handler still going through them goes on).</summary>
 		public void AcceptEdits()
 		{
-			AddedRows.Clear();
-			UpdatedRows.Clear();
-			DeletedKeys.Clear();
+			AddedRows = new List<GridRow>();
+			UpdatedRows = new List<GridRow>();
+			DeletedKeys = new List<object>();
 		}
 
 		/// <summary>Sets a cell of a row ("_EDITOR_RECORD_": the row the user is adding or editing) to a value.</summary>
@@ -357,6 +357,9 @@ namespace Welririx.UI.Web.Controls
 
 		/// <summary>The column whose value is a row's key.</summary>
 		public string KeyColumn { get; set; }
+
+		/// <summary>The column whose cell editor holds the lookup button of the grid (markup): a popup fills that cell of the row the user adds next.</summary>
+		public string LookupColumn { get; set; }
 
 		public string SortColumn { get; set; }
 		public bool SortAscending { get; set; }

@@ -231,6 +231,8 @@ namespace Welririx.UI.Web
 			ControlInfo lookup = applet.View == null ? null : applet.View.Items.FirstOrDefault(i => i.Lookup == handler);
 			if (lookup != null)
 				applet.VContext.SourceID = lookup.Control.ID;
+			if (lookup != null && lookup.Control is Grid && ((Grid)lookup.Control).LookupColumn != null)
+				applet.VContext.SourceID = lookup.Control.ID + "_" + ((Grid)lookup.Control).LookupColumn;
 			Report(Invoke(applet, handler, args));
 			Refresh();
 		}
@@ -327,7 +329,15 @@ namespace Welririx.UI.Web
 			((IValueControl)info.Control).Value = value;
 			if (info.Component != null && !(info.Control is Grid))
 				Bind(applet, info, true);
-			if (info.Handler != null)
+			GridState.GridRow picked = info.Control is Grid ? ((Grid)info.Control).Rows.FirstOrDefault(r => Convert.ToString(r.Key) == value) : null;
+			if (picked != null && info.Handler != null && Handlers(applet, info.Handler).All(m => m.GetParameters().Length == 1 && !IsParamArray(m)))
+			{
+				// a grid handler taking an argument gets the key of the row picked
+				applet.VContext.SourceID = id;
+				Report(Invoke(applet, info.Handler, new object[] { picked.Key }));
+				Refresh();
+			}
+			else if (info.Handler != null)
 			{
 				applet.VContext.SourceID = id;
 				Call(info.Handler);
@@ -421,7 +431,9 @@ namespace Welririx.UI.Web
 		private static void BindGrid(VisualApplet applet, Grid grid, string component)
 		{
 			grid.BoundRows.Clear();
-			System.Collections.IEnumerable items = applet.CompList.GetByID(component) as System.Collections.IEnumerable;
+			// "Component.Collection": a collection of a component of the list
+			string[] path = component.Split('.');
+			System.Collections.IEnumerable items = (applet.CompList.GetByID(component) ?? FieldValue(applet.CompList.GetByID(path[0]), path.Skip(1))) as System.Collections.IEnumerable;
 			if (items == null)
 				return;
 			foreach (object item in items)
@@ -455,6 +467,14 @@ namespace Welririx.UI.Web
 			return target;
 		}
 
+		/// <summary>Writes the value the applet set into a bound control to its component field, as the page posts it with the next request.</summary>
+		internal static void BindSetValue(VisualApplet applet, string id)
+		{
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info != null && info.Component != null && !(info.Control is Grid))
+				Bind(applet, info, true);
+		}
+
 		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
 		{
 			string[] path = info.Field.Split('.');
@@ -465,6 +485,8 @@ namespace Welririx.UI.Web
 			IValueControl control = (IValueControl)info.Control;
 			if (toComponent)
 				property.SetValue(target, ToType(control.Value, property.PropertyType), null);
+			else if (control is DropDownBox && property.PropertyType.IsEnum)
+				control.Value = ((DropDownBox)control).Choices.FirstOrDefault(c => c.Replace(" ", "") == property.GetValue(target, null).ToString()) ?? property.GetValue(target, null);
 			else
 				control.Value = ShownValue(property.GetValue(target, null));
 		}
@@ -477,7 +499,7 @@ namespace Welririx.UI.Web
 			if (text == "" && type.IsValueType)
 				return Activator.CreateInstance(type);
 			if (type.IsEnum)
-				return Enum.Parse(type, text, true);
+				return Enum.Parse(type, text.Replace(" ", ""), true);
 			return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 

@@ -336,9 +336,18 @@ namespace Welririx.UI.Web
 		public Result SetControlValue(string id, object value)
 		{
 			IValueControl control = FindControl(id) as IValueControl;
+			Grid grid = control == null && View != null && id != null ? View.Items.Select(i => i.Control).OfType<Grid>().FirstOrDefault(g => id.StartsWith(g.ID + "_")) : null;
+			if (grid != null)
+			{
+				// the cell editor of a grid column ("grid_column"): fills that cell of the row the user adds next
+				grid.EditorValues[id.Substring(grid.ID.Length + 1)] = value;
+				Server.Print("SetControlValue " + id + " " + value);
+				return Result.Success;
+			}
 			if (control == null)
 				return Result.Failure;
 			control.Value = value;
+			AppServer.BindSetValue(this, id);
 			Server.Print("SetControlValue " + id + " " + value);
 			return Result.Success;
 		}
@@ -479,6 +488,12 @@ namespace Welririx.UI.Web
 			if (Views.Count > 1)
 				return Server.CloseModal(this, "CloseModalView" + (args.Length > 0 ? " " + args[0] : ""), args);
 			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
+		}
+
+		/// <summary>Closes the modal view that the applet opened over its view, and runs the applet's handler <paramref name="handler"/> with <paramref name="args"/>.</summary>
+		public Result CloseModalView(string handler, params object[] args)
+		{
+			return CloseModalView(new object[] { handler }.Concat(args).ToArray());
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace Welririx.CDR.Planning
 		CheckTypeHearing,
 		/// <summary>Code Enforcement cases are checked for the given case statuses.</summary>
 		CheckTypeOpenCase,
-		/// <summary>The check across divisions: the open case check, on Code Enforcement cases (offered only with a Code Enforcement licence).</summary>
-		APINTERDIVISIONVALUE = CheckTypeOpenCase
+		/// <summary>The check across divisions, on Code Enforcement (offered only with a Code Enforcement licence).</summary>
+		APINTERDIVISIONVALUE
 	}
 }

@@ -56,13 +56,15 @@ namespace Welririx.CDR.Planning
 			}
 		}
 
-		/// <summary>The milestone the status check belongs to.</summary>
+		/// <summary>The milestone the status check belongs to; given by its key only, it is loaded when next read.</summary>
 		public IApplicationProcessState ProcessState
 		{
 			get
 			{
 				if (m_ProcessState == null)
 					m_ProcessState = new ApplicationProcessState();
+				else if (!m_ProcessState.IsLoaded && m_ProcessState.ProcessStateKey > 1)
+					m_ProcessState.LoadByKey();
 				return m_ProcessState;
 			}
 		}
@@ -216,6 +218,7 @@ namespace Welririx.CDR.Planning
 		{
 			Result result = base.Clear();
 			DropCollections();
+			m_ProcessState = null;
 			return result;
 		}
 

@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="gCheckTypeCond" Component="ProcessStateStatusCheck.ProcessStateConditionStatusChecks" Bind="ProcessStateConditionStatusChecks" Columns="gcConditionTypeKey=ConditionType.ConditionTypeKey,gcKey=ProcessStateConditionStatusCheckKey,gcConditionType=ConditionType.Code,gcDescription=ConditionType.Description" KeyColumn="gcKey" Lookup="OnPlanningProcessStateCheckTypesPopup" LookupColumn="gcConditionType" DeleteHandler="OnCheckTypeGridDelete" runat="server" />

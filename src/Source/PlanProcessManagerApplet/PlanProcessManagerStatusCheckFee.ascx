@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="gCheckTypeFee" Component="ProcessStateStatusCheck.ProcessStateFeeStatusChecks" Bind="ProcessStateFeeStatusChecks" Columns="gcKey=ProcessStateFeeStatusCheckKey,gcFeeTypeKey=FeeType.FeeTypeKey,gcFeeCode=FeeType.FeeLibraryType.FeeCode,gcFeeType=FeeType.FeeLibraryType.FeeDescription" KeyColumn="gcKey" Lookup="OnFeeTypePopup" DeleteHandler="OnCheckTypeGridDelete" runat="server" />

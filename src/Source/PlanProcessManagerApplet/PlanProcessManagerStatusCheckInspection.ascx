@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="gCheckTypeInspection" Component="ProcessStateStatusCheck.ProcessStateInspStatusChecks" Bind="ProcessStateInspStatusChecks" Columns="gcInspectionTypeKey=InspectionType.InspectionTypeKey,gcKey=ProcessStateInspectionStatusCheckKey,gcInspectionType=InspectionType.Code,gcDescription=InspectionType.Description,gcInspectionResult=InspectionResult.Code" KeyColumn="gcKey" Lookup="OnPlanningProcessStateCheckTypesPopup" LookupColumn="gcInspectionType" DeleteHandler="OnCheckTypeGridDelete" runat="server" />

@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="gCheckTypeReview" Component="ProcessStateStatusCheck.ProcessStateReviewStatusChecks" Bind="ProcessStateReviewStatusChecks" Columns="gcReviewTypeKey=ReviewType.ReviewTypeKey,gcKey=ProcessStateReviewStatusCheckKey,gcReviewType=ReviewType.Code,gcDescription=ReviewType.Description,gcReviewResult=ReviewResult.Code" KeyColumn="gcKey" Lookup="OnPlanningProcessStateCheckTypesPopup" LookupColumn="gcReviewType" DeleteHandler="OnCheckTypeGridDelete" runat="server" />

@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="gdCheckHearing" Component="ProcessStateHearingStatusCheck" Bind="ProcessStateHearingStatusCheck" Columns="gcKey=ProcessStateHearingStatusCheckKey,gcHearingType=HearingType.HearingType,gcHearingTypeDesc=HearingType.Description,gcHearingResult=HearingResult.Code" KeyColumn="gcKey" Lookup="OnPlanningProcessStateCheckTypesPopup" LookupColumn="gcHearingType" DeleteHandler="OnCheckTypeGridDelete" runat="server" />
