@@ -89,7 +89,7 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("do OnProcessStateStatusCheckSave");
 
 			AddCheck(host, "Formula");
-			host.Execute("do OnNextStateFormulaPopup");
+			host.Execute("popup ebPlanCheckFormula");
 			host.Execute("row CalcGrid 2");
 			host.Execute("do OnNavSelect");
 			host.Execute("do OnProcessStateStatusCheckSave");

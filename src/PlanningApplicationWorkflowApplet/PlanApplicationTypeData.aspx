@@ -7,4 +7,4 @@
 <wx:DropDownBox id="ddlBillType" Visible="false" runat="server" />
 <wx:DropDownBox id="ddbDPDisplayLevel" Component="ApplType" Field="DynamicPORTALDisplayLevel" Items="NotDisplayed,GeneralPublic,RegisteredUsers" runat="server" />
 <wx:DropDownBox id="ddbRespAccountHolder" Component="ApplType" Field="RespAccountHolder" Items="Applicant,Owner,Contractor" runat="server" />
-<wx:EditBox id="ebExpireDateFormula" Component="ApplType" Field="ExpirationDateFormula.HandlerDisplayName" Lookup="OnExpireDateFormulaPopup" runat="server" />
+<wx:EditBox id="ebExpireDateFormula" Component="ApplType" Field="ExpirationDateFormula.HandlerDisplayName" PopupHandler="OnExpireDateFormulaPopup" runat="server" />

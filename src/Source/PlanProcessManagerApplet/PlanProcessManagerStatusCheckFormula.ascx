@@ -1,2 +1,2 @@
 <%@ Control language="c#" %>
-<wx:EditBox id="ebPlanCheckFormula" Component="ProcessStateStatusCheck" Field="CheckFormula.HandlerDisplayName" Handler="OnFormulaTextChange" Lookup="OnNextStateFormulaPopup" runat="server" />
+<wx:EditBox id="ebPlanCheckFormula" Component="ProcessStateStatusCheck" Field="CheckFormula.HandlerDisplayName" Handler="OnFormulaTextChange" PopupHandler="OnNextStateFormulaPopup" runat="server" />

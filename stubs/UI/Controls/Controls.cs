@@ -113,12 +113,20 @@ namespace Welririx.UI.Web.Controls
 
 	public class UserControlContainer : System.Web.UI.WebControls.PlaceHolder
 	{
+		/// <summary>The moniker of the child applet the container holds (markup); the host opens it with the view.</summary>
+		public string Applet { get; set; }
+
+		/// <summary>The child applet the container holds.</summary>
+		internal Welririx.UI.Web.VisualApplet Child { get; set; }
 	}
 
 	/// <summary>A column of a grid: its id and the field path it binds.</summary>
 	public class GridColumn : System.Web.UI.Control
 	{
 		public string Bind { get; set; }
+
+		/// <summary>The other name by which the applet finds the column's cells (GetByInternalColumnID).</summary>
+		public string InternalColumnID { get; set; }
 	}
 
 	/// <summary>What the user did on a grid: the row selected and the rows added, changed or deleted.</summary>
@@ -151,7 +159,7 @@ namespace Welririx.UI.Web.Controls
 			/// <summary>The cell of the column whose id is <paramref name="id"/>.</summary>
 			public GridCell GetByInternalColumnID(string id)
 			{
-				return this[id];
+				return m_Cells.Where(c => c.Value.Column.InternalColumnID == id).Select(c => c.Value).FirstOrDefault() ?? this[id];
 			}
 
 			/// <summary>The cell at a position.</summary>
@@ -234,16 +242,18 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>Asks for the grid to be shown again from its data.</summary>
-		public void Refresh(bool reload = true)
+		public Welririx.Core.Result Refresh(bool reload = true)
 		{
+			return Welririx.Core.Result.Success;
 		}
 
 		/// <summary>Takes the user's additions, changes and deletions as done (a handler still going through them goes on).</summary>
-		public void AcceptEdits()
+		public Welririx.Core.Result AcceptEdits()
 		{
 			AddedRows = new List<GridRow>();
 			UpdatedRows = new List<GridRow>();
 			DeletedKeys = new List<object>();
+			return Welririx.Core.Result.Success;
 		}
 
 		/// <summary>Sets a cell of a row ("_EDITOR_RECORD_": the row the user is adding or editing) to a value.</summary>
@@ -334,6 +344,22 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The columns of a bound grid and the fields they show: "gcA=FieldA,gcB=FieldB" in the markup.</summary>
 		public string Columns { get; set; }
 
+		/// <summary>The columns whose cell has a picker, a handler that fills it: "gcA=OnPickA,gcB=OnPickB" in the markup.</summary>
+		public string Pickers { get; set; }
+
+		/// <summary>Each column id with the handler of its picker.</summary>
+		internal IEnumerable<KeyValuePair<string, string>> PickerHandlers
+		{
+			get
+			{
+				return (Pickers ?? "").Split(',').Select(c => c.Split('=')).Where(c => c.Length == 2)
+					.Select(c => new KeyValuePair<string, string>(c[0].Trim(), c[1].Trim()));
+			}
+		}
+
+		/// <summary>The internal ids of columns: "gcA=InternalA" in the markup; a column not in Columns is added for each.</summary>
+		public string InternalColumnIDs { get; set; }
+
 		/// <summary>The bound columns: each column id with the field path it shows.</summary>
 		internal IEnumerable<KeyValuePair<string, string>> ColumnFields
 		{
@@ -351,15 +377,21 @@ namespace Welririx.UI.Web.Controls
 			{
 				GridState.GridColumnCollection columns = new GridState.GridColumnCollection();
 				columns.AddRange(ColumnFields.Select(c => new GridColumn { ID = c.Key, Bind = c.Value }));
+				foreach (string[] pair in (InternalColumnIDs ?? "").Split(',').Select(c => c.Split('=')).Where(c => c.Length == 2))
+				{
+					if (columns[pair[0].Trim()] == null)
+						columns.Add(new GridColumn { ID = pair[0].Trim(), Bind = pair[0].Trim() });
+					columns[pair[0].Trim()].InternalColumnID = pair[1].Trim();
+				}
 				return columns;
 			}
 		}
 
+		/// <summary>Of a bound grid, the items shown: "Field.Path=Value" (markup); none: all of them.</summary>
+		public string Filter { get; set; }
+
 		/// <summary>The column whose value is a row's key.</summary>
 		public string KeyColumn { get; set; }
-
-		/// <summary>The column whose cell editor holds the lookup button of the grid (markup): a popup fills that cell of the row the user adds next.</summary>
-		public string LookupColumn { get; set; }
 
 		public string SortColumn { get; set; }
 		public bool SortAscending { get; set; }
@@ -458,7 +490,18 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		public string Id { get; private set; }
+
+		/// <summary>The id of the node (its Id).</summary>
+		public string NodeId
+		{
+			get { return Id; }
+		}
+
 		public string Text { get; set; }
+
+		/// <summary>Whether the node is shown open when the tree is first shown.</summary>
+		public bool IsInitiallyExpanded { get; set; }
+
 		public string IconUrl { get; set; }
 		public string ParentId { get; internal set; }
 		public bool NoMoreNodes { get; internal set; }

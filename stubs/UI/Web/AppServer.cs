@@ -39,7 +39,7 @@ namespace Welririx.UI.Web
 		{
 			AppServer server = new AppServer(project, Environment.GetEnvironmentVariable(StoreSetting), Console.Out);
 			if (args.Length > 0)
-				server.Execute("open " + string.Join(" ", args));
+				server.Execute("open " + string.Join(" ", args.Select(a => a == "" ? "\"\"" : a)));
 			string line;
 			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 				server.Execute(line);
@@ -64,7 +64,8 @@ namespace Welririx.UI.Web
 				switch (words[0])
 				{
 					case "open":
-						Open(words[1], words.Skip(2).Cast<object>().ToArray(), null);
+						// "" stands for an empty argument
+						Open(words[1], words.Skip(2).Select(w => w == "\"\"" ? "" : w).Cast<object>().ToArray(), null);
 						break;
 					case "set":
 					case "node":
@@ -89,7 +90,11 @@ namespace Welririx.UI.Web
 						ChangeGrid(words[0], words[1], rest);
 						break;
 					case "do":
+						Pick(words[1]);
 						Call(words[1], words.Skip(2).ToArray());
+						break;
+					case "popup":
+						Popup(words[1]);
 						break;
 					case "show":
 						Show();
@@ -146,20 +151,43 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
+		/// <summary>Runs the InitView of as many parameters as there are arguments; of two such, the one whose parameters take the arguments, typed ones (an enumeration, a number) before text.</summary>
 		private static Result InitView(VisualApplet applet, object[] args)
 		{
-			MethodInfo method = applet.GetType().GetMethods().FirstOrDefault(m => m.Name == "InitView" && m.GetParameters().Length == args.Length);
+			MethodInfo[] methods = applet.GetType().GetMethods().Where(m => m.Name == "InitView" && m.GetParameters().Length == args.Length)
+				.OrderBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(string) || p.ParameterType == typeof(object))).ToArray();
+			MethodInfo method = methods.FirstOrDefault(m => Takes(m, args)) ?? methods.FirstOrDefault();
 			if (method == null)
 				throw new ArgumentException(applet.GetType().Name + " has no InitView of " + args.Length + " arguments.");
 			ParameterInfo[] parameters = method.GetParameters();
-			object[] values = args.Select((a, i) => ToType(a, parameters[i].ParameterType)).ToArray();
+			// a whole number typed for a parameter of any type is given as a number (a key)
+			int number;
+			object[] values = args.Select((a, i) => parameters[i].ParameterType == typeof(object) && a is string && int.TryParse((string)a, out number) ? number : ToType(a, parameters[i].ParameterType)).ToArray();
 			return (Result)method.Invoke(applet, values);
+		}
+
+		/// <summary>Whether each argument converts to the type of its parameter.</summary>
+		private static bool Takes(MethodInfo method, object[] args)
+		{
+			ParameterInfo[] parameters = method.GetParameters();
+			try
+			{
+				for (int i = 0; i < args.Length; i++)
+					ToType(args[i], parameters[i].ParameterType);
+				return true;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
 		}
 
 		internal Result OpenView(VisualApplet applet, string url, string line, bool modal)
 		{
 			Print(line);
 			View view = new View(applet.GetType().Assembly, url);
+			foreach (UserControlContainer container in view.Items.Select(i => i.Control).OfType<UserControlContainer>().Where(c => c.Applet != null))
+				container.Child = OpenChild(container.Applet);
 			if (!modal && applet.Views.Count > 0)
 				applet.Views[applet.Views.Count - 1] = view;
 			else
@@ -167,6 +195,16 @@ namespace Welririx.UI.Web
 			Post(applet);
 			// a page the applet opens once it runs is loaded as its first page is
 			return applet.Loaded ? Report(applet.RunInitialLoad()) : Result.Success;
+		}
+
+		/// <summary>Opens the child applet a container of a view holds: it runs within its parent's view, which stays the one shown.</summary>
+		private VisualApplet OpenChild(string moniker)
+		{
+			VisualApplet child = (VisualApplet)Activator.CreateInstance(AppletType(moniker));
+			child.Server = this;
+			Report(child.RunSetDefaultValues());
+			Report(InitView(child, new object[0]));
+			return child;
 		}
 
 		/// <summary>Closes the modal view of an applet and runs the applet's handler that the first argument names, with the other arguments.</summary>
@@ -206,6 +244,9 @@ namespace Welririx.UI.Web
 			System.Web.UI.Control control = applet.FindControl(command.ControlId);
 			if (control != null)
 				command.Apply(control);
+			CmdAddTreeNode added = command as CmdAddTreeNode;
+			if (added != null && added.Node.ContextMenu.Count > 0)
+				Apply(applet, new CmdAddTreeContextMenuCommands(command.ControlId, added.Node.Id, true, added.Node.ContextMenu));
 		}
 
 		private Result Report(Result result)
@@ -227,14 +268,25 @@ namespace Welririx.UI.Web
 		/// <summary>Calls a public handler of the active applet, as a button or menu command does; a handler taking arguments gets the words typed after it.</summary>
 		private void Call(string handler, params string[] args)
 		{
-			VisualApplet applet = Current();
-			ControlInfo lookup = applet.View == null ? null : applet.View.Items.FirstOrDefault(i => i.Lookup == handler);
-			if (lookup != null)
-				applet.VContext.SourceID = lookup.Control.ID;
-			if (lookup != null && lookup.Control is Grid && ((Grid)lookup.Control).LookupColumn != null)
-				applet.VContext.SourceID = lookup.Control.ID + "_" + ((Grid)lookup.Control).LookupColumn;
-			Report(Invoke(applet, handler, args));
+			Report(Invoke(Current(), handler, args));
 			Refresh();
+		}
+
+		/// <summary>A handler that a grid of the view names as the picker of a column is run from that column's cell: the request's source is "grid!column".</summary>
+		private void Pick(string handler)
+		{
+			VisualApplet applet = Current();
+			if (applet.View == null)
+				return;
+			foreach (Grid grid in applet.View.Items.Select(i => i.Control).OfType<Grid>())
+			{
+				KeyValuePair<string, string> picker = grid.PickerHandlers.FirstOrDefault(p => p.Value == handler);
+				if (picker.Key != null)
+				{
+					applet.VContext.SourceID = grid.ID + "!" + picker.Key;
+					return;
+				}
+			}
 		}
 
 		private static MethodInfo[] Handlers(VisualApplet applet, string handler)
@@ -243,7 +295,7 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Runs a public handler of an applet (returning Result or void) with the arguments given.</summary>
-		private static Result Invoke(VisualApplet applet, string handler, object[] args)
+		internal static Result Invoke(VisualApplet applet, string handler, object[] args)
 		{
 			MethodInfo[] methods = Handlers(applet, handler);
 			MethodInfo method = methods.FirstOrDefault(m => !IsParamArray(m) && m.GetParameters().Length == args.Length) ?? methods.FirstOrDefault(IsParamArray);
@@ -299,6 +351,17 @@ namespace Welririx.UI.Web
 			Refresh();
 		}
 
+		/// <summary>Clicks the popup button of a control (a lookup box, a grid's add button): runs the handler its markup names (PopupHandler) with the control as the source.</summary>
+		private void Popup(string id)
+		{
+			VisualApplet applet = Current();
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info == null || info.PopupHandler == null)
+				throw new ArgumentException("No popup button on " + id + ".");
+			applet.VContext.SourceID = id;
+			Call(info.PopupHandler);
+		}
+
 		/// <summary>Answers the open message box: its handler gets "Yes" or "No".</summary>
 		private void Answer(string answer)
 		{
@@ -340,6 +403,7 @@ namespace Welririx.UI.Web
 			else if (info.Handler != null)
 			{
 				applet.VContext.SourceID = id;
+				Post(applet);
 				Call(info.Handler);
 			}
 			else
@@ -403,6 +467,14 @@ namespace Welririx.UI.Web
 			Refresh();
 		}
 
+		/// <summary>A value the applet set in a bound control is posted back with the next request: it goes into the control's component field.</summary>
+		internal void Posted(VisualApplet applet, string id)
+		{
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info != null && info.Component != null && !(info.Control is Grid))
+				Bind(applet, info, true);
+		}
+
 		/// <summary>Fills the bound controls of the active view from their components.</summary>
 		private void Refresh()
 		{
@@ -412,7 +484,7 @@ namespace Welririx.UI.Web
 			foreach (ControlInfo info in applet.View.Items.Where(i => i.Component != null))
 			{
 				if (info.Control is Grid)
-					BindGrid(applet, (Grid)info.Control, info.Component);
+					BindGrid(applet, (Grid)info.Control, info);
 				else
 					Bind(applet, info, false);
 			}
@@ -428,16 +500,20 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Fills a bound grid with a row for each component of its collection.</summary>
-		private static void BindGrid(VisualApplet applet, Grid grid, string component)
+		private static void BindGrid(VisualApplet applet, Grid grid, ControlInfo info)
 		{
 			grid.BoundRows.Clear();
-			// "Component.Collection": a collection of a component of the list
-			string[] path = component.Split('.');
-			System.Collections.IEnumerable items = (applet.CompList.GetByID(component) ?? FieldValue(applet.CompList.GetByID(path[0]), path.Skip(1))) as System.Collections.IEnumerable;
+			object component = applet.CompList.GetByID(info.Component);
+			if (component == null && info.Component.Contains("."))
+				component = FieldValue(applet.CompList.GetByID(info.Component.Split('.')[0]), info.Component.Split('.').Skip(1));
+			System.Collections.IEnumerable items = (info.Field == null ? component : FieldValue(component, info.Field.Split('.'))) as System.Collections.IEnumerable;
 			if (items == null)
 				return;
+			string[] filter = grid.Filter == null ? null : grid.Filter.Split('=');
 			foreach (object item in items)
 			{
+				if (filter != null && Convert.ToString(FieldValue(item, filter[0].Split('.'))) != filter[1])
+					continue;
 				Dictionary<string, GridState.GridCell> cells = grid.GridColumns.ToDictionary(c => c.ID, c => new GridState.GridCell { Value = ShownValue(FieldValue(item, c.Bind.Split('.'))), Column = c });
 				GridState.GridRow row = new GridState.GridRow(grid.KeyColumn == null ? null : cells[grid.KeyColumn].Value);
 				foreach (KeyValuePair<string, GridState.GridCell> cell in cells)
@@ -455,11 +531,16 @@ namespace Welririx.UI.Web
 		/// <summary>The value at the end of a path of properties ("Component.Field": the component's own field); null where the path meets null.</summary>
 		private static object FieldValue(object target, IEnumerable<string> path)
 		{
+			bool first = true;
 			foreach (string name in path)
 			{
 				if (target == null)
 					return null;
 				PropertyInfo property = target.GetType().GetProperty(name);
+				// after the start, a field the class keeps under another name for its interface ("ApplicationType" of an application type)
+				if (property == null && !(first && name == target.GetType().Name))
+					property = target.GetType().GetInterfaces().Select(i => i.GetProperty(name)).FirstOrDefault(p => p != null);
+				first = false;
 				if (property == null && name == target.GetType().Name)
 					continue;
 				target = property.GetValue(target, null);
@@ -467,15 +548,7 @@ namespace Welririx.UI.Web
 			return target;
 		}
 
-		/// <summary>Writes the value the applet set into a bound control to its component field, as the page posts it with the next request.</summary>
-		internal static void BindSetValue(VisualApplet applet, string id)
-		{
-			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
-			if (info != null && info.Component != null && !(info.Control is Grid))
-				Bind(applet, info, true);
-		}
-
-		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
+		internal static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
 		{
 			string[] path = info.Field.Split('.');
 			object target = FieldValue(applet.CompList.GetByID(info.Component), path.Take(path.Length - 1));
@@ -537,7 +610,7 @@ namespace Welririx.UI.Web
 				}
 				else if (control is IValueControl && control.Visible)
 				{
-					Print(control.ID + " = " + ((IValueControl)control).Value);
+					Print(control.ID + " = " + ((IValueControl)control).Value + (control is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)control).Enabled ? " (disabled)" : ""));
 				}
 			}
 		}

@@ -21,11 +21,11 @@ namespace Welririx.UI.Web
 		public string Field;
 		public string Handler;
 
+		/// <summary>The handler of the control's popup button (a lookup box, a grid's add button).</summary>
+		public string PopupHandler;
+
 		/// <summary>The container the control was swapped into; null for a control of the view itself.</summary>
 		public string Container;
-
-		/// <summary>The handler of the control's lookup button (a popup that fills the control).</summary>
-		public string Lookup;
 	}
 
 	/// <summary>A view open in the browser.</summary>
@@ -63,10 +63,12 @@ namespace Welririx.UI.Web
 		/// <summary>The user control in each container, by container id.</summary>
 		public Dictionary<string, string> Swapped { get; } = new Dictionary<string, string>();
 
-		/// <summary>Puts the controls of a user control into a container of the view, in the place of those it held.</summary>
+		/// <summary>Puts the controls of a user control into a container of the view, in the place of those it held; a null url empties the container.</summary>
 		public void Swap(Assembly project, string containerId, string url)
 		{
 			RemoveContainer(containerId);
+			if (url == null)
+				return;
 			View part = new View(project, url);
 			int index = Items.FindIndex(i => i.Control.ID == containerId);
 			foreach (ControlInfo info in part.Items)
@@ -153,8 +155,8 @@ namespace Welririx.UI.Web
 						case "handler":
 							info.Handler = attribute.Value;
 							break;
-						case "lookup":
-							info.Lookup = attribute.Value;
+						case "popuphandler":
+							info.PopupHandler = attribute.Value;
 							break;
 						default:
 							PropertyInfo property = info.Control.GetType().GetProperty(attribute.Key);

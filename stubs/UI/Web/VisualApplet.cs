@@ -25,6 +25,12 @@ namespace Welririx.UI.Web
 			m_Components[id] = component;
 		}
 
+		/// <summary>Makes the component of a moniker and keeps it under an id.</summary>
+		public void Add(string moniker, string id)
+		{
+			Add(ServerApplication.NewComponent(moniker), id);
+		}
+
 		/// <summary>Forgets the component kept under an id.</summary>
 		public void RemoveByID(string id)
 		{
@@ -38,9 +44,10 @@ namespace Welririx.UI.Web
 				m_Components.Remove(id);
 		}
 
-		public void Clear()
+		public Result Clear()
 		{
 			m_Components.Clear();
+			return Result.Success;
 		}
 	}
 
@@ -50,13 +57,6 @@ namespace Welririx.UI.Web
 		ClientAndServer,
 		ClientOnly,
 		None
-	}
-
-	/// <summary>The context of a request: the instance of the applet it is for.</summary>
-	public class Context
-	{
-		/// <summary>The id of the applet instance the request is for.</summary>
-		public string InstanceId { get; } = Guid.NewGuid().ToString("N");
 	}
 
 	/// <summary>The context in which to run a handler of another applet (CallEventProc): the applet's moniker and what it is given.</summary>
@@ -121,6 +121,16 @@ namespace Welririx.UI.Web
 			m_Applet.Server.Apply(m_Applet, command);
 			return Result.Success;
 		}
+
+		/// <summary>The scripts the page includes.</summary>
+		public PageScriptManager ScriptMgr { get; } = new PageScriptManager();
+	}
+
+	/// <summary>The scripts a page includes (such as "CALENDAR", the date picker).</summary>
+	public class PageScriptManager
+	{
+		/// <summary>The names of the scripts included.</summary>
+		public System.Collections.Generic.List<string> Includes { get; } = new System.Collections.Generic.List<string>();
 	}
 
 	/// <summary>An applet with a view.</summary>
@@ -317,6 +327,29 @@ namespace Welririx.UI.Web
 			return Server.Close(this, "CloseView", null);
 		}
 
+		/// <summary>Closes the modal view that the applet opened over its view, and runs the handler of the applet that the first argument names, with the others;
+		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate.</summary>
+		public Result CloseModalView(params object[] args)
+		{
+			if (Views.Count > 1)
+				return Server.CloseModal(this, "CloseModalView" + (args.Length > 0 ? " " + args[0] : ""), args);
+			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
+		}
+
+		/// <summary>Puts the user control <paramref name="url"/> into the container <paramref name="containerId"/> of the view; a null url empties the container.</summary>
+		public Result SwapView(string containerId, string url)
+		{
+			CmdSwapView swapView;
+			return SwapView(containerId, url, out swapView);
+		}
+
+		/// <summary>Puts the user control <paramref name="url"/> into the container <paramref name="containerId"/> of the view; <paramref name="swapView"/> is the command sent.</summary>
+		public Result SwapView(string containerId, string url, out CmdSwapView swapView)
+		{
+			swapView = new CmdSwapView(containerId, url);
+			return Page.AddCommand(swapView);
+		}
+
 		public System.Web.UI.Control FindControl(string id)
 		{
 			return View == null ? null : View.Find(id);
@@ -333,21 +366,22 @@ namespace Welririx.UI.Web
 			return control == null ? null : control.Value;
 		}
 
+		/// <summary>Sets a control's value; a bound control's component field takes it, as the page posts it back with the next request.</summary>
 		public Result SetControlValue(string id, object value)
 		{
 			IValueControl control = FindControl(id) as IValueControl;
-			Grid grid = control == null && View != null && id != null ? View.Items.Select(i => i.Control).OfType<Grid>().FirstOrDefault(g => id.StartsWith(g.ID + "_")) : null;
-			if (grid != null)
+			if (control == null && id != null && id.Contains("!") && FindControl(id.Split('!')[0]) is Grid)
 			{
-				// the cell editor of a grid column ("grid_column"): fills that cell of the row the user adds next
-				grid.EditorValues[id.Substring(grid.ID.Length + 1)] = value;
+				// "grid!column": the cell of the row the user is adding or editing (a picker's choice)
+				Grid cellGrid = (Grid)FindControl(id.Split('!')[0]);
+				cellGrid.SetCellValue(Grid.EditorRecord, new GridColumn { ID = id.Split('!')[1] }, value);
 				Server.Print("SetControlValue " + id + " " + value);
 				return Result.Success;
 			}
 			if (control == null)
 				return Result.Failure;
 			control.Value = value;
-			AppServer.BindSetValue(this, id);
+			Server.Posted(this, id);
 			Server.Print("SetControlValue " + id + " " + value);
 			return Result.Success;
 		}
@@ -359,6 +393,36 @@ namespace Welririx.UI.Web
 				control.Enabled = enable;
 			Server.Print("EnableControl " + id + " " + enable);
 			return Result.Success;
+		}
+
+		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>; null when there is none.</summary>
+		public object GetControlValueContaining(string idPart)
+		{
+			string id = ControlIdContaining(idPart);
+			return id == null ? null : GetControlValue(id);
+		}
+
+		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>.</summary>
+		public object GetControlValContaining(string idPart)
+		{
+			return GetControlValueContaining(idPart);
+		}
+
+		/// <summary>Sets the value of the first control of the view whose id contains <paramref name="idPart"/>.</summary>
+		public Result SetControlValueContaining(string idPart, object value)
+		{
+			string id = ControlIdContaining(idPart);
+			return id == null ? Result.NoDataFound : SetControlValue(id, value);
+		}
+
+		private string ControlIdContaining(string idPart)
+		{
+			foreach (object name in VContext.ControlValues.Keys)
+			{
+				if (name.ToString().IndexOf(idPart, StringComparison.Ordinal) >= 0)
+					return name.ToString();
+			}
+			return null;
 		}
 
 		/// <summary>The decorated name under which the page posts a control; null when the view has none.</summary>
@@ -409,9 +473,19 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		/// <summary>Checks the controls of the view as the page's validators do: a required edit box left empty is marked and fails.</summary>
 		public bool ValidatePageControls()
 		{
-			return true;
+			bool valid = true;
+			foreach (EditBox box in View == null ? new EditBox[0] : View.Items.Select(i => i.Control).OfType<EditBox>())
+			{
+				if (box.Required && box.Text.Trim() == "")
+				{
+					SetValidationMessage(box.ID, "A value is required.");
+					valid = false;
+				}
+			}
+			return valid;
 		}
 
 		public Result ValidateChildApplets()
@@ -468,7 +542,39 @@ namespace Welririx.UI.Web
 		{
 			return Server.Open(moniker, args, closed);
 		}
+
+		/// <summary>The child applet of a moniker that a container of the view holds; null when there is none.</summary>
+		public VisualDelegate FindChild(string moniker)
+		{
+			if (View == null)
+				return null;
+			UserControlContainer container = View.Items.Select(i => i.Control).OfType<UserControlContainer>().FirstOrDefault(c => c.Child != null && c.Applet == moniker);
+			return container == null ? null : new VisualDelegate(container.Child);
+		}
+
+		/// <summary>Runs a public handler of a child applet with <paramref name="args"/>.</summary>
+		public Result CallChildApplet(VisualDelegate child, string handler, params object[] args)
+		{
+			return AppServer.Invoke(child.Applet, handler, args);
+		}
+
+		/// <summary>The value of a public property of a child applet.</summary>
+		public object GetDelegateProperty(VisualDelegate child, string property)
+		{
+			return child.Applet.GetType().GetProperty(property).GetValue(child.Applet, null);
+		}
 		#endregion
+	}
+
+	/// <summary>A handle on a child applet that a container of a view holds.</summary>
+	public class VisualDelegate
+	{
+		internal VisualDelegate(VisualApplet applet)
+		{
+			Applet = applet;
+		}
+
+		internal VisualApplet Applet { get; private set; }
 	}
 
 	/// <summary>An applet opened by another, closed with what it hands back.</summary>
@@ -479,15 +585,6 @@ namespace Welririx.UI.Web
 			if (Views.Count > 1)
 				return Server.CloseModal(this, "CloseModalView " + accepted, args);
 			return Server.Close(this, "CloseModalView " + accepted + (args == null ? "" : " [" + string.Join(", ", args) + "]"), args);
-		}
-
-		/// <summary>Closes the modal view that the applet opened over its view, and runs the handler of the applet that the first argument names, with the others;
-		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate.</summary>
-		public Result CloseModalView(params object[] args)
-		{
-			if (Views.Count > 1)
-				return Server.CloseModal(this, "CloseModalView" + (args.Length > 0 ? " " + args[0] : ""), args);
-			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
 		}
 
 		/// <summary>Closes the modal view that the applet opened over its view, and runs the applet's handler <paramref name="handler"/> with <paramref name="args"/>.</summary>

@@ -82,7 +82,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_AddOnProcessState == null)
+				{
 					m_AddOnProcessState = new ApplicationProcessState();
+					m_AddOnProcessState.Clear();
+				}
 				return m_AddOnProcessState;
 			}
 		}
@@ -93,7 +96,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_AdditionalDepositMilestone == null)
+				{
 					m_AdditionalDepositMilestone = new ApplicationProcessState();
+					m_AdditionalDepositMilestone.Clear();
+				}
 				return m_AdditionalDepositMilestone;
 			}
 		}
@@ -104,7 +110,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_PayFeeMilestone == null)
+				{
 					m_PayFeeMilestone = new ApplicationProcessState();
+					m_PayFeeMilestone.Clear();
+				}
 				return m_PayFeeMilestone;
 			}
 		}
@@ -190,7 +199,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_AddOnConditionFormula == null)
+				{
 					m_AddOnConditionFormula = new Welririx.Core.EventHandler();
+					m_AddOnConditionFormula.Clear();
+				}
 				return m_AddOnConditionFormula;
 			}
 		}
@@ -201,7 +213,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_QuantityFormula == null)
+				{
 					m_QuantityFormula = new Welririx.Core.EventHandler();
+					m_QuantityFormula.Clear();
+				}
 				return m_QuantityFormula;
 			}
 		}
@@ -212,7 +227,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_ValueFormula == null)
+				{
 					m_ValueFormula = new Welririx.Core.EventHandler();
+					m_ValueFormula.Clear();
+				}
 				return m_ValueFormula;
 			}
 		}
@@ -223,7 +241,10 @@ namespace Welririx.CDR.Planning
 			get
 			{
 				if (m_MinimumBalanceFormula == null)
+				{
 					m_MinimumBalanceFormula = new Welririx.Core.EventHandler();
+					m_MinimumBalanceFormula.Clear();
+				}
 				return m_MinimumBalanceFormula;
 			}
 		}
@@ -331,6 +352,7 @@ namespace Welririx.CDR.Planning
 	{
 		int ApplicationType { get; set; }
 		int AddOnProcessState { get; set; }
+		string FeeGroup { get; set; }
 		IFeeTypeCollection GetApplicationTypeFeeType { get; }
 		int Count { get; }
 		Result Load();
@@ -351,13 +373,16 @@ namespace Welririx.CDR.Planning
 		/// <summary>The key of the milestone whose fee types are loaded (0: those of every milestone and none).</summary>
 		public int AddOnProcessState { get; set; }
 
+		/// <summary>The code of the fee group whose fee types are loaded (none: those of every group and none).</summary>
+		public string FeeGroup { get; set; }
+
 		/// <summary>The criteria of the fee types of an application type (its ApplicationType and AddOnProcessState): those of this collection.</summary>
 		public IFeeTypeCollection GetApplicationTypeFeeType
 		{
 			get { return this; }
 		}
 
-		/// <summary>Loads the fee types of <see cref="ApplicationType"/> and <see cref="AddOnProcessState"/>, those set.</summary>
+		/// <summary>Loads the fee types of <see cref="ApplicationType"/>, <see cref="AddOnProcessState"/> and <see cref="FeeGroup"/>, those set.</summary>
 		public override Result Load()
 		{
 			string filter = "[ApplicationType] IS NOT NULL";
@@ -365,6 +390,13 @@ namespace Welririx.CDR.Planning
 				filter += " AND [ApplicationType] = " + ApplicationType;
 			if (AddOnProcessState > 0)
 				filter += " AND [AddOnProcessState] = " + AddOnProcessState;
+			if (!string.IsNullOrEmpty(FeeGroup))
+			{
+				FeeGroup group = new FeeGroup();
+				group.Code = FeeGroup;
+				group.LoadByID();
+				filter += " AND [FeeGroup] = " + group.FeeGroupKey;
+			}
 			return Load(filter, null);
 		}
 

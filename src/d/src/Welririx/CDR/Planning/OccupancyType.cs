@@ -57,12 +57,12 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// The Welririx.CDR.Planning.OccupancyTypeCollection component.
 	/// </summary>
-	public class OccupancyTypeCollection : BusinessComponentCollection<OccupancyType>, IOccupancyTypeCollection
+	public class OccupancyTypeCollection : BusinessComponentCollection<OccupancyType>, IOccupancyTypeCollection, IComponentCollection
 	{
 		/// <summary>Adds a occupancy type to the list.</summary>
 		public Result Add(object component)
 		{
-			return Add((OccupancyType)component);
+			return base.Add((OccupancyType)component);
 		}
 
 		/// <summary>Empties the list.</summary>

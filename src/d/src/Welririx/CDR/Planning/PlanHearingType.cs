@@ -3,6 +3,7 @@ namespace Welririx.CDR.Planning
 	using System;
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Resources;
 
 	/// <summary>
 	/// A type of hearing (a hearing template) that applications of an application type go through,
@@ -19,6 +20,8 @@ namespace Welririx.CDR.Planning
 		IApplicationProcessState AddOnProcessState { get; set; }
 		IEventHandler AddOnConditionFormula { get; }
 		IHearingDetailTypeCollection HearingDetailTypes { get; }
+		ITimeSchedule TimeSchedule { get; }
+		bool AutoLoad { get; set; }
 		string CheckCollectionConstraints();
 		Result DeleteHearingType();
 	}
@@ -32,6 +35,7 @@ namespace Welririx.CDR.Planning
 		private IApplicationProcessState m_AddOnProcessState;
 		private IEventHandler m_AddOnConditionFormula;
 		private HearingDetailTypeCollection m_HearingDetailTypes;
+		private ITimeSchedule m_TimeSchedule;
 
 		/// <summary>The key is HearingTypeKey.</summary>
 		protected override string KeyField
@@ -104,6 +108,20 @@ namespace Welririx.CDR.Planning
 			}
 		}
 
+		/// <summary>The schedule on which hearings of the type are held.</summary>
+		public ITimeSchedule TimeSchedule
+		{
+			get
+			{
+				if (m_TimeSchedule == null)
+					m_TimeSchedule = new TimeSchedule();
+				return m_TimeSchedule;
+			}
+		}
+
+		/// <summary>Whether the hearing type is loaded as soon as its key is bound; the hearing template applet loads it itself.</summary>
+		public bool AutoLoad { get; set; }
+
 		/// <summary>
 		/// What still hangs on the hearing type, so that it cannot be deleted: its detail types. Empty
 		/// when nothing does.
@@ -160,6 +178,14 @@ namespace Welririx.CDR.Planning
 			if (AddOnProcessState > 1)
 				filter += (filter.Length > 0 ? " AND " : "") + "AddOnProcessState = " + AddOnProcessState;
 			return Load(filter.Length > 0 ? filter : null, null);
+		}
+
+		/// <summary>Empties the list and its filters, to be loaded for the filters set next (the process manager sets the milestone only for a milestone's list).</summary>
+		void IPlanHearingTypeCollection.Clear()
+		{
+			ApplicationType = 0;
+			AddOnProcessState = 0;
+			Clear();
 		}
 
 		Result IPlanHearingTypeCollection.Add(IPlanHearingType hearingType)
