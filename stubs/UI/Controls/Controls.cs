@@ -211,9 +211,9 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		public object SelectedKey { get; set; }
-		public List<GridRow> AddedRows { get; } = new List<GridRow>();
-		public List<GridRow> UpdatedRows { get; } = new List<GridRow>();
-		public List<object> DeletedKeys { get; } = new List<object>();
+		public List<GridRow> AddedRows { get; private set; } = new List<GridRow>();
+		public List<GridRow> UpdatedRows { get; private set; } = new List<GridRow>();
+		public List<object> DeletedKeys { get; private set; } = new List<object>();
 
 		internal Grid Grid { get; set; }
 
@@ -247,12 +247,12 @@ namespace Welririx.UI.Web.Controls
 			return Welririx.Core.Result.Success;
 		}
 
-		/// <summary>Takes the user's additions, changes and deletions as done.</summary>
+		/// <summary>Takes the user's additions, changes and deletions as done (a handler still going through them goes on).</summary>
 		public Welririx.Core.Result AcceptEdits()
 		{
-			AddedRows.Clear();
-			UpdatedRows.Clear();
-			DeletedKeys.Clear();
+			AddedRows = new List<GridRow>();
+			UpdatedRows = new List<GridRow>();
+			DeletedKeys = new List<object>();
 			return Welririx.Core.Result.Success;
 		}
 

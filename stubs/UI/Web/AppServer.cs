@@ -392,7 +392,15 @@ namespace Welririx.UI.Web
 			((IValueControl)info.Control).Value = value;
 			if (info.Component != null && !(info.Control is Grid))
 				Bind(applet, info, true);
-			if (info.Handler != null)
+			GridState.GridRow picked = info.Control is Grid ? ((Grid)info.Control).Rows.FirstOrDefault(r => Convert.ToString(r.Key) == value) : null;
+			if (picked != null && info.Handler != null && Handlers(applet, info.Handler).All(m => m.GetParameters().Length == 1 && !IsParamArray(m)))
+			{
+				// a grid handler taking an argument gets the key of the row picked
+				applet.VContext.SourceID = id;
+				Report(Invoke(applet, info.Handler, new object[] { picked.Key }));
+				Refresh();
+			}
+			else if (info.Handler != null)
 			{
 				applet.VContext.SourceID = id;
 				Post(applet);
@@ -550,6 +558,8 @@ namespace Welririx.UI.Web
 			IValueControl control = (IValueControl)info.Control;
 			if (toComponent)
 				property.SetValue(target, ToType(control.Value, property.PropertyType), null);
+			else if (control is DropDownBox && property.PropertyType.IsEnum)
+				control.Value = ((DropDownBox)control).Choices.FirstOrDefault(c => c.Replace(" ", "") == property.GetValue(target, null).ToString()) ?? property.GetValue(target, null);
 			else
 				control.Value = ShownValue(property.GetValue(target, null));
 		}
@@ -562,7 +572,7 @@ namespace Welririx.UI.Web
 			if (text == "" && type.IsValueType)
 				return Activator.CreateInstance(type);
 			if (type.IsEnum)
-				return Enum.Parse(type, text, true);
+				return Enum.Parse(type, text.Replace(" ", ""), true);
 			return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 

@@ -586,5 +586,11 @@ namespace Welririx.UI.Web
 				return Server.CloseModal(this, "CloseModalView " + accepted, args);
 			return Server.Close(this, "CloseModalView " + accepted + (args == null ? "" : " [" + string.Join(", ", args) + "]"), args);
 		}
+
+		/// <summary>Closes the modal view that the applet opened over its view, and runs the applet's handler <paramref name="handler"/> with <paramref name="args"/>.</summary>
+		public Result CloseModalView(string handler, params object[] args)
+		{
+			return CloseModalView(new object[] { handler }.Concat(args).ToArray());
+		}
 	}
 }

@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="gdCheckHearing" Component="ProcessStateHearingStatusCheck" Bind="ProcessStateHearingStatusCheck" Columns="gcKey=ProcessStateHearingStatusCheckKey,gcHearingType=HearingType.HearingType,gcHearingTypeDesc=HearingType.Description,gcHearingResult=HearingResult.Code" KeyColumn="gcKey" Pickers="gcHearingType=OnPlanningProcessStateCheckTypesPopup" DeleteHandler="OnCheckTypeGridDelete" runat="server" />
