@@ -513,7 +513,7 @@ namespace Welririx.CDR.Planning
 										if(collection != null)
 										{
 											int subGroupKey =0;
-											result += collection.CopyGroups( (int) DDefaultAccessGroup.AccessGroupDefaultTree , HearingDetailType.AccessItem.AccessGroup.AccessGroupKey , ref subGroupKey);
+											result += collection.CopyGroups( (int) DDefaultAccessGroup.AccessGroupDefaultTree , HearingDetailType.AccessItem.AccessGroup.AccessGroupKey , out subGroupKey);
 
 										}
 										

@@ -1,11 +1,8 @@
 using System;
 using Welririx.Core;
 using Welririx.Core.AgencyUtils;
-using Welririx.Core.Exceptions;
-using Welririx.Core.UILib;
 using Welririx.Content;
 using Welririx.Content.Editor;
-using Welririx.Content.ContentChanges;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;

@@ -108,7 +108,7 @@ namespace Welririx.CDR.Planning
 			// Store applet business class in the comp list for lookup later.
 			if (res.IsSuccess)
 			{
-				CompList.Add("Welririx.CDR.Planning.ApplicationDetailType", m_DETAIL);
+				CompList.Add(NewComponent("Welririx.CDR.Planning.ApplicationDetailType"), m_DETAIL);
 			}
 
 			return res;

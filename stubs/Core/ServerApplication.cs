@@ -73,6 +73,25 @@ namespace Welririx.Core
 			return true;
 		}
 
+		/// <summary>Whether the user may use the feature of an access path (group names, then the item's name): the administrator may.</summary>
+		public bool HasAccess(System.Collections.Generic.IList<string> path)
+		{
+			return true;
+		}
+
+		/// <summary>The access path of an access id: the names of the groups from the top of the tree, then the item's name.</summary>
+		public Result GetAccessPath(int accessId, ref System.Collections.Generic.IList<string> path)
+		{
+			Welririx.Core.AccessControl.AccessItem item = new Welririx.Core.AccessControl.AccessItem { AccessId = accessId };
+			if (item.LoadByKey() != Result.Success)
+				return Result.NoDataFound;
+			System.Collections.Generic.List<string> steps = new System.Collections.Generic.List<string> { item.AccessName };
+			for (Welririx.Core.AccessControl.IAccessGroup group = item.AccessGroup; group.AccessGroupKey > 0; group = group.AccessGroupParent)
+				steps.Insert(0, group.AccessGroupName);
+			path = steps;
+			return Result.Success;
+		}
+
 		/// <summary>The access id of the item at the end of an access path ("CDR/Planning/.../Group/Item"); 0 when there is none.</summary>
 		public int GetAccessId(string path, ref Result result)
 		{

@@ -52,14 +52,18 @@ namespace Welririx.Core.AccessControl
 		/// <summary>Whether the group is shown in the access tree.</summary>
 		public bool Display { get; set; }
 
-		/// <summary>Adds the group under its parent; a group with a source group repeats it, with a virtual item for each of the source's items.</summary>
+		/// <summary>Adds the group under its parent, with an access item of its own name, whose AccessId it hands back; a group with a source group
+		/// repeats it, with a virtual item for each of the source's items.</summary>
 		public Result addAccessGrp(ref int accessGroupKey)
 		{
 			IsVirtual = SourceGroupKey > 0 ? "Y" : null;
 			Result result = Add();
 			if (!result.IsSuccess)
 				return result;
-			accessGroupKey = AccessGroupKey;
+			AccessItem own = new AccessItem { AccessName = AccessGroupName };
+			own.AccessGroup.AccessGroupKey = AccessGroupKey;
+			result += own.Add();
+			accessGroupKey = own.AccessId;
 			if (SourceGroupKey > 0)
 			{
 				foreach (AccessItem source in Items(SourceGroupKey))

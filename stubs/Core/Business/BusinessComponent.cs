@@ -38,6 +38,16 @@ namespace Welririx.Core.Business
 		bool IsEffective { get; }
 	}
 
+	/// <summary>What code that holds a component as an IComponent may ask of it.</summary>
+	public static class ComponentExtensions
+	{
+		/// <summary>Loads a business component by its key.</summary>
+		public static Result LoadByKey(this IComponent component)
+		{
+			return ((IBusinessComponent)component).LoadByKey();
+		}
+	}
+
 	/// <summary>A component or collection that can be loaded.</summary>
 	public interface IReadOnlyComponent
 	{

@@ -22,7 +22,11 @@ namespace Welririx.Core.Data
 		Greater,
 		GreaterThan,
 		Is,
-		Like
+		Like,
+		IsNull,
+		IsNotNull,
+		LessThanOrEqual,
+		NotIn
 	}
 
 	/// <summary>How criteria are joined; None: as their collection does by default.</summary>
@@ -30,7 +34,9 @@ namespace Welririx.Core.Data
 	{
 		None,
 		And,
-		Or
+		Or,
+		AND = And,
+		OR = Or
 	}
 
 	/// <summary>A criterion of a query.</summary>
@@ -79,7 +85,12 @@ namespace Welririx.Core.Data
 			switch (Comparison)
 			{
 				case ComparisonOperator.Null:
+				case ComparisonOperator.IsNull:
 					return column + " IS NULL";
+				case ComparisonOperator.IsNotNull:
+					return column + " IS NOT NULL";
+				case ComparisonOperator.NotIn:
+					return "NOT " + column + " IN (" + string.Join(", ", ((System.Collections.IEnumerable)Value).Cast<object>().Select(Literal)) + ")";
 				case ComparisonOperator.Is:
 					return column + (Value == null ? " IS NULL" : " = " + Literal(Value));
 				case ComparisonOperator.Greater:
@@ -88,6 +99,7 @@ namespace Welririx.Core.Data
 				case ComparisonOperator.Like:
 					return column + " LIKE " + Literal(Value);
 				case ComparisonOperator.LEQ:
+				case ComparisonOperator.LessThanOrEqual:
 					return column + " <= " + Literal(Value);
 				case ComparisonOperator.GEQ:
 					return column + " >= " + Literal(Value);

@@ -16,5 +16,11 @@ namespace Welririx.Core.Data
 		{
 			get { return PlatformVendor.SqlServer; }
 		}
+
+		/// <summary>A value read from the database as a whole number; 0 for none.</summary>
+		public int GetInt(object value)
+		{
+			return value == null || value == System.DBNull.Value || System.Convert.ToString(value) == "" ? 0 : System.Convert.ToInt32(value);
+		}
 	}
 }

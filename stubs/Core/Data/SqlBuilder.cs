@@ -13,6 +13,7 @@ namespace Welririx.Core.Data
 		private readonly List<string> m_Columns = new List<string>();
 		private DBOperativeCollection m_Wheres = new DBOperativeCollection();
 		private string m_Moniker;
+		private string m_Sort;
 
 		public SqlBuilder(DataProvider provider)
 		{
@@ -23,6 +24,7 @@ namespace Welririx.Core.Data
 			m_Columns.Clear();
 			m_Wheres = new DBOperativeCollection();
 			m_Moniker = null;
+			m_Sort = null;
 		}
 
 		public void SetAllWhereOperatives(DBOperativeCollection wheres)
@@ -36,10 +38,16 @@ namespace Welririx.Core.Data
 			m_Moniker = "Welririx." + commonId + "." + component;
 		}
 
-		/// <summary>Selects a field ("Component.Field").</summary>
+		/// <summary>Selects a field ("Component.Field", or "Component.Reference.Field": a field of a component it holds), a column named so.</summary>
 		public void AddSelectColumn(string commonId, string field)
 		{
-			m_Columns.Add(field.Split('.').Last());
+			m_Columns.Add(field);
+		}
+
+		/// <summary>Orders the rows by a field ("Component.Field").</summary>
+		public void AddOrderBy(string commonId, string field)
+		{
+			m_Sort = "[" + field.Split('.').Last() + "]";
 		}
 
 		/// <summary>Runs the query: one table of the selected columns of the matching rows.</summary>
@@ -50,10 +58,18 @@ namespace Welririx.Core.Data
 			foreach (string column in m_Columns)
 				table.Columns.Add(column);
 			System.Type type = ServerApplication.NewComponent(m_Moniker).GetType();
-			foreach (BusinessComponent item in BusinessComponent.Select(type, m_Wheres.Count == 0 ? null : m_Wheres.Filter(type), null))
-				table.Rows.Add(m_Columns.Select(c => type.GetProperty(c).GetValue(item, null)).ToArray());
+			foreach (BusinessComponent item in BusinessComponent.Select(type, m_Wheres.Count == 0 ? null : m_Wheres.Filter(type), m_Sort))
+				table.Rows.Add(m_Columns.Select(c => FieldValue(item, c.Split('.').Skip(1))).ToArray());
 			result.Tables.Add(table);
 			return table.Rows.Count == 0 ? Result.NoDataFound : Result.Success;
+		}
+
+		/// <summary>The value at the end of a path of fields; a component's key where the path ends on a component.</summary>
+		private static object FieldValue(object item, IEnumerable<string> path)
+		{
+			foreach (string name in path)
+				item = item == null ? null : item.GetType().GetProperty(name).GetValue(item, null);
+			return item is BusinessComponent ? ((BusinessComponent)item).KeyValue : item;
 		}
 	}
 }

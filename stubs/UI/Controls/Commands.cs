@@ -205,6 +205,47 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
+	/// <summary>A command to the page (the name some applets give PageCommand).</summary>
+	public abstract class Command : PageCommand
+	{
+		protected Command(string controlId) : base(controlId)
+		{
+		}
+	}
+
+	/// <summary>Disables (or enables) a button of the navigation bar of a modal window.</summary>
+	public class CmdSetInternalButtonDisabled : Command
+	{
+		private readonly bool m_Disabled;
+
+		public CmdSetInternalButtonDisabled(string buttonId, bool disabled) : base(buttonId)
+		{
+			m_Disabled = disabled;
+		}
+
+		public override void Apply(System.Web.UI.Control control)
+		{
+		}
+
+		public override string ToString()
+		{
+			return "SetButtonDisabled " + ControlId + " " + m_Disabled;
+		}
+	}
+
+	/// <summary>The answers a dialog window closes with.</summary>
+	public enum DialogResult
+	{
+		None,
+		OK,
+		Cancel,
+		Abort,
+		Retry,
+		Ignore,
+		Yes,
+		No
+	}
+
 	/// <summary>Puts the focus on a control.</summary>
 	public class CmdSetFocus : PageCommand
 	{

@@ -279,6 +279,12 @@ namespace Welririx.UI.Web.Controls
 			return component == null ? Welririx.Core.Result.NoDataFound : Welririx.Core.Result.Success;
 		}
 
+		/// <summary>Shows the rows of a table in the grid, in the place of its rows.</summary>
+		public void AddData(System.Data.DataTable data)
+		{
+			Grid.AddData(data);
+		}
+
 		/// <summary>Shows the rows of a table in the grid: after its rows (append) or in their place.</summary>
 		public void AddData(System.Data.DataTable data, bool append)
 		{

@@ -172,11 +172,15 @@ namespace Welririx.UI.Web
 		{
 			Print(line);
 			applet.Views.RemoveAt(applet.Views.Count - 1);
-			Post(applet);
+			if (applet.View != null)
+				Post(applet);
 			string handler = args != null && args.Length > 0 ? args[0] as string : null;
 			if (handler == null || Handlers(applet, handler).Length == 0)
 				return Result.Success;
-			return Invoke(applet, handler, args.Skip(1).ToArray());
+			object[] rest = args.Skip(1).ToArray();
+			if (!Handlers(applet, handler).Any(m => IsParamArray(m) || m.GetParameters().Length == rest.Length))
+				rest = new object[0];
+			return Invoke(applet, handler, rest);
 		}
 
 		internal Result Close(VisualApplet applet, string line, object[] args)
@@ -227,6 +231,20 @@ namespace Welririx.UI.Web
 		{
 			Report(Invoke(Current(), handler, args));
 			Refresh();
+		}
+
+		/// <summary>Whether the applet has a public handler of that name.</summary>
+		internal bool HasHandler(VisualApplet applet, string handler)
+		{
+			return Handlers(applet, handler).Length > 0;
+		}
+
+		/// <summary>Writes a bound control's value into its component field, as the page posts it with the next request.</summary>
+		internal void PostBound(VisualApplet applet, string id)
+		{
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info != null && info.Component != null && info.Field != null && !(info.Control is Grid))
+				Bind(applet, info, true);
 		}
 
 		private static MethodInfo[] Handlers(VisualApplet applet, string handler)

@@ -193,6 +193,12 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		/// <summary>Opens the view of an applet given what its caller hands it.</summary>
+		public virtual Result InitView(object parameters)
+		{
+			return Result.Success;
+		}
+
 		/// <summary>The pages of the applet and the components they show.</summary>
 		public virtual Result GetMainBusObjPageCollection(out BusObjPageCollection BusObjColl)
 		{
@@ -250,10 +256,24 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		/// <summary>Called with the keys of the grid's rows that the user deleted.</summary>
+		/// <summary>Called with the keys of the grid's rows that the user deleted: the components of those keys
+		/// in the collection the grid is bound to (its Bind), if any, are deleted and taken out of it.</summary>
 		protected virtual Result DeleteGridRows(GridState grid)
 		{
-			return Result.Success;
+			IEnumerable items = grid.Bind == null ? null : CompList.GetByID(grid.Bind) as IEnumerable;
+			if (items == null)
+				return Result.Success;
+			Result result = Result.Success;
+			foreach (object key in grid.DeletedKeys)
+			{
+				Welririx.Core.Business.BusinessComponent item = items.OfType<Welririx.Core.Business.BusinessComponent>().FirstOrDefault(c => Convert.ToString(c.KeyValue) == Convert.ToString(key));
+				if (item == null)
+					continue;
+				result += item.Delete();
+				if (result.IsSuccess)
+					items.GetType().GetMethod("RemoveByKey").Invoke(items, new object[] { key });
+			}
+			return result;
 		}
 
 		internal Result RunGridChange(GridState grid)
@@ -337,7 +357,15 @@ namespace Welririx.UI.Web
 				return Result.Failure;
 			control.Value = value;
 			Server.Print("SetControlValue " + id + " " + value);
+			Server.PostBound(this, id);
 			return Result.Success;
+		}
+
+		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>; null when there is none.</summary>
+		public object GetControlValueContaining(string idPart)
+		{
+			ControlInfo info = View == null ? null : View.Items.FirstOrDefault(i => i.Control.ID != null && i.Control.ID.Contains(idPart) && i.Control is IValueControl);
+			return info == null ? null : ((IValueControl)info.Control).Value;
 		}
 
 		public Result EnableControl(string id, bool enable)
@@ -451,6 +479,12 @@ namespace Welririx.UI.Web
 			return (Result)type.GetMethod(handler).Invoke(applet, args);
 		}
 
+		/// <summary>Opens a child applet, whose closing hands nothing back.</summary>
+		public Result CallChildApplet(string moniker)
+		{
+			return CallChildApplet(moniker, null);
+		}
+
 		/// <summary>Opens a child applet; its InitView gets <paramref name="args"/>, and <paramref name="closed"/> gets what it hands back.</summary>
 		public Result CallChildApplet(string moniker, EventDelegate closed, params object[] args)
 		{
@@ -462,6 +496,9 @@ namespace Welririx.UI.Web
 	/// <summary>An applet opened by another, closed with what it hands back.</summary>
 	public abstract class ChildVisualApplet : VisualApplet
 	{
+		/// <summary>Whether commands go to the window rather than to the frame of the applet.</summary>
+		public bool PerformToWindow { get; set; }
+
 		public Result CloseModalView(bool accepted, object[] args = null)
 		{
 			if (Views.Count > 1)
@@ -470,10 +507,10 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Closes the modal view that the applet opened over its view, and runs the handler of the applet that the first argument names, with the others;
-		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate.</summary>
+		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate, unless the first argument names a handler of its own.</summary>
 		public Result CloseModalView(params object[] args)
 		{
-			if (Views.Count > 1)
+			if (Views.Count > 1 || (args.Length > 0 && args[0] is string && Server.HasHandler(this, (string)args[0])))
 				return Server.CloseModal(this, "CloseModalView" + (args.Length > 0 ? " " + args[0] : ""), args);
 			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
 		}

@@ -2,10 +2,8 @@ using System;
 
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Controls;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Config;
 using Welririx.UI.Web.Events;
 
 namespace Welririx.CDR.Planning

@@ -1,16 +1,10 @@
 using System;
 using Welririx.Core;
-using Welririx.Core.Events;
-using Welririx.Core.Security;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
 using System.Collections;
-using Welririx.Core.Messages;
-using Welririx.Core.Database;
-using Welririx.Core.Environment;
 using Welririx.Core.Business;
-using Welririx.Core.Localization;
 using System.Text.RegularExpressions;
 using Welririx.Core.AccessControl;
 
@@ -501,7 +495,7 @@ namespace Welririx.CDR.Planning
                                         if (secAccessGroupCollection != null)
                                         {
                                             Int32 newGroups = 0;
-                                            result += secAccessGroupCollection.CopyGroups(2076, ApplicationDetailType.AccessItem.AccessGroup.AccessGroupKey, ref newGroups);
+                                            result += secAccessGroupCollection.CopyGroups(2076, ApplicationDetailType.AccessItem.AccessGroup.AccessGroupKey, out newGroups);
                                         }
                                         ApplicationDetailType.AccessItem.AccessId = newAccessGrpKey;
                                         ApplicationDetailType.AccessItem.LoadByKey();

@@ -1,12 +1,10 @@
 using System;
 using Welririx.Core;
-using Welririx.Core.SearchLib;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 using Welririx.Content.Editor;
 using Welririx.Core.AgencyUtils;
-using Welririx.Content.EditorFramework;
 
 namespace Welririx.CDR.Planning
 {

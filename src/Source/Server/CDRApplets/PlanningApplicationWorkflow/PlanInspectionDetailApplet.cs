@@ -5,13 +5,10 @@ using System.Web.UI.HtmlControls;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
-using Welririx.Core.Utils;
 using Welririx.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.Trees;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Util;
 
 namespace Welririx.CDR.Planning
 {
@@ -203,7 +200,7 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
             if (val != null && val.Length > 1)
             {
-                var typeDetail = (IInspectionDetailTypeBase)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
+                var typeDetail = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
                 if (typeDetail != null)
 				{
 					if (((int)val[1]) == 4)
@@ -569,7 +566,7 @@ namespace Welririx.CDR.Planning
                                             if (accessGrpCol != null)
                                             {
                                                 int count = 0;
-                                                result += accessGrpCol.CopyGroups(13436, InspectionDetailType.AccessItem.AccessGroup.AccessGroupKey, ref count);
+                                                result += accessGrpCol.CopyGroups(13436, InspectionDetailType.AccessItem.AccessGroup.AccessGroupKey, out count);
                                             }
                                             InspectionDetailType.AccessItem.AccessId = accessId;
                                             InspectionDetailType.AccessItem.LoadByKey();

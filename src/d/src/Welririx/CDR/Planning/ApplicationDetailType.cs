@@ -21,6 +21,9 @@ namespace Welririx.CDR.Planning
 		DateTime ExpireDate { get; set; }
 		IEventHandler AddOnConditionFormula { get; }
 		IAccessItem AccessItem { get; }
+		bool IsShownInStartApplication { get; set; }
+		int DisplayOrder { get; set; }
+		UserContext UserInfo { get; }
 	}
 
 	/// <summary>
@@ -59,10 +62,10 @@ namespace Welririx.CDR.Planning
 		}
 
 		/// <summary>The name of the detail type.</summary>
-		public string Description { get; set; }
+		public string Description { get; set; } = NullDefault.StringDefault;
 
 		/// <summary>The class of the page of details.</summary>
-		public string ClassName { get; set; }
+		public string ClassName { get; set; } = NullDefault.StringDefault;
 
 		/// <summary>The date from which the detail type may be used.</summary>
 		public DateTime EffectiveDate { get; set; }
@@ -79,6 +82,18 @@ namespace Welririx.CDR.Planning
 					m_AddOnConditionFormula = new Welririx.Core.EventHandler();
 				return m_AddOnConditionFormula;
 			}
+		}
+
+		/// <summary>Whether the page is shown when an application is started.</summary>
+		public bool IsShownInStartApplication { get; set; }
+
+		/// <summary>The place of the page among the detail pages of an application.</summary>
+		public int DisplayOrder { get; set; }
+
+		/// <summary>The user the detail type is worked on for.</summary>
+		public UserContext UserInfo
+		{
+			get { return ServerApplication.CurrentUser; }
 		}
 
 		/// <summary>The access item of the detail type.</summary>

@@ -13,6 +13,7 @@ namespace Welririx.CDR.Planning
 	{
 		int HearingDetailTypeKey { get; set; }
 		IPlanHearingType HearingType { get; }
+		IApplicationType ApplicationType { get; }
 		string Description { get; set; }
 		string ClassName { get; set; }
 		DateTime EffectiveDate { get; set; }
@@ -44,11 +45,17 @@ namespace Welririx.CDR.Planning
 			}
 		}
 
+		/// <summary>The application type of the hearing type.</summary>
+		public IApplicationType ApplicationType
+		{
+			get { return HearingType.ApplicationType; }
+		}
+
 		/// <summary>The name of the detail type.</summary>
-		public string Description { get; set; }
+		public string Description { get; set; } = NullDefault.StringDefault;
 
 		/// <summary>The class of the page of details.</summary>
-		public string ClassName { get; set; }
+		public string ClassName { get; set; } = NullDefault.StringDefault;
 
 		/// <summary>The date from which the detail type may be used.</summary>
 		public DateTime EffectiveDate { get; set; }

@@ -45,10 +45,10 @@ namespace Welririx.CDR.Planning
 		}
 
 		/// <summary>The name of the detail type.</summary>
-		public string Description { get; set; }
+		public string Description { get; set; } = NullDefault.StringDefault;
 
 		/// <summary>The class of the page of details.</summary>
-		public string ClassName { get; set; }
+		public string ClassName { get; set; } = NullDefault.StringDefault;
 
 		/// <summary>The date from which the detail type may be used.</summary>
 		public DateTime EffectiveDate { get; set; }

@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="gridHearingDetails" Component="HearingDetailTypes" Bind="HearingDetailTypes" Columns="gridColumn1=HearingDetailType.HearingDetailTypeKey,gridColumn6=HearingDetailType.HearingType.HearingType,gridColumn2=HearingDetailType.Description,gridColumn5=HearingDetailType.HearingType.AddOnProcessState.Code,gridColumn3=HearingDetailType.AddOnConditionFormula.HandlerDisplayName,gridColumn4=HearingDetailType.ClassName" KeyColumn="gridColumn1" DeleteHandler="OnDeleteHearingDetailType" runat="server" />

@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="gridInspectionDetails" Component="InspectionDetailTypes" Bind="InspectionDetailTypes" Columns="gridColumn1=InspectionDetailType.InspectionDetailTypeKey,gridColumn6=InspectionDetailType.InspectionType.Code,gridColumn2=InspectionDetailType.Description,gridColumn3=InspectionDetailType.AddOnConditionFormula.HandlerDisplayName,gridColumn4=InspectionDetailType.ClassName" KeyColumn="gridColumn1" DeleteHandler="OnDeleteInspectionDetailType" runat="server" />

@@ -1,0 +1,2 @@
+<%@ Page language="c#" %>
+<wx:Grid id="DetailTypeGrid" KeyColumn="InspectionDetailType.InspectionDetailTypeKey" Handler="OnRowSelected" runat="server" />

@@ -1,0 +1,2 @@
+<%@ Control language="c#" %>
+<wx:Grid id="gridReviewDetails" Component="ReviewDetailTypes" Bind="ReviewDetailTypes" Columns="gridColumn1=ReviewDetailType.ReviewDetailTypeKey,gridColumn6=ReviewDetailType.ReviewType.Code,gridColumn2=ReviewDetailType.Description,gridColumn3=ReviewDetailType.AddOnConditionFormula.HandlerDisplayName,gridColumn4=ReviewDetailType.ClassName" KeyColumn="gridColumn1" DeleteHandler="OnDeleteReviewDetailType" runat="server" />

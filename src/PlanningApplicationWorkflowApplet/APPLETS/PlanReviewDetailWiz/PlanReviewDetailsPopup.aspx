@@ -1,0 +1,2 @@
+<%@ Page language="c#" %>
+<wx:Grid id="DetailTypeGrid" KeyColumn="ReviewDetailType.ReviewDetailTypeKey" Handler="OnRowSelected" runat="server" />

@@ -1,0 +1,2 @@
+<%@ Control language="c#" Inherits="Welririx.CDR.Planning.PlanningApplicationDetailsAddOn" %>
+<wx:Grid id="gridApplicationDetails" Component="ApplicationDetailTypes" Bind="ApplicationDetailTypes" Columns="gridColumn1=ApplicationDetailType.ApplicationDetailTypeKey,gridColumn2=ApplicationDetailType.Description,gridColumn5=ApplicationDetailType.AddOnProcessState.Code,gridColumn3=ApplicationDetailType.AddOnConditionFormula.HandlerDisplayName,gridColumn4=ApplicationDetailType.ClassName" KeyColumn="gridColumn1" DeleteHandler="OnDeleteApplicationDetailType" runat="server" />

@@ -1,0 +1,2 @@
+<%@ Page language="c#" %>
+<wx:EditBox id="ebClassName" runat="server" />
