@@ -52,18 +52,20 @@ namespace Welririx.Core.AccessControl
 		/// <summary>Whether the group is shown in the access tree.</summary>
 		public bool Display { get; set; }
 
-		/// <summary>Adds the group under its parent, with an access item of its own name, whose AccessId it hands back; a group with a source group
-		/// repeats it, with a virtual item for each of the source's items.</summary>
+		/// <summary>Adds the group under its parent, with an access item of its own name (whose AccessId is the group's key where that id is free),
+		/// and hands back the group's key; a group with a source group repeats it, with a virtual item for each of the source's items.</summary>
 		public Result addAccessGrp(ref int accessGroupKey)
 		{
 			IsVirtual = SourceGroupKey > 0 ? "Y" : null;
 			Result result = Add();
 			if (!result.IsSuccess)
 				return result;
-			AccessItem own = new AccessItem { AccessName = AccessGroupName };
+			AccessItem own = new AccessItem { AccessId = AccessGroupKey, AccessName = AccessGroupName };
+			if (own.Exists())
+				own.AccessId = 0;
 			own.AccessGroup.AccessGroupKey = AccessGroupKey;
 			result += own.Add();
-			accessGroupKey = own.AccessId;
+			accessGroupKey = AccessGroupKey;
 			if (SourceGroupKey > 0)
 			{
 				foreach (AccessItem source in Items(SourceGroupKey))
@@ -85,6 +87,8 @@ namespace Welririx.Core.AccessControl
 		/// <summary>Deletes a group with its items and the groups under it.</summary>
 		public Result DeleteAccessGrp(int accessGroupKey)
 		{
+			if (!new AccessGroup { AccessGroupKey = accessGroupKey }.Exists())
+				return Result.NoDataFound;
 			Result result = Result.Success;
 			foreach (AccessGroup child in Children(accessGroupKey))
 				result += DeleteAccessGrp(child.AccessGroupKey);

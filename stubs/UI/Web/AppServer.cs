@@ -89,7 +89,11 @@ namespace Welririx.UI.Web
 						ChangeGrid(words[0], words[1], rest);
 						break;
 					case "do":
+						Pick(words[1]);
 						Call(words[1], words.Skip(2).ToArray());
+						break;
+					case "popup":
+						Popup(words[1]);
 						break;
 					case "show":
 						Show();
@@ -141,6 +145,7 @@ namespace Welririx.UI.Web
 				result = Report(InitView(applet, args ?? new object[0]));
 			if (result.IsSuccess && m_Applets.Contains(applet))
 				result = Report(applet.RunInitialLoad());
+			applet.Loaded = true;
 			Refresh();
 			return result;
 		}
@@ -164,7 +169,8 @@ namespace Welririx.UI.Web
 			else
 				applet.Views.Add(view);
 			Post(applet);
-			return Result.Success;
+			// a page the applet opens once it runs is loaded as its first page is
+			return applet.Loaded ? Report(applet.RunInitialLoad()) : Result.Success;
 		}
 
 		/// <summary>Closes the modal view of an applet and runs the applet's handler that the first argument names, with the other arguments.</summary>
@@ -239,12 +245,21 @@ namespace Welririx.UI.Web
 			return Handlers(applet, handler).Length > 0;
 		}
 
-		/// <summary>Writes a bound control's value into its component field, as the page posts it with the next request.</summary>
-		internal void PostBound(VisualApplet applet, string id)
+		/// <summary>A handler that a grid of the view names as the picker of a column is run from that column's cell: the request's source is "grid!column".</summary>
+		private void Pick(string handler)
 		{
-			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
-			if (info != null && info.Component != null && info.Field != null && !(info.Control is Grid))
-				Bind(applet, info, true);
+			VisualApplet applet = Current();
+			if (applet.View == null)
+				return;
+			foreach (Grid grid in applet.View.Items.Select(i => i.Control).OfType<Grid>())
+			{
+				KeyValuePair<string, string> picker = grid.PickerHandlers.FirstOrDefault(p => p.Value == handler);
+				if (picker.Key != null)
+				{
+					applet.VContext.SourceID = grid.ID + "!" + picker.Key;
+					return;
+				}
+			}
 		}
 
 		private static MethodInfo[] Handlers(VisualApplet applet, string handler)
@@ -309,6 +324,17 @@ namespace Welririx.UI.Web
 			Refresh();
 		}
 
+		/// <summary>Clicks the popup button of a control (a lookup box, a grid's add button): runs the handler its markup names (PopupHandler) with the control as the source.</summary>
+		private void Popup(string id)
+		{
+			VisualApplet applet = Current();
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info == null || info.PopupHandler == null)
+				throw new ArgumentException("No popup button on " + id + ".");
+			applet.VContext.SourceID = id;
+			Call(info.PopupHandler);
+		}
+
 		/// <summary>Answers the open message box: its handler gets "Yes" or "No".</summary>
 		private void Answer(string answer)
 		{
@@ -342,6 +368,7 @@ namespace Welririx.UI.Web
 			if (info.Handler != null)
 			{
 				applet.VContext.SourceID = id;
+				Post(applet);
 				Call(info.Handler);
 			}
 			else
@@ -405,6 +432,14 @@ namespace Welririx.UI.Web
 			Refresh();
 		}
 
+		/// <summary>A value the applet set in a bound control is posted back with the next request: it goes into the control's component field.</summary>
+		internal void Posted(VisualApplet applet, string id)
+		{
+			ControlInfo info = applet.View == null ? null : applet.View.Info(id);
+			if (info != null && info.Component != null && !(info.Control is Grid))
+				Bind(applet, info, true);
+		}
+
 		/// <summary>Fills the bound controls of the active view from their components.</summary>
 		private void Refresh()
 		{
@@ -414,7 +449,7 @@ namespace Welririx.UI.Web
 			foreach (ControlInfo info in applet.View.Items.Where(i => i.Component != null))
 			{
 				if (info.Control is Grid)
-					BindGrid(applet, (Grid)info.Control, info.Component);
+					BindGrid(applet, (Grid)info.Control, info);
 				else
 					Bind(applet, info, false);
 			}
@@ -430,14 +465,20 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Fills a bound grid with a row for each component of its collection.</summary>
-		private static void BindGrid(VisualApplet applet, Grid grid, string component)
+		private static void BindGrid(VisualApplet applet, Grid grid, ControlInfo info)
 		{
 			grid.BoundRows.Clear();
-			System.Collections.IEnumerable items = applet.CompList.GetByID(component) as System.Collections.IEnumerable;
+			object component = applet.CompList.GetByID(info.Component);
+			if (component == null && info.Component.Contains("."))
+				component = FieldValue(applet.CompList.GetByID(info.Component.Split('.')[0]), info.Component.Split('.').Skip(1));
+			System.Collections.IEnumerable items = (info.Field == null ? component : FieldValue(component, info.Field.Split('.'))) as System.Collections.IEnumerable;
 			if (items == null)
 				return;
+			string[] filter = grid.Filter == null ? null : grid.Filter.Split('=');
 			foreach (object item in items)
 			{
+				if (filter != null && Convert.ToString(FieldValue(item, filter[0].Split('.'))) != filter[1])
+					continue;
 				Dictionary<string, GridState.GridCell> cells = grid.GridColumns.ToDictionary(c => c.ID, c => new GridState.GridCell { Value = ShownValue(FieldValue(item, c.Bind.Split('.'))), Column = c });
 				GridState.GridRow row = new GridState.GridRow(grid.KeyColumn == null ? null : cells[grid.KeyColumn].Value);
 				foreach (KeyValuePair<string, GridState.GridCell> cell in cells)
@@ -467,7 +508,7 @@ namespace Welririx.UI.Web
 			return target;
 		}
 
-		private static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
+		internal static void Bind(VisualApplet applet, ControlInfo info, bool toComponent)
 		{
 			string[] path = info.Field.Split('.');
 			object target = FieldValue(applet.CompList.GetByID(info.Component), path.Take(path.Length - 1));
@@ -478,7 +519,7 @@ namespace Welririx.UI.Web
 			if (toComponent)
 				property.SetValue(target, ToType(control.Value, property.PropertyType), null);
 			else
-				control.Value = property.GetValue(target, null);
+				control.Value = ShownValue(property.GetValue(target, null));
 		}
 
 		internal static object ToType(object value, Type type)
@@ -517,6 +558,9 @@ namespace Welririx.UI.Web
 					Print(control.ID + ":");
 					foreach (GridState.GridRow row in ((Grid)control).Rows)
 						Print("  " + row.Key + ": " + string.Join(", ", row.Cells.Keys.Select(c => c + "=" + row.Cells[c].Value)));
+				}
+				else if (!control.Visible)
+				{
 				}
 				else if (control is DropDownBox)
 				{

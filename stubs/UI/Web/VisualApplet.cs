@@ -138,6 +138,9 @@ namespace Welririx.UI.Web
 
 		internal AppServer Server { get; set; }
 
+		/// <summary>Whether the applet's lifecycle has run: each page it opens then runs InitialLoad.</summary>
+		internal bool Loaded { get; set; }
+
 		/// <summary>The views open, the page first and the modal views opened over it after.</summary>
 		internal List<View> Views { get; } = new List<View>();
 
@@ -350,14 +353,23 @@ namespace Welririx.UI.Web
 			return control == null ? null : control.Value;
 		}
 
+		/// <summary>Sets a control's value; a bound control's component field takes it, as the page posts it back with the next request.</summary>
 		public Result SetControlValue(string id, object value)
 		{
 			IValueControl control = FindControl(id) as IValueControl;
+			if (control == null && id != null && id.Contains("!") && FindControl(id.Split('!')[0]) is Grid)
+			{
+				// "grid!column": the cell of the row the user is adding or editing (a picker's choice)
+				Grid grid = (Grid)FindControl(id.Split('!')[0]);
+				grid.SetCellValue(Grid.EditorRecord, new GridColumn { ID = id.Split('!')[1] }, value);
+				Server.Print("SetControlValue " + id + " " + value);
+				return Result.Success;
+			}
 			if (control == null)
 				return Result.Failure;
 			control.Value = value;
+			Server.Posted(this, id);
 			Server.Print("SetControlValue " + id + " " + value);
-			Server.PostBound(this, id);
 			return Result.Success;
 		}
 
