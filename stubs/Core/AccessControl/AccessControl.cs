@@ -52,13 +52,19 @@ namespace Welririx.Core.AccessControl
 		/// <summary>Whether the group is shown in the access tree.</summary>
 		public bool Display { get; set; }
 
-		/// <summary>Adds the group under its parent; a group with a source group repeats it, with a virtual item for each of the source's items.</summary>
+		/// <summary>Adds the group under its parent, with an access item of its own name (whose AccessId is the group's key where that id is free),
+		/// and hands back the group's key; a group with a source group repeats it, with a virtual item for each of the source's items.</summary>
 		public Result addAccessGrp(ref int accessGroupKey)
 		{
 			IsVirtual = SourceGroupKey > 0 ? "Y" : null;
 			Result result = Add();
 			if (!result.IsSuccess)
 				return result;
+			AccessItem own = new AccessItem { AccessId = AccessGroupKey, AccessName = AccessGroupName };
+			if (own.Exists())
+				own.AccessId = 0;
+			own.AccessGroup.AccessGroupKey = AccessGroupKey;
+			result += own.Add();
 			accessGroupKey = AccessGroupKey;
 			if (SourceGroupKey > 0)
 			{

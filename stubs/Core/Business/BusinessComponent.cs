@@ -51,6 +51,14 @@ namespace Welririx.Core.Business
 		Result Add(object component);
 		Result FindByKey(object key, ref IComponent component);
 		Result Load(Welririx.Core.Data.DBOperativeCollection criteria);
+	/// <summary>What code that holds a component as an IComponent may ask of it.</summary>
+	public static class ComponentExtensions
+	{
+		/// <summary>Loads a business component by its key.</summary>
+		public static Result LoadByKey(this IComponent component)
+		{
+			return ((IBusinessComponent)component).LoadByKey();
+		}
 	}
 
 	/// <summary>A component or collection that can be loaded.</summary>

@@ -25,6 +25,10 @@ namespace Welririx.Core.Data
 		Like,
 		/// <summary>The field holds the value anywhere in its text.</summary>
 		CONTAINS,
+		IsNull,
+		IsNotNull,
+		LessThanOrEqual,
+		NotIn,
 		EQUAL = Equal,
 		ISNULL = Null,
 		LESSTHANEQUAL = LEQ,
@@ -102,7 +106,12 @@ namespace Welririx.Core.Data
 				case ComparisonOperator.CONTAINS:
 					return column + " LIKE " + Literal("%" + Regex.Replace(Convert.ToString(Value), @"[\*%\[\]]", "[$0]") + "%");
 				case ComparisonOperator.Null:
+				case ComparisonOperator.IsNull:
 					return column + " IS NULL";
+				case ComparisonOperator.IsNotNull:
+					return column + " IS NOT NULL";
+				case ComparisonOperator.NotIn:
+					return "NOT " + column + " IN (" + string.Join(", ", ((System.Collections.IEnumerable)Value).Cast<object>().Select(Literal)) + ")";
 				case ComparisonOperator.Is:
 					return column + (Value == null ? " IS NULL" : " = " + Literal(Value));
 				case ComparisonOperator.Greater:
@@ -111,6 +120,7 @@ namespace Welririx.Core.Data
 				case ComparisonOperator.Like:
 					return column + " LIKE " + Literal(Value);
 				case ComparisonOperator.LEQ:
+				case ComparisonOperator.LessThanOrEqual:
 					return column + " <= " + Literal(Value);
 				case ComparisonOperator.GEQ:
 					return column + " >= " + Literal(Value);

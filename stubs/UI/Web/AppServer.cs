@@ -212,11 +212,15 @@ namespace Welririx.UI.Web
 		{
 			Print(line);
 			applet.Views.RemoveAt(applet.Views.Count - 1);
-			Post(applet);
+			if (applet.View != null)
+				Post(applet);
 			string handler = args != null && args.Length > 0 ? args[0] as string : null;
 			if (handler == null || Handlers(applet, handler).Length == 0)
 				return Result.Success;
-			return Invoke(applet, handler, args.Skip(1).ToArray());
+			object[] rest = args.Skip(1).ToArray();
+			if (!Handlers(applet, handler).Any(m => IsParamArray(m) || m.GetParameters().Length == rest.Length))
+				rest = new object[0];
+			return Invoke(applet, handler, rest);
 		}
 
 		internal Result Close(VisualApplet applet, string line, object[] args)
@@ -270,6 +274,12 @@ namespace Welririx.UI.Web
 		{
 			Report(Invoke(Current(), handler, args));
 			Refresh();
+		}
+
+		/// <summary>Whether the applet has a public handler of that name.</summary>
+		internal bool HasHandler(VisualApplet applet, string handler)
+		{
+			return Handlers(applet, handler).Length > 0;
 		}
 
 		/// <summary>A handler that a grid of the view names as the picker of a column is run from that column's cell: the request's source is "grid!column".</summary>

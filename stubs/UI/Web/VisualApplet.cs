@@ -206,6 +206,12 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		/// <summary>Opens the view of an applet given what its caller hands it.</summary>
+		public virtual Result InitView(object parameters)
+		{
+			return Result.Success;
+		}
+
 		/// <summary>The pages of the applet and the components they show.</summary>
 		public virtual Result GetMainBusObjPageCollection(out BusObjPageCollection BusObjColl)
 		{
@@ -263,10 +269,24 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		/// <summary>Called with the keys of the grid's rows that the user deleted.</summary>
+		/// <summary>Called with the keys of the grid's rows that the user deleted: the components of those keys
+		/// in the collection the grid is bound to (its Bind), if any, are deleted and taken out of it.</summary>
 		protected virtual Result DeleteGridRows(GridState grid)
 		{
-			return Result.Success;
+			IEnumerable items = grid.Bind == null ? null : CompList.GetByID(grid.Bind) as IEnumerable;
+			if (items == null)
+				return Result.Success;
+			Result result = Result.Success;
+			foreach (object key in grid.DeletedKeys)
+			{
+				Welririx.Core.Business.BusinessComponent item = items.OfType<Welririx.Core.Business.BusinessComponent>().FirstOrDefault(c => Convert.ToString(c.KeyValue) == Convert.ToString(key));
+				if (item == null)
+					continue;
+				result += item.Delete();
+				if (result.IsSuccess)
+					items.GetType().GetMethod("RemoveByKey").Invoke(items, new object[] { key });
+			}
+			return result;
 		}
 
 		internal Result RunGridChange(GridState grid)
@@ -384,6 +404,13 @@ namespace Welririx.UI.Web
 			Server.Posted(this, id);
 			Server.Print("SetControlValue " + id + " " + value);
 			return Result.Success;
+		}
+
+		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>; null when there is none.</summary>
+		public object GetControlValueContaining(string idPart)
+		{
+			ControlInfo info = View == null ? null : View.Items.FirstOrDefault(i => i.Control.ID != null && i.Control.ID.Contains(idPart) && i.Control is IValueControl);
+			return info == null ? null : ((IValueControl)info.Control).Value;
 		}
 
 		public Result EnableControl(string id, bool enable)
@@ -537,6 +564,12 @@ namespace Welririx.UI.Web
 			return (Result)type.GetMethod(handler).Invoke(applet, args);
 		}
 
+		/// <summary>Opens a child applet, whose closing hands nothing back.</summary>
+		public Result CallChildApplet(string moniker)
+		{
+			return CallChildApplet(moniker, null);
+		}
+
 		/// <summary>Opens a child applet; its InitView gets <paramref name="args"/>, and <paramref name="closed"/> gets what it hands back.</summary>
 		public Result CallChildApplet(string moniker, EventDelegate closed, params object[] args)
 		{
@@ -580,6 +613,9 @@ namespace Welririx.UI.Web
 	/// <summary>An applet opened by another, closed with what it hands back.</summary>
 	public abstract class ChildVisualApplet : VisualApplet
 	{
+		/// <summary>Whether commands go to the window rather than to the frame of the applet.</summary>
+		public bool PerformToWindow { get; set; }
+
 		public Result CloseModalView(bool accepted, object[] args = null)
 		{
 			if (Views.Count > 1)
@@ -591,6 +627,13 @@ namespace Welririx.UI.Web
 		public Result CloseModalView(string handler, params object[] args)
 		{
 			return CloseModalView(new object[] { handler }.Concat(args).ToArray());
+		/// <summary>Closes the modal view that the applet opened over its view, and runs the handler of the applet that the first argument names, with the others;
+		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate, unless the first argument names a handler of its own.</summary>
+		public Result CloseModalView(params object[] args)
+		{
+			if (Views.Count > 1 || (args.Length > 0 && args[0] is string && Server.HasHandler(this, (string)args[0])))
+				return Server.CloseModal(this, "CloseModalView" + (args.Length > 0 ? " " + args[0] : ""), args);
+			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
 		}
 	}
 }
