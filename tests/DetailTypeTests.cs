@@ -28,7 +28,7 @@ namespace Welririx.CDR.Planning.Tests
 			board.ApplicationType.ApplicationTypeKey = 2;
 			Assert.True((footing.Add() + plans.Add() + board.Add()).IsSuccess);
 
-			int type = Group(Group(Group(Group(0, "CDR"), "Planning"), "Application Types"), "Deck");
+			int type = Group(2178, "Deck");
 			Group(type, "Application Detail");
 			Group(Group(Group(type, "Inspection"), "FOOTING"), "Inspection Detail");
 			Group(Group(Group(type, "Review"), "PLANS"), "Review Detail");

@@ -51,6 +51,8 @@ namespace Welririx.Core.Business
 		Result Add(object component);
 		Result FindByKey(object key, ref IComponent component);
 		Result Load(Welririx.Core.Data.DBOperativeCollection criteria);
+	}
+
 	/// <summary>What code that holds a component as an IComponent may ask of it.</summary>
 	public static class ComponentExtensions
 	{

@@ -347,11 +347,17 @@ namespace Welririx.UI.Web
 			return Server.Close(this, "CloseView", null);
 		}
 
+		/// <summary>Closes the modal view that the applet opened over its view, and runs the applet's handler <paramref name="handler"/> with <paramref name="args"/>.</summary>
+		public Result CloseModalView(string handler, params object[] args)
+		{
+			return CloseModalView(new object[] { handler }.Concat(args).ToArray());
+		}
+
 		/// <summary>Closes the modal view that the applet opened over its view, and runs the handler of the applet that the first argument names, with the others;
-		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate.</summary>
+		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate, unless the first argument names a handler of its own.</summary>
 		public Result CloseModalView(params object[] args)
 		{
-			if (Views.Count > 1)
+			if (Views.Count > 1 || (args.Length > 0 && args[0] is string && Server.HasHandler(this, (string)args[0])))
 				return Server.CloseModal(this, "CloseModalView" + (args.Length > 0 ? " " + args[0] : ""), args);
 			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
 		}
@@ -404,13 +410,6 @@ namespace Welririx.UI.Web
 			Server.Posted(this, id);
 			Server.Print("SetControlValue " + id + " " + value);
 			return Result.Success;
-		}
-
-		/// <summary>The value of the first control of the view whose id contains <paramref name="idPart"/>; null when there is none.</summary>
-		public object GetControlValueContaining(string idPart)
-		{
-			ControlInfo info = View == null ? null : View.Items.FirstOrDefault(i => i.Control.ID != null && i.Control.ID.Contains(idPart) && i.Control is IValueControl);
-			return info == null ? null : ((IValueControl)info.Control).Value;
 		}
 
 		public Result EnableControl(string id, bool enable)
@@ -623,17 +622,5 @@ namespace Welririx.UI.Web
 			return Server.Close(this, "CloseModalView " + accepted + (args == null ? "" : " [" + string.Join(", ", args) + "]"), args);
 		}
 
-		/// <summary>Closes the modal view that the applet opened over its view, and runs the applet's handler <paramref name="handler"/> with <paramref name="args"/>.</summary>
-		public Result CloseModalView(string handler, params object[] args)
-		{
-			return CloseModalView(new object[] { handler }.Concat(args).ToArray());
-		/// <summary>Closes the modal view that the applet opened over its view, and runs the handler of the applet that the first argument names, with the others;
-		/// an applet whose only view is modal is closed, and <paramref name="args"/> go to the parent's delegate, unless the first argument names a handler of its own.</summary>
-		public Result CloseModalView(params object[] args)
-		{
-			if (Views.Count > 1 || (args.Length > 0 && args[0] is string && Server.HasHandler(this, (string)args[0])))
-				return Server.CloseModal(this, "CloseModalView" + (args.Length > 0 ? " " + args[0] : ""), args);
-			return Server.Close(this, "CloseModalView [" + string.Join(", ", args) + "]", args);
-		}
 	}
 }
