@@ -504,6 +504,7 @@ namespace Welririx.UI.Web
 		/// <summary>Keeps the values of the view's controls as the page posts them with the next request.</summary>
 		private static void Post(VisualApplet applet)
 		{
+			applet.VContext.Page = applet.Page;
 			applet.VContext.ControlValues.Clear();
 			foreach (ControlInfo info in applet.View.Items.Where(i => i.Control is IValueControl))
 				applet.VContext.ControlValues[info.Control.ID] = ((IValueControl)info.Control).Value;
