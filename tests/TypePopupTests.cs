@@ -69,10 +69,10 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("set ebCode fo");
 			Assert.Single(Rows(host, "gInspectionTypes"));
 			Assert.Empty(host.Execute("row gInspectionTypes 2"));
-			Assert.Equal(new[] { "CloseModalView False" }, host.Execute("do OnCancel"));
+			Assert.Equal(new[] { "CloseView" }, host.Execute("cancel"));
 			host.Execute("open PlanInspectionTypePopupApplet true 4");
 			Assert.Empty(Rows(host, "gInspectionTypes"));
-			host.Execute("do OnCancel");
+			host.Execute("cancel");
 
 			PopupCallerApplet caller = PopupCallerApplet.Open(host, "Welririx.CDR.Planning.PlanInspectionTypePopupApplet", true, 2, 11);
 			Assert.Single(Rows(host, "gInspectionTypes"));

@@ -78,11 +78,5 @@ namespace Welririx.CDR.Planning
 			state.SelectedKey = state.SelectedRows[0].Key;
 			return CloseModalView(true, new object[] { state });
 		}
-
-		/// <summary>Closes the popup without a pick.</summary>
-		public Result OnCancel()
-		{
-			return CloseModalView(false);
-		}
 	}
 }
