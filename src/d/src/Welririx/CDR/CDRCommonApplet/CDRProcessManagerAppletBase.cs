@@ -7,8 +7,8 @@ namespace Welririx.CDR.CDRCommonApplet
 	using Welririx.UI.Web.Events;
 
 	/// <summary>
-	/// The base of the CDR process manager applets: user controls swapped into containers of the view,
-	/// controls found by part of their id, the generic search popup.
+	/// The base of the CDR process manager applets: the state of their pages, the responsible account
+	/// holder drop-down, the generic search popup, and the hooks that bind posted grid rows.
 	/// </summary>
 	public abstract class CDRProcessManagerAppletBase : ChildVisualApplet
 	{
@@ -21,9 +21,6 @@ namespace Welririx.CDR.CDRCommonApplet
 
 		/// <summary>Whether an application type is being cloned.</summary>
 		public bool IsCloningApplication { get; set; }
-
-		/// <summary>Whether commands go to the window rather than to the frame of the applet.</summary>
-		public bool PerformToWindow { get; set; }
 
 		/// <summary>How the page validates its controls.</summary>
 		public PageValidationMode PageValidationMode { get; set; }
