@@ -488,11 +488,22 @@ namespace Welririx.Core.Business
 			return "Parent(" + relation + ")." + string.Join(".", path.Skip(1));
 		}
 
-		/// <summary>The columns of a component class; a field holding a component takes the type of that component's key.</summary>
+		private static readonly Dictionary<Type, Tuple<string, Type>[]> s_Columns = new Dictionary<Type, Tuple<string, Type>[]>();
+
+		/// <summary>The columns of a component class (worked out once a class); a field holding a component takes the type of that component's key.</summary>
 		internal static Tuple<string, Type>[] Columns(Type type)
 		{
-			BusinessComponent prototype = (BusinessComponent)Activator.CreateInstance(type);
-			return Stored(type).Select(p => Tuple.Create(p.Name, p.PropertyType.IsInterface ? KeyType((BusinessComponent)p.GetValue(prototype, null)) : ColumnType(p.PropertyType))).ToArray();
+			Tuple<string, Type>[] columns;
+			lock (s_Columns)
+			{
+				if (!s_Columns.TryGetValue(type, out columns))
+				{
+					BusinessComponent prototype = (BusinessComponent)Activator.CreateInstance(type);
+					columns = Stored(type).Select(p => Tuple.Create(p.Name, p.PropertyType.IsInterface ? KeyType((BusinessComponent)p.GetValue(prototype, null)) : ColumnType(p.PropertyType))).ToArray();
+					s_Columns[type] = columns;
+				}
+			}
+			return columns;
 		}
 
 		private static Type KeyType(BusinessComponent reference)

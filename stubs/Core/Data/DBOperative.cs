@@ -20,19 +20,19 @@ namespace Welririx.Core.Data
 		Null,
 		StrStartsLike,
 		Greater,
-		GreaterThan,
 		Is,
 		Like,
 		/// <summary>The field holds the value anywhere in its text.</summary>
 		CONTAINS,
-		IsNull,
 		IsNotNull,
-		LessThanOrEqual,
 		NotIn,
 		EQUAL = Equal,
+		IsNull = Null,
 		ISNULL = Null,
+		LessThanOrEqual = LEQ,
 		LESSTHANEQUAL = LEQ,
-		GREATERTHAN = GreaterThan
+		GreaterThan = Greater,
+		GREATERTHAN = Greater
 	}
 
 	/// <summary>How criteria are joined; None: as their collection does by default.</summary>
@@ -104,9 +104,8 @@ namespace Welririx.Core.Data
 			switch (Comparison)
 			{
 				case ComparisonOperator.CONTAINS:
-					return column + " LIKE " + Literal("%" + Regex.Replace(Convert.ToString(Value), @"[\*%\[\]]", "[$0]") + "%");
+					return column + " LIKE " + Literal("%" + LikeEscaped(Value) + "%");
 				case ComparisonOperator.Null:
-				case ComparisonOperator.IsNull:
 					return column + " IS NULL";
 				case ComparisonOperator.IsNotNull:
 					return column + " IS NOT NULL";
@@ -115,20 +114,24 @@ namespace Welririx.Core.Data
 				case ComparisonOperator.Is:
 					return column + (Value == null ? " IS NULL" : " = " + Literal(Value));
 				case ComparisonOperator.Greater:
-				case ComparisonOperator.GreaterThan:
 					return column + " > " + Literal(Value);
 				case ComparisonOperator.Like:
 					return column + " LIKE " + Literal(Value);
 				case ComparisonOperator.LEQ:
-				case ComparisonOperator.LessThanOrEqual:
 					return column + " <= " + Literal(Value);
 				case ComparisonOperator.GEQ:
 					return column + " >= " + Literal(Value);
 				case ComparisonOperator.StrStartsLike:
-					return column + " LIKE " + Literal(Regex.Replace(Convert.ToString(Value), @"[\*%\[\]]", "[$0]") + "%");
+					return column + " LIKE " + Literal(LikeEscaped(Value) + "%");
 				default:
 					return column + " = " + Literal(Value);
 			}
+		}
+
+		/// <summary>The value as text, its LIKE wildcards taken literally.</summary>
+		private static string LikeEscaped(object value)
+		{
+			return Regex.Replace(Convert.ToString(value), @"[\*%\[\]]", "[$0]");
 		}
 
 		private static string Literal(object value)
