@@ -28,7 +28,7 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <summary>Success when a status with this code exists; NoDataFound otherwise.</summary>
 		public Result CheckInDatabase()
 		{
-			return Select(GetType(), "Code = '" + (Code ?? "").Replace("'", "''") + "'", null).Any() ? Result.Success : Result.NoDataFound;
+			return Select(GetType(), "Code = " + Welririx.Core.Data.IDOperativeByCommonID.Literal(Code ?? ""), null).Any() ? Result.Success : Result.NoDataFound;
 		}
 	}
 }

@@ -115,13 +115,13 @@ namespace Welririx.Core
 
 		public override Result Load()
 		{
-			return Load("ProductFamilyName = '" + Quote(m_Event.ProductFamilyName) + "' AND BusinessObjectName = '" + Quote(m_Event.BusinessObjectName)
-				+ "' AND EventName = '" + Quote(m_Event.Name) + "'", "HandlerDisplayName");
+			return Load("ProductFamilyName = " + Literal(m_Event.ProductFamilyName) + " AND BusinessObjectName = " + Literal(m_Event.BusinessObjectName)
+				+ " AND EventName = " + Literal(m_Event.Name), "HandlerDisplayName");
 		}
 
-		private static string Quote(string value)
+		private static string Literal(string value)
 		{
-			return (value ?? "").Replace("'", "''");
+			return Welririx.Core.Data.IDOperativeByCommonID.Literal(value ?? "");
 		}
 	}
 }

@@ -544,7 +544,7 @@ namespace Welririx.Core.Business
 			foreach (BusinessComponent owner in Select(type, null, null))
 			{
 				if (((IEnumerable)property.GetValue(owner, null)).Cast<BusinessComponent>().Any(c => matching.Contains(Convert.ToString(c.KeyValue))))
-					keys.Add(owner.KeyValue is string ? "'" + ((string)owner.KeyValue).Replace("'", "''") + "'" : Convert.ToString(owner.KeyValue));
+					keys.Add(Welririx.Core.Data.IDOperativeByCommonID.Literal(owner.KeyValue));
 			}
 			return keys.Count == 0 ? "1 = 0" : "[" + prototype.KeyField + "] IN (" + string.Join(", ", keys) + ")";
 		}

@@ -134,7 +134,8 @@ namespace Welririx.Core.Data
 			return Regex.Replace(Convert.ToString(value), @"[\*%\[\]]", "[$0]");
 		}
 
-		private static string Literal(object value)
+		/// <summary>A value as a literal of a DataTable.Select filter: text quoted, dates between #, enumerations as numbers.</summary>
+		public static string Literal(object value)
 		{
 			if (value is string)
 				return "'" + ((string)value).Replace("'", "''") + "'";

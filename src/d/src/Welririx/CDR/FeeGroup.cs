@@ -2,6 +2,7 @@ namespace Welririx.CDR
 {
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Core.Data;
 
 	/// <summary>
 	/// A fee group (fee schedule) of the CDR products: the code and description fee types are filed under.
@@ -47,7 +48,7 @@ namespace Welririx.CDR
 		public override Result LoadByID()
 		{
 			Groups groups = new Groups();
-			Result result = groups.Load("[Code] = '" + Code.Trim().Replace("'", "''") + "'");
+			Result result = groups.Load("[Code] = " + IDOperativeByCommonID.Literal(Code.Trim()));
 			if (!result.IsSuccess || result.IsNoDataFound)
 				return result;
 			FeeGroupKey = groups[0].FeeGroupKey;

@@ -2,6 +2,7 @@ namespace Welririx.CDR
 {
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Core.Data;
 	using Welririx.CDR.Planning;
 
 	/// <summary>
@@ -62,9 +63,9 @@ namespace Welririx.CDR
 		{
 			string filter;
 			if (FeeCode.Trim().Length > 0)
-				filter = "[FeeCode] = '" + Quote(FeeCode.Trim()) + "' AND [CDRProductFamily] = " + (int)CDRProductFamily;
+				filter = "[FeeCode] = " + IDOperativeByCommonID.Literal(FeeCode.Trim()) + " AND [CDRProductFamily] = " + (int)CDRProductFamily;
 			else
-				filter = "[FeeDescription] = '" + Quote(FeeDescription.Trim()) + "' AND [CDRProductFamily] IS NOT NULL";
+				filter = "[FeeDescription] = " + IDOperativeByCommonID.Literal(FeeDescription.Trim()) + " AND [CDRProductFamily] IS NOT NULL";
 
 			Entries entries = new Entries();
 			Result result = entries.Load(filter);
@@ -74,10 +75,6 @@ namespace Welririx.CDR
 			return LoadByKey();
 		}
 
-		private static string Quote(string value)
-		{
-			return value.Replace("'", "''");
-		}
 
 		/// <summary>The entries of the library that match a filter.</summary>
 		private class Entries : BusinessComponentCollection<FeeType>

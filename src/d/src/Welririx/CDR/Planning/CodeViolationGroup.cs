@@ -2,6 +2,7 @@ namespace Welririx.CDR.Planning
 {
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Core.Data;
 
 	/// <summary>
 	/// A group of code violations, known by its code, to which inspection and review types are linked.
@@ -71,7 +72,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Loads the group of a code.</summary>
 		internal Result LoadByCode(string code)
 		{
-			return Load("Code = '" + (code ?? "").Replace("'", "''") + "'", null);
+			return Load("Code = " + IDOperativeByCommonID.Literal(code ?? ""), null);
 		}
 	}
 }

@@ -3,6 +3,7 @@ namespace Welririx.CDR.Planning
 	using System;
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Core.Data;
 
 	/// <summary>
 	/// A type of condition set on applications of an application type, added at a milestone (its
@@ -88,7 +89,7 @@ namespace Welririx.CDR.Planning
 			int milestone = Convert.ToInt32(AddOnProcessState.PrimaryKey);
 			return LoadFirst("ApplicationType = " + ApplicationType.PrimaryKey
 				+ (milestone > 1 ? " AND AddOnProcessState = " + milestone : " AND (AddOnProcessState IS NULL OR AddOnProcessState <= 1)")
-				+ " AND Code = '" + Quote(Code) + "'");
+				+ " AND Code = " + IDOperativeByCommonID.Literal(Code ?? ""));
 		}
 
 		/// <summary>Loads the first condition type matching a filter.</summary>
@@ -104,10 +105,6 @@ namespace Welririx.CDR.Planning
 			return result;
 		}
 
-		internal static string Quote(string value)
-		{
-			return (value ?? "").Replace("'", "''");
-		}
 	}
 
 	/// <summary>

@@ -91,7 +91,7 @@ namespace Welririx.CDR.Planning
 		{
 			string filter = FilterGroup == 0 ? "" : "FilterGroup = " + FilterGroup;
 			if (!string.IsNullOrEmpty(HearingResult))
-				filter += (filter == "" ? "" : " AND ") + "HearingResult = '" + HearingResult.Replace("'", "''") + "'";
+				filter += (filter == "" ? "" : " AND ") + "HearingResult = " + IDOperativeByCommonID.Literal(HearingResult);
 			return Load(filter == "" ? null : filter, null);
 		}
 	}

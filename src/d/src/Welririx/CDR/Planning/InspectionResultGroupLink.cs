@@ -91,7 +91,7 @@ namespace Welririx.CDR.Planning
 		{
 			string filter = FilterGroup == 0 ? "" : "FilterGroup = " + FilterGroup;
 			if (!string.IsNullOrEmpty(InspectionResult))
-				filter += (filter == "" ? "" : " AND ") + "InspectionResult = '" + InspectionResult.Replace("'", "''") + "'";
+				filter += (filter == "" ? "" : " AND ") + "InspectionResult = " + IDOperativeByCommonID.Literal(InspectionResult);
 			return Load(filter == "" ? null : filter, null);
 		}
 	}

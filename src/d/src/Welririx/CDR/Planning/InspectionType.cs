@@ -4,6 +4,7 @@ namespace Welririx.CDR.Planning
 	using System.Globalization;
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Core.Data;
 
 	/// <summary>
 	/// A type of inspection that applications of an application type go through, added to the
@@ -160,7 +161,7 @@ namespace Welririx.CDR.Planning
 			int milestone = Convert.ToInt32(AddOnProcessState.PrimaryKey);
 			return LoadFirst("ApplicationType = " + ApplicationType.PrimaryKey
 				+ (milestone > 1 ? " AND AddOnProcessState = " + milestone : " AND (AddOnProcessState IS NULL OR AddOnProcessState <= 1)")
-				+ " AND Code = '" + Quote(Code) + "'");
+				+ " AND Code = " + IDOperativeByCommonID.Literal(Code ?? ""));
 		}
 
 		/// <summary>
@@ -208,10 +209,6 @@ namespace Welririx.CDR.Planning
 			return result;
 		}
 
-		internal static string Quote(string value)
-		{
-			return (value ?? "").Replace("'", "''");
-		}
 
 		/// <summary>The filter of the types not expired today.</summary>
 		internal static string Current
@@ -268,7 +265,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Loads the current (not expired) inspection types of a code in an application type.</summary>
 		internal Result LoadCurrent(int applicationType, string code)
 		{
-			return Load("ApplicationType = " + applicationType + " AND Code = '" + InspectionType.Quote(code) + "' AND " + InspectionType.Current, "InspectionTypeKey");
+			return Load("ApplicationType = " + applicationType + " AND Code = " + IDOperativeByCommonID.Literal(code ?? "") + " AND " + InspectionType.Current, "InspectionTypeKey");
 		}
 
 		internal Result LoadWhere(string filter)

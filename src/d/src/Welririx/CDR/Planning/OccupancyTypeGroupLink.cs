@@ -91,7 +91,7 @@ namespace Welririx.CDR.Planning
 		{
 			string filter = FilterGroup == 0 ? "" : "FilterGroup = " + FilterGroup;
 			if (!string.IsNullOrEmpty(OccupancyType))
-				filter += (filter == "" ? "" : " AND ") + "OccupancyType = '" + OccupancyType.Replace("'", "''") + "'";
+				filter += (filter == "" ? "" : " AND ") + "OccupancyType = " + IDOperativeByCommonID.Literal(OccupancyType);
 			return Load(filter == "" ? null : filter, null);
 		}
 	}

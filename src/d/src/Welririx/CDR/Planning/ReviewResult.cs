@@ -53,11 +53,6 @@ namespace Welririx.CDR.Planning
 			Code = results[0].Code;
 			return LoadByKey();
 		}
-
-		internal static string Quote(string value)
-		{
-			return (value ?? "").Replace("'", "''");
-		}
 	}
 
 	/// <summary>
@@ -110,7 +105,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Loads the result of a code, compared without regard to case.</summary>
 		internal Result LoadByCode(string code)
 		{
-			return Load("Code = '" + ReviewResult.Quote(code) + "'", null);
+			return Load("Code = " + IDOperativeByCommonID.Literal(code ?? ""), null);
 		}
 	}
 }

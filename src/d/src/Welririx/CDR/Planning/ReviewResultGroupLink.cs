@@ -91,7 +91,7 @@ namespace Welririx.CDR.Planning
 		{
 			string filter = FilterGroup == 0 ? "" : "FilterGroup = " + FilterGroup;
 			if (!string.IsNullOrEmpty(ReviewResult))
-				filter += (filter == "" ? "" : " AND ") + "ReviewResult = '" + ReviewResult.Replace("'", "''") + "'";
+				filter += (filter == "" ? "" : " AND ") + "ReviewResult = " + IDOperativeByCommonID.Literal(ReviewResult);
 			return Load(filter == "" ? null : filter, null);
 		}
 	}

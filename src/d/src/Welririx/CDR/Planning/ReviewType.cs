@@ -4,6 +4,7 @@ namespace Welririx.CDR.Planning
 	using System.Globalization;
 	using Welririx.Core;
 	using Welririx.Core.Business;
+	using Welririx.Core.Data;
 
 	/// <summary>
 	/// A type of review that applications of an application type go through, added to the
@@ -121,7 +122,7 @@ namespace Welririx.CDR.Planning
 			int milestone = Convert.ToInt32(AddOnProcessState.PrimaryKey);
 			return LoadFirst("ApplicationType = " + ApplicationType.PrimaryKey
 				+ (milestone > 1 ? " AND AddOnProcessState = " + milestone : " AND (AddOnProcessState IS NULL OR AddOnProcessState <= 1)")
-				+ " AND Code = '" + Quote(Code) + "'");
+				+ " AND Code = " + IDOperativeByCommonID.Literal(Code ?? ""));
 		}
 
 		/// <summary>
@@ -169,10 +170,6 @@ namespace Welririx.CDR.Planning
 			return result;
 		}
 
-		internal static string Quote(string value)
-		{
-			return (value ?? "").Replace("'", "''");
-		}
 
 		/// <summary>The filter of the types not expired today.</summary>
 		internal static string Current
@@ -223,7 +220,7 @@ namespace Welririx.CDR.Planning
 		/// <summary>Loads the current (not expired) review types of a code in an application type.</summary>
 		internal Result LoadCurrent(int applicationType, string code)
 		{
-			return Load("ApplicationType = " + applicationType + " AND Code = '" + ReviewType.Quote(code) + "' AND " + ReviewType.Current, "ReviewTypeKey");
+			return Load("ApplicationType = " + applicationType + " AND Code = " + IDOperativeByCommonID.Literal(code ?? "") + " AND " + ReviewType.Current, "ReviewTypeKey");
 		}
 
 		internal Result LoadWhere(string filter)

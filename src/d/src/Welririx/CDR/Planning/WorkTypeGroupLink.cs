@@ -91,7 +91,7 @@ namespace Welririx.CDR.Planning
 		{
 			string filter = FilterGroup == 0 ? "" : "FilterGroup = " + FilterGroup;
 			if (!string.IsNullOrEmpty(WorkType))
-				filter += (filter == "" ? "" : " AND ") + "WorkType = '" + WorkType.Replace("'", "''") + "'";
+				filter += (filter == "" ? "" : " AND ") + "WorkType = " + IDOperativeByCommonID.Literal(WorkType);
 			return Load(filter == "" ? null : filter, null);
 		}
 	}
