@@ -86,6 +86,13 @@ namespace Welririx.CDR.Planning.Tests
 			Assert.EndsWith("gcFeeCode=PERMIT, gcDescription=Permit fee, gcFeeGroup=, gcQuantity=0, gcValue=0", Grid().Single());
 			Run("node trProcessManagerTree REGULAR_" + m_Type + "@APPLICATIONTYPE");
 			Assert.Contains("gcProcess1=REVIEW", Grid().Single());
+
+			Run("node trProcessManagerTree ATCOST_" + m_Type + "@APPLICATIONTYPE", "do OnAddAtCostFeeType", "popup ebFeeCode", "row gFeeLibrary 6", "do OnSaveFeeType",
+				"node trProcessManagerTree ATCOST_" + review.ProcessStateKey + "*" + m_Type + "@PROCESSSTATE", "do OnAddAtCostFeeType", "popup ebFeeDescription", "set ebFeeDescription Insp");
+			Run("row gFeeTypes " + Grid("gFeeTypes").Single().Split(':')[0], "do OnSaveFeeType");
+			Assert.Contains("gcFeeCode=INSPHR", Grid().Single());
+			Run("node trProcessManagerTree ATCOST_" + m_Type + "@APPLICATIONTYPE");
+			Assert.Contains("gcProcess1=REVIEW", Grid()[1]);
 		}
 
 		[Fact]

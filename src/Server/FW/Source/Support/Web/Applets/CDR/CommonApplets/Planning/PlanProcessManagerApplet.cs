@@ -564,7 +564,6 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
             VContext.Session[SessionPopupSource] = VContext.SourceID;
             IFeeType PlanFeeType = (IFeeType)CompList.GetByID(m_FeeType);
-            PlanFeeType.Load();
             if ((PlanFeeType != null))
             {
                 result = CallChildApplet("Welririx.CDR.Planning.PlanFeeDescPopupApplet", new EventDelegate(ReturnInitialDepsoit), new object[] { PlanFeeType });
