@@ -73,7 +73,11 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("node trProcessManagerTree PSH_2@PS2");
 			host.Execute("do OnAddHearingTypeFromPS");
 			Assert.Contains("ebAddOnState = REVIEW (disabled)", Show(host));
+			host.Execute("set ebCondFormula Large deck");
 			Assert.Contains("CloseModalView True [2, 2]", Save(host, "ADM", "Administrative hearing"));
+			PlanHearingType adm = new PlanHearingType { HearingTypeKey = 3 };
+			adm.LoadByKey();
+			Assert.Equal(2, adm.AddOnConditionFormula.HandlerKey);
 			Assert.Contains("3: gcKey=3, gcHearingType=ADM, gcDescription=Administrative hearing", Show(host));
 			Assert.DoesNotContain("PUB", Show(host));
 
@@ -102,6 +106,7 @@ namespace Welririx.CDR.Planning.Tests
 			Assert.Contains("MessageBox: The record with the same hearing type and name already exists.", Save(host, "PUB", "Public hearing"));
 			Assert.Contains("CloseModalView True [2, 1]", Save(host, "PUB", "Continued hearing"));
 			host.Execute("do OnAddHearingType");
+			Assert.Contains("Validation ebHearingType: A value is required.", host.Execute("do OnSaveHearingType"));
 			host.Execute("set ebHearingType ADM");
 			host.Execute("do OnCloseHearingType");
 			Assert.True(new PlanHearingType { HearingTypeKey = 4 }.LoadByKey().IsNoDataFound);

@@ -140,6 +140,11 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("add gdCheckHearing");
 			Assert.Equal(new[] { "1: gcKey=1, gcHearingType=PC, gcHearingTypeDesc=Planning commission, gcHearingResult=" }, Rows(host, "gdCheckHearing"));
 			host.Execute("do OnProcessStateStatusCheckSave");
+			Assert.True(new PlanHearingResult { Code = "GRANTED" }.Add().IsSuccess);
+			host.Execute("row gPlanStatusChecks 4");
+			host.Execute("edit gdCheckHearing 2 gcHearingResult=GRANTED");
+			Assert.Equal(new[] { "2: gcKey=2, gcHearingType=PC, gcHearingTypeDesc=Planning commission, gcHearingResult=GRANTED" }, Rows(host, "gdCheckHearing"));
+			host.Execute("do OnProcessStateStatusCheckSave");
 
 			AddCheck(host, "Formula");
 			host.Execute("set ebPlanCheckFormula plans approved");

@@ -90,6 +90,24 @@ namespace Welririx.Core
 		{
 			return LoadByKey();
 		}
+
+		/// <summary>Loads the handler of its event whose display name is HandlerDisplayName (NoDataFound when the
+		/// event has none of that name); a handler given without its event, by its key.</summary>
+		public override Result LoadByID()
+		{
+			if (string.IsNullOrEmpty(Event.Name))
+				return LoadByKey();
+			Event.AssociatedEvents.Load();
+			foreach (EventHandler handler in Event.AssociatedEvents)
+			{
+				if (string.Equals(handler.HandlerDisplayName, HandlerDisplayName, System.StringComparison.OrdinalIgnoreCase))
+				{
+					HandlerKey = handler.HandlerKey;
+					return LoadByKey();
+				}
+			}
+			return Result.NoDataFound;
+		}
 	}
 
 	/// <summary>The handlers of an event.</summary>

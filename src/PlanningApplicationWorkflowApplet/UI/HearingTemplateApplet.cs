@@ -220,7 +220,7 @@ namespace Welririx.CDR.Planning
                 {
 					oType.AddOnConditionFormula.HandlerDisplayName =sCondition;
 					oType.AddOnConditionFormula.Event.ProductFamilyName = "CDR.Planning";
-					oType.AddOnConditionFormula.Event.BusinessObjectName = "Planning";
+					oType.AddOnConditionFormula.Event.BusinessObjectName = "PlanningApplication";
 					oType.AddOnConditionFormula.Event.Name = "AddOnCondition";
 
 					returnResult += oType.AddOnConditionFormula.Event.LoadByID();

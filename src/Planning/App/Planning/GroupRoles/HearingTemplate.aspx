@@ -1,6 +1,6 @@
 <%@ Page language="c#" %>
-<wx:EditBox id="ebHearingType" Component="PlanHearingType" Field="HearingType" runat="server" />
-<wx:EditBox id="ebName" Component="PlanHearingType" Field="Description" runat="server" />
+<wx:EditBox id="ebHearingType" Component="PlanHearingType" Field="HearingType" Required="true" runat="server" />
+<wx:EditBox id="ebName" Component="PlanHearingType" Field="Description" Required="true" runat="server" />
 <wx:EditBox id="ebEffective" Component="PlanHearingType" Field="EffectiveDate" runat="server" />
 <wx:EditBox id="ebExpire" Component="PlanHearingType" Field="ExpireDate" runat="server" />
 <wx:EditBox id="ebAddOnState" Component="PlanHearingType" Field="AddOnProcessState.Code" runat="server" />
