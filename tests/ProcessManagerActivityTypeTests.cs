@@ -112,6 +112,12 @@ namespace Welririx.CDR.Planning.Tests
 				Rows(host, "gridReviewTypes"));
 			Assert.NotEqual(0, GroupOf("Review/ZONING"));
 			Assert.Equal(0, GroupOf("Review/PLANS"));
+			host.Execute("node trProcessManagerTree PSR_2@2");
+			host.Execute("add gridReviewTypes gcType=SITE");
+			host.Execute("node trProcessManagerTree PSR_2@2");
+			Assert.Contains("gcType=SITE, gcDescription=, gcProcessState=REVIEW, gcProcessStateKey=2", Assert.Single(Rows(host, "gridReviewTypes")));
+			host.Execute("node trProcessManagerTree PCAT_2@AT");
+			Assert.Equal(2, Rows(host, "gridReviewTypes").Length);
 		}
 
 		[Fact]
@@ -142,6 +148,8 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("add gridInspectionTypes gcType=FRAMING; gcDescription=Framing");
 			Assert.Contains("MessageBox: Inspection type FOOTING with Application type Deck already exists.", host.Execute("add gridInspectionTypes gcType=footing"));
 			Assert.Contains("MessageBox: Inspection Type already exists", host.Execute("edit gridInspectionTypes 3 gcType=FOOTING"));
+			host.Execute("add gridInspectionTypes gcType=RAIL; gcProcessState=REVIEW");
+			Assert.Contains("MessageBox: Inspection type RAIL with Application type Deck already exists.", host.Execute("add gridInspectionTypes gcType=rail; gcProcessState=REVIEW"));
 			host.Execute("node trProcessManagerTree PCAT_2@AT");
 			host.Execute("add gridReviewTypes gcType=PLANS");
 			Assert.Contains("MessageBox: Review type PLANS with Application type Deck already exists.", host.Execute("add gridReviewTypes gcType=PLANS"));
@@ -149,11 +157,14 @@ namespace Welririx.CDR.Planning.Tests
 
 			host.Execute("node trProcessManagerTree CCAT_2@AT");
 			host.Execute("add gridConditionTypes gcType=SETBACK");
+			host.Execute("add gridConditionTypes gcType=HOURS");
+			Assert.Contains("MessageBox: Condition type SETBACK with Application type Deck already exists.", host.Execute("add gridConditionTypes gcType=setback"));
+			Assert.Contains("MessageBox: Condition Type already exists", host.Execute("edit gridConditionTypes 3 gcType=SETBACK"));
 			Condition condition = new Condition();
 			condition.ConditionType.ConditionTypeKey = 2;
 			Assert.True(condition.Add().IsSuccess);
 			Assert.Contains("MessageBox: SETBACK is In Use.", host.Execute("delete gridConditionTypes 2"));
-			Assert.Single(Rows(host, "gridConditionTypes"));
+			Assert.Equal(2, Rows(host, "gridConditionTypes").Length);
 		}
 
 		[Fact]

@@ -81,6 +81,10 @@ namespace Welririx.CDR.Planning {
                                     condTypeComp.ApplicationType.ApplicationTypeKey = appTypeKey;
                                     condTypeComp.ApplicationType.LoadByKey();
                                     result = condTypeComp.LoadByID();
+                                    if (!result.IsNoDataFound) {
+                                        OpenMessageBox("Condition type " + condTypeComp.Code + " with Application type " + condTypeComp.ApplicationType.ApplicationType + " already exists.");
+                                        continue;
+                                    }
                                     
                                     if (condTypeComp.AddOnProcessState.Code.Length > 0) {
                                         condTypeComp.AddOnProcessState.ApplicationType.ApplicationTypeKey = appTypeKey;

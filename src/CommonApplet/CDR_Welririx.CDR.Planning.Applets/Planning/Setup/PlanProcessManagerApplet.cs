@@ -651,6 +651,11 @@ namespace Welririx.CDR.Planning
                                     oNewConditType.ApplicationType.LoadByKey();
                                     // load pre-edit object from server
                                     oResult = oNewConditType.LoadByID();
+                                    if (!oResult.IsNoDataFound && nConditionTypeKey != oNewConditType.ConditionTypeKey)
+                                    {
+                                        OpenMessageBox("Condition Type already exists");
+                                        continue;
+                                    }
                                     // assign pk value to each prop...
                                     oNewConditType.ConditionTypeKey = nConditionTypeKey;
                                     oResult = oNewConditType.LoadByKey();

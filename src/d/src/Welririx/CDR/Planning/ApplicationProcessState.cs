@@ -46,6 +46,7 @@ namespace Welririx.CDR.Planning
 		private ReviewTypeCollection m_ReviewTypes;
 		private PlanHearingTypeCollection m_HearingTypes;
 		private ProcessStateStatusCheckCollection m_ProcessStateStatusChecks;
+		private string m_Code;
 
 		/// <summary>The key is ProcessStateKey.</summary>
 		protected override string KeyField
@@ -56,8 +57,17 @@ namespace Welririx.CDR.Planning
 		/// <summary>The key of the milestone.</summary>
 		public int ProcessStateKey { get; set; }
 
-		/// <summary>The code of the milestone (unique within its application type).</summary>
-		public string Code { get; set; }
+		/// <summary>The code of the milestone (unique within its application type); given by its key only, the milestone is loaded when its code is read.</summary>
+		public string Code
+		{
+			get
+			{
+				if (string.IsNullOrEmpty(m_Code) && !IsLoaded && ProcessStateKey > 1)
+					LoadByKey();
+				return m_Code;
+			}
+			set { m_Code = value; }
+		}
 
 		/// <summary>What the milestone is.</summary>
 		public string Description { get; set; }

@@ -114,12 +114,15 @@ namespace Welririx.CDR.Planning
 		}
 
 		/// <summary>
-		/// Loads the review type of the same code at the same milestone (key 1 or less: none) of
-		/// the same application type; NoDataFound when there is none.
+		/// Loads the review type of the same code at the same milestone (the one its code names in the
+		/// application type, else its key; key 1 or less: none) of the same application type;
+		/// NoDataFound when there is none.
 		/// </summary>
 		public override Result LoadByID()
 		{
-			int milestone = Convert.ToInt32(AddOnProcessState.PrimaryKey);
+			ApplicationProcessState named = new ApplicationProcessState { Code = AddOnProcessState.Code };
+			named.ApplicationType.ApplicationTypeKey = Convert.ToInt32(ApplicationType.PrimaryKey);
+			int milestone = named.LoadByID().IsNoDataFound ? Convert.ToInt32(AddOnProcessState.PrimaryKey) : named.ProcessStateKey;
 			return LoadFirst("ApplicationType = " + ApplicationType.PrimaryKey
 				+ (milestone > 1 ? " AND AddOnProcessState = " + milestone : " AND (AddOnProcessState IS NULL OR AddOnProcessState <= 1)")
 				+ " AND Code = " + IDOperativeByCommonID.Literal(Code ?? ""));
@@ -236,6 +239,14 @@ namespace Welririx.CDR.Planning
 		Result IReviewTypeCollection.Remove(IReviewType reviewType)
 		{
 			return Remove((ReviewType)reviewType);
+		}
+
+		/// <summary>Empties the list and leaves it as a new one would be: no application type, no milestone.</summary>
+		void IReviewTypeCollection.Clear()
+		{
+			Clear();
+			ApplicationType = 0;
+			AddOnProcessState = 0;
 		}
 
 		Result IReviewTypeCollection.CopyFrom(IReviewTypeCollection source)
