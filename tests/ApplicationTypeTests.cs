@@ -40,9 +40,19 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("menu trProcessManagerTree TYPE_2@AT OnDeleteApplicationType");
 			host.Execute("answer no");
 			Assert.True(new ApplicationType { ApplicationTypeKey = 2 }.LoadByKey().IsSuccess);
+			ApplicationProcessState state = new ApplicationProcessState { Code = "FINAL" };
+			state.ApplicationType.ApplicationTypeKey = 2;
+			Assert.True(state.Add().IsSuccess);
+			InspectionType inspection = new InspectionType { Code = "FOOTING" };
+			inspection.ApplicationType.ApplicationTypeKey = 2;
+			Assert.True(inspection.Add().IsSuccess);
+			host.Execute("open PlanProcessManagerApplet");
+			host.Execute("expand trProcessManagerTree treeNodeApplicationTypes");
 			host.Execute("menu trProcessManagerTree TYPE_2@AT OnDeleteApplicationType");
 			host.Execute("answer yes");
 			Assert.True(new ApplicationType { ApplicationTypeKey = 2 }.LoadByKey().IsNoDataFound);
+			Assert.True(new ApplicationProcessStateCollection { ApplicationType = 2 }.Load().IsNoDataFound);
+			Assert.True(new InspectionTypeCollection { ApplicationType = 2 }.Load().IsNoDataFound);
 		}
 
 		[Fact]

@@ -71,17 +71,21 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("menu trProcessManagerTree PS@2 OnEditProcessState");
 			Assert.Contains("ebApplicationStatus = OPEN", host.Execute("show"));
 			host.Execute("set ebDescription Submitted online");
+			host.Execute("popup ebApplicationStatus");
+			host.Execute("row gStatusCodes INREVIEW");
 			host.Execute("popup ebDefaultNextState");
 			host.Execute("row gProcessStates REVIEW");
 			Assert.Contains("CloseModalView UpdateProcessState", host.Execute("do OnProcessStateSave"));
 			Assert.Equal("Submitted online", Milestone(2).Description);
 			Assert.Equal("REVIEW", Milestone(2).DefaultNextState.Code);
-			Assert.Equal("OPEN", Milestone(2).PlanApplicationStatus.Code);
+			Assert.Equal("INREVIEW", Milestone(2).PlanApplicationStatus.Code);
 
 			host.Execute("menu trProcessManagerTree PS@2 OnEditProcessState");
 			host.Execute("set ebDescription Changed");
-			host.Execute("do OnProcessStateCancel");
+			Assert.Equal(new[] { "CloseModalView" }, host.Execute("do OnProcessStateCancel"));
 			Assert.Equal("Submitted online", Milestone(2).Description);
+			host.Execute("menu trProcessManagerTree PS@2 OnEditProcessState");
+			Assert.Contains("CloseModalView UpdateProcessState", host.Execute("do OnProcessStateSave"));
 
 			host.Execute("open PlanProcessManagerApplet");
 			host.Execute("expand trProcessManagerTree treeNodeApplicationTypes");
@@ -89,6 +93,8 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("expand trProcessManagerTree IPS_" + type + "@PS");
 			Assert.Contains("DeleteTreeNode trProcessManagerTree PS@2", string.Join("\n", host.Execute("menu trProcessManagerTree PS@2 OnDeleteProcessState")));
 			Assert.True(new ApplicationProcessState { ProcessStateKey = 2 }.LoadByKey().IsNoDataFound);
+			Assert.True(new ConstraintCollection { ApplicationTypeKey = 1, Milestone = 2 }.Load().IsNoDataFound);
+			Assert.Empty(host.Execute("expand trProcessManagerTree treeNodeProcessStates"));
 		}
 
 		[Fact]
@@ -103,6 +109,9 @@ namespace Welririx.CDR.Planning.Tests
 
 			Assert.Contains("MessageBox: Milestone submit already exists.", Create(host, type, "submit", 2));
 			Assert.Contains("Validation ebProcessState: A value is required.", Create(host, type, "", 2));
+			ApplicationProcessState other = new ApplicationProcessState { Code = "REVIEW" };
+			other.ApplicationType.ApplicationTypeKey = 1;
+			Assert.True(other.Add().IsSuccess);
 			host.Execute("set ebProcessState REVIEW");
 			host.Execute("set ebApplicationStatus CLOSED");
 			Assert.Contains("Validation ebApplicationStatus", string.Join("\n", host.Execute("do OnProcessStateSave")));

@@ -116,7 +116,7 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>Whether the component has been loaded from, or added to, the store.</summary>
-		public bool IsLoaded { get; private set; }
+		public bool IsLoaded { get; protected set; }
 
 		/// <summary>Whether the component is in effect today: after its EffectiveDate and before its ExpireDate, where it has them.</summary>
 		public bool IsEffective

@@ -541,6 +541,9 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The handler run when a node is opened (markup).</summary>
 		public string ExpandHandler { get; set; }
 
+		/// <summary>The root nodes the page declares without children, ids separated by ";" (markup): opening one runs no handler.</summary>
+		public string LeafNode { get; set; }
+
 		/// <summary>The context menus of nodes declared by the page: "nodeId:Text=Handler;Text=Handler", several separated by "|".</summary>
 		public string NodeMenu
 		{

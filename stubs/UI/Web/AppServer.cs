@@ -324,6 +324,8 @@ namespace Welririx.UI.Web
 			Tree tree = info == null ? null : info.Control as Tree;
 			if (tree == null || tree.ExpandHandler == null)
 				throw new ArgumentException("No tree " + treeId + " to expand.");
+			if (tree.LeafNode != null && tree.LeafNode.Split(';').Contains(nodeId))
+				return;
 			tree.Value = nodeId;
 			applet.VContext.SourceID = treeId;
 			Call(tree.ExpandHandler);

@@ -493,8 +493,7 @@ namespace Welririx.CDR.Planning
 
         public Result OnProcessStateCancel()
         {
-            CompList.Clear();
-            return CloseView();
+            return CloseModalView();
         }
 
         private bool CheckProcessStateFlags()
@@ -622,6 +621,7 @@ namespace Welririx.CDR.Planning
                             if (oPS != null)
                             {
                                 oPS.Code = ps;
+                                oPS.ApplicationType.ApplicationTypeKey = oPlanProcessState.ApplicationType.ApplicationTypeKey;
 
                                 res = oPS.LoadByID();
                                 if (res.IsSuccess && res != Result.NoDataFound)

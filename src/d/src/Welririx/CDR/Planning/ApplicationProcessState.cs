@@ -275,7 +275,7 @@ namespace Welririx.CDR.Planning
 			return LoadByKey();
 		}
 
-		/// <summary>Deletes the milestone; refused (6012) while another milestone has it as its default next milestone.</summary>
+		/// <summary>Deletes the milestone with its constraints; refused (6012) while another milestone has it as its default next milestone.</summary>
 		public override Result Delete()
 		{
 			ApplicationProcessStateCollection states = new ApplicationProcessStateCollection();
@@ -286,6 +286,12 @@ namespace Welririx.CDR.Planning
 			{
 				if (state.ProcessStateKey != ProcessStateKey)
 					return new Result(this, 6012, ResultSeverity.Error, "Milestone " + Code + " is the default next milestone of milestone " + state.Code + ".");
+			}
+			if (!ProcessCollectionsRecursively)
+			{
+				Result result = ((ConstraintCollection)Constraints).DeleteItems();
+				if (!result.IsSuccess)
+					return result;
 			}
 			return base.Delete();
 		}

@@ -315,17 +315,10 @@ namespace Welririx.CDR.Planning
 			return LoadByKey();
 		}
 
-		/// <summary>Deletes the type with its links to status codes and its constraints.</summary>
+		/// <summary>Deletes the type with all it holds: its links to status codes, its constraints, its milestones (with theirs) and its fee, inspection, review, condition, hearing and detail types.</summary>
 		public override Result Delete()
 		{
-			if (!ProcessCollectionsRecursively)
-			{
-				Result result = ((StatusCodeLinkCollection)StatusCodes).DeleteItems();
-				if (result.IsSuccess)
-					result += ((ConstraintCollection)Constraints).DeleteItems();
-				if (!result.IsSuccess)
-					return result;
-			}
+			ProcessCollectionsRecursively = true;
 			return base.Delete();
 		}
 

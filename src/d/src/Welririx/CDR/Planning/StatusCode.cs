@@ -28,6 +28,7 @@ namespace Welririx.CDR.Planning
 	public class StatusCode : BusinessComponent, IStatusCode
 	{
 		private IAccessItem m_AccessItem;
+		private string m_Code;
 
 		/// <summary>No two status codes share a code.</summary>
 		protected override string[] UniqueFields
@@ -38,8 +39,17 @@ namespace Welririx.CDR.Planning
 		/// <summary>The key of the status code.</summary>
 		public int StatusCodeKey { get; set; }
 
-		/// <summary>The code (at most 10 characters).</summary>
-		public string Code { get; set; }
+		/// <summary>The code (at most 10 characters); another code makes it a status code not yet loaded.</summary>
+		public string Code
+		{
+			get { return m_Code; }
+			set
+			{
+				if (value != m_Code)
+					IsLoaded = false;
+				m_Code = value;
+			}
+		}
 
 		/// <summary>What the status means.</summary>
 		public string Description { get; set; }
