@@ -43,6 +43,10 @@ namespace Welririx.CDR.Planning.Tests
 			ApplicationProcessState state = new ApplicationProcessState { Code = "FINAL" };
 			state.ApplicationType.ApplicationTypeKey = 2;
 			Assert.True(state.Add().IsSuccess);
+			ApplicationProcessState reopen = new ApplicationProcessState { Code = "REOPEN" };
+			reopen.ApplicationType.ApplicationTypeKey = 2;
+			reopen.DefaultNextState.ProcessStateKey = state.ProcessStateKey;
+			Assert.True(reopen.Add().IsSuccess);
 			InspectionType inspection = new InspectionType { Code = "FOOTING" };
 			inspection.ApplicationType.ApplicationTypeKey = 2;
 			Assert.True(inspection.Add().IsSuccess);

@@ -285,13 +285,15 @@ namespace Welririx.CDR.Planning
 			return LoadByKey();
 		}
 
-		/// <summary>Deletes the milestone with its constraints; refused (6012) while another milestone has it as its default next milestone.</summary>
+		/// <summary>Deletes the milestone with its constraints; refused (6012) while another milestone has it as its default next milestone,
+		/// unless it is deleted with its application type (recursively), whose milestones all go.</summary>
 		public override Result Delete()
 		{
 			ApplicationProcessStateCollection states = new ApplicationProcessStateCollection();
 			DBOperativeCollection criteria = new DBOperativeCollection();
 			criteria.Add(new IDOperativeByCommonID("CDR.Planning", "ApplicationProcessState.DefaultNextState", ComparisonOperator.Equal, ProcessStateKey));
-			states.Load(criteria);
+			if (!ProcessCollectionsRecursively)
+				states.Load(criteria);
 			foreach (ApplicationProcessState state in states)
 			{
 				if (state.ProcessStateKey != ProcessStateKey)
