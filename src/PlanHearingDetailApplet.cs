@@ -48,7 +48,7 @@ namespace Welririx.CDR.Planning
 		private const string PlanningApplicationMoniker = "Welririx.CDR.Planning.PlanningApplication";
 		private const string HearingDetailMoniker = "Welririx.CDR.Planning.HearingDetail";
 		private const string HearingTypeClassExtension = ".CDR.Planning.HearingType";
-		private const string HearingTypeMoniker = "Welririx.CDR.Planning.HearingType";
+		private const string HearingTypeMoniker = "Welririx.CDR.Planning.PlanHearingType";
 
         #endregion
         public PlanHearingDetailApplet()
@@ -191,8 +191,8 @@ namespace Welririx.CDR.Planning
             if (objDetailType != null)
             {
                 IPlanHearingType objEmptyHarringType = (IPlanHearingType)NewComponent(HearingTypeMoniker);
-                objDetailType.PrimaryKey = objDetailType.HearingType.PrimaryKey;
-                result += objDetailType.LoadByKey();
+                objEmptyHarringType.PrimaryKey = objDetailType.HearingType.PrimaryKey;
+                result += objEmptyHarringType.LoadByKey();
                 appTypeKey = objDetailType.ApplicationType.ApplicationTypeKey;
 			}
 

@@ -1,5 +1,5 @@
 <%@ Page language="c#" Inherits="Welririx.CDR.Planning.PlanHearingDetailsAddOnEditor" %>
-<wx:EditBox id="ebDescription" Component="HearingDetailType" Field="Description" runat="server" />
+<wx:EditBox id="ebDescription" Component="HearingDetailType" Field="Description" Required="true" runat="server" />
 <wx:EditBox id="HearingTypeEditBox" Component="HearingDetailType" Field="HearingType.HearingType" Handler="OnHearingTypePopup" runat="server" />
 <wx:EditBox id="ebProcessState" Component="HearingDetailType" Field="HearingType.AddOnProcessState.Code" Handler="ProcessStatePopup" runat="server" />
 <wx:EditBox id="ebConditionFormula" Component="HearingDetailType" Field="AddOnConditionFormula.HandlerDisplayName" Handler="OnDetailConditionFormulaPopup" runat="server" />

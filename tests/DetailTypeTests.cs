@@ -12,39 +12,20 @@ namespace Welririx.CDR.Planning.Tests
 		private const string TypePath = "CDR/Planning/Application Types/Deck/";
 
 		/// <summary>
-		/// The process manager on application type Deck (2) with inspection type FOOTING, review type PLANS and
-		/// hearing type Board (2 each), and the access groups under which their detail types get theirs.
+		/// The process manager on application type Deck (2), made through it with inspection type FOOTING, review type PLANS and
+		/// hearing type Board (2 each), whose access groups come from the seed's; and Deck's milestone SITEPLAN.
 		/// </summary>
 		private static AppServer OpenDeck()
 		{
 			AppServer host = new AppServer(typeof(PlanProcessManagerApplet).Assembly, null, TextWriter.Null);
-			ApplicationType deck = new ApplicationType { ApplicationTypeKey = 2, ApplicationTypeName = "Deck" };
-			Assert.True(deck.Add().IsSuccess);
-			InspectionType footing = new InspectionType { InspectionTypeKey = 2, Code = "FOOTING" };
-			footing.ApplicationType.ApplicationTypeKey = 2;
-			ReviewType plans = new ReviewType { ReviewTypeKey = 2, Code = "PLANS" };
-			plans.ApplicationType.ApplicationTypeKey = 2;
-			PlanHearingType board = new PlanHearingType { HearingTypeKey = 2, HearingType = "Board" };
-			board.ApplicationType.ApplicationTypeKey = 2;
-			Assert.True((footing.Add() + plans.Add() + board.Add()).IsSuccess);
-
-			int type = Group(2178, "Deck");
-			Group(type, "Application Detail");
-			Group(Group(Group(type, "Inspection"), "FOOTING"), "Inspection Detail");
-			Group(Group(Group(type, "Review"), "PLANS"), "Review Detail");
-			Group(Group(Group(type, "Hearing"), "Board"), "Hearing Detail");
-			host.Execute("open PlanProcessManagerApplet");
+			Run(host, "open PlanProcessManagerApplet", "menu trProcessManagerTree treeNodeApplicationTypes OnCreateApplicationType",
+				"set ebApplicationType Deck", "do OnSaveApplicationType", "node trProcessManagerTree ICAT_2@AT", "add gridInspectionTypes gcType=FOOTING",
+				"node trProcessManagerTree PCAT_2@AT", "add gridReviewTypes gcType=PLANS", "node trProcessManagerTree HCAT_2@AT",
+				"do OnAddHearingType", "set ebHearingType Board", "set ebName Board", "do OnSaveHearingType");
+			ApplicationProcessState sitePlan = new ApplicationProcessState { Code = "SITEPLAN" };
+			sitePlan.ApplicationType.ApplicationTypeKey = 2;
+			Assert.True(sitePlan.Add().IsSuccess);
 			return host;
-		}
-
-		/// <summary>Adds an access group (with its own access item) under another.</summary>
-		private static int Group(int parent, string name)
-		{
-			AccessGroup group = new AccessGroup { AccessGroupName = name };
-			group.AccessGroupParent.AccessGroupKey = parent;
-			int accessId = 0;
-			Assert.True(group.addAccessGrp(ref accessId).IsSuccess);
-			return group.AccessGroupKey;
 		}
 
 		private static string Run(AppServer host, params string[] commands)
@@ -75,6 +56,7 @@ namespace Welririx.CDR.Planning.Tests
 		{
 			AppServer host = OpenDeck();
 			host.Execute("node trProcessManagerTree " + kind.ToUpper() + "DETAILS_2@APPLICATIONTYPE");
+			Assert.Contains("Validation ebDescription: A value is required.", Run(host, "do OnCreate" + kind + "DetailType", "do OnSaveDetailType", "do OnRecordResultCancel"));
 			Create(host, kind, pickType, "Notes", "NotesPage");
 			Assert.Contains("gridColumn2=Notes", Run(host, "show"));
 			Assert.Contains("gridColumn4=CDR.PlanningApplication.NotesPage", Run(host, "show"));
@@ -126,6 +108,45 @@ namespace Welririx.CDR.Planning.Tests
 
 			Run(host, "do OnCreateInspectionDetailType", "set ebDescription Unsaved", "do OnRecordResultCancel");
 			Assert.Equal(2, LoadCount());
+		}
+
+		[Fact]
+		public void ApplicationDetailTypesKeepTheirMilestoneShowInTheirPopupAndRefuseAGroupNameTwice()
+		{
+			AppServer host = OpenDeck();
+			host.Execute("node trProcessManagerTree APPLICATIONDETAILS_2@APPLICATIONTYPE");
+			Create(host, "Application", "set ebProcessState S;row gProcessStates SITEPLAN", "Notes", "NotesPage");
+			Assert.Contains("ApplicationDetailType.AddOnProcessState.Code=SITEPLAN", Run(host, "do OnCreateApplicationDetailType", "do OnTest", "show"));
+			Assert.Contains("Validation ebAccessGroupName: The access group name already exists for another application detail type for this application type.",
+				Run(host, "cancel", "set ebDescription Notes", "do OnSaveDetailType", "do OnSaveDetailAccessGroup"));
+		}
+
+		[Fact]
+		public void TheHearingEditorsMilestoneBoxKeepsTheDetailTypeEdited()
+		{
+			AppServer host = OpenDeck();
+			host.Execute("node trProcessManagerTree HEARINGDETAILS_2@APPLICATIONTYPE");
+			Create(host, "Hearing", "set HearingTypeEditBox B;row gHearingTypes 2", "First", "FirstPage");
+			Create(host, "Hearing", "set HearingTypeEditBox B;row gHearingTypes 2", "Second", "SecondPage");
+			Run(host, "do OnEditHearingDetailType 1", "set ebDescription Remarks", "set ebProcessState S", "row gProcessStates SITEPLAN", "do OnSaveDetailType");
+			HearingDetailTypeCollection detailTypes = new HearingDetailTypeCollection();
+			detailTypes.Load();
+			Assert.Equal(new[] { "Remarks", "Second" }, detailTypes.Cast<HearingDetailType>().Select(d => d.Description));
+		}
+
+		[Fact]
+		public void DeletingADetailTypeLeavesTheItemsOfAnother()
+		{
+			AppServer host = OpenDeck();
+			AccessItem add = new AccessItem { AccessName = "Add" };
+			add.AccessGroup.AccessGroupKey = 2076;
+			Assert.True(add.Add().IsSuccess);
+			host.Execute("node trProcessManagerTree APPLICATIONDETAILS_2@APPLICATIONTYPE");
+			Create(host, "Application", "", "First", "FirstPage");
+			Create(host, "Application", "", "Second", "SecondPage");
+			Run(host, "delete gridApplicationDetails 2");
+			Assert.True(AccessId("Application Detail/First/Add") > 0);
+			Assert.Equal(0, AccessId("Application Detail/Second/Second"));
 		}
 
 		private static int LoadCount()

@@ -53,7 +53,7 @@ namespace Welririx.Core.AccessControl
 		public bool Display { get; set; }
 
 		/// <summary>Adds the group under its parent, with an access item of its own name (whose AccessId is the group's key where that id is free),
-		/// and hands back the group's key; a group with a source group repeats it, with a virtual item for each of the source's items.</summary>
+		/// and hands back the id of that item; a group with a source group repeats it, with a virtual item for each of the source's items.</summary>
 		public Result addAccessGrp(ref int accessGroupKey)
 		{
 			IsVirtual = SourceGroupKey > 0 ? "Y" : null;
@@ -65,7 +65,7 @@ namespace Welririx.Core.AccessControl
 				own.AccessId = 0;
 			own.AccessGroup.AccessGroupKey = AccessGroupKey;
 			result += own.Add();
-			accessGroupKey = AccessGroupKey;
+			accessGroupKey = own.AccessId;
 			if (SourceGroupKey > 0)
 			{
 				foreach (AccessItem source in Items(SourceGroupKey))
@@ -181,7 +181,7 @@ namespace Welririx.Core.AccessControl
 	/// <summary>The Welririx.Core.AccessControl.AccessGroupCollection component.</summary>
 	public class AccessGroupCollection : BusinessComponentCollection<AccessGroup>, IAccessGroupCollection
 	{
-		/// <summary>Repeats the groups under a source group under another group, each a virtual group of its source; gives the key of the last group made.</summary>
+		/// <summary>Repeats the groups under a source group under another group, each a virtual group of its source; gives the access id of the last group's own item.</summary>
 		public Result CopyGroups(int sourceGroupKey, int destinationGroupKey, out int accessGroupKey)
 		{
 			Result result = Result.Success;

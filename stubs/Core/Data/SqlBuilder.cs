@@ -35,7 +35,8 @@ namespace Welririx.Core.Data
 		/// <summary>Queries the table of the component <paramref name="component"/> of the module <paramref name="commonId"/>.</summary>
 		public void AddTableToQuery(string commonId, string component)
 		{
-			m_Moniker = "Welririx." + commonId + "." + component;
+			if (m_Moniker == null)
+				m_Moniker = "Welririx." + commonId + "." + component;
 		}
 
 		/// <summary>Selects a field ("Component.Field", or "Component.Reference.Field": a field of a component it holds), a column named so.</summary>

@@ -294,6 +294,7 @@ namespace Welririx.CDR.Planning
                 if (GetControlValue("ebProcessState").ToString().Length > 0)
                 {
                     detailType.AddOnProcessState.ApplicationType.ApplicationTypeKey = detailType.ApplicationType.ApplicationTypeKey;
+                    detailType.AddOnProcessState.LoadByID();
                 }
                 else
                 {
@@ -395,6 +396,7 @@ namespace Welririx.CDR.Planning
             {
                 Int32 accessId = 0;
                 Result innerResult = Result.Success;
+                detailType.ApplicationType.LoadByKey();
 
                 accessId = CurrentUser.GetAccessId("CDR/Planning/Application Types/" + detailType.ApplicationType.ApplicationType + "/Application Detail/" + detailType.AccessItem.AccessName + "/" + detailType.AccessItem.AccessName, ref innerResult);
 
