@@ -289,23 +289,30 @@ namespace Welririx.CDR.Planning
 		/// unless it is deleted with its application type (recursively), whose milestones all go.</summary>
 		public override Result Delete()
 		{
-			ApplicationProcessStateCollection states = new ApplicationProcessStateCollection();
-			DBOperativeCollection criteria = new DBOperativeCollection();
-			criteria.Add(new IDOperativeByCommonID("CDR.Planning", "ApplicationProcessState.DefaultNextState", ComparisonOperator.Equal, ProcessStateKey));
 			if (!ProcessCollectionsRecursively)
+			{
+				ApplicationProcessStateCollection states = new ApplicationProcessStateCollection();
+				DBOperativeCollection criteria = new DBOperativeCollection();
+				criteria.Add(new IDOperativeByCommonID("CDR.Planning", "ApplicationProcessState.DefaultNextState", ComparisonOperator.Equal, ProcessStateKey));
 				states.Load(criteria);
-			foreach (ApplicationProcessState state in states)
-			{
-				if (state.ProcessStateKey != ProcessStateKey)
-					return new Result(this, 6012, ResultSeverity.Error, "Milestone " + Code + " is the default next milestone of milestone " + state.Code + ".");
-			}
-			if (!ProcessCollectionsRecursively)
-			{
+				foreach (ApplicationProcessState state in states)
+				{
+					if (state.ProcessStateKey != ProcessStateKey)
+						return new Result(this, 6012, ResultSeverity.Error, "Milestone " + Code + " is the default next milestone of milestone " + state.Code + ".");
+				}
 				Result result = ((ConstraintCollection)Constraints).DeleteItems();
 				if (!result.IsSuccess)
 					return result;
 			}
 			return base.Delete();
+		}
+
+		/// <summary>The key of the milestone that the code of <paramref name="state"/> names in an application type, else the key it holds.</summary>
+		internal static int KeyNamedIn(IApplicationProcessState state, int applicationType)
+		{
+			ApplicationProcessState named = new ApplicationProcessState { Code = state.Code };
+			named.ApplicationType.ApplicationTypeKey = applicationType;
+			return named.LoadByID().IsNoDataFound ? Convert.ToInt32(state.PrimaryKey) : named.ProcessStateKey;
 		}
 
 		/// <summary>Gives the milestone a constraint, set to Default, for each part of the page it has none for yet (saved with the milestone).</summary>

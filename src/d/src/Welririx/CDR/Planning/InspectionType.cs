@@ -159,9 +159,7 @@ namespace Welririx.CDR.Planning
 		/// </summary>
 		public override Result LoadByID()
 		{
-			ApplicationProcessState named = new ApplicationProcessState { Code = AddOnProcessState.Code };
-			named.ApplicationType.ApplicationTypeKey = Convert.ToInt32(ApplicationType.PrimaryKey);
-			int milestone = named.LoadByID().IsNoDataFound ? Convert.ToInt32(AddOnProcessState.PrimaryKey) : named.ProcessStateKey;
+			int milestone = ApplicationProcessState.KeyNamedIn(AddOnProcessState, Convert.ToInt32(ApplicationType.PrimaryKey));
 			return LoadFirst("ApplicationType = " + ApplicationType.PrimaryKey
 				+ (milestone > 1 ? " AND AddOnProcessState = " + milestone : " AND (AddOnProcessState IS NULL OR AddOnProcessState <= 1)")
 				+ " AND Code = " + IDOperativeByCommonID.Literal(Code ?? ""));
