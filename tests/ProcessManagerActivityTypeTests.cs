@@ -140,6 +140,19 @@ namespace Welririx.CDR.Planning.Tests
 		}
 
 		[Fact]
+		public void AnEmptiedMilestoneBoxTakesTheTypeOffItsMilestone()
+		{
+			AppServer host = OpenDeck();
+			foreach (string[] kind in new[] { new[] { "ICAT", "Inspection" }, new[] { "PCAT", "Review" }, new[] { "CCAT", "Condition" } })
+			{
+				host.Execute("node trProcessManagerTree " + kind[0] + "_2@AT");
+				host.Execute("add grid" + kind[1] + "Types gcType=RAIL; gcProcessState=REVIEW");
+				host.Execute("edit grid" + kind[1] + "Types 2 gcProcessState=");
+				Assert.Contains("gcType=RAIL, gcDescription=, gcProcessState=, gcProcessStateKey=0", Assert.Single(Rows(host, "grid" + kind[1] + "Types")));
+			}
+		}
+
+		[Fact]
 		public void RefusesDuplicateTypesAndDeletingATypeInUse()
 		{
 			AppServer host = OpenDeck();

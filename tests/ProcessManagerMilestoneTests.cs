@@ -114,7 +114,7 @@ namespace Welririx.CDR.Planning.Tests
 			Assert.True(other.Add().IsSuccess);
 			host.Execute("set ebProcessState REVIEW");
 			host.Execute("set ebApplicationStatus CLOSED");
-			Assert.Contains("Validation ebApplicationStatus", string.Join("\n", host.Execute("do OnProcessStateSave")));
+			Assert.Contains("Validation ebApplicationStatus: Status code CLOSED is not a status code of application type Deck.", host.Execute("do OnProcessStateSave"));
 			host.Execute("set ebApplicationStatus INREVIEW");
 			host.Execute("set cbInitialProcessState true");
 			Assert.Contains("MessageBox: Application Type already has an Initial Milestone", host.Execute("do OnProcessStateSave"));

@@ -47,6 +47,8 @@ namespace Welririx.CDR.Planning
 		private PlanHearingTypeCollection m_HearingTypes;
 		private ProcessStateStatusCheckCollection m_ProcessStateStatusChecks;
 		private string m_Code;
+		private int m_ProcessStateKey;
+		private bool m_CodeLoaded;
 
 		/// <summary>The key is ProcessStateKey.</summary>
 		protected override string KeyField
@@ -54,8 +56,21 @@ namespace Welririx.CDR.Planning
 			get { return "ProcessStateKey"; }
 		}
 
-		/// <summary>The key of the milestone.</summary>
-		public int ProcessStateKey { get; set; }
+		/// <summary>The key of the milestone; given another key, it gives the code of that key (none for key 1), unless a code was set since it was loaded.</summary>
+		public int ProcessStateKey
+		{
+			get { return m_ProcessStateKey; }
+			set
+			{
+				if (m_CodeLoaded && value != m_ProcessStateKey)
+				{
+					m_Code = "";
+					m_CodeLoaded = false;
+					IsLoaded = false;
+				}
+				m_ProcessStateKey = value;
+			}
+		}
 
 		/// <summary>The code of the milestone (unique within its application type); given by its key only, the milestone is loaded when its code is read.</summary>
 		public string Code
@@ -66,7 +81,11 @@ namespace Welririx.CDR.Planning
 					LoadByKey();
 				return m_Code;
 			}
-			set { m_Code = value; }
+			set
+			{
+				m_Code = value;
+				m_CodeLoaded = false;
+			}
 		}
 
 		/// <summary>What the milestone is.</summary>
@@ -257,6 +276,8 @@ namespace Welririx.CDR.Planning
 				m_DefaultNextState = defaultNextState;
 				m_NextStateFormula = nextStateFormula;
 			}
+			else
+				m_CodeLoaded = result.IsSuccess;
 			return result;
 		}
 

@@ -391,6 +391,8 @@ namespace Welririx.CDR.Planning
 				if (string.Equals(link.StatusCode.Code, status.Code, StringComparison.OrdinalIgnoreCase))
 					return Result.Success;
 			}
+			if (string.IsNullOrEmpty(ApplicationTypeName))
+				LoadByKey();
 			return new Result(this, -1, ResultSeverity.Error, "Status code " + status.Code + " is not a status code of application type " + ApplicationTypeName + ".");
 		}
 
