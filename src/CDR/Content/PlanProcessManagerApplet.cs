@@ -232,10 +232,10 @@ namespace Welririx.CDR.Planning
                         }
                         else OpenMessageBox("Could not load InspectionTypeCodeViolationGroup component.");
                     }
-                }
-                else if (gs.SelectedKey != null)
-                {
-                    return SetControlValue(callBackCtrlID, Converter.CastToString(gs.SelectedKey));
+                    else if (gs.SelectedKey != null)
+                    {
+                        return SetControlValue(callBackCtrlID, Converter.CastToString(gs.SelectedKey));
+                    }
                 }
 
             }
@@ -277,7 +277,7 @@ namespace Welririx.CDR.Planning
                                 key = gr.Cells["gcEffDate"].Column.Bind;
                                 result = insCvGroup.SetProperty(key, gr.Cells["gcEffDate"].Value);
                                 key = gr.Cells["gcExpDate"].Column.Bind;
-                                result = insCvGroup.SetProperty(key, gr.Cells["gcExpDate"].Value);
+                                result += insCvGroup.SetProperty(key, gr.Cells["gcExpDate"].Value);
                                 insCvGroup.InspectionType.Code = (string)gr.Cells["gcInspType"].Value;
                                 insCvGroup.InspectionType.ApplicationType.ApplicationTypeKey = appTypeKey;
                                 IInspectionType inspType = (IInspectionType)ServerApplication.NewComponent
@@ -286,7 +286,8 @@ namespace Welririx.CDR.Planning
                                 {
                                     inspType = insCvGroup.InspectionType;
                                 }
-                                result = ValidateInspectionType(ref inspType, insCvGroup.InspectionType.ApplicationType, false, "");
+                                if (result.IsSuccess)
+                                    result = ValidateInspectionType(ref inspType, insCvGroup.InspectionType.ApplicationType, false, "");
                                 if (result.IsNoDataFound)
                                 {
                                     OpenMessageBox("Unable to find " + (string)gr.Cells["gcInspType"].Value + " Inspection type in this Application type. Or Inspection Type is expired.");
@@ -303,7 +304,7 @@ namespace Welririx.CDR.Planning
                                     {
                                         OpenMessageBox("Unable to find Code Violation Group " + (string)gr.Cells["gcCVGrp"].Value + ".");
                                     }
-                                    else
+                                    else if (result.IsSuccess)
                                     {
                                         insCvGroup.CodeViolationGroup.Code = (string)gr.Cells["gcCVGrp"].Value;
                                         int key1 = doesInspLinkExist(insCvGroup.InspectionType.InspectionTypeKey, insCvGroup.CodeViolationGroup.Code);
@@ -391,7 +392,7 @@ namespace Welririx.CDR.Planning
                                     key = gr.Cells["gcEffDate"].Column.Bind;
                                     result = insCvGroup.SetProperty(key, gr.Cells["gcEffDate"].Value);
                                     key = gr.Cells["gcExpDate"].Column.Bind;
-                                    result = insCvGroup.SetProperty(key, gr.Cells["gcExpDate"].Value);
+                                    result += insCvGroup.SetProperty(key, gr.Cells["gcExpDate"].Value);
                                     insCvGroup.InspectionType.Code = (string)gr.Cells["gcInspType"].Value;
                                     insCvGroup.InspectionType.ApplicationType.ApplicationTypeKey = appTypeKey;
                                     IInspectionType inspType = (IInspectionType)ServerApplication.NewComponent
@@ -400,7 +401,8 @@ namespace Welririx.CDR.Planning
                                     {
                                         inspType = insCvGroup.InspectionType;
                                     }
-                                    result = ValidateInspectionType(ref inspType, insCvGroup.InspectionType.ApplicationType, false, "");
+                                    if (result.IsSuccess)
+                                        result = ValidateInspectionType(ref inspType, insCvGroup.InspectionType.ApplicationType, false, "");
                                     if (result.IsNoDataFound)
                                     {
                                         OpenMessageBox("Unable to find " + (string)gr.Cells["gcInspType"].Value + " Inspection type in this Application type. Or Inspection Type is expired.");
@@ -417,7 +419,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             OpenMessageBox("Unable to find Code Violation Group " + (string)gr.Cells["gcCVGrp"].Value + ".");
                                         }
-                                        else
+                                        else if (result.IsSuccess)
                                         {
                                             insCvGroup.CodeViolationGroup.Code = (string)gr.Cells["gcCVGrp"].Value;
                                             int key1 = doesInspLinkExist(insCvGroup.InspectionType.InspectionTypeKey, insCvGroup.CodeViolationGroup.Code);
@@ -444,7 +446,7 @@ namespace Welririx.CDR.Planning
                             }
                             else
                             {
-                                result = insCvGroup.RollBackTransaction();
+                                insCvGroup.RollBackTransaction();
                             }
                             insCvGroupColl.Clear();
                             insCvGroupColl.LoadByAppType(appTypeKey);
@@ -554,10 +556,10 @@ namespace Welririx.CDR.Planning
                         }
                         else OpenMessageBox("Could not load ReviewTypeCodeViolationGroup component.");
                     }
-                }
-                else if (gs.SelectedKey != null)
-                {
-                    return SetControlValue(callBackCtrlID, Converter.CastToString(gs.SelectedKey));
+                    else if (gs.SelectedKey != null)
+                    {
+                        return SetControlValue(callBackCtrlID, Converter.CastToString(gs.SelectedKey));
+                    }
                 }
 
             }
@@ -599,7 +601,7 @@ namespace Welririx.CDR.Planning
                                 key = gr.Cells["gcEffDate"].Column.Bind;
                                 result = revCvGroup.SetProperty(key, gr.Cells["gcEffDate"].Value);
                                 key = gr.Cells["gcExpDate"].Column.Bind;
-                                result = revCvGroup.SetProperty(key, gr.Cells["gcExpDate"].Value);
+                                result += revCvGroup.SetProperty(key, gr.Cells["gcExpDate"].Value);
                                 revCvGroup.ReviewType.Code = (string)gr.Cells["gcReviewType"].Value;
                                 revCvGroup.ReviewType.ApplicationType.ApplicationTypeKey = appTypeKey;
                                 IReviewType revType = (IReviewType)ServerApplication.NewComponent
@@ -608,7 +610,8 @@ namespace Welririx.CDR.Planning
                                 {
                                     revType = revCvGroup.ReviewType;
                                 }
-                                result = ValidateReviewType(ref revType, revCvGroup.ReviewType.ApplicationType, false, "");
+                                if (result.IsSuccess)
+                                    result = ValidateReviewType(ref revType, revCvGroup.ReviewType.ApplicationType, false, "");
                                 if (result.IsSuccess)
                                 {
                                     revCvGroup.ReviewType = revType;
@@ -625,7 +628,7 @@ namespace Welririx.CDR.Planning
                                     {
                                         OpenMessageBox("Unable to find Code Violation Group " + (string)gr.Cells["gcCVGrp"].Value + ".");
                                     }
-                                    else
+                                    else if (result.IsSuccess)
                                     {
                                         revCvGroup.CodeViolationGroup.Code = (string)gr.Cells["gcCVGrp"].Value;
                                         int key1 = GetRevLinkGroupKey(revCvGroup.ReviewType.ReviewTypeKey, revCvGroup.CodeViolationGroup.Code);

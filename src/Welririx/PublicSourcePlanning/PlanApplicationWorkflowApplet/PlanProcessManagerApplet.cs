@@ -55,7 +55,7 @@ namespace Welririx.CDR.Planning
                                     oResult = oRevType.SetProperty(tBind, oGridRow.Cells["gcEffDate"].Value);
 
                                     tBind = oGridRow.Cells["gcExpDate"].Column.Bind;
-                                    oResult = oRevType.SetProperty(tBind, oGridRow.Cells["gcExpDate"].Value);
+                                    oResult += oRevType.SetProperty(tBind, oGridRow.Cells["gcExpDate"].Value);
 
 
                                     oRevType.ReviewType.Code = (string)oGridRow.Cells["gcReviewType"].Value;
@@ -68,7 +68,8 @@ namespace Welririx.CDR.Planning
                                     {
                                         oReviewTypeTemp = oRevType.ReviewType;
                                     }
-                                    oResult = ValidateReviewType(ref oReviewTypeTemp, oRevType.ReviewType.ApplicationType, false, "");
+                                    if (oResult.IsSuccess)
+                                        oResult = ValidateReviewType(ref oReviewTypeTemp, oRevType.ReviewType.ApplicationType, false, "");
                                     if (oResult.IsSuccess)
                                     {
                                         oRevType.ReviewType = oReviewTypeTemp; //Update revewType
@@ -88,7 +89,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             OpenMessageBox("Unable to find Code Violation Group " + (string)oGridRow.Cells["gcCVGrp"].Value + ".");
                                         }
-                                        else
+                                        else if (oResult.IsSuccess)
                                         {
                                             oRevType.CodeViolationGroup.Code = (string)oGridRow.Cells["gcCVGrp"].Value;
 
@@ -111,7 +112,7 @@ namespace Welririx.CDR.Planning
                             }
                             else
                             {
-                                oResult = oRevType.RollBackTransaction();
+                                oRevType.RollBackTransaction();
                             }
                             oRevTypeCol.Clear();
                             oRevTypeCol.LoadByAppType(iApTypeKey);

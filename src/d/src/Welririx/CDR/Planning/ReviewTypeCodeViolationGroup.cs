@@ -89,15 +89,15 @@ namespace Welririx.CDR.Planning
 		/// <summary>Adds the link, to the group of the code set.</summary>
 		public override Result Add()
 		{
-			FindGroup();
-			return base.Add();
+			Result result = FindGroup();
+			return result.IsSuccess && !result.IsNoDataFound ? base.Add() : result;
 		}
 
 		/// <summary>Writes the link, to the group of the code set.</summary>
 		public override Result Update()
 		{
-			FindGroup();
-			return base.Update();
+			Result result = FindGroup();
+			return result.IsSuccess && !result.IsNoDataFound ? base.Update() : result;
 		}
 
 		/// <summary>Takes the key of the group whose code is set.</summary>
