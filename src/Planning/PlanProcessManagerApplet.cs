@@ -247,7 +247,7 @@ namespace Welririx.CDR.Planning
 
                                         // remove grid row from component list collection
                                         IReviewTypeCollection iRevTypeColl = (IReviewTypeCollection)CompList.GetByID(m_ReviewTypeCollCompId);
-                                        if (iRevTypeColl != null)
+                                        if (r.IsSuccess && iRevTypeColl != null)
                                         {
                                             IsClean = true;
 
@@ -393,9 +393,9 @@ namespace Welririx.CDR.Planning
                                             iRevType.AddOnProcessState.Clear();
                                         }
 
+                                        r = iRevType.BeginTransaction("OnCreateReviewType");
                                         if (r.IsSuccess)
                                         {
-                                            r = iRevType.BeginTransaction("OnCreateReviewType");
                                             r = iRevType.Add();
                                             if (r.IsSuccess)
                                             {
@@ -756,7 +756,7 @@ namespace Welririx.CDR.Planning
                             }
                         }
 
-                        r = iRevTypeColl.Load();
+                        r += iRevTypeColl.Load();
                         gsCurrent.Refresh();
                     }
                     catch (Exception ex)

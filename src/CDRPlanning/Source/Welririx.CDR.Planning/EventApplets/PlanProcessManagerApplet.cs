@@ -97,7 +97,8 @@ namespace Welririx.CDR.Planning {
                                     }
 
                                     result = condTypeComp.BeginTransaction();
-                                    result = condTypeComp.Add(); 
+                                    if (result.IsSuccess)
+                                        result = condTypeComp.Add(); 
 
                                     if (result.IsSuccess)
                                     {
@@ -213,7 +214,7 @@ namespace Welririx.CDR.Planning {
                                             result = inspTypeComp.CommitTransaction ("OnDeleteInspectionType");
 
                                             IInspectionTypeCollection inspTypeCollCom = (IInspectionTypeCollection)CompList.GetByID (m_InspTypeCollCompId);
-                                            if (inspTypeCollCom != null)
+                                            if (result.IsSuccess && inspTypeCollCom != null)
                                             {
                                                 IsClean = true;
                                                 result = inspTypeCollCom.RemoveByKey(deletedRowPK);
@@ -489,6 +490,13 @@ namespace Welririx.CDR.Planning {
                         // One row at a time
                         foreach (GridState.GridRow gridRow in gs.UpdatedRows) 
                         {
+                            removeCondition = false;
+                            removeMaxInspFormula = false;
+                            removeAssignGrpFormula = false;
+                            removeScheduleCondFormula = false;
+                            removeMaxInspFee = false;
+                            checkInspCode = true;
+
                             if (result.IsSuccess)
                             {
                                 inspTypeComp = (IInspectionType)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.Planning.InspectionType",null,CurrentUser);

@@ -212,7 +212,8 @@ namespace Welririx.CDR.Planning
                                         // begin transaction
                                         oResult = oEPType.BeginTransaction("OnCreateInspectionType");
                                         // add new process type
-                                        oResult = oEPType.Add();
+                                        if (oResult.IsSuccess)
+                                            oResult = oEPType.Add();
                                         // added fine?
                                         if (oResult.IsSuccess)
                                         {
@@ -495,7 +496,7 @@ namespace Welririx.CDR.Planning
                                         oResult = theConditionType.CommitTransaction();
                                         // get reference to condition type collection object 
                                         IConditionTypeCollection oConditionTypeColl = base.CompList.GetByID(m_ConditionTypeCollCompId) as IConditionTypeCollection;
-                                        if (oConditionTypeColl != null)
+                                        if (oResult.IsSuccess && oConditionTypeColl != null)
                                         {
                                             this.IsClean = true;
                                             // remove row from list
@@ -517,7 +518,7 @@ namespace Welririx.CDR.Planning
                                 }
                             }
                         }
-                        else
+                        else if (isStillInUse)
                         {
                             OpenMessageBox(theConditionType.Code + " is In Use.");
                             // refresh control
@@ -754,7 +755,7 @@ namespace Welririx.CDR.Planning
                         // end interating over updated grid rows
                         }
                         // refresh control readonly component
-                        oResult = oConditionTypeReadOnlyColl.Load();
+                        oResult += oConditionTypeReadOnlyColl.Load();
                         // refresh control
                         oGridCommon.Refresh(true);
                     }
