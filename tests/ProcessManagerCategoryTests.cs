@@ -69,6 +69,8 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("menu trProcessManagerTree 2@AT OnAddCategory");
 			Assert.Contains("MessageBox: Category infill already exists.", Save(host, "infill"));
 			host.Execute("cancel");
+			host.Execute("menu trProcessManagerTree 3@AT OnUpdateCategory");
+			Assert.Contains("CloseModalView UpdateCategory", Save(host, "Infill"));
 
 			Assert.Contains("MessageBox: Remove child nodes before deleting this category.", host.Execute("menu trProcessManagerTree 2@AT OnDeleteCategory"));
 		}

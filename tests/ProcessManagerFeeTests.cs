@@ -62,6 +62,15 @@ namespace Welririx.CDR.Planning.Tests
 		}
 
 		[Fact]
+		public void AFeeTypedByItsDescriptionIsTakenFromThePlanningLibrary()
+		{
+			Assert.True(new Welririx.CDR.FeeType { FeeCode = "BSIGN", FeeDescription = "Sign fee", CDRProductFamily = CDRProductFamily.Building, FeeClass = ApplicationFeeType.FlatFee }.Add().IsSuccess);
+			Library("SIGN", "Sign fee", ApplicationFeeType.FlatFee, FeeTypeUsedFor.None);
+			Run("node trProcessManagerTree REGULAR_" + m_Type + "@APPLICATIONTYPE", "do OnAddRegularFeeType", "set ebFeeDescription Sign fee", "do OnSaveFeeType");
+			Assert.Contains("gcFeeCode=SIGN,", Grid().Single());
+		}
+
+		[Fact]
 		public void AddsADepositOfEachKindAndAnAtCostFee()
 		{
 			Run("node trProcessManagerTree INITIALDEPOSIT_" + m_Type + "@APPLICATIONTYPE", "do OnAddInitialFeeType", "set ebFeeCode DEPOSIT",

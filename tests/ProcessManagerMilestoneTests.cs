@@ -95,6 +95,8 @@ namespace Welririx.CDR.Planning.Tests
 			Assert.True(new ApplicationProcessState { ProcessStateKey = 2 }.LoadByKey().IsNoDataFound);
 			Assert.True(new ConstraintCollection { ApplicationTypeKey = 1, Milestone = 2 }.Load().IsNoDataFound);
 			Assert.Empty(host.Execute("expand trProcessManagerTree treeNodeProcessStates"));
+			string empty = "SwapView uccTypes Planning/PlanProcessManagerCheckTypeGridEmpty.ascx";
+			Assert.Equal(new[] { empty, empty }, host.Execute("node trProcessManagerTree IPS_" + type + "@PS").Concat(host.Execute("node trProcessManagerTree treeNodeProcessStates")));
 		}
 
 		[Fact]

@@ -211,6 +211,7 @@ namespace Welririx.CDR.Planning
 					
 					if (cmpFeeType.InitialDepositFeeLibraryType.FeeDescription.Trim() != "")
 					{
+						cmpFeeType.InitialDepositFeeLibraryType.CDRProductFamily = Welririx.CDR.CDRProductFamily.Planning;
 						cmpFeeType.InitialDepositFeeLibraryType.LoadByID(); 
 					}
 				}

@@ -803,7 +803,9 @@ namespace Welririx.CDR.Planning
                      appCategory.CategoryName = name;
                      result = appCategory.Load();
 
-                    if (result.IsSuccess && result != Result.NoDataFound)
+                    IApplicationTypeCategory editedCategory = (IApplicationTypeCategory)CompList.GetByID(m_CatTypeCompId);
+                    if (result.IsSuccess && result != Result.NoDataFound
+                        && (editedCategory == null || appCategory.ApplicationTypeCategoryKey != editedCategory.ApplicationTypeCategoryKey))
                     {
                         OpenMessageBox("Category " + name + " already exists.");
                         return result;

@@ -367,9 +367,9 @@ namespace Welririx.CDR.Planning
                         LoadStatusChecksForProcessState(nodeid, out bHandled);
                     }
                     else if (nodeid.EndsWith("@PS")) // Parent Process State
-                        SwapView("uccTypes", PagePath + "/PlanProcessManagerCheckTypeGridEmpty.ascx");
+                        bHandled = SwapView("uccTypes", PagePath + "/PlanProcessManagerCheckTypeGridEmpty.ascx").IsSuccess;
                     else if (nodeid.CompareTo(m_ProcessState_ID) == 0)
-                        SwapView("uccTypes", PagePath + "/PlanProcessManagerCheckTypeGridEmpty.ascx");
+                        bHandled = SwapView("uccTypes", PagePath + "/PlanProcessManagerCheckTypeGridEmpty.ascx").IsSuccess;
                     else if (nodeid.StartsWith("PSI_"))
                     {
                         LoadInspectionsGrid(nodeid, out bHandled);

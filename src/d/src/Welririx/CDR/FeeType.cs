@@ -56,7 +56,7 @@ namespace Welririx.CDR
 		public bool AutoLoad { get; set; }
 
 		/// <summary>
-		/// Loads the entry by its ID: its code in the library of its product family or, without a
+		/// Loads the entry by its ID in the library of its product family: its code or, without a
 		/// code, its description. NoDataFound when the library has no such entry.
 		/// </summary>
 		public override Result LoadByID()
@@ -65,7 +65,7 @@ namespace Welririx.CDR
 			if (FeeCode.Trim().Length > 0)
 				filter = "[FeeCode] = " + IDOperativeByCommonID.Literal(FeeCode.Trim()) + " AND [CDRProductFamily] = " + (int)CDRProductFamily;
 			else
-				filter = "[FeeDescription] = " + IDOperativeByCommonID.Literal(FeeDescription.Trim()) + " AND [CDRProductFamily] IS NOT NULL";
+				filter = "[FeeDescription] = " + IDOperativeByCommonID.Literal(FeeDescription.Trim()) + " AND [CDRProductFamily] = " + (int)CDRProductFamily;
 
 			Entries entries = new Entries();
 			Result result = entries.Load(filter);
