@@ -255,6 +255,8 @@ namespace Welririx.CDR.Planning
 								SaveStateValue("CurrentGrid",  m_HEARINGTYPE_ADDON_GRID_ID);
 								SwapView("uccTypes", PagePath + "/HearingTemplateListAddOn.ascx");
 							}
+							else
+								OpenMessageBox("Failed to load the hearing types.");
 						}	
 						else
 						{

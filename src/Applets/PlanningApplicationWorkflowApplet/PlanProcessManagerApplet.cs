@@ -190,7 +190,7 @@ namespace Welririx.CDR.Planning {
 
 				result = AddActivitiesFeesNode(appTypeKey, nodeID);
 
-				result = AddProcessStatesNode(appTypeKey, nodeID);
+				result += AddProcessStatesNode(appTypeKey, nodeID);
 
 				return result;
 			}
@@ -779,7 +779,7 @@ namespace Welririx.CDR.Planning {
 								}
 							}
 						}
-						result = oConsColl.Load();
+						result += oConsColl.Load();
 						bool bHandled;
 						
 						if (oConstraintComp.ApplicationTypeKey.ApplicationTypeKey > 1)

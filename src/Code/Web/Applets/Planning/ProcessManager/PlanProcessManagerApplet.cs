@@ -698,7 +698,7 @@ namespace Welririx.CDR.Planning
 												}
 												else
 												{
-													returnResult = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
+													returnResult += PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
 												}
 
 

@@ -246,11 +246,11 @@ namespace Welririx.CDR.Planning
             param[0] = true;  //boolean for making grid non editable
             IApplicationType apptype = null;
             apptype = (IApplicationType)CompList.GetByID(m_AppTypeCompId);
-            apptype.Load();
-            param[1] = apptype.ApplicationTypeKey;
 
             if (apptype != null)
             {
+                apptype.Load();
+                param[1] = apptype.ApplicationTypeKey;
                 VContext.Session[SessionPopupSource] = VContext.SourceID;
                 result = CallChildApplet("Welririx.CDR.Planning.PlanInspectionTypePopupApplet",
                                          new EventDelegate(OnFeeInspectionReviewPopupClose),
@@ -273,11 +273,11 @@ namespace Welririx.CDR.Planning
 	        param[0] = true;  //boolean for making grid non editable
 	        IApplicationType apptype = null;
 	        apptype = (IApplicationType) CompList.GetByID(m_AppTypeCompId);
-	        apptype.Load();
-	        param[1] = apptype.ApplicationTypeKey;
 
 	        if (apptype != null)
 	        {
+		        apptype.Load();
+		        param[1] = apptype.ApplicationTypeKey;
 		        VContext.Session[SessionPopupSource] = VContext.SourceID;
 		        result = CallChildApplet("Welririx.CDR.Planning.PlanReviewTypePopupApplet", new EventDelegate(OnFeeInspectionReviewPopupClose), param);
 	        }
