@@ -90,7 +90,7 @@ namespace Welririx.CDR.Planning
                                                     }
                                                 }
                                                 else
-                                                    res = processState.RollBackTransaction();
+                                                    processState.RollBackTransaction();
                                             }
                                         }
                                         else
@@ -111,7 +111,7 @@ namespace Welririx.CDR.Planning
                                                     }
                                                 }
                                                 else
-                                                    res = processState.RollBackTransaction();
+                                                    processState.RollBackTransaction();
                                             }
                                         }
 
@@ -410,7 +410,7 @@ namespace Welririx.CDR.Planning
                                     CloseModalView("OnPlanApTypeRefreshGrid"); 
                                 }
                                 else
-                                    res = processState.RollBackTransaction();
+                                    processState.RollBackTransaction();
                             }
                         }
                     }

@@ -132,7 +132,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -157,7 +157,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -292,7 +292,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -317,7 +317,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -452,7 +452,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -477,7 +477,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }

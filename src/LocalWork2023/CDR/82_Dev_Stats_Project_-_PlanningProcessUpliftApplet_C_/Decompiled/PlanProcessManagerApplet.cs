@@ -654,7 +654,7 @@ namespace Welririx.CDR.Planning
                             }
                             else
                             {
-                                success = caseStatusCheck.RollBackTransaction();
+                                caseStatusCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -696,7 +696,7 @@ namespace Welririx.CDR.Planning
                             }
                             else
                             {
-                                success = conditionStatusCheck.RollBackTransaction();
+                                conditionStatusCheck.RollBackTransaction();
                             }
                         }
                     }

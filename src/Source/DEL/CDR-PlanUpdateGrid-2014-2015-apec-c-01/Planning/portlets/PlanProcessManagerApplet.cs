@@ -50,7 +50,7 @@ namespace Welririx.CDR.Planning
                             }
                             else
                             {
-                                result = pFeeStatusCheck.RollBackTransaction();
+                                pFeeStatusCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -99,7 +99,7 @@ namespace Welririx.CDR.Planning
                             }
                             else
                             {
-                                result = pInspectionStatusCheck.RollBackTransaction();
+                                pInspectionStatusCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -149,7 +149,7 @@ namespace Welririx.CDR.Planning
                             }
                             else
                             {
-                                result = pReviewStatusCheck.RollBackTransaction();
+                                pReviewStatusCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -327,7 +327,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -352,7 +352,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -500,7 +500,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -525,7 +525,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -671,7 +671,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -696,7 +696,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    result = sCheck.RollBackTransaction();
+                                                    sCheck.RollBackTransaction();
                                                 }
                                             }
                                         }
