@@ -106,7 +106,8 @@ namespace Welririx.CDR.Planning.Tests
 			Assert.Contains("CloseModalView []", Run(host, "set ebAccessGroupName Depths again", "do OnSaveDetailAccessGroup"));
 			Assert.True(AccessId("Inspection/FOOTING/Inspection Detail/Depths again/Depths again") > 0);
 
-			Run(host, "do OnCreateInspectionDetailType", "set ebDescription Unsaved", "do OnRecordResultCancel");
+			Assert.Contains("Open PlanInspectionDetailApplet", Run(host, "expand trProcessManagerTree TYPE_2@AT", "do OnCreateInspectionDetailType"));
+			Run(host, "set ebDescription Unsaved", "do OnRecordResultCancel");
 			Assert.Equal(2, LoadCount());
 		}
 

@@ -728,7 +728,13 @@ namespace Welririx.CDR.Planning
             if (selectedNode == null)
                 return res;
 
-            string nodeID = selectedNode.ActionNodeId;
+            bool isActionNodeChosen = false;
+            res = NodeTypeMatch(selectedNode, "gridInspectionDetails", "gridColumn5", m_InspectionDetailsNodePrefix, out isActionNodeChosen);
+            if (!res.IsSuccess)
+                return res;
+            string nodeID = isActionNodeChosen ? selectedNode.ActionNodeId : Convert.ToString(GetStateValue("DtlTypeNode"));
+            if (nodeID.Length == 0)
+                return res + new Result(21, ResultSeverity.Warning, "Invalid Node Selection");
 
             IInspectionDetailTypeCollection inspectionDetailTypeCollection = (IInspectionDetailTypeCollection)CompList.GetByID(m_INSPECTIONDETAILTYPECOLLECTION_ID);
 
