@@ -89,6 +89,8 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("expand trProcessManagerTree TYPE_2@AT");
 			Assert.Contains("SwapView uccTypes Planning/PlanStatusCodesGrid.ascx", host.Execute("node trProcessManagerTree SCAT_2@AT"));
 			host.Execute("do OnStatusCodePopup");
+			Assert.Equal(new[] { "CloseModalView True []" }, host.Execute("do OnSelect"));
+			host.Execute("do OnStatusCodePopup");
 			Assert.Contains("SetControlValue gStatusCodes!gcCode OPEN", host.Execute("row gSearchResults OPEN"));
 			host.Execute("add gStatusCodes");
 			Assert.Contains("  OPEN: gcCode=OPEN, gcDescription=Open", host.Execute("show"));

@@ -480,7 +480,7 @@ namespace Welririx.CDR.Planning
 			if (val.Length > 0)
 			{
 				GridState grid = (GridState)val[0];				
-				if (grid != null && grid.SelectedKey.ToString().Length > 0)
+				if (grid != null && grid.SelectedKey != null && grid.SelectedKey.ToString().Length > 0)
 				{
 					SetControlValue((string)VContext.Session[SessionPopupSource], grid.SelectedKey);
 				}
