@@ -334,6 +334,7 @@ namespace Welririx.CDR.Planning
                             else 
                             {
                                 result += objDetailType.RollBackTransaction();
+                                return result;
                             }
 
                             if(objDetailType.AccessItem.AccessId <= 1)
@@ -428,6 +429,10 @@ namespace Welririx.CDR.Planning
 									objDetailType.RollBackTransaction();
 								}
 							}
+							else
+							{
+								objDetailType.RollBackTransaction();
+							}
 						}
 						else 
 						{
@@ -466,7 +471,7 @@ namespace Welririx.CDR.Planning
 
 					iAccess = this.CurrentUser.GetAccessId("CDR/Planning/Application Types/"
 						+HearingDetailType.HearingType.ApplicationType.ApplicationType
-						+"/Hearing//"
+						+"/Hearing/"
 						+HearingDetailType.HearingType.HearingType+"/Hearing Detail/"
 						+HearingDetailType.AccessItem.AccessName
 						+"/"
@@ -532,6 +537,7 @@ namespace Welririx.CDR.Planning
 			}
 			catch (Exception ex) {
 				OpenErrorBox(ex);
+				result = Result.Failure;
 			}
 			return result;
 		}

@@ -287,7 +287,10 @@ namespace Welririx.CDR.Planning
 							if (result.IsSuccess)
 								result += reviewDetailType.CommitTransaction();
 							else
+							{
 								result += reviewDetailType.RollBackTransaction();
+								return result;
+							}
 
 							if (reviewDetailType.AccessItem.AccessId <= 1)
 								result += CloseModalView("GetDetailTypeAccessGroupName", false);
@@ -440,6 +443,7 @@ namespace Welririx.CDR.Planning
 			catch (Exception ex)
 			{
 				OpenErrorBox(ex);
+				result = Result.Failure;
 			}
 			return result;
 		}

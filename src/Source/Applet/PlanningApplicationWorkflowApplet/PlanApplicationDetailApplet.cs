@@ -350,6 +350,7 @@ namespace Welririx.CDR.Planning
 							else
 							{
                                 detailType.RollBackTransaction();
+                                return result;
 							}
                             if (detailType.AccessItem.AccessId <= 1)
 							{
@@ -431,6 +432,8 @@ namespace Welririx.CDR.Planning
                                 else
                                     detailType.RollBackTransaction();
                             }
+                            else
+                                detailType.RollBackTransaction();
                         }
                         else
                         {
@@ -513,6 +516,7 @@ namespace Welririx.CDR.Planning
             catch (Exception ex)
             {
                 OpenErrorBox(ex);
+                result = Result.Failure;
             }
             
             return result;

@@ -411,6 +411,7 @@ namespace Welririx.CDR.Planning
 						    else
 						    {
 						        result += inspectDetailType.RollBackTransaction();
+						        return result;
 						    }
 
 						    if (inspectDetailType.AccessItem.AccessId <= 1)
@@ -493,6 +494,8 @@ namespace Welririx.CDR.Planning
 								else
 									inspectDetailType.RollBackTransaction();
 							}
+							else
+								inspectDetailType.RollBackTransaction();
 						}
 						else
 						{
@@ -531,7 +534,7 @@ namespace Welririx.CDR.Planning
 
                     //check to see if the access group already exists for the detail...
                     int DetailAccessId = CurrentUser.GetAccessId("CDR/Planning/Application Types/" + InspectionDetailType.InspectionType.ApplicationType.ApplicationType +
-                                                                 "/Inspection//" + InspectionDetailType.InspectionType.Code + "/Inspection Detail/" + InspectionDetailType.AccessItem.AccessName + 
+                                                                 "/Inspection/" + InspectionDetailType.InspectionType.Code + "/Inspection Detail/" + InspectionDetailType.AccessItem.AccessName + 
                                                                  "/" + InspectionDetailType.AccessItem.AccessName,
                                                                  ref tempResult);
                     if (DetailAccessId == 0)
@@ -581,6 +584,7 @@ namespace Welririx.CDR.Planning
             catch (Exception ex)
             {
                 OpenErrorBox(ex);
+                result = Result.Failure;
             }
 
             return result;
