@@ -77,8 +77,10 @@ namespace Welririx.CDR.Planning
                     320, 236, "Application Details");
 
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				OpenErrorBox(ex);
+				res = Result.Failure;
 			}
 			return res;
 		}// end InitView
@@ -135,8 +137,10 @@ namespace Welririx.CDR.Planning
 				}
 
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				OpenErrorBox(ex);
+				res = true;
 			}
 
 			return res;

@@ -58,6 +58,8 @@ namespace Welririx.CDR.Planning
 			}
 		catch ( Exception ex)
 			{
+			OpenErrorBox(ex);
+			res = Result.Failure;
 			}
 		return res;
 		}
@@ -106,6 +108,8 @@ namespace Welririx.CDR.Planning
 
 	  catch (Exception ex)
 		{
+		OpenErrorBox(ex);
+		found = true;
 		}
 
 	  return found;

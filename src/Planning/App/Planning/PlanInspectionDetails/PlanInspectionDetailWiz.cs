@@ -112,6 +112,7 @@ namespace Welririx.CDR.Planning
 			catch(System.Exception e)
 			{
 				OpenErrorBox(e);
+				Found = true;
 			}
 			return Found;
 		}

@@ -54,6 +54,8 @@ namespace Welririx.CDR.Planning
 			}
 			catch (System.Exception e)
 			{
+				OpenErrorBox(e);
+				res = Result.Failure;
 			}
 			
 			return res;
@@ -105,6 +107,8 @@ namespace Welririx.CDR.Planning
 			}
 			catch (System.Exception e)
 			{
+				OpenErrorBox(e);
+				inUse = true;
 			}
 			
 			return inUse;
