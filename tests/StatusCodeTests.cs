@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Welririx.CDR.Planning;
 using Welririx.Core.AccessControl;
 using Welririx.UI.Web;
@@ -46,6 +47,22 @@ namespace Welririx.CDR.Planning.Tests
 
 			host.Execute("open PlanStatusCodeApplet");
 			Assert.Equal(screen, host.Execute("show"));
+		}
+
+		[Fact]
+		public void ARenamedCodeRenamesItsItemInTheCopiesOfItsAccessGroup()
+		{
+			AppServer host = NewHost();
+			int itemId = 0;
+			AccessGroup copy = new AccessGroup { AccessGroupName = "Inspectors", SourceGroupKey = 5367 };
+			Assert.True(copy.addAccessGrp(ref itemId).IsSuccess);
+			host.Execute("open PlanStatusCodeApplet");
+			host.Execute("add gStatusCode gcStatus=OPEN; gcDescription=Open");
+			host.Execute("edit gStatusCode OPEN gcStatus=ACTIVE");
+
+			AccessItemCollection items = new AccessItemCollection();
+			items.Load();
+			Assert.Equal(new[] { "ACTIVE" }, items.Cast<AccessItem>().Where(i => i.AccessGroup.AccessGroupKey == copy.AccessGroupKey && i.SourceId > 0).Select(i => i.AccessName));
 		}
 
 		[Fact]

@@ -217,6 +217,10 @@ namespace Welririx.CDR.Planning
 												theResult += oStatus.RollBackTransaction("UpdateStatus");
 											}
 										}
+										else
+										{
+											theResult += oStatus.RollBackTransaction("UpdateStatus");
+										}
 									}
 									else
 									{
@@ -440,7 +444,8 @@ namespace Welririx.CDR.Planning
 							//Transaction start
 							theResult = oStatus.BeginTransaction("AddStatus");
 
-							theResult = AddAccessItem(oStatus);
+							if(theResult.IsSuccess)
+								theResult = AddAccessItem(oStatus);
 							if(theResult.IsSuccess)
 							{
 								theResult = oStatus.Add();
@@ -656,7 +661,7 @@ namespace Welririx.CDR.Planning
 				}
 				else
 				{
-					theResult = oStatus.AccessItem.RollBackTransaction("UpdateStatusAccess");
+					theResult += oStatus.AccessItem.RollBackTransaction("UpdateStatusAccess");
 				}
 			}
 
@@ -674,14 +679,15 @@ namespace Welririx.CDR.Planning
 				oStatus.AccessItem.GroupPermission = false;
 
 				theResult = oStatus.AccessItem.BeginTransaction("AddStatusAccess");
-				theResult = oStatus.AccessItem.Add();
+				if(theResult.IsSuccess)
+					theResult = oStatus.AccessItem.Add();
 				if(theResult.IsSuccess)
 				{
 					theResult = oStatus.AccessItem.CommitTransaction("AddStatusAccess");
 				}
 				else
 				{
-					theResult = oStatus.AccessItem.RollBackTransaction("AddStatusAccess");
+					theResult += oStatus.AccessItem.RollBackTransaction("AddStatusAccess");
 				}
 			}
 			else
@@ -714,7 +720,7 @@ namespace Welririx.CDR.Planning
 					}
 					else
 					{
-						theResult = oItem.RollBackTransaction("AddGroupItem");
+						theResult += oItem.RollBackTransaction("AddGroupItem");
 					}
 				}
 			}
@@ -768,10 +774,16 @@ namespace Welririx.CDR.Planning
 				oCriteria.Add(theCriteria1);
 				theResult = oItems.Load(oCriteria);
 
-				if(theResult.IsSuccess && !theResult.IsNoDataFound)
+				if(theResult.IsSuccess)
 				{
 					foreach(IAccessItem theItem in oItems)
 					{
+						//a renamed code's item takes the new name
+						if(bUpdate && theItem.SourceId == oStatus.AccessItem.AccessId)
+						{
+							theItem.AccessName = oStatus.Code;
+							theResult = theItem.Update();
+						}
 						if(theItem.AccessName == oStatus.Code)
 						{
 							bFlag = false;
