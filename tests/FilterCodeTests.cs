@@ -110,6 +110,8 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("node trFilterGroupTree CODE_Houses¯WorkTypeWO");
 			Assert.Contains("Validation grApplWorkGroupLink!gcApplType: Enter an ApplicationType/WorkType group.", host.Execute("add grApplWorkGroupLink gcApplType=Houses"));
 			host.Execute("set ebWorkGroup Res");
+			Assert.DoesNotContain(host.Execute("do OnSelect"), l => l.StartsWith("Error"));
+			host.Execute("set ebWorkGroup Res");
 			Assert.Contains("SetControlValue ebWorkGroup Residential", host.Execute("row gWorkGroups Residential"));
 			host.Execute("add grApplWorkGroupLink gcApplType=Residential");
 			host.Execute("menu trFilterGroupTree GROUP_Residential¯AW OnDeleteGroup");
@@ -169,6 +171,12 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("edit gFilterCodePopup NEW gcDescription=New house");
 			host.Execute("delete gFilterCodePopup DEMO");
 			Assert.Equal(new[] { "NEW: gcCode=NEW, gcDescription=New house, gcEffectiveDate=01/01/2020 00:00:00, gcExpireDate=12/31/2099 00:00:00" }, Rows(host, "gFilterCodePopup"));
+
+			// a date left blank is no date
+			host.Execute("edit gFilterCodePopup NEW gcExpireDate=");
+			host.Execute("add gFilterCodePopup gcCode=SHED; gcDescription=Shed");
+			host.Execute("do OnSearch");
+			Assert.Equal(new[] { "SHED: gcCode=SHED, gcDescription=Shed, gcEffectiveDate=, gcExpireDate=", "NEW: gcCode=NEW, gcDescription=New house, gcEffectiveDate=01/01/2020 00:00:00, gcExpireDate=" }, Rows(host, "gFilterCodePopup"));
 		}
 	}
 }

@@ -808,7 +808,7 @@ namespace Welririx.CDR.Planning
             Welririx.Core.Result result = Welririx.Core.Result.Success;
 
             if(info != null && info.Length > 0 
-                && info[0] is GridState)
+                && info[0] is GridState && ((GridState)info[0]).SelectedKey != null)
             {
                 string sSource = (string) VContext.Session[SessionPopupSource];
                 VContext.Session.Remove(SessionPopupSource);

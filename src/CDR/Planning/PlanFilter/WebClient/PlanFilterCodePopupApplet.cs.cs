@@ -384,9 +384,9 @@ namespace Welririx.CDR.Planning
 						{
 							IFilterGroupCollection oFilterCodeColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
 							IFilterGroupCollection oFilterGroupColl = (IFilterGroupCollection)NewComponent("Welririx.CDR.Planning.FilterGroupCollection");						
-							if (oFilterGroupColl != null)
+							if (oFilterCodeColl != null && oFilterGroupColl != null)
 							{
-								oFilterGroupColl.Clear();
+								oFilterCodeColl.Clear();
 
 								// Show Filter Groups linked to the ApplicationType
 								oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.GroupType", ComparisonOperator.EQUAL, CDRFilterCodeGroupType.WorkType));
@@ -851,6 +851,7 @@ namespace Welririx.CDR.Planning
 							FilterCodeGroupType == CDRFilterCodeGroupType.OccupancyTypeA)
 						{
 							res = oOccTypeGroupLinkColl.Load(oDboColl);
+							Welririx.Core.Business.IComponent comp = null;
 							foreach (IOccupancyTypeGroupLink oLink in oOccTypeGroupLinkColl)
 							{
 								IOccupancyType oOccType = (IOccupancyType)NewComponent("Welririx.CDR.Planning.OccupancyType", CurrentUser);
@@ -858,7 +859,11 @@ namespace Welririx.CDR.Planning
 								res += oOccType.LoadByKey();
 								if (res.IsSuccess && !res.IsNoDataFound)
 								{
-									oFilterCodeColl.Add(oOccType);
+									oFilterCodeColl.FindByKey(oOccType.Code, ref comp);
+									if (comp == null)
+									{
+										oFilterCodeColl.Add(oOccType);
+									}
 								}
 							}
 						}
@@ -1200,8 +1205,8 @@ namespace Welririx.CDR.Planning
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if (gsGrid.UpdatedRows.Count > 0)
@@ -1217,8 +1222,8 @@ namespace Welririx.CDR.Planning
 
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else{
 						isValidated = false;
@@ -1262,8 +1267,8 @@ namespace Welririx.CDR.Planning
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if (gsGrid.UpdatedRows.Count > 0)
@@ -1279,8 +1284,8 @@ namespace Welririx.CDR.Planning
 
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else{
 						isValidated = false;
@@ -1324,8 +1329,8 @@ namespace Welririx.CDR.Planning
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if (gsGrid.UpdatedRows.Count > 0)
@@ -1341,8 +1346,8 @@ namespace Welririx.CDR.Planning
 
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else{
 						isValidated = false;
@@ -1386,8 +1391,8 @@ namespace Welririx.CDR.Planning
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if (gsGrid.UpdatedRows.Count > 0)
@@ -1403,8 +1408,8 @@ namespace Welririx.CDR.Planning
 
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else{
 						isValidated = false;
@@ -1448,8 +1453,8 @@ namespace Welririx.CDR.Planning
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if (gsGrid.UpdatedRows.Count > 0)
@@ -1465,8 +1470,8 @@ namespace Welririx.CDR.Planning
 
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else{
 						isValidated = false;
