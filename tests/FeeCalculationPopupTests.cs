@@ -29,6 +29,10 @@ namespace Welririx.CDR.Planning.Tests
 			Assert.Equal(new[] { "CalcGrid:", "  " + flat + ": dispName=Flat, intName=" + flat }, host.Execute("show").Skip(1));
 			host.Execute("row CalcGrid " + flat);
 			Assert.Contains("CloseModalView [" + flat + "]", host.Execute("do OnNavSelect"));
+
+			// opened with the owner, the event and the title alone
+			host.Execute("open PlanFeeSetupCalcIDPopupApplet Welririx.CDR.Planning.PlanningApplication CalcValue Formula");
+			Assert.Equal(new[] { "CalcGrid:", "  " + flat + ": dispName=Flat, intName=" + flat }, host.Execute("show").Skip(1));
 		}
 
 		[Fact]

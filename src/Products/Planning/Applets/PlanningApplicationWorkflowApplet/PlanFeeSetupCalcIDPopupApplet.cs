@@ -153,9 +153,9 @@ namespace Welririx.CDR.Planning
 			string strEvtName = (string)GetStateValue("event");
 			int nSelIdent = (int)GetStateValue("selIdent");
 
-			int nAddAccess  = (int)GetStateValue("AddAccess");
-			int nUpdAccess  = (int)GetStateValue("UpdAccess");
-			int nDelAccess  = (int)GetStateValue("DelAccess");
+			int nAddAccess  = Converter.CastToInt(GetStateValue("AddAccess"));
+			int nUpdAccess  = Converter.CastToInt(GetStateValue("UpdAccess"));
+			int nDelAccess  = Converter.CastToInt(GetStateValue("DelAccess"));
 
 			PlanFeeSetupCalcIDPopup CalcIDPopup = Page as PlanFeeSetupCalcIDPopup;			
 			DataTable calcEvents = new DataTable();
@@ -256,9 +256,10 @@ namespace Welririx.CDR.Planning
 						theIEventHandler.RollBackTransaction();
 					}
 				}
-				catch
+				catch (Exception ex)
 				{
 					theIEventHandler.RollBackTransaction();
+					result += new Result(-1, ResultSeverity.Error, "Failed to delete the calculation", ex);
 				}
 			}
 
