@@ -108,6 +108,8 @@ namespace Welririx.CDR.Planning.Tests
 			host.Execute("do OnAddHearingType");
 			Assert.Contains("Validation ebHearingType: A value is required.", host.Execute("do OnSaveHearingType"));
 			host.Execute("set ebHearingType ADM");
+			host.Execute("set ebAddOnState REVIEX");
+			Assert.DoesNotContain("CloseModalView", Save(host, "ADM", "Administrative hearing"));
 			host.Execute("do OnCloseHearingType");
 			Assert.True(new PlanHearingType { HearingTypeKey = 4 }.LoadByKey().IsNoDataFound);
 

@@ -235,8 +235,8 @@ namespace Welririx.CDR.Planning
 
 
 
-				//validate the page
-				if(!ValidatePageControls())
+				//validate the page; a milestone or formula typed that is not found is not saved
+				if(!ValidatePageControls() || !returnResult.IsSuccess || returnResult.IsNoDataFound)
 					return returnResult;
 
 				
