@@ -96,7 +96,8 @@ namespace Welririx.CDR.Planning
 					this.CompList.Add(templSetup, m_TemplateSetup);
 				}
 
-				res = this.SetViewPage(this.PagePath + @"/PlanPermitsSystemSetup.aspx");
+				if (res.IsSuccess)
+					res = this.SetViewPage(this.PagePath + @"/PlanPermitsSystemSetup.aspx");
 			}
 			catch (System.Exception eX)
 			{
