@@ -1177,6 +1177,12 @@ namespace Welririx.CDR.Planning
 			return res;
 		}
 		
+		/// <summary>The date typed in a cell; a cell left blank is no date.</summary>
+		private static DateTime ToDate(string sDate)
+		{
+			return sDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sDate);
+		}
+
 		private bool ValidateWorkType(IWorkType oCode)
 		{
 			Result res = Result.Success;
@@ -1205,8 +1211,8 @@ namespace Welririx.CDR.Planning
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = ToDate(sEffectiveDate);
+						oCode.ExpireDate = ToDate(sExpireDate);
 					}
 				}
 				else if (gsGrid.UpdatedRows.Count > 0)
@@ -1222,8 +1228,8 @@ namespace Welririx.CDR.Planning
 
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = ToDate(sEffectiveDate);
+						oCode.ExpireDate = ToDate(sExpireDate);
 					}
 					else{
 						isValidated = false;
@@ -1267,8 +1273,8 @@ namespace Welririx.CDR.Planning
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = ToDate(sEffectiveDate);
+						oCode.ExpireDate = ToDate(sExpireDate);
 					}
 				}
 				else if (gsGrid.UpdatedRows.Count > 0)
@@ -1284,8 +1290,8 @@ namespace Welririx.CDR.Planning
 
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = ToDate(sEffectiveDate);
+						oCode.ExpireDate = ToDate(sExpireDate);
 					}
 					else{
 						isValidated = false;
@@ -1329,8 +1335,8 @@ namespace Welririx.CDR.Planning
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = ToDate(sEffectiveDate);
+						oCode.ExpireDate = ToDate(sExpireDate);
 					}
 				}
 				else if (gsGrid.UpdatedRows.Count > 0)
@@ -1346,8 +1352,8 @@ namespace Welririx.CDR.Planning
 
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = ToDate(sEffectiveDate);
+						oCode.ExpireDate = ToDate(sExpireDate);
 					}
 					else{
 						isValidated = false;
@@ -1391,8 +1397,8 @@ namespace Welririx.CDR.Planning
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = ToDate(sEffectiveDate);
+						oCode.ExpireDate = ToDate(sExpireDate);
 					}
 				}
 				else if (gsGrid.UpdatedRows.Count > 0)
@@ -1408,8 +1414,8 @@ namespace Welririx.CDR.Planning
 
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = ToDate(sEffectiveDate);
+						oCode.ExpireDate = ToDate(sExpireDate);
 					}
 					else{
 						isValidated = false;
@@ -1453,8 +1459,8 @@ namespace Welririx.CDR.Planning
 					}else{
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = ToDate(sEffectiveDate);
+						oCode.ExpireDate = ToDate(sExpireDate);
 					}
 				}
 				else if (gsGrid.UpdatedRows.Count > 0)
@@ -1470,8 +1476,8 @@ namespace Welririx.CDR.Planning
 
 						oCode.Code = sCode;
 						oCode.Description = sDesc;
-						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = ToDate(sEffectiveDate);
+						oCode.ExpireDate = ToDate(sExpireDate);
 					}
 					else{
 						isValidated = false;
