@@ -120,7 +120,6 @@ namespace Welririx.UI.Web
 		}
 
 		#region Applets
-		/// <summary>Creates the applet named by class name or moniker and runs its lifecycle; InitView gets the arguments.</summary>
 		/// <summary>The applet class named by class name or moniker.</summary>
 		internal static Type AppletType(string name)
 		{
@@ -133,6 +132,7 @@ namespace Welririx.UI.Web
 		/// <summary>The handler waiting for the answer to the open message box.</summary>
 		internal EventDelegate Question { get; set; }
 
+		/// <summary>Creates the applet named by class name or moniker and runs its lifecycle; InitView gets the arguments.</summary>
 		internal Result Open(string name, object[] args, EventDelegate closed)
 		{
 			Type type = AppletType(name);

@@ -110,7 +110,7 @@ namespace Welririx.UI.Web
 			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Instance, new object[] { EventArgs.Empty });
 		}
 
-		/// <summary>Reads the tags with an id from the markup: &lt;wx:Type id="x" Component="c" Field="f" Handler="h" Property="value" /&gt;.</summary>
+		/// <summary>The text of a view's markup file, which the project ships as a resource; null when it ships none.</summary>
 		private static string Markup(Assembly project, string fileName)
 		{
 			string resource = project.GetManifestResourceNames().FirstOrDefault(n => string.Equals(n, fileName, StringComparison.OrdinalIgnoreCase));
@@ -120,6 +120,7 @@ namespace Welririx.UI.Web
 				return reader.ReadToEnd();
 		}
 
+		/// <summary>Reads the tags with an id from the markup: &lt;wx:Type id="x" Component="c" Field="f" Handler="h" Property="value" /&gt;.</summary>
 		private void ReadMarkup(string markup)
 		{
 			if (markup == null)
