@@ -17,7 +17,7 @@ namespace Welririx.Core.AccessControl
 		IAccessGroup AccessGroupParent { get; }
 		int SourceGroupKey { get; set; }
 		bool Display { get; set; }
-		Result addAccessGrp(ref int accessGroupKey);
+		Result addAccessGrp(ref int accessId);
 		Result UpdateAccessGroup();
 		Result DeleteAccessGrp(int accessGroupKey);
 	}
@@ -54,7 +54,7 @@ namespace Welririx.Core.AccessControl
 
 		/// <summary>Adds the group under its parent, with an access item of its own name (whose AccessId is the group's key where that id is free),
 		/// and hands back the id of that item; a group with a source group repeats it, with a virtual item for each of the source's items.</summary>
-		public Result addAccessGrp(ref int accessGroupKey)
+		public Result addAccessGrp(ref int accessId)
 		{
 			IsVirtual = SourceGroupKey > 0 ? "Y" : null;
 			Result result = Add();
@@ -65,7 +65,7 @@ namespace Welririx.Core.AccessControl
 				own.AccessId = 0;
 			own.AccessGroup.AccessGroupKey = AccessGroupKey;
 			result += own.Add();
-			accessGroupKey = own.AccessId;
+			accessId = own.AccessId;
 			if (SourceGroupKey > 0)
 			{
 				foreach (AccessItem source in Items(SourceGroupKey))
@@ -175,22 +175,22 @@ namespace Welririx.Core.AccessControl
 	public interface IAccessGroupCollection : IEnumerable
 	{
 		Result Load(DBOperativeCollection criteria);
-		Result CopyGroups(int sourceGroupKey, int destinationGroupKey, out int accessGroupKey);
+		Result CopyGroups(int sourceGroupKey, int destinationGroupKey, out int accessId);
 	}
 
 	/// <summary>The Welririx.Core.AccessControl.AccessGroupCollection component.</summary>
 	public class AccessGroupCollection : BusinessComponentCollection<AccessGroup>, IAccessGroupCollection
 	{
 		/// <summary>Repeats the groups under a source group under another group, each a virtual group of its source; gives the access id of the last group's own item.</summary>
-		public Result CopyGroups(int sourceGroupKey, int destinationGroupKey, out int accessGroupKey)
+		public Result CopyGroups(int sourceGroupKey, int destinationGroupKey, out int accessId)
 		{
 			Result result = Result.Success;
-			accessGroupKey = 0;
+			accessId = 0;
 			foreach (AccessGroup source in AccessGroup.Children(sourceGroupKey))
 			{
 				AccessGroup copy = new AccessGroup { AccessGroupName = source.AccessGroupName, SourceGroupKey = source.AccessGroupKey, Display = source.Display };
 				copy.AccessGroupParent.AccessGroupKey = destinationGroupKey;
-				result += copy.addAccessGrp(ref accessGroupKey);
+				result += copy.addAccessGrp(ref accessId);
 				int inner;
 				result += CopyGroups(source.AccessGroupKey, copy.AccessGroupKey, out inner);
 			}
