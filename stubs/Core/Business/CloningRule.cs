@@ -82,7 +82,7 @@ namespace Welririx.Core.Business
 					continue;
 				foreach (BusinessComponent item in items)
 				{
-					if (rule.Filter != null && !rule.Filter((IComponent)item))
+					if (rule.Filter != null && !rule.Filter(item))
 						continue;
 					BusinessComponent itemCopy;
 					result += rule.Copy(item, copies, added, out itemCopy);
