@@ -559,7 +559,7 @@ namespace Welririx.UI.Web
 		{
 			Type type = AppServer.AppletType(context.Moniker);
 			VisualApplet applet = (VisualApplet)Activator.CreateInstance(type);
-			applet.Server = ((VisualApplet)context.Page.Applet).Server;
+			applet.Server = context.Page.Applet.Server;
 			return (Result)type.GetMethod(handler).Invoke(applet, args);
 		}
 
