@@ -156,7 +156,7 @@ namespace Welririx.UI.Web.Controls
 				}
 			}
 
-			/// <summary>The cell of the column whose id is <paramref name="id"/>.</summary>
+			/// <summary>The cell of the column whose internal id is <paramref name="id"/>; failing that, of the column of that id.</summary>
 			public GridCell GetByInternalColumnID(string id)
 			{
 				return m_Cells.Where(c => c.Value.Column.InternalColumnID == id).Select(c => c.Value).FirstOrDefault() ?? this[id];
