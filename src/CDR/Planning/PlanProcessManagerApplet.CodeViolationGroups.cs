@@ -307,7 +307,7 @@ namespace Welririx.CDR.Planning
                                     else if (result.IsSuccess)
                                     {
                                         insCvGroup.CodeViolationGroup.Code = (string)gr.Cells["gcCVGrp"].Value;
-                                        int key1 = doesInspLinkExist(insCvGroup.InspectionType.InspectionTypeKey, insCvGroup.CodeViolationGroup.Code);
+                                        int key1 = GetInspLinkGroupKey(insCvGroup.InspectionType.InspectionTypeKey, insCvGroup.CodeViolationGroup.Code);
                                         if (key1 == 0)
                                         {
                                             result = insCvGroup.Add();
@@ -422,7 +422,7 @@ namespace Welririx.CDR.Planning
                                         else if (result.IsSuccess)
                                         {
                                             insCvGroup.CodeViolationGroup.Code = (string)gr.Cells["gcCVGrp"].Value;
-                                            int key1 = doesInspLinkExist(insCvGroup.InspectionType.InspectionTypeKey, insCvGroup.CodeViolationGroup.Code);
+                                            int key1 = GetInspLinkGroupKey(insCvGroup.InspectionType.InspectionTypeKey, insCvGroup.CodeViolationGroup.Code);
                                             if (key1 == (int)gr.Cells["gcKey"].Value || key1 == 0)
                                             {
                                                 result = insCvGroup.Update();
@@ -470,7 +470,7 @@ namespace Welririx.CDR.Planning
             return result;
         }
 
-        public int doesInspLinkExist(int typeKey, string cvGroup)
+        public int GetInspLinkGroupKey(int typeKey, string cvGroup)
         {
             IInspectionTypeCodeViolationGroup insCvGroup = (IInspectionTypeCodeViolationGroup)NewComponent("Welririx.CDR.Planning.InspectionTypeCodeViolationGroup",
                    CurrentUser);
