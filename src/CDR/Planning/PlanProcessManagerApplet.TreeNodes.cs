@@ -18,19 +18,19 @@ namespace Welririx.CDR.Planning
         {
             Result oResult = Result.Success;
 
-            IReviewTypeCodeViolationGroup oRevType = (IReviewTypeCodeViolationGroup)CompList.GetByID(m_ReviewTypeCVGroupId);
-            if (oRevType == null)
+            IReviewTypeCodeViolationGroup oRevCvGroup = (IReviewTypeCodeViolationGroup)CompList.GetByID(m_ReviewTypeCVGroupId);
+            if (oRevCvGroup == null)
             {
-                oRevType = (IReviewTypeCodeViolationGroup)NewComponent("Welririx.CDR.Planning.ReviewTypeCodeViolationGroup", CurrentUser);
+                oRevCvGroup = (IReviewTypeCodeViolationGroup)NewComponent("Welririx.CDR.Planning.ReviewTypeCodeViolationGroup", CurrentUser);
             }
-            IReviewTypeCodeViolationGroupCollection oRevTypeCol = (IReviewTypeCodeViolationGroupCollection)CompList.GetByID(m_ReviewTypeCVGroupCollId);
+            IReviewTypeCodeViolationGroupCollection oRevCvGroupColl = (IReviewTypeCodeViolationGroupCollection)CompList.GetByID(m_ReviewTypeCVGroupCollId);
 
             ICodeViolationGroup oCVGroup = (ICodeViolationGroup)NewComponent("Welririx.CDR.Planning.CodeViolationGroup", CurrentUser);
 
-            if (oRevType != null && oRevTypeCol != null && oCVGroup != null)
+            if (oRevCvGroup != null && oRevCvGroupColl != null && oCVGroup != null)
             {
                 int iApTypeKey = (int)GetStateValue("AppTypeKey");
-                int iRevTypeKeyOld = oRevType.ReviewType.ReviewTypeKey;
+                int iRevTypeKeyOld = oRevCvGroup.ReviewType.ReviewTypeKey;
 
                 try
                 {
@@ -38,41 +38,41 @@ namespace Welririx.CDR.Planning
                     if (oState != null && oState.UpdatedRows.Count == 1)
                     {
 
-                        oRevType.BeginTransaction();
+                        oRevCvGroup.BeginTransaction();
                         try
                         {
                             string tBind;
                             foreach (GridState.GridRow oGridRow in oState.UpdatedRows)
                             {
-                                oRevType.Clear();
+                                oRevCvGroup.Clear();
 
                                 tBind = oGridRow.Cells["gcKey"].Column.Bind;
-                                oResult = oRevType.SetProperty(tBind, oGridRow.Cells["gcKey"].Value);
-                                oResult = oRevType.Load();
+                                oResult = oRevCvGroup.SetProperty(tBind, oGridRow.Cells["gcKey"].Value);
+                                oResult = oRevCvGroup.Load();
                                 if (oResult.IsSuccess && !oResult.IsNoDataFound)
                                 {
                                     tBind = oGridRow.Cells["gcEffDate"].Column.Bind;
-                                    oResult = oRevType.SetProperty(tBind, oGridRow.Cells["gcEffDate"].Value);
+                                    oResult = oRevCvGroup.SetProperty(tBind, oGridRow.Cells["gcEffDate"].Value);
 
                                     tBind = oGridRow.Cells["gcExpDate"].Column.Bind;
-                                    oResult += oRevType.SetProperty(tBind, oGridRow.Cells["gcExpDate"].Value);
+                                    oResult += oRevCvGroup.SetProperty(tBind, oGridRow.Cells["gcExpDate"].Value);
 
 
-                                    oRevType.ReviewType.Code = (string)oGridRow.Cells["gcReviewType"].Value;
-                                    oRevType.ReviewType.ApplicationType.ApplicationTypeKey = iApTypeKey;
+                                    oRevCvGroup.ReviewType.Code = (string)oGridRow.Cells["gcReviewType"].Value;
+                                    oRevCvGroup.ReviewType.ApplicationType.ApplicationTypeKey = iApTypeKey;
 
                                     //Check that the review type is valid
 
                                     IReviewType oReviewTypeTemp = (IReviewType)ServerApplication.NewComponent("Welririx.CDR.Planning.ReviewType", null, CurrentUser);
                                     if (oReviewTypeTemp != null)
                                     {
-                                        oReviewTypeTemp = oRevType.ReviewType;
+                                        oReviewTypeTemp = oRevCvGroup.ReviewType;
                                     }
                                     if (oResult.IsSuccess)
-                                        oResult = ValidateReviewType(ref oReviewTypeTemp, oRevType.ReviewType.ApplicationType, false, "");
+                                        oResult = ValidateReviewType(ref oReviewTypeTemp, oRevCvGroup.ReviewType.ApplicationType, false, "");
                                     if (oResult.IsSuccess)
                                     {
-                                        oRevType.ReviewType = oReviewTypeTemp; //Update revewType
+                                        oRevCvGroup.ReviewType = oReviewTypeTemp; //Update revewType
                                     }
 
                                     if (oResult.IsNoDataFound)
@@ -91,11 +91,11 @@ namespace Welririx.CDR.Planning
                                         }
                                         else if (oResult.IsSuccess)
                                         {
-                                            oRevType.CodeViolationGroup.Code = (string)oGridRow.Cells["gcCVGrp"].Value;
+                                            oRevCvGroup.CodeViolationGroup.Code = (string)oGridRow.Cells["gcCVGrp"].Value;
 
-                                            int iRevTypeKeyNew = GetRevLinkGroupKey(oRevType.ReviewType.ReviewTypeKey, oRevType.CodeViolationGroup.Code);
-                                            if (iRevTypeKeyNew == (int)oGridRow.Cells["gcKey"].Value || iRevTypeKeyNew == 0)
-                                                oResult = oRevType.Update();
+                                            int iRevLinkGroupKey = GetRevLinkGroupKey(oRevCvGroup.ReviewType.ReviewTypeKey, oRevCvGroup.CodeViolationGroup.Code);
+                                            if (iRevLinkGroupKey == (int)oGridRow.Cells["gcKey"].Value || iRevLinkGroupKey == 0)
+                                                oResult = oRevCvGroup.Update();
                                             else //rollback
                                                 OpenMessageBox("Unable to update Review Type. The Review Type " + (string)oGridRow.Cells["gcReviewType"].Value + " already exist in Code Violation Group " + (string)oGridRow.Cells["gcCVGrp"].Value + ".");
                                         }
@@ -108,19 +108,19 @@ namespace Welririx.CDR.Planning
                             }
                             if (oResult.IsSuccess && !oResult.IsNoDataFound)
                             {
-                                oResult = oRevType.CommitTransaction();
+                                oResult = oRevCvGroup.CommitTransaction();
                             }
                             else
                             {
-                                oRevType.RollBackTransaction();
+                                oRevCvGroup.RollBackTransaction();
                             }
-                            oRevTypeCol.Clear();
-                            oRevTypeCol.LoadByAppType(iApTypeKey);
+                            oRevCvGroupColl.Clear();
+                            oRevCvGroupColl.LoadByAppType(iApTypeKey);
                             oState.Refresh(true);
                         }
                         catch (Exception ex)
                         {
-                            oRevType.RollBackTransaction();
+                            oRevCvGroup.RollBackTransaction();
                             OpenErrorBox(ex);
                         }
                     }
@@ -133,7 +133,7 @@ namespace Welririx.CDR.Planning
                 {
                     OpenErrorBox(ex);
                 }
-                oRevType.Clear();
+                oRevCvGroup.Clear();
             }
             else OpenMessageBox("Unable to load all components.");
 
