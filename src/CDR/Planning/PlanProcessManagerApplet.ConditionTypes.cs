@@ -15,7 +15,7 @@ namespace Welririx.CDR.Planning
     public partial class PlanProcessManagerApplet : CDRProcessManagerAppletBase
     {
         /// <summary> 
-        /// Created the new Enterprise Process Type
+        /// Created the new Inspection Type
         /// </summary>
         /// <returns>Result (Success or Error)</returns>
         public Result OnCreateInspectionType()
@@ -25,28 +25,28 @@ namespace Welririx.CDR.Planning
             // maximum inspection fee code and description entered in the grid
             string sFeeCode = "";
             string sFeeDescription = "";
-            // enterprise process type (added)
-            IInspectionType oEPType;
-            // enterprise process type collection (currently displayed)
-            IInspectionTypeCollection oEPTypeColl;
+            // inspection type (added)
+            IInspectionType oInspType;
+            // inspection type collection (currently displayed)
+            IInspectionTypeCollection oInspTypeColl;
             // user selection
             GridState oGridCommon;
             try
             {
-                // get record id in query results to retrieve collection object for EP types
-                oEPTypeColl = base.CompList.GetByID(m_InspTypeCollCompId) as IInspectionTypeCollection;
+                // get record id in query results to retrieve collection object for inspection types
+                oInspTypeColl = base.CompList.GetByID(m_InspTypeCollCompId) as IInspectionTypeCollection;
                 // collection exists?
-                if (oEPTypeColl == null)
+                if (oInspTypeColl == null)
                 {
                     // no, exit!
                     return new Result(100L, ResultSeverity.Error, "Could not load Inspection Type Collection from component list.");
                 }
                 // get application type
-                int iAppType = oEPTypeColl.ApplicationType;
+                int iAppType = oInspTypeColl.ApplicationType;
 
                 // create new component object
-                oEPType = ServerApplication.NewComponent("Welririx.CDR.Planning.InspectionType", null, CurrentUser) as IInspectionType;
-                if (oEPType != null)
+                oInspType = ServerApplication.NewComponent("Welririx.CDR.Planning.InspectionType", null, CurrentUser) as IInspectionType;
+                if (oInspType != null)
                 {
                     // get grid state object
                     oGridCommon = GetControlValueContaining("gridInspectionTypes") as GridState;
@@ -62,8 +62,8 @@ namespace Welririx.CDR.Planning
                         {
                             if (oResult.IsSuccess)
                             {
-                                // clear enterprise process type
-                                oEPType = ServerApplication.NewComponent("Welririx.CDR.Planning.InspectionType", null, CurrentUser) as IInspectionType;
+                                // clear inspection type
+                                oInspType = ServerApplication.NewComponent("Welririx.CDR.Planning.InspectionType", null, CurrentUser) as IInspectionType;
                                 // if created successfully
                                 if (oResult.IsSuccess)
                                 {
@@ -76,177 +76,177 @@ namespace Welririx.CDR.Planning
                                         if (sProp.EndsWith("AddOnConditionFormula.HandlerDisplayName"))
                                         {
                                             // set val via handler display name
-                                            oEPType.AddOnConditionFormula.HandlerDisplayName = (string)cell.Value;
+                                            oInspType.AddOnConditionFormula.HandlerDisplayName = (string)cell.Value;
                                         }
                                         else if (sProp.EndsWith("AddOnConditionFormula.HandlerKey"))
                                         {
                                             // set val via handler key
                                             if (cell.Value.ToString().Length > 0)
                                             {
-                                                oEPType.AddOnConditionFormula.HandlerKey = int.Parse(cell.Value.ToString());
+                                                oInspType.AddOnConditionFormula.HandlerKey = int.Parse(cell.Value.ToString());
                                             }
                                         }
                                         else if (sProp == "AddOnProcessState.Code")
                                         {
                                             // set val via process state code
-                                            oEPType.AddOnProcessState.Code = (string)cell.Value;
+                                            oInspType.AddOnProcessState.Code = (string)cell.Value;
                                         }
                                         else if (sProp.EndsWith("MaximumInspectionFormula.HandlerKey"))
                                         {
                                             // set val via handler key
                                             if (cell.Value.ToString().Length > 0)
                                             {
-                                                oEPType.MaximumInspectionFormula.HandlerKey = int.Parse(cell.Value.ToString());
+                                                oInspType.MaximumInspectionFormula.HandlerKey = int.Parse(cell.Value.ToString());
                                             }
                                         }
                                         else if (sProp.EndsWith("MaximumInspectionFormula.HandlerDisplayName"))
                                         {
                                             // set val via handler display name
-                                            oEPType.MaximumInspectionFormula.HandlerDisplayName = (string)cell.Value;
+                                            oInspType.MaximumInspectionFormula.HandlerDisplayName = (string)cell.Value;
                                         }
                                         else if (sProp.EndsWith("MaximumInspectionFee.FeeTypeKey"))
                                         {
                                             // set val via fee type key
                                             if (cell.Value.ToString().Length > 0)
                                             {
-                                                oEPType.MaximumInspectionFee.FeeTypeKey = int.Parse(cell.Value.ToString());
+                                                oInspType.MaximumInspectionFee.FeeTypeKey = int.Parse(cell.Value.ToString());
                                             }
                                         }
                                         else if (sProp.EndsWith("MaximumInspectionFee.FeeDescription"))
                                         {
-                                            oEPType.MaximumInspectionFee.FeeLibraryType.FeeDescription = (string)cell.Value;
+                                            oInspType.MaximumInspectionFee.FeeLibraryType.FeeDescription = (string)cell.Value;
                                             sFeeDescription = (string)cell.Value;
                                         }
                                         else if (sProp.EndsWith("MaximumInspectionFee.FeeCode"))
                                         {
-                                            oEPType.MaximumInspectionFee.FeeLibraryType.FeeCode = (string)cell.Value;
+                                            oInspType.MaximumInspectionFee.FeeLibraryType.FeeCode = (string)cell.Value;
                                             sFeeCode = (string)cell.Value;
                                         }
                                         else if (sProp.EndsWith("AssignmentGroupFormula.HandlerDisplayName"))
                                         {
                                             // set val via handler display name
-                                            oEPType.AssignmentGroupFormula.HandlerDisplayName = (string)cell.Value;
+                                            oInspType.AssignmentGroupFormula.HandlerDisplayName = (string)cell.Value;
                                         }
                                         else if (sProp.EndsWith("AssignmentGroupFormula.HandlerKey"))
                                         {
                                             // set val via handler key
                                             if (cell.Value.ToString().Length > 0)
                                             {
-                                                oEPType.AssignmentGroupFormula.HandlerKey = int.Parse(cell.Value.ToString());
+                                                oInspType.AssignmentGroupFormula.HandlerKey = int.Parse(cell.Value.ToString());
                                             }
                                         }
                                         else if (sProp.EndsWith("ScheduleConditionFormula.HandlerDisplayName"))
                                         {
                                             // set val via handler display name
-                                            oEPType.ScheduleConditionFormula.HandlerDisplayName = (string)cell.Value;
+                                            oInspType.ScheduleConditionFormula.HandlerDisplayName = (string)cell.Value;
                                         }
                                         else if (sProp.EndsWith("ScheduleConditionFormula.HandlerKey"))
                                         {
                                             // set val via handler key
                                             if (cell.Value.ToString().Length > 0)
                                             {
-                                                oEPType.ScheduleConditionFormula.HandlerKey = int.Parse(cell.Value.ToString());
+                                                oInspType.ScheduleConditionFormula.HandlerKey = int.Parse(cell.Value.ToString());
                                             }
                                         }
                                         else
                                         {
                                             // set property val to row val
-                                            oEPType.SetProperty(sProp, cell.Value);
+                                            oInspType.SetProperty(sProp, cell.Value);
                                         }
                                     // end interating over each cell
                                     }
 
                                     // no assignment group formula selected - use the default handler
-                                    if(oEPType.AssignmentGroupFormula.HandlerDisplayName.Trim()=="")
-                                        oEPType.AssignmentGroupFormula.HandlerKey = 1;
+                                    if(oInspType.AssignmentGroupFormula.HandlerDisplayName.Trim()=="")
+                                        oInspType.AssignmentGroupFormula.HandlerKey = 1;
 
                                     // no schedule condition formula selected - use the default handler
-                                    if (oEPType.ScheduleConditionFormula.HandlerDisplayName.Trim() == "")
-                                        oEPType.ScheduleConditionFormula.HandlerKey = 1;
+                                    if (oInspType.ScheduleConditionFormula.HandlerDisplayName.Trim() == "")
+                                        oInspType.ScheduleConditionFormula.HandlerKey = 1;
 
-                                    if (oEPTypeColl.AddOnProcessState > 1)
-                                        oEPType.AddOnProcessState.ProcessStateKey = oEPTypeColl.AddOnProcessState;
+                                    if (oInspTypeColl.AddOnProcessState > 1)
+                                        oInspType.AddOnProcessState.ProcessStateKey = oInspTypeColl.AddOnProcessState;
 
 
                                     // set application type
-                                    oEPType.ApplicationType.ApplicationTypeKey = iAppType;
-                                    oEPType.ApplicationType.LoadByKey();
+                                    oInspType.ApplicationType.ApplicationTypeKey = iAppType;
+                                    oInspType.ApplicationType.LoadByKey();
 
                                     // Does inspection type already exist?
-                                    oResult = oEPType.LoadByID();
+                                    oResult = oInspType.LoadByID();
 
                                     if (oResult.IsNoDataFound)
                                     {
-                                        if (oEPType.AddOnProcessState.Code.Length > 0)
+                                        if (oInspType.AddOnProcessState.Code.Length > 0)
                                         {
-                                            oEPType.AddOnProcessState.ApplicationType.ApplicationTypeKey = iAppType;
-                                            oEPType.AddOnProcessState.ApplicationType.LoadByKey();
-                                            oEPType.AddOnProcessState.Load();
+                                            oInspType.AddOnProcessState.ApplicationType.ApplicationTypeKey = iAppType;
+                                            oInspType.AddOnProcessState.ApplicationType.LoadByKey();
+                                            oInspType.AddOnProcessState.Load();
                                         }
                                         else
                                         {
-                                            oEPType.AddOnProcessState.Clear();
+                                            oInspType.AddOnProcessState.Clear();
                                         }
 
                                         if (sFeeCode.Length > 0 && sFeeDescription.Length > 0)
                                         {
-                                            oEPType.MaximumInspectionFee.ApplicationType.ApplicationTypeKey = iAppType;
-                                            oEPType.MaximumInspectionFee.ApplicationType.LoadByKey();
-                                            oEPType.MaximumInspectionFee.FeeLibraryType.CDRProductFamily = CDRProductFamily.Planning;
-                                            oEPType.MaximumInspectionFee.FeeLibraryType.FeeCode = sFeeCode;
-                                            oEPType.MaximumInspectionFee.FeeLibraryType.FeeDescription = sFeeDescription;
-                                            oEPType.MaximumInspectionFee.FeeLibraryType.FeeTypeKey = 0;
-                                            oEPType.MaximumInspectionFee.FeeLibraryType.LoadByID();
-                                            oEPType.MaximumInspectionFee.LoadByID();
+                                            oInspType.MaximumInspectionFee.ApplicationType.ApplicationTypeKey = iAppType;
+                                            oInspType.MaximumInspectionFee.ApplicationType.LoadByKey();
+                                            oInspType.MaximumInspectionFee.FeeLibraryType.CDRProductFamily = CDRProductFamily.Planning;
+                                            oInspType.MaximumInspectionFee.FeeLibraryType.FeeCode = sFeeCode;
+                                            oInspType.MaximumInspectionFee.FeeLibraryType.FeeDescription = sFeeDescription;
+                                            oInspType.MaximumInspectionFee.FeeLibraryType.FeeTypeKey = 0;
+                                            oInspType.MaximumInspectionFee.FeeLibraryType.LoadByID();
+                                            oInspType.MaximumInspectionFee.LoadByID();
                                         }
 
-                                        if (oEPType.AddOnConditionFormula.HandlerDisplayName.Length == 0)
-                                            oEPType.AddOnConditionFormula.Clear();
+                                        if (oInspType.AddOnConditionFormula.HandlerDisplayName.Length == 0)
+                                            oInspType.AddOnConditionFormula.Clear();
 
-                                        if (oEPType.MaximumInspectionFormula.HandlerDisplayName.Length == 0)
-                                            oEPType.MaximumInspectionFormula.Clear();
+                                        if (oInspType.MaximumInspectionFormula.HandlerDisplayName.Length == 0)
+                                            oInspType.MaximumInspectionFormula.Clear();
 
                                         if (sFeeCode.Length == 0 || sFeeDescription.Length == 0)
-                                            oEPType.MaximumInspectionFee.Clear();
+                                            oInspType.MaximumInspectionFee.Clear();
 
                                         // begin transaction
-                                        oResult = oEPType.BeginTransaction("OnCreateInspectionType");
-                                        // add new process type
+                                        oResult = oInspType.BeginTransaction("OnCreateInspectionType");
+                                        // add new inspection type
                                         if (oResult.IsSuccess)
-                                            oResult = oEPType.Add();
+                                            oResult = oInspType.Add();
                                         // added fine?
                                         if (oResult.IsSuccess)
                                         {
-                                            // create access group for that process type.
-                                            oResult += CreateInspectionTypeAccessGroup(ref oEPType);
+                                            // create access group for that inspection type.
+                                            oResult += CreateInspectionTypeAccessGroup(ref oInspType);
                                             // access group created?
                                             if (oResult.IsSuccess)
                                             {
-                                                // now save process type
-                                                oResult = oEPType.CommitTransaction("OnCreateInspectionType");
+                                                // now save inspection type
+                                                oResult = oInspType.CommitTransaction("OnCreateInspectionType");
                                                 if (oResult.IsSuccess)
                                                 {
                                                     this.IsClean = true;
                                                     // add to collection
-                                                    oEPTypeColl.Add(oEPType);
+                                                    oInspTypeColl.Add(oInspType);
                                                 }
                                             }
                                             else
                                             {
                                                 // rollback transaction
-                                                oEPType.RollBackTransaction("OnCreateInspectionType");
+                                                oInspType.RollBackTransaction("OnCreateInspectionType");
                                             }
                                         }
                                         else
                                         {
                                             // rollback transaction
-                                            oEPType.RollBackTransaction("OnCreateInspectionType");
+                                            oInspType.RollBackTransaction("OnCreateInspectionType");
                                         }
                                     }
                                     else
                                     {
-                                        OpenMessageBox("Inspection type " + oEPType.Code + " with Application type " +
-                                                       oEPType.ApplicationType.ApplicationType + " already exists.");
+                                        OpenMessageBox("Inspection type " + oInspType.Code + " with Application type " +
+                                                       oInspType.ApplicationType.ApplicationType + " already exists.");
                                     }
                                 }
                             }
