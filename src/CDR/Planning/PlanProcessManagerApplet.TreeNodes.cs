@@ -142,16 +142,13 @@ namespace Welririx.CDR.Planning
 
         public int GetRevLinkGroupKey(int typeKey, string cvGroup)
         {
-            int retKey = 0;
-
             IReviewTypeCodeViolationGroup oRevLinkGroup = (IReviewTypeCodeViolationGroup)NewComponent("Welririx.CDR.Planning.ReviewTypeCodeViolationGroup", CurrentUser);
             oRevLinkGroup.CodeViolationGroup.Code = cvGroup;
             oRevLinkGroup.CodeViolationGroup = oRevLinkGroup.CodeViolationGroup;
             oRevLinkGroup.ReviewType.ReviewTypeKey = typeKey;
             oRevLinkGroup.ReviewType = oRevLinkGroup.ReviewType;
             oRevLinkGroup.LoadByID();
-            retKey = oRevLinkGroup.ReviewTypeCodeViolationGroupKey;
-            return retKey;
+            return oRevLinkGroup.ReviewTypeCodeViolationGroupKey;
         }
 
         private Result AddCodeViolationNode(int dApTypeKey, int dProcStateKey, string nodeID)
