@@ -74,7 +74,7 @@ namespace Welririx.CDR.Planning
 	/// </summary>
 	public class InspectionResultCollection : BusinessComponentCollection<InspectionResult>, IInspectionResultCollection, IComponentCollection
 	{
-		/// <summary>Adds a inspection result to the list.</summary>
+		/// <summary>Adds an inspection result to the list.</summary>
 		public Result Add(object component)
 		{
 			return base.Add((InspectionResult)component);

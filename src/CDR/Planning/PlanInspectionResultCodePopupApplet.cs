@@ -5,7 +5,7 @@ namespace Welririx.CDR.Planning
 	using Welririx.Search;
 
 	/// <summary>
-	/// The popup in which a user picks a inspection result, to link it to a inspection result group. It lists
+	/// The popup in which a user picks an inspection result, to link it to an inspection result group. It lists
 	/// the inspection results whose code starts with the code entered, and hands back its grid, the
 	/// result's code as the selected key.
 	/// </summary>

@@ -153,7 +153,7 @@ namespace Welririx.CDR.Planning
                                             // set property val to row val
                                             oInspType.SetProperty(sProp, cell.Value);
                                         }
-                                    // end interating over each cell
+                                    // end iterating over each cell
                                     }
 
                                     // no assignment group formula selected - use the default handler
@@ -250,7 +250,7 @@ namespace Welririx.CDR.Planning
                                     }
                                 }
                             }
-                        // end interating over added grid rows
+                        // end iterating over added grid rows
                         }
                         // refresh control
                         oGridCommon.Refresh(true);
@@ -464,7 +464,7 @@ namespace Welririx.CDR.Planning
                     oResult = theConditionType.LoadByKey();
                     if (oResult.IsSuccess && oResult != Result.NoDataFound)
                     {
-                        // valiate if the corresponding condition type is being used in any conditions
+                        // validate if the corresponding condition type is being used in any conditions
                         oConditionCollReadOnly.ConditionType = theConditionType.ConditionTypeKey;
                         oResult = oConditionCollReadOnly.Load();
                         if (oResult.IsSuccess && !oResult.IsNoDataFound)
@@ -473,7 +473,7 @@ namespace Welririx.CDR.Planning
                         }
                         else if (oResult.IsSuccess)
                         {
-                            // valiate if the corresponding condition type is still being assosiated with any status check
+                            // validate if the corresponding condition type is still being associated with any status check
                             oProcessStateConditionStatusCheckCollReadOnly.ConditionType = theConditionType.ConditionTypeKey;
                             oResult = oProcessStateConditionStatusCheckCollReadOnly.Load();
                             if (oResult.IsSuccess && !oResult.IsNoDataFound)
@@ -542,7 +542,7 @@ namespace Welririx.CDR.Planning
         }
 		
 		/// <summary> 
-        /// Saves the seleted formula to the relevant row of grid
+        /// Saves the selected formula to the relevant row of grid
         /// </summary>
 		public Result ConditionFormulaPopupClosed(params object[] val)
         {
@@ -681,7 +681,7 @@ namespace Welririx.CDR.Planning
                                                 }
                                                 else
                                                 {
-                                                    // remove an existed fomula
+                                                    // remove an existing formula
                                                     isFormulaRemoved = true;
                                                 }
                                             }
@@ -715,7 +715,7 @@ namespace Welririx.CDR.Planning
                                                 // set property val to row val
                                                 oNewConditType.SetProperty(sProp, cell.Value);
                                             }
-                                        // end interating over each cell
+                                        // end iterating over each cell
                                         }
                                         if (isFormulaRemoved)
                                             oNewConditType.AddOnConditionFormula.Clear();
@@ -752,7 +752,7 @@ namespace Welririx.CDR.Planning
                                     }
                                 }
                             }
-                        // end interating over updated grid rows
+                        // end iterating over updated grid rows
                         }
                         // refresh control readonly component
                         oResult += oConditionTypeReadOnlyColl.Load();

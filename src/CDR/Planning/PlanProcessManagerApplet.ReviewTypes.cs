@@ -57,7 +57,7 @@ namespace Welririx.CDR.Planning
                     {
                         SetControlValue(src, objGS.SelectedRows[0].Cells["dispName"].Value);
 
-                        // Link Assignmentt Group Formula key to grid's hidden col.
+                        // Link Assignment Group Formula key to grid's hidden col.
                         GridState oParentGrd = FindGridState(parentControlID);
                         if (oParentGrd != null)
                         {

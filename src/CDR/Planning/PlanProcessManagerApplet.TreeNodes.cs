@@ -72,7 +72,7 @@ namespace Welririx.CDR.Planning
                                         oResult = ValidateReviewType(ref oReviewTypeTemp, oRevCvGroup.ReviewType.ApplicationType, false, "");
                                     if (oResult.IsSuccess)
                                     {
-                                        oRevCvGroup.ReviewType = oReviewTypeTemp; //Update revewType
+                                        oRevCvGroup.ReviewType = oReviewTypeTemp; //Update reviewType
                                     }
 
                                     if (oResult.IsNoDataFound)

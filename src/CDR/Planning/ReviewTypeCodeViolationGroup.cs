@@ -6,7 +6,7 @@ namespace Welririx.CDR.Planning
 	using Welririx.Core.Data;
 
 	/// <summary>
-	/// The link of an review type to a code-violation group, for a period.
+	/// The link of a review type to a code-violation group, for a period.
 	/// </summary>
 	public interface IReviewTypeCodeViolationGroup : IBusinessComponent
 	{
