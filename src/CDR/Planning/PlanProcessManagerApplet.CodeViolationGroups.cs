@@ -124,7 +124,7 @@ namespace Welririx.CDR.Planning
 
             if (VContext.Session[SessionPopupSource] != null) 
             {
-                String poupSrc = (String)VContext.Session[SessionPopupSource];
+                String popupSrc = (String)VContext.Session[SessionPopupSource];
                 VContext.Session.Remove(SessionPopupSource);
             }
 
