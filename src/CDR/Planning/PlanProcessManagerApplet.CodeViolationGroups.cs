@@ -271,13 +271,13 @@ namespace Welririx.CDR.Planning
                         insCvGroup.BeginTransaction();
                         try
                         {
-                            string key;
+                            string bind;
                             foreach (GridState.GridRow gr in grState.AddedRows)
                             {
-                                key = gr.Cells["gcEffDate"].Column.Bind;
-                                result = insCvGroup.SetProperty(key, gr.Cells["gcEffDate"].Value);
-                                key = gr.Cells["gcExpDate"].Column.Bind;
-                                result += insCvGroup.SetProperty(key, gr.Cells["gcExpDate"].Value);
+                                bind = gr.Cells["gcEffDate"].Column.Bind;
+                                result = insCvGroup.SetProperty(bind, gr.Cells["gcEffDate"].Value);
+                                bind = gr.Cells["gcExpDate"].Column.Bind;
+                                result += insCvGroup.SetProperty(bind, gr.Cells["gcExpDate"].Value);
                                 insCvGroup.InspectionType.Code = (string)gr.Cells["gcInspType"].Value;
                                 insCvGroup.InspectionType.ApplicationType.ApplicationTypeKey = appTypeKey;
                                 IInspectionType inspType = (IInspectionType)ServerApplication.NewComponent
@@ -307,8 +307,8 @@ namespace Welririx.CDR.Planning
                                     else if (result.IsSuccess)
                                     {
                                         insCvGroup.CodeViolationGroup.Code = (string)gr.Cells["gcCVGrp"].Value;
-                                        int key1 = GetInspLinkGroupKey(insCvGroup.InspectionType.InspectionTypeKey, insCvGroup.CodeViolationGroup.Code);
-                                        if (key1 == 0)
+                                        int linkKey = GetInspLinkGroupKey(insCvGroup.InspectionType.InspectionTypeKey, insCvGroup.CodeViolationGroup.Code);
+                                        if (linkKey == 0)
                                         {
                                             result = insCvGroup.Add();
                                         }
@@ -380,19 +380,19 @@ namespace Welririx.CDR.Planning
                         insCvGroup.BeginTransaction();
                         try
                         {
-                            string key;
+                            string bind;
                             foreach (GridState.GridRow gr in grState.UpdatedRows)
                             {
                                 insCvGroup.Clear();
-                                key = gr.Cells["gcKey"].Column.Bind;
-                                result = insCvGroup.SetProperty(key, gr.Cells["gcKey"].Value);
+                                bind = gr.Cells["gcKey"].Column.Bind;
+                                result = insCvGroup.SetProperty(bind, gr.Cells["gcKey"].Value);
                                 result = insCvGroup.Load();
                                 if (result.IsSuccess && !result.IsNoDataFound)
                                 {
-                                    key = gr.Cells["gcEffDate"].Column.Bind;
-                                    result = insCvGroup.SetProperty(key, gr.Cells["gcEffDate"].Value);
-                                    key = gr.Cells["gcExpDate"].Column.Bind;
-                                    result += insCvGroup.SetProperty(key, gr.Cells["gcExpDate"].Value);
+                                    bind = gr.Cells["gcEffDate"].Column.Bind;
+                                    result = insCvGroup.SetProperty(bind, gr.Cells["gcEffDate"].Value);
+                                    bind = gr.Cells["gcExpDate"].Column.Bind;
+                                    result += insCvGroup.SetProperty(bind, gr.Cells["gcExpDate"].Value);
                                     insCvGroup.InspectionType.Code = (string)gr.Cells["gcInspType"].Value;
                                     insCvGroup.InspectionType.ApplicationType.ApplicationTypeKey = appTypeKey;
                                     IInspectionType inspType = (IInspectionType)ServerApplication.NewComponent
@@ -422,8 +422,8 @@ namespace Welririx.CDR.Planning
                                         else if (result.IsSuccess)
                                         {
                                             insCvGroup.CodeViolationGroup.Code = (string)gr.Cells["gcCVGrp"].Value;
-                                            int key1 = GetInspLinkGroupKey(insCvGroup.InspectionType.InspectionTypeKey, insCvGroup.CodeViolationGroup.Code);
-                                            if (key1 == (int)gr.Cells["gcKey"].Value || key1 == 0)
+                                            int linkKey = GetInspLinkGroupKey(insCvGroup.InspectionType.InspectionTypeKey, insCvGroup.CodeViolationGroup.Code);
+                                            if (linkKey == (int)gr.Cells["gcKey"].Value || linkKey == 0)
                                             {
                                                 result = insCvGroup.Update();
                                             }
@@ -595,13 +595,13 @@ namespace Welririx.CDR.Planning
                         revCvGroup.BeginTransaction();
                         try
                         {
-                            string key;
+                            string bind;
                             foreach (GridState.GridRow gr in grState.AddedRows)
                             {
-                                key = gr.Cells["gcEffDate"].Column.Bind;
-                                result = revCvGroup.SetProperty(key, gr.Cells["gcEffDate"].Value);
-                                key = gr.Cells["gcExpDate"].Column.Bind;
-                                result += revCvGroup.SetProperty(key, gr.Cells["gcExpDate"].Value);
+                                bind = gr.Cells["gcEffDate"].Column.Bind;
+                                result = revCvGroup.SetProperty(bind, gr.Cells["gcEffDate"].Value);
+                                bind = gr.Cells["gcExpDate"].Column.Bind;
+                                result += revCvGroup.SetProperty(bind, gr.Cells["gcExpDate"].Value);
                                 revCvGroup.ReviewType.Code = (string)gr.Cells["gcReviewType"].Value;
                                 revCvGroup.ReviewType.ApplicationType.ApplicationTypeKey = appTypeKey;
                                 IReviewType revType = (IReviewType)ServerApplication.NewComponent
@@ -631,8 +631,8 @@ namespace Welririx.CDR.Planning
                                     else if (result.IsSuccess)
                                     {
                                         revCvGroup.CodeViolationGroup.Code = (string)gr.Cells["gcCVGrp"].Value;
-                                        int key1 = GetRevLinkGroupKey(revCvGroup.ReviewType.ReviewTypeKey, revCvGroup.CodeViolationGroup.Code);
-                                        if (key1 == 0)
+                                        int linkKey = GetRevLinkGroupKey(revCvGroup.ReviewType.ReviewTypeKey, revCvGroup.CodeViolationGroup.Code);
+                                        if (linkKey == 0)
                                         {
                                             result = revCvGroup.Add();
                                         }
