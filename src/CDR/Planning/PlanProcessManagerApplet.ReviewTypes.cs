@@ -37,16 +37,16 @@ namespace Welririx.CDR.Planning
             if (val != null && val.Length > 0 && val[0] is GridState && src != null && src != "")
             {
                 string parentControlID = "";
-                string selKey = "";
+                string keyColumnID = "";
                 if (src.IndexOf("gridInspectionTypes") > -1)
                 {
                     parentControlID = "gridInspectionTypes";
-                    selKey = "gcAssignGroupFormulaKey";
+                    keyColumnID = "gcAssignGroupFormulaKey";
                 }
                 else if (src.IndexOf("gridReviewTypes") > -1)
                 {
                     parentControlID = "gridReviewTypes";
-                    selKey = "gcAssignGroupFormulaKey";
+                    keyColumnID = "gcAssignGroupFormulaKey";
                 }
 
                 GridState objGS = val[0] as GridState;
@@ -61,7 +61,7 @@ namespace Welririx.CDR.Planning
                         GridState oParentGrd = FindGridState(parentControlID);
                         if (oParentGrd != null)
                         {
-                            oParentGrd.SetCellValue("_EDITOR_RECORD_", oParentGrd.Columns[selKey], intSelKey);
+                            oParentGrd.SetCellValue("_EDITOR_RECORD_", oParentGrd.Columns[keyColumnID], intSelKey);
                         }
                     }
                 }
