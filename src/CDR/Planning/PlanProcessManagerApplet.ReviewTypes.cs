@@ -14,7 +14,7 @@ namespace Welririx.CDR.Planning
 {
     public partial class PlanProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
     {
-        #region Review Assignment Groups
+        #region Inspection and Review Assignment Groups
 
         /// <summary>
         /// After the Popup applet is closed, navigate back to the review plan standard and sets the review type
