@@ -205,8 +205,8 @@ namespace Welririx.CDR.Planning {
                                             int groupId = CurrentUser.GetGroupId(groupName,ref result);
 
                                             if(result.IsSuccess) {
-                                                IAccessGroup compMgr =(IAccessGroup)NewComponent("Welririx.Core.AccessControl.AccessGroup");
-                                                result = compMgr.DeleteAccessGrp(groupId);
+                                                IAccessGroup accessGroup =(IAccessGroup)NewComponent("Welririx.Core.AccessControl.AccessGroup");
+                                                result = accessGroup.DeleteAccessGrp(groupId);
                                             }
                                         }
 
