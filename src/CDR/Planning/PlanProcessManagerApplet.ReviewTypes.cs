@@ -14,7 +14,7 @@ namespace Welririx.CDR.Planning
 {
     public partial class PlanProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
     {
-        #region Review Assignment Groups
+        #region Inspection and Review Assignment Groups
 
         /// <summary>
         /// After the Popup applet is closed, navigate back to the review plan standard and sets the review type
@@ -37,16 +37,16 @@ namespace Welririx.CDR.Planning
             if (val != null && val.Length > 0 && val[0] is GridState && src != null && src != "")
             {
                 string parentControlID = "";
-                string selKey = "";
+                string keyColumnID = "";
                 if (src.IndexOf("gridInspectionTypes") > -1)
                 {
                     parentControlID = "gridInspectionTypes";
-                    selKey = "gcAssignGroupFormulaKey";
+                    keyColumnID = "gcAssignGroupFormulaKey";
                 }
                 else if (src.IndexOf("gridReviewTypes") > -1)
                 {
                     parentControlID = "gridReviewTypes";
-                    selKey = "gcAssignGroupFormulaKey";
+                    keyColumnID = "gcAssignGroupFormulaKey";
                 }
 
                 GridState objGS = val[0] as GridState;
@@ -57,11 +57,11 @@ namespace Welririx.CDR.Planning
                     {
                         SetControlValue(src, objGS.SelectedRows[0].Cells["dispName"].Value);
 
-                        // Link Assignmentt Group Formula key to grid's hidden col.
+                        // Link Assignment Group Formula key to grid's hidden col.
                         GridState oParentGrd = FindGridState(parentControlID);
                         if (oParentGrd != null)
                         {
-                            oParentGrd.SetCellValue("_EDITOR_RECORD_", oParentGrd.Columns[selKey], intSelKey);
+                            oParentGrd.SetCellValue("_EDITOR_RECORD_", oParentGrd.Columns[keyColumnID], intSelKey);
                         }
                     }
                 }
