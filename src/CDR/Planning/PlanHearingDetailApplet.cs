@@ -190,9 +190,9 @@ namespace Welririx.CDR.Planning
             int appTypeKey = (int)ApplicationTypes.PlanningApplication;
             if (objDetailType != null)
             {
-                IPlanHearingType objEmptyHarringType = (IPlanHearingType)NewComponent(HearingTypeMoniker);
-                objEmptyHarringType.PrimaryKey = objDetailType.HearingType.PrimaryKey;
-                result += objEmptyHarringType.LoadByKey();
+                IPlanHearingType objHearingType = (IPlanHearingType)NewComponent(HearingTypeMoniker);
+                objHearingType.PrimaryKey = objDetailType.HearingType.PrimaryKey;
+                result += objHearingType.LoadByKey();
                 appTypeKey = objDetailType.ApplicationType.ApplicationTypeKey;
 			}
 
@@ -491,7 +491,7 @@ namespace Welririx.CDR.Planning
 
 							if(objHearingAccessItem != null)
 							{
-								int iHearingDetailtypeGroupKey = 0;
+								int iHearingDetailTypeGroupKey = 0;
 								objHearingAccessItem.AccessId = iAccessGroupHearingItem;
 
 								(objHearingAccessItem as IComponent).LoadByKey();
@@ -508,7 +508,7 @@ namespace Welririx.CDR.Planning
 									HearingDetailType.AccessItem.AccessGroup.SourceGroupKey = (int)DDefaultAccessGroup.AccessGroupDefaultTree;
 									HearingDetailType.AccessItem.AccessGroup.Display = true;
 
-									result += HearingDetailType.AccessItem.AccessGroup.addAccessGrp(ref iHearingDetailtypeGroupKey);
+									result += HearingDetailType.AccessItem.AccessGroup.addAccessGrp(ref iHearingDetailTypeGroupKey);
 
 									if(result.IsSuccess)
 									{
@@ -524,7 +524,7 @@ namespace Welririx.CDR.Planning
 										
 										//set the collections access item key to calculate the id
 
-										HearingDetailType.AccessItem.AccessId = iHearingDetailtypeGroupKey;
+										HearingDetailType.AccessItem.AccessId = iHearingDetailTypeGroupKey;
 
 										(HearingDetailType.AccessItem as IComponent).LoadByKey();
 
