@@ -131,11 +131,11 @@ namespace Welririx.CDR.Planning
                 if ((((ArrayList)parameters)).Count == 3)
 				{
                     
-					var inspTypeDetailCol = (IInspectionDetailTypeCollection)((ArrayList)parameters)[0];
-                    var inspTypeDetail = (IInspectionDetailType)((ArrayList)parameters)[1];
+					var inspectDetailTypeCol = (IInspectionDetailTypeCollection)((ArrayList)parameters)[0];
+                    var inspectDetailType = (IInspectionDetailType)((ArrayList)parameters)[1];
 
-					CompList.Add(inspTypeDetailCol, m_INSPECTIONDETAILTYPECOLLECTION_ID);
-					CompList.Add(inspTypeDetail, m_INSPECTIONDETAILTYPE_ID);
+					CompList.Add(inspectDetailTypeCol, m_INSPECTIONDETAILTYPECOLLECTION_ID);
+					CompList.Add(inspectDetailType, m_INSPECTIONDETAILTYPE_ID);
                     
 					if (((string)((ArrayList)parameters)[2]) == "Add")
 						SaveStateValue(m_IsNew, true);
@@ -191,8 +191,8 @@ namespace Welririx.CDR.Planning
 
         public void OnPage()
         {
-            var inspTypeDetail = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
-            CallChildApplet("Welririx.CDR.Planning.PlanInspectionDetailWiz", new EventDelegate(InspectionDetailWizardClosed), inspTypeDetail);
+            var inspectDetailType = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
+            CallChildApplet("Welririx.CDR.Planning.PlanInspectionDetailWiz", new EventDelegate(InspectionDetailWizardClosed), inspectDetailType);
         }
 
         public Result InspectionDetailWizardClosed(params object[] val)
@@ -200,15 +200,15 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
             if (val != null && val.Length > 1)
             {
-                var typeDetail = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
-                if (typeDetail != null)
+                var inspectDetailType = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
+                if (inspectDetailType != null)
 				{
 					if (((int)val[1]) == 4)
 					{
 						SaveStateValue("IsPageDeleted", true);
 						SaveStateValue(m_CLASSNAME, (string)val[2]);
 					}
-                    typeDetail.ClassName = (string)val[0];
+                    inspectDetailType.ClassName = (string)val[0];
 				}
             }
             return result;
@@ -234,14 +234,14 @@ namespace Welririx.CDR.Planning
             int applicationTypeKey = 0;
 			
 		
-            var inspectType = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
-            if (inspectType!=null)
+            var inspectDetailType = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
+            if (inspectDetailType!=null)
             {
-				var inspectType2 = (IInspectionType)NewComponent(InspectionTypeMoniker);
+				var inspectType = (IInspectionType)NewComponent(InspectionTypeMoniker);
 
-				inspectType2.InspectionTypeKey = inspectType.InspectionType.InspectionTypeKey;
-				result += inspectType2.LoadByKey();
-                applicationTypeKey = inspectType.InspectionType.ApplicationType.ApplicationTypeKey;
+				inspectType.InspectionTypeKey = inspectDetailType.InspectionType.InspectionTypeKey;
+				result += inspectType.LoadByKey();
+                applicationTypeKey = inspectDetailType.InspectionType.ApplicationType.ApplicationTypeKey;
             }
 
 			VContext.Session[SessionPopupSource] = VContext.SourceID;
@@ -253,11 +253,11 @@ namespace Welririx.CDR.Planning
         public Result OnInspectionTypePopup()
         {
             Result result = Result.Success;
-            var inspectType = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
+            var inspectDetailType = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
 
             VContext.Session[SessionPopupSource] = VContext.SourceID;
             result = CallChildApplet(InspectionTypePopupAppletMoniker, new EventDelegate(OnInspectionTypePopupClosed), true,
-                              inspectType.InspectionType.ApplicationType.ApplicationTypeKey, inspectType.InspectionType.AddOnProcessState.ProcessStateKey);
+                              inspectDetailType.InspectionType.ApplicationType.ApplicationTypeKey, inspectDetailType.InspectionType.AddOnProcessState.ProcessStateKey);
             return result;
         }
 
@@ -333,7 +333,7 @@ namespace Welririx.CDR.Planning
         public Result DetailConditionFormulaPopupClosed(params object[] val)
         {
             string updateControlID = "";
-            var inspectType = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
+            var inspectDetailType = (IInspectionDetailType)CompList.GetByID(m_INSPECTIONDETAILTYPE_ID);
 
             if (VContext.Session[SessionPopupSource] != null)
             {
@@ -347,9 +347,9 @@ namespace Welririx.CDR.Planning
 				if (grid != null && grid.SelectedKey != null)
                 {
                     int formulaId = int.Parse(grid.SelectedKey.ToString());
-                    if (formulaId > 1 && inspectType != null)
+                    if (formulaId > 1 && inspectDetailType != null)
                     {
-                        inspectType.AddOnConditionFormula.HandlerKey = formulaId;
+                        inspectDetailType.AddOnConditionFormula.HandlerKey = formulaId;
                     }
                     if (updateControlID != null)
                     {
@@ -479,10 +479,10 @@ namespace Welririx.CDR.Planning
 							result = inspectDetailType.Add();
 							if (result.IsSuccess)
 							{
-								var inspectionTypeCol = (IInspectionDetailTypeCollection)CompList.GetByID(m_INSPECTIONDETAILTYPECOLLECTION_ID);
-								if (inspectionTypeCol != null)
+								var inspectDetailTypeCol = (IInspectionDetailTypeCollection)CompList.GetByID(m_INSPECTIONDETAILTYPECOLLECTION_ID);
+								if (inspectDetailTypeCol != null)
 								{
-								    result = inspectionTypeCol.Add(inspectDetailType);
+								    result = inspectDetailTypeCol.Add(inspectDetailType);
 									if (result.IsSuccess)
 									{
 										inspectDetailType.CommitTransaction();
