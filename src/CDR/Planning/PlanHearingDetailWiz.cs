@@ -34,9 +34,9 @@ namespace Welririx.CDR.Planning
 			
 			try
 			{
-				IHearingDetailType m_Component = ((IHearingDetailType)(val));
-				string classname = m_Component.ClassName;
-				string description = m_Component.Description;
+				IHearingDetailType detailType = ((IHearingDetailType)(val));
+				string classname = detailType.ClassName;
+				string description = detailType.Description;
 
 				int choice = 1;
 				
@@ -49,7 +49,7 @@ namespace Welririx.CDR.Planning
 				
 				this.SaveStateValue("ClassName", classname);
 				this.SaveStateValue("Description", description);			
-				this.SaveStateValue("DetailTypeKey", m_Component.HearingDetailTypeKey);
+				this.SaveStateValue("DetailTypeKey", detailType.HearingDetailTypeKey);
 				res = OpenModalWindow(base.PagePath + "/PlanDetail1.aspx", 320, 236, "Hearing Details");
 			}
 			catch (System.Exception e)
@@ -77,15 +77,15 @@ namespace Welririx.CDR.Planning
 			{
 				int detailKey = (int)this.GetStateValue("DetailTypeKey");
 				
-				IHearingDetailTypeCollection m_Coll = (IHearingDetailTypeCollection)NewComponent("Welririx.CDR.Planning.HearingDetailTypeCollection");
+				IHearingDetailTypeCollection detailTypes = (IHearingDetailTypeCollection)NewComponent("Welririx.CDR.Planning.HearingDetailTypeCollection");
 				
-				res = m_Coll.Load();
+				res = detailTypes.Load();
 				
-				if(res.IsSuccess && m_Coll != null)
+				if(res.IsSuccess && detailTypes != null)
 				{
 					msg = m_HEARINGTYPEFOUND;
 
-					foreach(IHearingDetailType hdt in m_Coll)
+					foreach(IHearingDetailType hdt in detailTypes)
 					{
 						if(hdt.ClassName == page)
 						{
@@ -149,17 +149,17 @@ namespace Welririx.CDR.Planning
 				{
 					if(className.Length > 0)
 					{
-						object[] res2 = new object[]{"", 1, ""};
+						object[] args = new object[]{"", 1, ""};
 						if(!IsPageInUse(className))
 						{
-								res2[1] = 4;
-								res2[2] = className;
+								args[1] = 4;
+								args[2] = className;
 						}
 						else
 						{
-							res2[0] = className;
+							args[0] = className;
 						}
-						CloseModalView(res2);
+						CloseModalView(args);
 					}
 					break;
 				}
@@ -177,13 +177,13 @@ namespace Welririx.CDR.Planning
 		public Result SelectDetailPageClosed(params object[] val)
 		{
 			Result res = Result.Success;
-			object[] m_vals = new object[]{"", 3};
+			object[] args = new object[]{"", 3};
 			
 			if(val.Length > 1 && val[0].ToString().Length > 0 && val[1].ToString().Length > 0)
 			{
-				m_vals[0] = val[0].ToString() + "." + val[1].ToString();
+				args[0] = val[0].ToString() + "." + val[1].ToString();
 				
-				CloseModalView(m_vals);
+				CloseModalView(args);
 			}
 				
 			return res;
@@ -192,13 +192,13 @@ namespace Welririx.CDR.Planning
 		public Result DetailCreatePageClosed(params object[] val)
 		{
 			Result res = Result.Success;
-			object[] m_vals = new object[]{"", 1};
+			object[] args = new object[]{"", 1};
 			
 			if(val.Length > 1 && val[0].ToString().Length > 0 && val[1].ToString().Length > 0)
 			{
-				m_vals[0] = val[0].ToString() + "." + val[1].ToString();
+				args[0] = val[0].ToString() + "." + val[1].ToString();
 				
-				CloseModalView(m_vals);
+				CloseModalView(args);
 			}
 				
 			return res;

@@ -153,19 +153,19 @@ namespace Welririx.CDR.Planning
 				case 4:
 					if (className.Length > 0)
 					{
-						object [] myStrarr = new object[3] {"",1,""};
+						object [] myArgs = new object[3] {"",1,""};
 							
 						if(IsPageInUse(className))
 						{
-							myStrarr[0] = className;
+							myArgs[0] = className;
 						}
 						else
 						{
-							myStrarr[1] = 4;
-							myStrarr[2] = className;
+							myArgs[1] = 4;
+							myArgs[2] = className;
 						}	
 	
-						CloseModalView(myStrarr);
+						CloseModalView(myArgs);
 					}
 					break;
 			}
@@ -182,13 +182,13 @@ namespace Welririx.CDR.Planning
 		{
 			Result myResult = Result.Success;
 
-			object [] myStrarr = new object[2] {"",3};
+			object [] myArgs = new object[2] {"",3};
 	
 			if(val.Length > 1 && val[0].ToString().Length > 0 && val[1].ToString().Length > 0 )
 			{
-				myStrarr[0] = val[0].ToString() + "." + val[1].ToString();
+				myArgs[0] = val[0].ToString() + "." + val[1].ToString();
 
-				CloseModalView(myStrarr);
+				CloseModalView(myArgs);
 			}	
 			return myResult;
 		}
@@ -197,13 +197,13 @@ namespace Welririx.CDR.Planning
 		{
 			Result myResult = Result.Success;
 
-			object [] myStrarr = new object[2] {"",1};
+			object [] myArgs = new object[2] {"",1};
 
 			if(val.Length > 1 && val[0].ToString().Length > 0 && val[1].ToString().Length > 0 )
 			{
-				myStrarr[0] = val[0].ToString() + "." + val[1].ToString();
+				myArgs[0] = val[0].ToString() + "." + val[1].ToString();
 
-				CloseModalView(myStrarr);
+				CloseModalView(myArgs);
 			}	
 			return myResult;
 		}
