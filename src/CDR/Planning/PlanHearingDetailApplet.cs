@@ -287,7 +287,7 @@ namespace Welririx.CDR.Planning
 			result = CallChildApplet(
 				FeeCalcPopupAppletMoniker, new EventDelegate(this.DetailConditionFormulaPopupClosed),
 				true, PlanningApplicationMoniker, "AddOnCondition", ((int)ApplicationTypes.Invalid), FeeCalcPopupTitle,
-				(int)0, (int)0, (int)0);
+				0, 0, 0);
 			return result;
 		}
 		

@@ -84,12 +84,12 @@ namespace Welririx.CDR.Planning
 				int detailTypeKey = (int) GetStateValue("DetailTypeKey");
 				IInspectionDetailTypeCollection collection = (IInspectionDetailTypeCollection) base.NewComponent("Welririx.CDR.Planning.InspectionDetailTypeCollection");
 				
-				myResult = (Result) collection.Load();
+				myResult = collection.Load();
 				if (myResult.IsSuccess && collection != null)
 				{
 					warningMessage = m_INSPECTIONTYPEFOUND;
 					
-					foreach (IInspectionDetailType iObject in (System.Collections.IEnumerable) collection)
+					foreach (IInspectionDetailType iObject in collection)
 					{
 						if (iObject.ClassName == page)
 						{

@@ -92,7 +92,7 @@ namespace Welririx.CDR.Planning
 				{
 				if ( iDetail.ClassName == page && iDetail.ReviewDetailTypeKey != iCurrentReviewDetailTypeKey)
 					{
-					sMessage = sMessage + "Review Type:\t" + ((IReviewType)iDetail.ReviewType).Code + "\r\n";
+					sMessage = sMessage + "Review Type:\t" + iDetail.ReviewType.Code + "\r\n";
 					sMessage = sMessage + "Detail Type:\t" + iDetail.Description + "\r\n";
 
 					found = true;
