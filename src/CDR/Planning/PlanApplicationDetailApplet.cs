@@ -48,8 +48,7 @@ namespace Welririx.CDR.Planning
         #region State Management
         protected override Welririx.Core.Result RetrieveStateSettings()
         {
-            Result res = base.RetrieveStateSettings();
-            return res;
+            return base.RetrieveStateSettings();
         }
 
         protected override void SaveStateSettings(bool final)

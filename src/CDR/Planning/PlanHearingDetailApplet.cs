@@ -61,9 +61,7 @@ namespace Welririx.CDR.Planning
         }
 
         protected override Result RetrieveStateSettings() {
-            Result RetrieveStateSettingsResult = base.RetrieveStateSettings();
-            
-            return RetrieveStateSettingsResult;
+            return base.RetrieveStateSettings();
         }
         protected override void SaveStateSettings(bool final) {
             base.SaveStateSettings(final);

@@ -58,8 +58,7 @@ namespace Welririx.CDR.Planning
 
 		protected override Result RetrieveStateSettings()
 		{
-			Result result = base.RetrieveStateSettings();
-			return result;
+			return base.RetrieveStateSettings();
 		}
 
 		
