@@ -251,12 +251,12 @@ namespace Welririx.CDR.Planning
 
 			if (grid.SelectedRows.Count > 0)
 			{
-				String temp = grid.SelectedRows[0].Cells["ApplicationDetailType.ClassName"].Value.ToString();
+				String className = grid.SelectedRows[0].Cells["ApplicationDetailType.ClassName"].Value.ToString();
 
-				if (temp.Length > 0)
+				if (className.Length > 0)
 				{
-					args[0] = temp.Substring(0, temp.LastIndexOf("."));  //namespace
-					args[1] = temp.Substring(temp.LastIndexOf(".")+1);  //class
+					args[0] = className.Substring(0, className.LastIndexOf("."));  //namespace
+					args[1] = className.Substring(className.LastIndexOf(".")+1);  //class
 				}
 				args[2] = grid.SelectedKey;
 			}	
@@ -282,12 +282,12 @@ namespace Welririx.CDR.Planning
 
 			if (grid.SelectedRows.Count > 0)
 			{
-				string temp = grid.SelectedRows[0].Cells["ApplicationDetailType.ClassName"].Value.ToString();
+				string className = grid.SelectedRows[0].Cells["ApplicationDetailType.ClassName"].Value.ToString();
 
-				if (temp.Length > 0)
+				if (className.Length > 0)
 				{
-					args[0] = temp.Substring(0, temp.LastIndexOf("."));  //namespace
-					args[1] = temp.Substring(temp.LastIndexOf(".")+1);  //class
+					args[0] = className.Substring(0, className.LastIndexOf("."));  //namespace
+					args[1] = className.Substring(className.LastIndexOf(".")+1);  //class
 				}
 				args[2] = grid.SelectedKey;
 			}	
