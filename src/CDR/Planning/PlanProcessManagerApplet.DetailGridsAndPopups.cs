@@ -12,7 +12,7 @@ namespace Welririx.CDR.Planning
 {
 	public partial class PlanProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
     {
-        #region ControlIds
+        #region Page and node kinds
         private enum ApplicationCurrentPage
         {
             ApplicationTree,
@@ -32,7 +32,7 @@ namespace Welririx.CDR.Planning
             ApplicationTypeNode,
             ProcessStateNode
         }
-        #endregion ControlIds
+        #endregion Page and node kinds
 
         private void LoadReviewDetailsGrid(string nodeID, out bool bHandled)
         {
