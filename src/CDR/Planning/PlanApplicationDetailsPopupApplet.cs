@@ -148,7 +148,7 @@ namespace Welririx.CDR.Planning
 		}// end InitView
 
 		/// <summary>
-		/// Creates a new modal dialog window with an inital dropdownbox
+		/// Creates a new modal dialog window with an initial dropdownbox
 		/// display.
 		/// </summary>
 		/// <returns>Result.</returns>
@@ -177,7 +177,7 @@ namespace Welririx.CDR.Planning
 		}//end InitView
 		
 		/// <summary>
-		/// Creates a new modal dialog window with an inital dropdownbox
+		/// Creates a new modal dialog window with an initial dropdownbox
 		/// display. Used with StatusCode state check.
 		/// </summary>
 		/// <returns>Result.</returns>
@@ -191,7 +191,7 @@ namespace Welririx.CDR.Planning
 		}
 
 		/// <summary>
-		/// Creates a new modal dialog window with an inital dropdownbox
+		/// Creates a new modal dialog window with an initial dropdownbox
 		/// display. Used with StatusCode state check.
 		/// </summary>
 		/// <returns>Result.</returns>

@@ -13,7 +13,7 @@ namespace Welririx.CDR.Planning
 	///        <p>Please note that the label of the button is the same as the Form/Page Title.</p>
 	///        <p>Key values for this screen are PlanHearingDetailsKey, HearingDetailTypeKey. This information is stored in the
 	///        Welririx Communication Layer (HCL) and can be used to reference the data in the database.</p>
-	///        <p>It is recommended that this screen be hard coded. By hard coding at this level you will be able to move foward with
+	///        <p>It is recommended that this screen be hard coded. By hard coding at this level you will be able to move forward with
 	///        no loss to your hard coded changes in upgrades of form 3.11.
 	///        </p>
 	///        <p>Font limitation: Font sizes can only be 8, 10 or 12 points.

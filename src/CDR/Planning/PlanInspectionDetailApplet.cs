@@ -467,7 +467,7 @@ namespace Welririx.CDR.Planning
 				}
 				else
 				{
-					//create aces details
+					//create access details
 					result = CreateInspectionDetailTypeAccessGroup(ref inspectDetailType);
 					if (result.IsSuccess)
 					{
@@ -498,7 +498,7 @@ namespace Welririx.CDR.Planning
 						}
 						else
 						{
-							// Edit Insepection Details 
+							// Edit Inspection Details 
 							inspectDetailType.BeginTransaction();
 							result = inspectDetailType.Update();
 							if (result.IsSuccess)

@@ -67,7 +67,7 @@ namespace Welririx.CDR.Planning
 			Result myResult = Result.Success;
 
             // 
-            // CSR #90437, this  page extenstion process has been moved to AgnecyUtils component
+            // CSR #90437, this  page extension process has been moved to AgencyUtils component
             //
  
 			return myResult;

@@ -24,7 +24,7 @@ namespace Welririx.CDR.Planning
 	/// <summary>
 	/// Initial load method for the applet.
 	/// </summary>
-	/// <returns>A result object containing the completion code of the operation and any errrors.</returns>
+	/// <returns>A result object containing the completion code of the operation and any errors.</returns>
 		protected override Result InitialLoad()
 			{
 			Result res = Result.Success;
