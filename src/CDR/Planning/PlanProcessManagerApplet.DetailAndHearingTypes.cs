@@ -615,11 +615,11 @@ namespace Welririx.CDR.Planning
 
 		public Welririx.Core.Result OnExpireDateFormulaPopupClosed(params object[] val)
 		{
-			string sPopupedSrcId = "";
+			string sPopupSrcId = "";
 			IApplicationType currentApplicationType = (IApplicationType)this.CompList.GetByID(m_AppTypeCompId);
 			if (VContext.Session[this.SessionPopupSource] != null)
 			{
-				sPopupedSrcId = (string)VContext.Session[this.SessionPopupSource];
+				sPopupSrcId = (string)VContext.Session[this.SessionPopupSource];
 				VContext.Session.Remove(this.SessionPopupSource);
 			}
 
@@ -635,9 +635,9 @@ namespace Welririx.CDR.Planning
 						currentApplicationType.ExpirationDateFormula.HandlerKey = handlerKey;
 					}
 
-					if (sPopupedSrcId != null)
+					if (sPopupSrcId != null)
 					{
-						return SetControlValue(sPopupedSrcId, grdList.SelectedRows[0].Cells["dispName"].Value.ToString());
+						return SetControlValue(sPopupSrcId, grdList.SelectedRows[0].Cells["dispName"].Value.ToString());
 					}			
 				}
 			}
