@@ -101,7 +101,7 @@ namespace Welririx.CDR.Planning
             {
                 for (int i = 0; i < cont.Controls.Count; i++)
                 {
-                    NavigationBar nb = findNavBar(cont.Controls[i] as Control);
+                    NavigationBar nb = findNavBar(cont.Controls[i]);
                     if (nb != null)
                     {
                         return nb;
