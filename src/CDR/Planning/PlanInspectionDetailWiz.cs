@@ -89,14 +89,14 @@ namespace Welririx.CDR.Planning
 				{
 					warningMessage = m_INSPECTIONTYPEFOUND;
 					
-					foreach (IInspectionDetailType iObject in collection)
+					foreach (IInspectionDetailType detailType in collection)
 					{
-						if (iObject.ClassName == page)
+						if (detailType.ClassName == page)
 						{
-							if (iObject.InspectionDetailTypeKey != detailTypeKey)
+							if (detailType.InspectionDetailTypeKey != detailTypeKey)
 							{	
-								warningMessage = warningMessage + m_INSPECTIONTYPE + ":\t" + iObject.InspectionType.Code +"\r\n";
-								warningMessage = warningMessage + m_DETAILTYPE + ":\t"  + iObject.Description + "\r\n";
+								warningMessage = warningMessage + m_INSPECTIONTYPE + ":\t" + detailType.InspectionType.Code +"\r\n";
+								warningMessage = warningMessage + m_DETAILTYPE + ":\t"  + detailType.Description + "\r\n";
 
 								Found = true;
 							}
