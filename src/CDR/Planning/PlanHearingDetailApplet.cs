@@ -61,9 +61,7 @@ namespace Welririx.CDR.Planning
         }
 
         protected override Result RetrieveStateSettings() {
-            Result RetrieveStateSettingsResult = base.RetrieveStateSettings();
-            
-            return RetrieveStateSettingsResult;
+            return base.RetrieveStateSettings();
         }
         protected override void SaveStateSettings(bool final) {
             base.SaveStateSettings(final);
@@ -103,7 +101,7 @@ namespace Welririx.CDR.Planning
             {
                 for (int i = 0; i < cont.Controls.Count; i++)
                 {
-                    NavigationBar nb = findNavBar(cont.Controls[i] as Control);
+                    NavigationBar nb = findNavBar(cont.Controls[i]);
                     if (nb != null)
                     {
                         return nb;
@@ -190,9 +188,9 @@ namespace Welririx.CDR.Planning
             int appTypeKey = (int)ApplicationTypes.PlanningApplication;
             if (objDetailType != null)
             {
-                IPlanHearingType objEmptyHarringType = (IPlanHearingType)NewComponent(HearingTypeMoniker);
-                objEmptyHarringType.PrimaryKey = objDetailType.HearingType.PrimaryKey;
-                result += objEmptyHarringType.LoadByKey();
+                IPlanHearingType objHearingType = (IPlanHearingType)NewComponent(HearingTypeMoniker);
+                objHearingType.PrimaryKey = objDetailType.HearingType.PrimaryKey;
+                result += objHearingType.LoadByKey();
                 appTypeKey = objDetailType.ApplicationType.ApplicationTypeKey;
 			}
 
@@ -287,7 +285,7 @@ namespace Welririx.CDR.Planning
 			result = CallChildApplet(
 				FeeCalcPopupAppletMoniker, new EventDelegate(this.DetailConditionFormulaPopupClosed),
 				true, PlanningApplicationMoniker, "AddOnCondition", ((int)ApplicationTypes.Invalid), FeeCalcPopupTitle,
-				(int)0, (int)0, (int)0);
+				0, 0, 0);
 			return result;
 		}
 		
@@ -491,7 +489,7 @@ namespace Welririx.CDR.Planning
 
 							if(objHearingAccessItem != null)
 							{
-								int iHearingDetailtypeGroupKey = 0;
+								int iHearingDetailTypeGroupKey = 0;
 								objHearingAccessItem.AccessId = iAccessGroupHearingItem;
 
 								(objHearingAccessItem as IComponent).LoadByKey();
@@ -508,7 +506,7 @@ namespace Welririx.CDR.Planning
 									HearingDetailType.AccessItem.AccessGroup.SourceGroupKey = (int)DDefaultAccessGroup.AccessGroupDefaultTree;
 									HearingDetailType.AccessItem.AccessGroup.Display = true;
 
-									result += HearingDetailType.AccessItem.AccessGroup.addAccessGrp(ref iHearingDetailtypeGroupKey);
+									result += HearingDetailType.AccessItem.AccessGroup.addAccessGrp(ref iHearingDetailTypeGroupKey);
 
 									if(result.IsSuccess)
 									{
@@ -524,7 +522,7 @@ namespace Welririx.CDR.Planning
 										
 										//set the collections access item key to calculate the id
 
-										HearingDetailType.AccessItem.AccessId = iHearingDetailtypeGroupKey;
+										HearingDetailType.AccessItem.AccessId = iHearingDetailTypeGroupKey;
 
 										(HearingDetailType.AccessItem as IComponent).LoadByKey();
 

@@ -67,7 +67,7 @@ namespace Welririx.CDR.Planning
 			Result myResult = Result.Success;
 
             // 
-            // CSR #90437, this  page extenstion process has been moved to AgnecyUtils component
+            // CSR #90437, this  page extension process has been moved to AgencyUtils component
             //
  
 			return myResult;
@@ -84,19 +84,19 @@ namespace Welririx.CDR.Planning
 				int detailTypeKey = (int) GetStateValue("DetailTypeKey");
 				IInspectionDetailTypeCollection collection = (IInspectionDetailTypeCollection) base.NewComponent("Welririx.CDR.Planning.InspectionDetailTypeCollection");
 				
-				myResult = (Result) collection.Load();
+				myResult = collection.Load();
 				if (myResult.IsSuccess && collection != null)
 				{
 					warningMessage = m_INSPECTIONTYPEFOUND;
 					
-					foreach (IInspectionDetailType iObject in (System.Collections.IEnumerable) collection)
+					foreach (IInspectionDetailType detailType in collection)
 					{
-						if (iObject.ClassName == page)
+						if (detailType.ClassName == page)
 						{
-							if (iObject.InspectionDetailTypeKey != detailTypeKey)
+							if (detailType.InspectionDetailTypeKey != detailTypeKey)
 							{	
-								warningMessage = warningMessage + m_INSPECTIONTYPE + ":\t" + iObject.InspectionType.Code +"\r\n";
-								warningMessage = warningMessage + m_DETAILTYPE + ":\t"  + iObject.Description + "\r\n";
+								warningMessage = warningMessage + m_INSPECTIONTYPE + ":\t" + detailType.InspectionType.Code +"\r\n";
+								warningMessage = warningMessage + m_DETAILTYPE + ":\t"  + detailType.Description + "\r\n";
 
 								Found = true;
 							}
@@ -153,19 +153,19 @@ namespace Welririx.CDR.Planning
 				case 4:
 					if (className.Length > 0)
 					{
-						object [] myStrarr = new object[3] {"",1,""};
+						object [] myArgs = new object[3] {"",1,""};
 							
 						if(IsPageInUse(className))
 						{
-							myStrarr[0] = className;
+							myArgs[0] = className;
 						}
 						else
 						{
-							myStrarr[1] = 4;
-							myStrarr[2] = className;
+							myArgs[1] = 4;
+							myArgs[2] = className;
 						}	
 	
-						CloseModalView(myStrarr);
+						CloseModalView(myArgs);
 					}
 					break;
 			}
@@ -182,13 +182,13 @@ namespace Welririx.CDR.Planning
 		{
 			Result myResult = Result.Success;
 
-			object [] myStrarr = new object[2] {"",3};
+			object [] myArgs = new object[2] {"",3};
 	
 			if(val.Length > 1 && val[0].ToString().Length > 0 && val[1].ToString().Length > 0 )
 			{
-				myStrarr[0] = val[0].ToString() + "." + val[1].ToString();
+				myArgs[0] = val[0].ToString() + "." + val[1].ToString();
 
-				CloseModalView(myStrarr);
+				CloseModalView(myArgs);
 			}	
 			return myResult;
 		}
@@ -197,13 +197,13 @@ namespace Welririx.CDR.Planning
 		{
 			Result myResult = Result.Success;
 
-			object [] myStrarr = new object[2] {"",1};
+			object [] myArgs = new object[2] {"",1};
 
 			if(val.Length > 1 && val[0].ToString().Length > 0 && val[1].ToString().Length > 0 )
 			{
-				myStrarr[0] = val[0].ToString() + "." + val[1].ToString();
+				myArgs[0] = val[0].ToString() + "." + val[1].ToString();
 
-				CloseModalView(myStrarr);
+				CloseModalView(myArgs);
 			}	
 			return myResult;
 		}
