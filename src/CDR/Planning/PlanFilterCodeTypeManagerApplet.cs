@@ -673,14 +673,14 @@ namespace Welririx.CDR.Planning
                                 else if(sNodeId.EndsWith("¯ReviewTypeRR") == true)
                                 {
                                     //load ReviewTypeGroupLinkCollection
-                                    IReviewTypeGroupLinkCollection reactionTypeLinks = (IReviewTypeGroupLinkCollection)CompList.GetByID(m_ReviewTypeGroupLinkColl);
-                                    if(reactionTypeLinks != null)
+                                    IReviewTypeGroupLinkCollection reviewTypeLinks = (IReviewTypeGroupLinkCollection)CompList.GetByID(m_ReviewTypeGroupLinkColl);
+                                    if(reviewTypeLinks != null)
                                     {
                                         //clear collection
-                                        reactionTypeLinks.Clear();
+                                        reviewTypeLinks.Clear();
 
                                         opsLinkCriteria.Add(new IDOperativeByCommonID("CDR.Planning","ReviewTypeGroupLink.FilterGroup.Name",ComparisonOperator.Equal,sGroupName));
-                                        reactionTypeLinks.Load(opsLinkCriteria);
+                                        reviewTypeLinks.Load(opsLinkCriteria);
 
                                         SwapView("uccFilterCodeType",PagePath + "/PlanReviewTypeGroupGrid.ascx");
                                     }
@@ -694,14 +694,14 @@ namespace Welririx.CDR.Planning
                                     if(oGroup.ShowAllCode == false)
                                     {
                                         //load ReviewResultGroupLinkCollection
-                                        IReviewResultGroupLinkCollection reactionResultLinks = (IReviewResultGroupLinkCollection)CompList.GetByID(m_ReviewResultGroupLinkColl);
-                                        if(reactionResultLinks != null)
+                                        IReviewResultGroupLinkCollection reviewResultLinks = (IReviewResultGroupLinkCollection)CompList.GetByID(m_ReviewResultGroupLinkColl);
+                                        if(reviewResultLinks != null)
                                         {
                                             //clear collection
-                                            reactionResultLinks.Clear();
+                                            reviewResultLinks.Clear();
 
                                             opsLinkCriteria.Add(new IDOperativeByCommonID("CDR.Planning","ReviewResultGroupLink.FilterGroup.Name",ComparisonOperator.Equal,sGroupName));
-                                            reactionResultLinks.Load(opsLinkCriteria);
+                                            reviewResultLinks.Load(opsLinkCriteria);
 
                                             SwapView("uccFilterCodeType",PagePath + "/PlanReviewResultGroupGrid.ascx");
                                         }
@@ -718,14 +718,14 @@ namespace Welririx.CDR.Planning
                                 else if(sNodeId.EndsWith("¯InspectionTypeIR") == true)
                                 {
                                     //load InspectionTypeGroupLinkCollection
-                                    IInspectionTypeGroupLinkCollection reactionTypeLinks = (IInspectionTypeGroupLinkCollection)CompList.GetByID(m_InspectionTypeGroupLinkColl);
-                                    if(reactionTypeLinks != null)
+                                    IInspectionTypeGroupLinkCollection inspectionTypeLinks = (IInspectionTypeGroupLinkCollection)CompList.GetByID(m_InspectionTypeGroupLinkColl);
+                                    if(inspectionTypeLinks != null)
                                     {
                                         //clear collection
-                                        reactionTypeLinks.Clear();
+                                        inspectionTypeLinks.Clear();
 
                                         opsLinkCriteria.Add(new IDOperativeByCommonID("CDR.Planning","InspectionTypeGroupLink.FilterGroup.Name",ComparisonOperator.Equal,sGroupName));
-                                        reactionTypeLinks.Load(opsLinkCriteria);
+                                        inspectionTypeLinks.Load(opsLinkCriteria);
 
                                         SwapView("uccFilterCodeType",PagePath + "/PlanInspectionTypeGroupGrid.ascx");
                                     }
@@ -739,14 +739,14 @@ namespace Welririx.CDR.Planning
                                     if(oGroup.ShowAllCode == false)
                                     {
                                         //load InspectionResultGroupLinkCollection
-                                        IInspectionResultGroupLinkCollection reactionResultLinks = (IInspectionResultGroupLinkCollection)CompList.GetByID(m_InspectionResultGroupLinkColl);
-                                        if(reactionResultLinks != null)
+                                        IInspectionResultGroupLinkCollection inspectionResultLinks = (IInspectionResultGroupLinkCollection)CompList.GetByID(m_InspectionResultGroupLinkColl);
+                                        if(inspectionResultLinks != null)
                                         {
                                             //clear collection
-                                            reactionResultLinks.Clear();
+                                            inspectionResultLinks.Clear();
 
                                             opsLinkCriteria.Add(new IDOperativeByCommonID("CDR.Planning","InspectionResultGroupLink.FilterGroup.Name",ComparisonOperator.Equal,sGroupName));
-                                            reactionResultLinks.Load(opsLinkCriteria);
+                                            inspectionResultLinks.Load(opsLinkCriteria);
 
                                             SwapView("uccFilterCodeType",PagePath + "/PlanInspectionResultGroupGrid.ascx");
                                         }
@@ -3369,10 +3369,10 @@ namespace Welririx.CDR.Planning
                 }
                 else if(nodeId.EndsWith("¯RR"))
                 {
-                    TreeNodeWeb reactionTypeNode = new TreeNodeWeb("CODE_" + sGroupName + "¯ReviewTypeRR","Review Type");
-                    reactionTypeNode.IconUrl = "none";
-                    Page.AddCommand(new CmdAddTreeNode(m_treeId,nodeId, reactionTypeNode,true));
-                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId,reactionTypeNode.NodeId));
+                    TreeNodeWeb reviewTypeNode = new TreeNodeWeb("CODE_" + sGroupName + "¯ReviewTypeRR","Review Type");
+                    reviewTypeNode.IconUrl = "none";
+                    Page.AddCommand(new CmdAddTreeNode(m_treeId,nodeId, reviewTypeNode,true));
+                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId,reviewTypeNode.NodeId));
 
                     TreeNodeWeb resultTypeNode = new TreeNodeWeb("CODE_" + sGroupName + "¯ResultRR","Result");
                     resultTypeNode.IconUrl = "none";
