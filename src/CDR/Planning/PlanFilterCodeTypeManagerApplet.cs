@@ -930,7 +930,7 @@ namespace Welririx.CDR.Planning
         #endregion Deletion of Filter Groups
 
 
-        #region Modification of Filter Template
+        #region Modification of Filter Group
 
         /// <summary>
         /// Call the modal dialog 
@@ -1003,7 +1003,7 @@ namespace Welririx.CDR.Planning
             return CloseView(); 
         }
 
-        #endregion Modification of Filter Template
+        #endregion Modification of Filter Group
 
         #region Creating Filter Group
 
@@ -1223,9 +1223,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IApplTypeGroupLink)NewComponent("Welririx.CDR.Planning.ApplTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.ApplicationType.ApplicationTypeKey = Converter.CastToInt(sAppPlanCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -1349,7 +1349,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid application type.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add ApplicationType code
                                     }
                                 }
                             }
@@ -1421,9 +1421,9 @@ namespace Welririx.CDR.Planning
                                 workGroupLink =(IApplWorkGroupLink)NewComponent("Welririx.CDR.Planning.ApplWorkGroupLink", CurrentUser);
 
                                 workGroupLink.WorkOccGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 workGroupLink.ApplWorkGroup.FilterGroupKey = Converter.CastToInt(sCondCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = workGroupLink.Load();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -1554,7 +1554,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid group link.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add FilterGroup code
                                     }
                                 }
                             }
@@ -1627,9 +1627,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IWorkTypeGroupLink)NewComponent("Welririx.CDR.Planning.WorkTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.WorkType.Code = Converter.CastToString(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -1750,7 +1750,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid work type.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -1777,7 +1777,7 @@ namespace Welririx.CDR.Planning
             }
             return result;
         }
-        #endregion manage work-occupancy type group
+        #endregion manage work type group
 
 
         #region manage occupancy type group
@@ -1822,9 +1822,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IOccupancyTypeGroupLink)NewComponent("Welririx.CDR.Planning.OccupancyTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.OccupancyType.Code = Converter.CastToString(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -1945,7 +1945,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid occupancy type.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -2045,9 +2045,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IHearingTypeGroupLink)NewComponent("Welririx.CDR.Planning.HearingTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.HearingType.HearingTypeKey = Converter.CastToInt(sKey);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -2210,9 +2210,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IHearingResultGroupLink)NewComponent("Welririx.CDR.Planning.HearingResultGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.HearingResult.Code = Converter.CastToString(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -2328,7 +2328,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid hearing result.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -2432,9 +2432,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IReviewTypeGroupLink)NewComponent("Welririx.CDR.Planning.ReviewTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.ReviewType.ReviewTypeKey = Converter.CastToInt(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -2553,7 +2553,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             OpenMessageBox("Invalid review type.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -2619,9 +2619,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IReviewResultGroupLink)NewComponent("Welririx.CDR.Planning.ReviewResultGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.ReviewResult.Code = Converter.CastToString(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -2742,7 +2742,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid Review Result.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -2847,9 +2847,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IInspectionTypeGroupLink)NewComponent("Welririx.CDR.Planning.InspectionTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.InspectionType.InspectionTypeKey = Converter.CastToInt(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -2968,7 +2968,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             OpenMessageBox("Invalid Inspection type.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -3034,9 +3034,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IInspectionResultGroupLink)NewComponent("Welririx.CDR.Planning.InspectionResultGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.InspectionResult.Code = Converter.CastToString(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -3153,7 +3153,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid inspection result.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
