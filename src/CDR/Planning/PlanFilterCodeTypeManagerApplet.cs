@@ -380,9 +380,9 @@ namespace Welririx.CDR.Planning
             VContext.Session[SessionPopupSource] = VContext.SourceID; 
             string selectedkey = (string)GetControlValue (VContext.SourceID); 
             
-            IReviewResult IRSResCode = (IReviewResult)this.NewComponent("Welririx.CDR.Planning.ReviewResult");
-			((IComponentCode)IRSResCode).Code = selectedkey;
-            result = CallChildApplet("Welririx.CDR.Planning.PlanReviewResultCodePopupApplet", new EventDelegate(OnResultPopupClosed), new object []{IRSResCode});
+            IReviewResult reviewResult = (IReviewResult)this.NewComponent("Welririx.CDR.Planning.ReviewResult");
+			((IComponentCode)reviewResult).Code = selectedkey;
+            result = CallChildApplet("Welririx.CDR.Planning.PlanReviewResultCodePopupApplet", new EventDelegate(OnResultPopupClosed), new object []{reviewResult});
 
             return result; 
         }
@@ -420,9 +420,9 @@ namespace Welririx.CDR.Planning
             VContext.Session[SessionPopupSource] = VContext.SourceID; 
             string selectedkey = (string)GetControlValue (VContext.SourceID); 
             
-            IInspectionResult IRSResCode = (IInspectionResult)this.NewComponent("Welririx.CDR.Planning.InspectionResult");
-			((IComponentCode)IRSResCode).Code = selectedkey;
-            result = CallChildApplet("Welririx.CDR.Planning.PlanInspectionResultCodePopupApplet", new EventDelegate(OnInspResultPopupClosed), new object []{IRSResCode});
+            IInspectionResult inspectionResult = (IInspectionResult)this.NewComponent("Welririx.CDR.Planning.InspectionResult");
+			((IComponentCode)inspectionResult).Code = selectedkey;
+            result = CallChildApplet("Welririx.CDR.Planning.PlanInspectionResultCodePopupApplet", new EventDelegate(OnInspResultPopupClosed), new object []{inspectionResult});
 
             return result; 
         }
@@ -1216,7 +1216,7 @@ namespace Welririx.CDR.Planning
                             return new Result(100L,ResultSeverity.Error,"Could not find grid or grids deleted keys in control list");
                         }
 
-                        foreach(object sAppPlanCode in grid.DeletedKeys)
+                        foreach(object sApplTypeKey in grid.DeletedKeys)
                         {
                             if(result.IsSuccess)
                             {
@@ -1224,7 +1224,7 @@ namespace Welririx.CDR.Planning
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
                                 #region Linked code
-                                typeGroupLink.ApplicationType.ApplicationTypeKey = Converter.CastToInt(sAppPlanCode);
+                                typeGroupLink.ApplicationType.ApplicationTypeKey = Converter.CastToInt(sApplTypeKey);
                                 #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
@@ -1414,7 +1414,7 @@ namespace Welririx.CDR.Planning
                             return new Result(100L,ResultSeverity.Error,"Could not find grid or grids deleted keys in control list");
                         }
 
-                        foreach(object sCondCode in grid.DeletedKeys)
+                        foreach(object sGroupKey in grid.DeletedKeys)
                         {
                             if(result.IsSuccess)
                             {
@@ -1422,7 +1422,7 @@ namespace Welririx.CDR.Planning
 
                                 workGroupLink.WorkOccGroup.FilterGroupKey = nKey;
                                 #region Linked code
-                                workGroupLink.ApplWorkGroup.FilterGroupKey = Converter.CastToInt(sCondCode);
+                                workGroupLink.ApplWorkGroup.FilterGroupKey = Converter.CastToInt(sGroupKey);
                                 #endregion Linked code
 
                                 result = workGroupLink.Load();
