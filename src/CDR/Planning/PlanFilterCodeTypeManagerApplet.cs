@@ -934,7 +934,7 @@ namespace Welririx.CDR.Planning
 
         /// <summary>
         /// Call the modal dialog 
-        /// for modifying the filter group name and year code.
+        /// for modifying the filter group name and whether it shows all codes.
         /// </summary>
         /// <returns>Result object</returns>
         public Welririx.Core.Result OnModifyGroup()
@@ -1009,7 +1009,7 @@ namespace Welririx.CDR.Planning
 
         /// <summary>
         /// Call the modal dialog 
-        /// for entering the filter group name and year code.
+        /// for entering the filter group name and whether it shows all codes.
         /// </summary>
         /// <returns>Result object</returns>
         public Welririx.Core.Result OnCreateGroup()
@@ -1043,7 +1043,7 @@ namespace Welririx.CDR.Planning
         #endregion Creation of Filter Group
 
         /// <summary>
-        /// Save Create Filter Group form data to the model dialog.
+        /// Save Create Filter Group form data from the modal dialog.
         /// </summary>
         /// <returns>Result object</returns>
         public Welririx.Core.Result OnCreateGroupSave()

@@ -47,7 +47,7 @@ namespace Welririx.CDR.Planning
 
         }
         /// <summary>
-        /// Remembers the PlanTypeKey in state storage (for later retreval)
+        /// Remembers the PlanTypeKey in state storage (for later retrieval)
         /// and sets State Controls
         /// </summary>
         /// <param name="modal">modal frame?</param>
@@ -61,7 +61,7 @@ namespace Welririx.CDR.Planning
         }
 
         /// <summary>
-        /// implements the code behind the initial do vent on the applet, when it is shown
+        /// implements the code behind the initial load event on the applet, when it is shown
         /// </summary>
         /// <returns>
         /// Result
@@ -111,7 +111,7 @@ namespace Welririx.CDR.Planning
                 {
                     // if the check box is turned on
                     string SearchTemplateID = "CDR.Planning";    //the common id of the search template
-                    string SearchComponent = "StatusCodeLink";  //the component usded to build the result
+                    string SearchComponent = "StatusCodeLink";  //the component used to build the result
 
                     DBOperativeCollection where_eff = new DBOperativeCollection();
                     where_eff.Add(new IDOperativeByCommonID(SearchTemplateID, SearchComponent + ".StatusCode.EffectiveDate", ComparisonOperator.Null, "null"));
