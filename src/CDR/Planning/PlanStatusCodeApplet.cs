@@ -292,7 +292,7 @@ namespace Welririx.CDR.Planning
 										if(theStatusCodeLink.StatusCode.Code == grid.DeletedKeys[0].ToString())
 										{
 											grid.Refresh(true);
-											theResult = new Result(2, ResultSeverity.Error, string.Format(LoadLocalString("CannotDelete", new string[0]), "Application Type"));
+											theResult = new Result(StatusCodeAppletError.CANNOTDELETE, ResultSeverity.Error, string.Format(LoadLocalString("CannotDelete", new string[0]), "Application Type"));
 											bCancel = true;
 											break;
 										}
@@ -304,7 +304,7 @@ namespace Welririx.CDR.Planning
 											if(thePlanningApplication.PlanApplicationStatus.Code == grid.DeletedKeys[0].ToString())
 											{
 												grid.Refresh(true);
-												theResult = new Result(2, ResultSeverity.Error, string.Format(LoadLocalString("CannotDelete", new string[0]), "Application"));
+												theResult = new Result(StatusCodeAppletError.CANNOTDELETE, ResultSeverity.Error, string.Format(LoadLocalString("CannotDelete", new string[0]), "Application"));
 												bCancel = true;
 												break;
 											}
@@ -317,7 +317,7 @@ namespace Welririx.CDR.Planning
 											if(theApplicationProcessState.PlanApplicationStatus.Code == grid.DeletedKeys[0].ToString())
 											{
 												grid.Refresh(true);
-												theResult = new Result(2, ResultSeverity.Error, string.Format(LoadLocalString("CannotDelete", new string[0]), "Milestone"));
+												theResult = new Result(StatusCodeAppletError.CANNOTDELETE, ResultSeverity.Error, string.Format(LoadLocalString("CannotDelete", new string[0]), "Milestone"));
 												bCancel = true;
 												break;
 											}
@@ -330,7 +330,7 @@ namespace Welririx.CDR.Planning
 											if(theStatusLog.PlanApplicationStatus.Code == grid.DeletedKeys[0].ToString())
 											{
 												grid.Refresh(true);
-												theResult = new Result(2, ResultSeverity.Error, string.Format(LoadLocalString("CannotDelete", new string[0]), "Log"));
+												theResult = new Result(StatusCodeAppletError.CANNOTDELETE, ResultSeverity.Error, string.Format(LoadLocalString("CannotDelete", new string[0]), "Log"));
 												bCancel = true;
 												break;
 											}
@@ -468,7 +468,7 @@ namespace Welririx.CDR.Planning
 										theResult += oStatus.RollBackTransaction("AddStatus");
 										if(theResult.Description.IndexOf("Record already exists.") > 0)
 										{
-											sValidationMessage = "Status Code already exists";
+											sValidationMessage = StatusCodeAppletErrorMsg.STATUSCODEDUP;
 											SetValidationMessage(sCtlName + "!gcStatus", sValidationMessage);
 										}
 										else
@@ -482,7 +482,7 @@ namespace Welririx.CDR.Planning
 									theResult += oStatus.RollBackTransaction("AddStatus");
 									if(theResult.Description.IndexOf("Record already exists.") > 0)
 									{
-										sValidationMessage = "Status Code already exists";
+										sValidationMessage = StatusCodeAppletErrorMsg.STATUSCODEDUP;
 										SetValidationMessage(sCtlName + "!gcStatus", sValidationMessage);
 									}
 									else
@@ -496,7 +496,7 @@ namespace Welririx.CDR.Planning
 								theResult += oStatus.RollBackTransaction("AddStatus");
 								if(theResult.Description.IndexOf("Record already exists.") > 0)
 								{
-									sValidationMessage = "Status Code already exists";
+									sValidationMessage = StatusCodeAppletErrorMsg.STATUSCODEDUP;
 									SetValidationMessage(sCtlName + "!gcStatus", sValidationMessage);
 								}
 								else
@@ -527,7 +527,7 @@ namespace Welririx.CDR.Planning
 			if(StatusCode.Length > 10)
 			{
 				bRetVal = false;
-				Message = "Status code length exceeds maximum length of 10.";
+				Message = StatusCodeAppletErrorMsg.STATUSCODELEN;
 			}
 			else
 			{
@@ -548,7 +548,7 @@ namespace Welririx.CDR.Planning
 						if(sExistingStatus.CompareTo(sCompareStatus)==0)
 						{
 							bRetVal = false;
-							Message = "Status Code already exists";
+							Message = StatusCodeAppletErrorMsg.STATUSCODEDUP;
 							break;							
 						}
 					}
@@ -692,7 +692,7 @@ namespace Welririx.CDR.Planning
 			}
 			else
 			{
-				theResult = new Result(oStatus.AccessItem, 1L, ResultSeverity.Warning, "No group key was found for the Duplicate Per Status Code node.");
+				theResult = new Result(oStatus.AccessItem, StatusCodeAppletError.NOGROUPKEY, ResultSeverity.Warning, StatusCodeAppletErrorMsg.NOGROUPKEY);
 			}
 			return theResult;
 		}
