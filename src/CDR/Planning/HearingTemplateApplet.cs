@@ -89,7 +89,7 @@ namespace Welririx.CDR.Planning
             return Result.Success;
 		}
 
-		public Result InitView(object oTypeKey, object oPlanningTypeKey, object oProcessSateKey, bool bFixedPS)
+		public Result InitView(object oTypeKey, object oPlanningTypeKey, object oProcessStateKey, bool bFixedPS)
 		{
 			Result returnResult = Result.Success;
 
@@ -121,9 +121,9 @@ namespace Welririx.CDR.Planning
 							returnResult = oType.ApplicationType.LoadByKey();
 						}
 
-						if (returnResult.IsSuccess && oProcessSateKey != null)
+						if (returnResult.IsSuccess && oProcessStateKey != null)
 						{
-							nAddOnProcessStateKey = Converter.CastToInt(oProcessSateKey);
+							nAddOnProcessStateKey = Converter.CastToInt(oProcessStateKey);
 							oType.AddOnProcessState.ProcessStateKey = nAddOnProcessStateKey;
 
 							returnResult = oType.AddOnProcessState.LoadByKey();
@@ -375,7 +375,7 @@ namespace Welririx.CDR.Planning
 			{
                 Result loadResult = Result.Success;
 
-				int nHearingTypeKey = 0;
+				int nHearingTypeAccessId = 0;
 
                 //note: "Hearing" is a hard-coded string
 
@@ -384,12 +384,12 @@ namespace Welririx.CDR.Planning
 					oHearingType.ApplicationType.LoadByKey();
 				}
 
-				nHearingTypeKey = CurrentUser.GetAccessId(
+				nHearingTypeAccessId = CurrentUser.GetAccessId(
 					"CDR/Planning/Application Types/" + oHearingType.ApplicationType.ApplicationType + "/Hearing/" + oHearingType.HearingType + "/" + oHearingType.HearingType,
 					ref loadResult);
 
 				// If the hearing type doesn't exist, create it, along with the hearing type access group
-				if (nHearingTypeKey == 0)
+				if (nHearingTypeAccessId == 0)
 				{
 					int HearingAccessKey;
 
