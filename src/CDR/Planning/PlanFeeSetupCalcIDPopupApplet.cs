@@ -198,7 +198,7 @@ namespace Welririx.CDR.Planning
 			string	owner	= (string)GetStateValue( "owner" );
 			string	evtName	= (string)GetStateValue( "event" );
 
-			GridState CalcIDPopup = (GridState) GetControlValue("CalcGrid");
+			GridState calcGrid = (GridState) GetControlValue("CalcGrid");
 
 			res = CallChildApplet(	"Welririx.EventMaintenance.CodeEventApplet",
 				new EventDelegate(this.RefreshGrid),
@@ -223,8 +223,8 @@ namespace Welririx.CDR.Planning
 
 		public Result OnNavSelect()
 		{
-			GridState CalcIDPopup = (GridState) GetControlValue("CalcGrid");
-			return CloseModalView(CalcIDPopup);
+			GridState calcGrid = (GridState) GetControlValue("CalcGrid");
+			return CloseModalView(calcGrid);
 		}
 
 		public Result OnDeleteCalculation()
@@ -232,9 +232,9 @@ namespace Welririx.CDR.Planning
 			string owner		= (string)GetStateValue( "owner" );
 			string evtName		= (string)GetStateValue( "event" );
 
-			GridState CalcIDPopup = (GridState) GetControlValue("CalcGrid");
+			GridState calcGrid = (GridState) GetControlValue("CalcGrid");
 
-			int selectedIdentifier = (int.Parse(CalcIDPopup.DeletedKeys[0].ToString()));
+			int selectedIdentifier = (int.Parse(calcGrid.DeletedKeys[0].ToString()));
 
 			Welririx.Core.IEventHandler theIEventHandler = (IEventHandler) ServerApplication.NewComponent("Welririx.Core.EventHandler", null, CurrentUser);
 			theIEventHandler.HandlerKey = selectedIdentifier;
@@ -274,7 +274,7 @@ namespace Welririx.CDR.Planning
 			string strEvtName = (string)GetStateValue("event");
 			int nSelIdent = (int)GetStateValue("selIdent");
 			
-			GridState CalcIDPopup = (GridState) GetControlValue("CalcGrid");
+			GridState calcGrid = (GridState) GetControlValue("CalcGrid");
 
 			DataTable calcEvents = new DataTable();
 			calcEvents.Columns.Add("dispName");
@@ -299,7 +299,7 @@ namespace Welririx.CDR.Planning
 				}
 			}
 
-			CalcIDPopup.AddData(calcEvents, false);
+			calcGrid.AddData(calcEvents, false);
 
 			return res;
 		}
