@@ -262,9 +262,7 @@ namespace Welririx.CDR.Planning
 									if (oEachType.HearingType == oType.HearingType &&
 										oEachType.Description == oType.Description)
 									{
-										string sWarning = "The record with the same hearing type and name already exists.";
-
-										returnResult = OpenMessageBox(sWarning);
+										returnResult = OpenMessageBox("The record with the same hearing type and name already exists.");
 
 										return returnResult;
 									}
@@ -279,9 +277,7 @@ namespace Welririx.CDR.Planning
 					{
 						oType.TimeSchedule.TimeScheduleKey = GetTimeScheduleKey();
 
-						int nTypeKey = oType.HearingTypeKey;
-							
-						if (nTypeKey > 1)
+						if (oType.HearingTypeKey > 1)
 						{
 							oType.ProcessCollectionsRecursively = true;
 							returnResult = UpdatePlanHearingType(oType);

@@ -26,9 +26,7 @@ namespace Welririx.CDR.Planning
 		#region State Manipulation
 		protected override  Result RetrieveStateSettings()
 		{
-			Result res = base.RetrieveStateSettings();
-			
-			return res;
+			return base.RetrieveStateSettings();
 		}
 		protected override void SaveStateSettings(bool final)
 		{
