@@ -212,13 +212,13 @@ namespace Welririx.CDR.Planning
 
 				if (res.IsSuccess)
 				{
-					if (this.CompList.GetByID("TemplateSetup") == null)
+					if (this.CompList.GetByID(m_TemplateSetup) == null)
 					{
 						ITemplateSetup templSetup = (ITemplateSetup)ServerApplication.NewComponent("Welririx.CDR.TemplateSetup", null, this.CurrentUser);
 
 						if (templSetup != null)
 						{
-							this.CompList.Add(templSetup, "TemplateSetup");
+							this.CompList.Add(templSetup, m_TemplateSetup);
 						}
 					}
 				}
