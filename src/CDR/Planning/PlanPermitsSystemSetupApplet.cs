@@ -8,11 +8,8 @@ namespace Welririx.CDR.Planning
 	using Welririx.CDR;
 
 	/// <summary>
-	/// The applet is used to maintain the system set up of the amplis component.
-	/// This component is used as Work Site Address, Work Site Parcel, Work Site Property library</p>
-	/// <p> The file name is the file name of the library.</p>
-	/// <p> The source is where the file came from (i.e. WELRIRIX).</p>
-	/// <p> The version is the date and time of when the file was imported.</p>
+	/// The applet is used to maintain the system set up of building permits: the budget numbers,
+	/// what the site of an application is chosen from and whether permits are confirmed automatically.
 	/// </summary>
 	/// <remarks>
 	/// The component/business object maintained by this applet is a "Template System Setup"
@@ -108,7 +105,7 @@ namespace Welririx.CDR.Planning
 		}
 
 		/// <summary>
-		/// Loads the data for the work site system setup page
+		/// Loads the data for the permits system setup page
 		/// </summary>
 		/// <returns>A Result object indicating success or failure.</returns>
 		protected override Result InitialLoad()
@@ -121,7 +118,7 @@ namespace Welririx.CDR.Planning
 
 				if (res.IsSuccess)
 				{
-					// Initial load defaults on the work site system setup page
+					// Initial load defaults on the permits system setup page
 					res = this.InitialLoadBuildingPermitsSystemSetup();
 				}
 			}
