@@ -216,11 +216,11 @@ namespace Welririx.CDR.Planning
 						{
 							IFilterGroupCollection oFilterGroupColl = (IFilterGroupCollection)NewComponent("Welririx.CDR.Planning.FilterGroupCollection", CurrentUser.UserInfo);
 
-							IFilterGroupCollection oFilterCodeColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
+							IFilterGroupCollection oPopupGroupColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
 
-							if (oFilterCodeColl != null && oFilterGroupColl != null)
+							if (oPopupGroupColl != null && oFilterGroupColl != null)
 							{
-								oFilterCodeColl.Clear();
+								oPopupGroupColl.Clear();
 
 								// Show filter groups for work type only
 								oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.GroupType", ComparisonOperator.EQUAL, CDRFilterCodeGroupType.WorkType));
@@ -230,10 +230,10 @@ namespace Welririx.CDR.Planning
 
 								res = oFilterGroupColl.Load(oDboColl);
 								bool bShowAll = false;
-								foreach (IFilterGroup oFilterCode in oFilterGroupColl)
+								foreach (IFilterGroup oFilterGroup in oFilterGroupColl)
 								{
-									res += oFilterCodeColl.Add(oFilterCode);
-									if (oFilterCode.ShowAllCode)
+									res += oPopupGroupColl.Add(oFilterGroup);
+									if (oFilterGroup.ShowAllCode)
 									{
 										bShowAll = true;
 										break;
@@ -242,7 +242,7 @@ namespace Welririx.CDR.Planning
 
 								if (bShowAll)
 								{
-									res += oFilterCodeColl.Clear();
+									res += oPopupGroupColl.Clear();
 								}
 							}
 						}
@@ -267,11 +267,11 @@ namespace Welririx.CDR.Planning
 
 							IFilterGroupCollection oFilterGroupColl2 = (IFilterGroupCollection)NewComponent("Welririx.CDR.Planning.FilterGroupCollection", CurrentUser.UserInfo);
 
-							IFilterGroupCollection oFilterCodeColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
+							IFilterGroupCollection oPopupGroupColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
 
-							if (oFilterCodeColl != null && oFilterGroupColl != null && oFilterGroupColl2 != null)
+							if (oPopupGroupColl != null && oFilterGroupColl != null && oFilterGroupColl2 != null)
 							{
-								oFilterCodeColl.Clear();
+								oPopupGroupColl.Clear();
 
 								Result res1 = Result.Success;
 								Result res2 = Result.Success;
@@ -304,37 +304,37 @@ namespace Welririx.CDR.Planning
 								{
 									if (res1.IsNoDataFound && res2.IsNoDataFound)
 									{
-										res += oFilterCodeColl.Clear();
+										res += oPopupGroupColl.Clear();
 									}
 									else
 									{
 										oDboColl2 = new DBOperativeCollection();
 
-										foreach (IFilterGroup oFilterCode in oFilterGroupColl)
+										foreach (IFilterGroup oFilterGroup in oFilterGroupColl)
 										{
-											if (!oAddedFilterGroupsArray.Contains(oFilterCode.FilterGroupKey))
+											if (!oAddedFilterGroupsArray.Contains(oFilterGroup.FilterGroupKey))
 											{
 												oDboColl = new DBOperativeCollection();
 												oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.GroupType", ComparisonOperator.EQUAL, CDRFilterCodeGroupType.OccupancyType));
-												oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.ApplWorkRelationships.ApplWorkGroup", ComparisonOperator.EQUAL, oFilterCode.FilterGroupKey));
+												oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.ApplWorkRelationships.ApplWorkGroup", ComparisonOperator.EQUAL, oFilterGroup.FilterGroupKey));
 
 												oDboColl2.Add(new IDOpNestCollection(oDboColl, Concatinator.OR, Concatinator.AND));
 
-												oAddedFilterGroupsArray.Add(oFilterCode.FilterGroupKey);
+												oAddedFilterGroupsArray.Add(oFilterGroup.FilterGroupKey);
 											}
 										}
 
-										foreach (IFilterGroup oFilterCode in oFilterGroupColl2)
+										foreach (IFilterGroup oFilterGroup in oFilterGroupColl2)
 										{
-											if (!oAddedFilterGroupsArray.Contains(oFilterCode.FilterGroupKey))
+											if (!oAddedFilterGroupsArray.Contains(oFilterGroup.FilterGroupKey))
 											{
 												oDboColl = new DBOperativeCollection();
 												oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.GroupType", ComparisonOperator.EQUAL, CDRFilterCodeGroupType.OccupancyType));
-												oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.ApplWorkRelationships.ApplWorkGroup", ComparisonOperator.EQUAL, oFilterCode.FilterGroupKey));
+												oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.ApplWorkRelationships.ApplWorkGroup", ComparisonOperator.EQUAL, oFilterGroup.FilterGroupKey));
 
 												oDboColl2.Add(new IDOpNestCollection(oDboColl, Concatinator.OR, Concatinator.AND));
 
-												oAddedFilterGroupsArray.Add(oFilterCode.FilterGroupKey);
+												oAddedFilterGroupsArray.Add(oFilterGroup.FilterGroupKey);
 											}
 										}
 
@@ -344,10 +344,10 @@ namespace Welririx.CDR.Planning
 										if (res.IsSuccess && !res.IsNoDataFound)
 										{
 											bool bShowAll = false;
-											foreach (IFilterGroup oFilterCode in oFilterGroupColl)
+											foreach (IFilterGroup oFilterGroup in oFilterGroupColl)
 											{
-												res += oFilterCodeColl.Add(oFilterCode);
-												if (oFilterCode.ShowAllCode)
+												res += oPopupGroupColl.Add(oFilterGroup);
+												if (oFilterGroup.ShowAllCode)
 												{
 													bShowAll = true;
 													break;
@@ -356,7 +356,7 @@ namespace Welririx.CDR.Planning
 
 											if (bShowAll)
 											{
-												res = oFilterCodeColl.Clear();
+												res = oPopupGroupColl.Clear();
 											}
 										}
 									}
@@ -382,11 +382,11 @@ namespace Welririx.CDR.Planning
 						res = oAppType.LoadByID();
 						if (res.IsSuccess && !res.IsNoDataFound)
 						{
-							IFilterGroupCollection oFilterCodeColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
+							IFilterGroupCollection oPopupGroupColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
 							IFilterGroupCollection oFilterGroupColl = (IFilterGroupCollection)NewComponent("Welririx.CDR.Planning.FilterGroupCollection");						
-							if (oFilterCodeColl != null && oFilterGroupColl != null)
+							if (oPopupGroupColl != null && oFilterGroupColl != null)
 							{
-								oFilterCodeColl.Clear();
+								oPopupGroupColl.Clear();
 
 								// Show Filter Groups linked to the ApplicationType
 								oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.GroupType", ComparisonOperator.EQUAL, CDRFilterCodeGroupType.WorkType));
@@ -398,7 +398,7 @@ namespace Welririx.CDR.Planning
 
 								IFilterGroupCollection oFilterGroupAppTypeColl = (IFilterGroupCollection)NewComponent("Welririx.CDR.Planning.FilterGroupCollection");
 								Welririx.Core.Business.IComponent oFilterAppTypeCode = null;
-								foreach (IFilterGroup oFilterCode in oFilterGroupColl)
+								foreach (IFilterGroup oFilterGroup in oFilterGroupColl)
 								{
 									if (oFilterGroupAppTypeColl != null)
 									{
@@ -407,21 +407,21 @@ namespace Welririx.CDR.Planning
 
 										// Show occupancy filter groups related to the work type filter group
 										oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.GroupType", ComparisonOperator.EQUAL, CDRFilterCodeGroupType.OccupancyType));
-										oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.ApplWorkRelationships.ApplWorkGroup", ComparisonOperator.EQUAL, oFilterCode.FilterGroupKey));
+										oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.ApplWorkRelationships.ApplWorkGroup", ComparisonOperator.EQUAL, oFilterGroup.FilterGroupKey));
 
 										res = oFilterGroupAppTypeColl.Load(oDboColl);
-										foreach (IFilterGroup oFilterCodeAppType in oFilterGroupAppTypeColl)
+										foreach (IFilterGroup oFilterGroupAppType in oFilterGroupAppTypeColl)
 										{
-											if (oFilterCodeAppType.ShowAllCode)
+											if (oFilterGroupAppType.ShowAllCode)
 											{
 												bShowAll = true;
 												break;
 											}
 
-											res += oFilterCodeColl.FindByKey(oFilterCodeAppType.FilterGroupKey, ref oFilterAppTypeCode);
+											res += oPopupGroupColl.FindByKey(oFilterGroupAppType.FilterGroupKey, ref oFilterAppTypeCode);
 											if (oFilterAppTypeCode == null)
 											{
-												oFilterCodeColl.Add(oFilterCodeAppType);
+												oPopupGroupColl.Add(oFilterGroupAppType);
 											}
 										}
 
@@ -430,7 +430,7 @@ namespace Welririx.CDR.Planning
 
 								if (bShowAll)
 								{
-									res += oFilterCodeColl.Clear();
+									res += oPopupGroupColl.Clear();
 								}
 							}
 						}
@@ -454,11 +454,11 @@ namespace Welririx.CDR.Planning
 						{
 							IFilterGroupCollection oFilterGroupColl = (IFilterGroupCollection)NewComponent("Welririx.CDR.Planning.FilterGroupCollection", CurrentUser.UserInfo);
 
-							IFilterGroupCollection oFilterCodeColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
+							IFilterGroupCollection oPopupGroupColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
 
-							if (oFilterCodeColl != null && oFilterGroupColl != null)
+							if (oPopupGroupColl != null && oFilterGroupColl != null)
 							{
-								oFilterCodeColl.Clear();
+								oPopupGroupColl.Clear();
 
 								// Show filter groups for the hearing result only
 								oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.GroupType", ComparisonOperator.EQUAL, CDRFilterCodeGroupType.PlanHearingResult));
@@ -468,10 +468,10 @@ namespace Welririx.CDR.Planning
 
 								res = oFilterGroupColl.Load(oDboColl);
 								bool bShowAll = false;
-								foreach (IFilterGroup oFilterCode in oFilterGroupColl)
+								foreach (IFilterGroup oFilterGroup in oFilterGroupColl)
 								{
-									res += oFilterCodeColl.Add(oFilterCode);
-									if (oFilterCode.ShowAllCode)
+									res += oPopupGroupColl.Add(oFilterGroup);
+									if (oFilterGroup.ShowAllCode)
 									{
 										bShowAll = true;
 										break;
@@ -480,7 +480,7 @@ namespace Welririx.CDR.Planning
 
 								if (bShowAll)
 								{
-									res += oFilterCodeColl.Clear();
+									res += oPopupGroupColl.Clear();
 								}
 							}
 						}
@@ -505,11 +505,11 @@ namespace Welririx.CDR.Planning
 						{
 							IFilterGroupCollection oFilterGroupColl = (IFilterGroupCollection)NewComponent("Welririx.CDR.Planning.FilterGroupCollection", CurrentUser.UserInfo);
 
-							IFilterGroupCollection oFilterCodeColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
+							IFilterGroupCollection oPopupGroupColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
 
-							if (oFilterCodeColl != null && oFilterGroupColl != null)
+							if (oPopupGroupColl != null && oFilterGroupColl != null)
 							{
-								oFilterCodeColl.Clear();
+								oPopupGroupColl.Clear();
 
 								// Show filter groups for the review result only
 								oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.GroupType", ComparisonOperator.EQUAL, CDRFilterCodeGroupType.ReviewResult));
@@ -519,10 +519,10 @@ namespace Welririx.CDR.Planning
 
 								res = oFilterGroupColl.Load(oDboColl);
 								bool bShowAll = false;
-								foreach (IFilterGroup oFilterCode in oFilterGroupColl)
+								foreach (IFilterGroup oFilterGroup in oFilterGroupColl)
 								{
-									res += oFilterCodeColl.Add(oFilterCode);
-									if (oFilterCode.ShowAllCode)
+									res += oPopupGroupColl.Add(oFilterGroup);
+									if (oFilterGroup.ShowAllCode)
 									{
 										bShowAll = true;
 										break;
@@ -531,7 +531,7 @@ namespace Welririx.CDR.Planning
 
 								if (bShowAll)
 								{
-									res += oFilterCodeColl.Clear();
+									res += oPopupGroupColl.Clear();
 								}
 							}
 						}
@@ -556,11 +556,11 @@ namespace Welririx.CDR.Planning
 						{
 							IFilterGroupCollection oFilterGroupColl = (IFilterGroupCollection)NewComponent("Welririx.CDR.Planning.FilterGroupCollection", CurrentUser.UserInfo);
 
-							IFilterGroupCollection oFilterCodeColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
+							IFilterGroupCollection oPopupGroupColl = (IFilterGroupCollection)CompList.GetByID(m_FilterGroupCollection);
 
-							if (oFilterCodeColl != null && oFilterGroupColl != null)
+							if (oPopupGroupColl != null && oFilterGroupColl != null)
 							{
-								oFilterCodeColl.Clear();
+								oPopupGroupColl.Clear();
 
 								// Show filter groups for the inspection result only
 								oDboColl.Add(new IDOperativeByCommonID("CDR.Planning", "FilterGroup.GroupType", ComparisonOperator.EQUAL, CDRFilterCodeGroupType.InspectionResult));
@@ -570,10 +570,10 @@ namespace Welririx.CDR.Planning
 
 								res = oFilterGroupColl.Load(oDboColl);
 								bool bShowAll = false;
-								foreach (IFilterGroup oFilterCode in oFilterGroupColl)
+								foreach (IFilterGroup oFilterGroup in oFilterGroupColl)
 								{
-									res += oFilterCodeColl.Add(oFilterCode);
-									if (oFilterCode.ShowAllCode)
+									res += oPopupGroupColl.Add(oFilterGroup);
+									if (oFilterGroup.ShowAllCode)
 									{
 										bShowAll = true;
 										break;
@@ -582,7 +582,7 @@ namespace Welririx.CDR.Planning
 
 								if (bShowAll)
 								{
-									res += oFilterCodeColl.Clear();
+									res += oPopupGroupColl.Clear();
 								}
 							}
 						}
