@@ -5,7 +5,7 @@ namespace Welririx.CDR.Planning
 	using Welririx.Core.Data;
 
 	/// <summary>
-	/// A link of a inspection result group (a filter group) to a inspection result it allows.
+	/// A link of an inspection result group (a filter group) to an inspection result it allows.
 	/// </summary>
 	public interface IInspectionResultGroupLink : IBusinessComponent
 	{

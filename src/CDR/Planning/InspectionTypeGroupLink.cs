@@ -5,7 +5,7 @@ namespace Welririx.CDR.Planning
 	using Welririx.Core.Data;
 
 	/// <summary>
-	/// A link of a inspection result group (a filter group) to a inspection type in it.
+	/// A link of an inspection result group (a filter group) to an inspection type in it.
 	/// </summary>
 	public interface IInspectionTypeGroupLink : IBusinessComponent
 	{

@@ -59,7 +59,7 @@ namespace Welririx.CDR.Planning
 	/// </summary>
 	public class OccupancyTypeCollection : BusinessComponentCollection<OccupancyType>, IOccupancyTypeCollection, IComponentCollection
 	{
-		/// <summary>Adds a occupancy type to the list.</summary>
+		/// <summary>Adds an occupancy type to the list.</summary>
 		public Result Add(object component)
 		{
 			return base.Add((OccupancyType)component);

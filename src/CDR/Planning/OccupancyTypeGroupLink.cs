@@ -5,7 +5,7 @@ namespace Welririx.CDR.Planning
 	using Welririx.Core.Data;
 
 	/// <summary>
-	/// A link of a occupancy group (a filter group) to a occupancy type it allows.
+	/// A link of an occupancy group (a filter group) to an occupancy type it allows.
 	/// </summary>
 	public interface IOccupancyTypeGroupLink : IBusinessComponent
 	{

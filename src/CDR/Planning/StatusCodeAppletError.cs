@@ -2,9 +2,9 @@ namespace Welririx.CDR.Planning
 {
     ///<summary>
     /// This is a struct for defining all the possible Errors this class can
-    /// have.  It is best to define each such error here with a uniq number
+    /// have.  It is best to define each such error here with a unique number
     /// for a given applet.  Some applets have multiple classes implementing
-    /// the logic, so the error ID must be uniq over all the classes.
+    /// the logic, so the error ID must be unique over all the classes.
     /// </summary>    
     public struct StatusCodeAppletError      
     {
