@@ -89,7 +89,7 @@ namespace Welririx.CDR.Planning
             return Result.Success;
 		}
 
-		public Result InitView(object oTypeKey, object oPlanningTypeKey, object oProcessSateKey, bool bFixedPS)
+		public Result InitView(object oTypeKey, object oPlanningTypeKey, object oProcessStateKey, bool bFixedPS)
 		{
 			Result returnResult = Result.Success;
 
@@ -121,9 +121,9 @@ namespace Welririx.CDR.Planning
 							returnResult = oType.ApplicationType.LoadByKey();
 						}
 
-						if (returnResult.IsSuccess && oProcessSateKey != null)
+						if (returnResult.IsSuccess && oProcessStateKey != null)
 						{
-							nAddOnProcessStateKey = Converter.CastToInt(oProcessSateKey);
+							nAddOnProcessStateKey = Converter.CastToInt(oProcessStateKey);
 							oType.AddOnProcessState.ProcessStateKey = nAddOnProcessStateKey;
 
 							returnResult = oType.AddOnProcessState.LoadByKey();
@@ -262,9 +262,7 @@ namespace Welririx.CDR.Planning
 									if (oEachType.HearingType == oType.HearingType &&
 										oEachType.Description == oType.Description)
 									{
-										string sWarning = "The record with the same hearing type and name already exists.";
-
-										returnResult = OpenMessageBox(sWarning);
+										returnResult = OpenMessageBox("The record with the same hearing type and name already exists.");
 
 										return returnResult;
 									}
@@ -279,9 +277,7 @@ namespace Welririx.CDR.Planning
 					{
 						oType.TimeSchedule.TimeScheduleKey = GetTimeScheduleKey();
 
-						int nTypeKey = oType.HearingTypeKey;
-							
-						if (nTypeKey > 1)
+						if (oType.HearingTypeKey > 1)
 						{
 							oType.ProcessCollectionsRecursively = true;
 							returnResult = UpdatePlanHearingType(oType);
@@ -375,7 +371,7 @@ namespace Welririx.CDR.Planning
 			{
                 Result loadResult = Result.Success;
 
-				int nHearingTypeKey = 0;
+				int nHearingTypeAccessId = 0;
 
                 //note: "Hearing" is a hard-coded string
 
@@ -384,12 +380,12 @@ namespace Welririx.CDR.Planning
 					oHearingType.ApplicationType.LoadByKey();
 				}
 
-				nHearingTypeKey = CurrentUser.GetAccessId(
+				nHearingTypeAccessId = CurrentUser.GetAccessId(
 					"CDR/Planning/Application Types/" + oHearingType.ApplicationType.ApplicationType + "/Hearing/" + oHearingType.HearingType + "/" + oHearingType.HearingType,
 					ref loadResult);
 
 				// If the hearing type doesn't exist, create it, along with the hearing type access group
-				if (nHearingTypeKey == 0)
+				if (nHearingTypeAccessId == 0)
 				{
 					int HearingAccessKey;
 

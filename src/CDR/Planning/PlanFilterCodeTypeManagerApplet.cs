@@ -380,9 +380,9 @@ namespace Welririx.CDR.Planning
             VContext.Session[SessionPopupSource] = VContext.SourceID; 
             string selectedkey = (string)GetControlValue (VContext.SourceID); 
             
-            IReviewResult IRSResCode = (IReviewResult)this.NewComponent("Welririx.CDR.Planning.ReviewResult");
-			((IComponentCode)IRSResCode).Code = selectedkey;
-            result = CallChildApplet("Welririx.CDR.Planning.PlanReviewResultCodePopupApplet", new EventDelegate(OnResultPopupClosed), new object []{IRSResCode});
+            IReviewResult reviewResult = (IReviewResult)this.NewComponent("Welririx.CDR.Planning.ReviewResult");
+			((IComponentCode)reviewResult).Code = selectedkey;
+            result = CallChildApplet("Welririx.CDR.Planning.PlanReviewResultCodePopupApplet", new EventDelegate(OnResultPopupClosed), new object []{reviewResult});
 
             return result; 
         }
@@ -420,9 +420,9 @@ namespace Welririx.CDR.Planning
             VContext.Session[SessionPopupSource] = VContext.SourceID; 
             string selectedkey = (string)GetControlValue (VContext.SourceID); 
             
-            IInspectionResult IRSResCode = (IInspectionResult)this.NewComponent("Welririx.CDR.Planning.InspectionResult");
-			((IComponentCode)IRSResCode).Code = selectedkey;
-            result = CallChildApplet("Welririx.CDR.Planning.PlanInspectionResultCodePopupApplet", new EventDelegate(OnInspResultPopupClosed), new object []{IRSResCode});
+            IInspectionResult inspectionResult = (IInspectionResult)this.NewComponent("Welririx.CDR.Planning.InspectionResult");
+			((IComponentCode)inspectionResult).Code = selectedkey;
+            result = CallChildApplet("Welririx.CDR.Planning.PlanInspectionResultCodePopupApplet", new EventDelegate(OnInspResultPopupClosed), new object []{inspectionResult});
 
             return result; 
         }
@@ -673,14 +673,14 @@ namespace Welririx.CDR.Planning
                                 else if(sNodeId.EndsWith("¯ReviewTypeRR") == true)
                                 {
                                     //load ReviewTypeGroupLinkCollection
-                                    IReviewTypeGroupLinkCollection reactionTypeLinks = (IReviewTypeGroupLinkCollection)CompList.GetByID(m_ReviewTypeGroupLinkColl);
-                                    if(reactionTypeLinks != null)
+                                    IReviewTypeGroupLinkCollection reviewTypeLinks = (IReviewTypeGroupLinkCollection)CompList.GetByID(m_ReviewTypeGroupLinkColl);
+                                    if(reviewTypeLinks != null)
                                     {
                                         //clear collection
-                                        reactionTypeLinks.Clear();
+                                        reviewTypeLinks.Clear();
 
                                         opsLinkCriteria.Add(new IDOperativeByCommonID("CDR.Planning","ReviewTypeGroupLink.FilterGroup.Name",ComparisonOperator.Equal,sGroupName));
-                                        reactionTypeLinks.Load(opsLinkCriteria);
+                                        reviewTypeLinks.Load(opsLinkCriteria);
 
                                         SwapView("uccFilterCodeType",PagePath + "/PlanReviewTypeGroupGrid.ascx");
                                     }
@@ -694,14 +694,14 @@ namespace Welririx.CDR.Planning
                                     if(oGroup.ShowAllCode == false)
                                     {
                                         //load ReviewResultGroupLinkCollection
-                                        IReviewResultGroupLinkCollection reactionResultLinks = (IReviewResultGroupLinkCollection)CompList.GetByID(m_ReviewResultGroupLinkColl);
-                                        if(reactionResultLinks != null)
+                                        IReviewResultGroupLinkCollection reviewResultLinks = (IReviewResultGroupLinkCollection)CompList.GetByID(m_ReviewResultGroupLinkColl);
+                                        if(reviewResultLinks != null)
                                         {
                                             //clear collection
-                                            reactionResultLinks.Clear();
+                                            reviewResultLinks.Clear();
 
                                             opsLinkCriteria.Add(new IDOperativeByCommonID("CDR.Planning","ReviewResultGroupLink.FilterGroup.Name",ComparisonOperator.Equal,sGroupName));
-                                            reactionResultLinks.Load(opsLinkCriteria);
+                                            reviewResultLinks.Load(opsLinkCriteria);
 
                                             SwapView("uccFilterCodeType",PagePath + "/PlanReviewResultGroupGrid.ascx");
                                         }
@@ -718,14 +718,14 @@ namespace Welririx.CDR.Planning
                                 else if(sNodeId.EndsWith("¯InspectionTypeIR") == true)
                                 {
                                     //load InspectionTypeGroupLinkCollection
-                                    IInspectionTypeGroupLinkCollection reactionTypeLinks = (IInspectionTypeGroupLinkCollection)CompList.GetByID(m_InspectionTypeGroupLinkColl);
-                                    if(reactionTypeLinks != null)
+                                    IInspectionTypeGroupLinkCollection inspectionTypeLinks = (IInspectionTypeGroupLinkCollection)CompList.GetByID(m_InspectionTypeGroupLinkColl);
+                                    if(inspectionTypeLinks != null)
                                     {
                                         //clear collection
-                                        reactionTypeLinks.Clear();
+                                        inspectionTypeLinks.Clear();
 
                                         opsLinkCriteria.Add(new IDOperativeByCommonID("CDR.Planning","InspectionTypeGroupLink.FilterGroup.Name",ComparisonOperator.Equal,sGroupName));
-                                        reactionTypeLinks.Load(opsLinkCriteria);
+                                        inspectionTypeLinks.Load(opsLinkCriteria);
 
                                         SwapView("uccFilterCodeType",PagePath + "/PlanInspectionTypeGroupGrid.ascx");
                                     }
@@ -739,14 +739,14 @@ namespace Welririx.CDR.Planning
                                     if(oGroup.ShowAllCode == false)
                                     {
                                         //load InspectionResultGroupLinkCollection
-                                        IInspectionResultGroupLinkCollection reactionResultLinks = (IInspectionResultGroupLinkCollection)CompList.GetByID(m_InspectionResultGroupLinkColl);
-                                        if(reactionResultLinks != null)
+                                        IInspectionResultGroupLinkCollection inspectionResultLinks = (IInspectionResultGroupLinkCollection)CompList.GetByID(m_InspectionResultGroupLinkColl);
+                                        if(inspectionResultLinks != null)
                                         {
                                             //clear collection
-                                            reactionResultLinks.Clear();
+                                            inspectionResultLinks.Clear();
 
                                             opsLinkCriteria.Add(new IDOperativeByCommonID("CDR.Planning","InspectionResultGroupLink.FilterGroup.Name",ComparisonOperator.Equal,sGroupName));
-                                            reactionResultLinks.Load(opsLinkCriteria);
+                                            inspectionResultLinks.Load(opsLinkCriteria);
 
                                             SwapView("uccFilterCodeType",PagePath + "/PlanInspectionResultGroupGrid.ascx");
                                         }
@@ -930,11 +930,11 @@ namespace Welririx.CDR.Planning
         #endregion Deletion of Filter Groups
 
 
-        #region Modification of Filter Template
+        #region Modification of Filter Group
 
         /// <summary>
         /// Call the modal dialog 
-        /// for modifying the filter group name and year code.
+        /// for modifying the filter group name and whether it shows all codes.
         /// </summary>
         /// <returns>Result object</returns>
         public Welririx.Core.Result OnModifyGroup()
@@ -1003,13 +1003,13 @@ namespace Welririx.CDR.Planning
             return CloseView(); 
         }
 
-        #endregion Modification of Filter Template
+        #endregion Modification of Filter Group
 
         #region Creating Filter Group
 
         /// <summary>
         /// Call the modal dialog 
-        /// for entering the filter group name and year code.
+        /// for entering the filter group name and whether it shows all codes.
         /// </summary>
         /// <returns>Result object</returns>
         public Welririx.Core.Result OnCreateGroup()
@@ -1043,7 +1043,7 @@ namespace Welririx.CDR.Planning
         #endregion Creation of Filter Group
 
         /// <summary>
-        /// Save Create Filter Group form data to the model dialog.
+        /// Save Create Filter Group form data from the modal dialog.
         /// </summary>
         /// <returns>Result object</returns>
         public Welririx.Core.Result OnCreateGroupSave()
@@ -1216,16 +1216,16 @@ namespace Welririx.CDR.Planning
                             return new Result(100L,ResultSeverity.Error,"Could not find grid or grids deleted keys in control list");
                         }
 
-                        foreach(object sAppPlanCode in grid.DeletedKeys)
+                        foreach(object sApplTypeKey in grid.DeletedKeys)
                         {
                             if(result.IsSuccess)
                             {
                                 typeGroupLink =(IApplTypeGroupLink)NewComponent("Welririx.CDR.Planning.ApplTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
-                                typeGroupLink.ApplicationType.ApplicationTypeKey = Converter.CastToInt(sAppPlanCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #region Linked code
+                                typeGroupLink.ApplicationType.ApplicationTypeKey = Converter.CastToInt(sApplTypeKey);
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -1349,7 +1349,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid application type.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add ApplicationType code
                                     }
                                 }
                             }
@@ -1414,16 +1414,16 @@ namespace Welririx.CDR.Planning
                             return new Result(100L,ResultSeverity.Error,"Could not find grid or grids deleted keys in control list");
                         }
 
-                        foreach(object sCondCode in grid.DeletedKeys)
+                        foreach(object sGroupKey in grid.DeletedKeys)
                         {
                             if(result.IsSuccess)
                             {
                                 workGroupLink =(IApplWorkGroupLink)NewComponent("Welririx.CDR.Planning.ApplWorkGroupLink", CurrentUser);
 
                                 workGroupLink.WorkOccGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
-                                workGroupLink.ApplWorkGroup.FilterGroupKey = Converter.CastToInt(sCondCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #region Linked code
+                                workGroupLink.ApplWorkGroup.FilterGroupKey = Converter.CastToInt(sGroupKey);
+                                #endregion Linked code
 
                                 result = workGroupLink.Load();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -1554,7 +1554,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid group link.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add FilterGroup code
                                     }
                                 }
                             }
@@ -1627,9 +1627,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IWorkTypeGroupLink)NewComponent("Welririx.CDR.Planning.WorkTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.WorkType.Code = Converter.CastToString(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -1750,7 +1750,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid work type.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -1777,7 +1777,7 @@ namespace Welririx.CDR.Planning
             }
             return result;
         }
-        #endregion manage work-occupancy type group
+        #endregion manage work type group
 
 
         #region manage occupancy type group
@@ -1822,9 +1822,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IOccupancyTypeGroupLink)NewComponent("Welririx.CDR.Planning.OccupancyTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.OccupancyType.Code = Converter.CastToString(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -1945,7 +1945,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid occupancy type.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -2045,9 +2045,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IHearingTypeGroupLink)NewComponent("Welririx.CDR.Planning.HearingTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.HearingType.HearingTypeKey = Converter.CastToInt(sKey);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -2210,9 +2210,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IHearingResultGroupLink)NewComponent("Welririx.CDR.Planning.HearingResultGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.HearingResult.Code = Converter.CastToString(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -2328,7 +2328,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid hearing result.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -2432,9 +2432,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IReviewTypeGroupLink)NewComponent("Welririx.CDR.Planning.ReviewTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.ReviewType.ReviewTypeKey = Converter.CastToInt(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -2553,7 +2553,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             OpenMessageBox("Invalid review type.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -2619,9 +2619,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IReviewResultGroupLink)NewComponent("Welririx.CDR.Planning.ReviewResultGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.ReviewResult.Code = Converter.CastToString(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -2742,7 +2742,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid Review Result.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -2847,9 +2847,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IInspectionTypeGroupLink)NewComponent("Welririx.CDR.Planning.InspectionTypeGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.InspectionType.InspectionTypeKey = Converter.CastToInt(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -2968,7 +2968,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             OpenMessageBox("Invalid Inspection type.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -3034,9 +3034,9 @@ namespace Welririx.CDR.Planning
                                 typeGroupLink =(IInspectionResultGroupLink)NewComponent("Welririx.CDR.Planning.InspectionResultGroupLink", CurrentUser);
 
                                 typeGroupLink.FilterGroup.FilterGroupKey = nKey;
-                                #region Fixed Condition & ConditionCode
+                                #region Linked code
                                 typeGroupLink.InspectionResult.Code = Converter.CastToString(sCode);
-                                #endregion Fixed Condition & ConditionCode
+                                #endregion Linked code
 
                                 result = typeGroupLink.LoadByKey();
                                 if(result.IsSuccess && !result.IsNoDataFound)
@@ -3153,7 +3153,7 @@ namespace Welririx.CDR.Planning
                                         {
                                             SetValidationMessage(sBind,"Invalid inspection result.");
                                         }
-                                        #endregion Add ConditionType or ConditionType code
+                                        #endregion Add type code
                                     }
                                 }
                             }
@@ -3369,10 +3369,10 @@ namespace Welririx.CDR.Planning
                 }
                 else if(nodeId.EndsWith("¯RR"))
                 {
-                    TreeNodeWeb reactionTypeNode = new TreeNodeWeb("CODE_" + sGroupName + "¯ReviewTypeRR","Review Type");
-                    reactionTypeNode.IconUrl = "none";
-                    Page.AddCommand(new CmdAddTreeNode(m_treeId,nodeId, reactionTypeNode,true));
-                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId,reactionTypeNode.NodeId));
+                    TreeNodeWeb reviewTypeNode = new TreeNodeWeb("CODE_" + sGroupName + "¯ReviewTypeRR","Review Type");
+                    reviewTypeNode.IconUrl = "none";
+                    Page.AddCommand(new CmdAddTreeNode(m_treeId,nodeId, reviewTypeNode,true));
+                    Page.AddCommand(new CmdNoMoreTreeNodes(m_treeId,reviewTypeNode.NodeId));
 
                     TreeNodeWeb resultTypeNode = new TreeNodeWeb("CODE_" + sGroupName + "¯ResultRR","Result");
                     resultTypeNode.IconUrl = "none";
