@@ -119,19 +119,19 @@ namespace Welririx.CDR.Planning
             string sGridName = GetGridName("gdCheckHearing");
 
             long result = oHearingStatusCheck.ValidateHearingStatusCheck(oPSStatusCheck);
-            if (result == 4047996L)
+            if (result == ProcessStateHearingStatusCheck.InvalidHearingType)
             {
                 string sKey = sGridName + "!" + "gcHearingType";
                 SetValidationMessage(sKey, "Invalid value for hearing type.");
                 oResult = Result.NoDataFound;
             }
-            else if (result == 4047995L)
+            else if (result == ProcessStateHearingStatusCheck.InvalidHearingResult)
             {
                 string sKey = sGridName + "!" + "gcHearingResult";
                 SetValidationMessage(sKey, "Invalid value for hearing Result");
                 oResult = Result.NoDataFound;
             }
-            else if (result == 4047994L)
+            else if (result == ProcessStateHearingStatusCheck.DuplicateHearingCheck)
             {
                 string sKey = sGridName + "!" + "gcHearingType";
                 SetValidationMessage(sKey, "Found existing Hearing Type and Hearing Result check");
