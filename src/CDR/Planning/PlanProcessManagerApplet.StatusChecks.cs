@@ -151,18 +151,18 @@ namespace Welririx.CDR.Planning
         {
             Result success = Result.Success;
             string fieldId = "NextStateFormula";
-            int hideSystem = 0x7e8;
-            int hideUnVerified = 0x7e9;
-            int title = 0x7ea;
+            int addAccess = 0x7e8;
+            int updateAccess = 0x7e9;
+            int deleteAccess = 0x7ea;
             base.VContext.Session[this.SessionPopupSource] = base.VContext.SourceID;
             if (base.VContext.SourceID.EndsWith("CheckFormula"))
             {
                 fieldId = "CheckFormula";
-                hideSystem = 0x7f6;
-                hideUnVerified = 0x7f7;
-                title = 0x7f8;
+                addAccess = 0x7f6;
+                updateAccess = 0x7f7;
+                deleteAccess = 0x7f8;
             }
-            success = base.CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet", new EventDelegate(this.NextStateFormulaPopupClosed), new object[] { "Welririx.CDR.Planning.PlanningApplication", fieldId, "Formula Popup", hideSystem, hideUnVerified, title });
+            success = base.CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet", new EventDelegate(this.NextStateFormulaPopupClosed), new object[] { "Welririx.CDR.Planning.PlanningApplication", fieldId, "Formula Popup", addAccess, updateAccess, deleteAccess });
             return success;
         }
 
