@@ -26,7 +26,7 @@ namespace Welririx.CDR.Planning
                 {
                     base.SaveStateValue("CurrentStatusCheckMode", "Update");
                     base.SaveStateValue("CurrentPage", "PlanProcessManagerStatusCheck.aspx");
-                    success = base.OpenModalWindow(base.PagePath + "/" + "PlanProcessManagerStatusCheck.aspx", 600, 0x34c, "Status Check");
+                    success = base.OpenModalWindow(base.PagePath + "/" + "PlanProcessManagerStatusCheck.aspx", 600, 844, "Status Check");
                 }
             }
             return success;
@@ -151,16 +151,16 @@ namespace Welririx.CDR.Planning
         {
             Result success = Result.Success;
             string fieldId = "NextStateFormula";
-            int addAccess = 0x7e8;
-            int updateAccess = 0x7e9;
-            int deleteAccess = 0x7ea;
+            int addAccess = 2024;
+            int updateAccess = 2025;
+            int deleteAccess = 2026;
             base.VContext.Session[this.SessionPopupSource] = base.VContext.SourceID;
             if (base.VContext.SourceID.EndsWith("CheckFormula"))
             {
                 fieldId = "CheckFormula";
-                addAccess = 0x7f6;
-                updateAccess = 0x7f7;
-                deleteAccess = 0x7f8;
+                addAccess = 2038;
+                updateAccess = 2039;
+                deleteAccess = 2040;
             }
             success = base.CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet", new EventDelegate(this.NextStateFormulaPopupClosed), new object[] { "Welririx.CDR.Planning.PlanningApplication", fieldId, "Formula Popup", addAccess, updateAccess, deleteAccess });
             return success;
