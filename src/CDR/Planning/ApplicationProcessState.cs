@@ -77,7 +77,7 @@ namespace Welririx.CDR.Planning
 		{
 			get
 			{
-				if (string.IsNullOrEmpty(m_Code) && !IsLoaded && ProcessStateKey > 1)
+				if (string.IsNullOrEmpty(m_Code) && !IsLoaded && ProcessStateKey > (int)ApplicationProcessStateReservedKey.Continuous)
 					LoadByKey();
 				return m_Code;
 			}

@@ -594,7 +594,7 @@ namespace Welririx.CDR.Planning
                                     if (oCell.Column.Bind.CompareTo("ApplicationProcessState.ProcessStateKey") == 0)
                                     {
                                         int feeKey = Int32.Parse(oCell.Value.ToString());
-                                        if (feeKey > 1)
+                                        if (feeKey > (int)ApplicationProcessStateReservedKey.Continuous)
                                         {
                                             IFeeType oFee = (IFeeType)CompList.GetByID(m_FeeType);
                                             if (oFee == null)
@@ -639,7 +639,7 @@ namespace Welririx.CDR.Planning
                                     if (oCell.Column.Bind.CompareTo("ApplicationProcessState.ProcessStateKey") == 0)
                                     {
                                         int processKey = Int32.Parse(oCell.Value.ToString());
-                                        if (processKey > 1)
+                                        if (processKey > (int)ApplicationProcessStateReservedKey.Continuous)
                                         {
                                             break;
                                         }

@@ -49,7 +49,7 @@ namespace Welririx.CDR.Planning
                                 int columnValue = 0;
                                 GridState.GridCell gridCell = (GridState.GridCell)gridRow.Cells["gcKey"];
                                 columnValue = int.Parse(gridCell.Value.ToString());
-                                if (columnValue > 1)
+                                if (columnValue > (int)ApplicationProcessStateReservedKey.Continuous)
                                 {
                                     processState.ProcessStateKey = columnValue;
                                     res = processState.LoadByKey();    

@@ -105,7 +105,7 @@ namespace Welririx.CDR.Planning
                         {
                             check.CheckFormula.Clear();
                         }
-                        else if (check.CheckFormula.HandlerKey > 1)
+                        else if (check.CheckFormula.HandlerKey > (int)EventHandlerReservedKey.None)
                         {
                             check.CheckType = PlanningProcessStateCheckType.Formula;
                         }
@@ -193,7 +193,7 @@ namespace Welririx.CDR.Planning
                             break;
                         }
                     }
-                    if (handlerKey > 1)
+                    if (handlerKey > (int)EventHandlerReservedKey.None)
                     {
                         IProcessStateStatusCheck statusCheck = (IProcessStateStatusCheck) base.CompList.GetByID("ProcessStateStatusCheck");
                         if (statusCheck != null)
@@ -221,7 +221,7 @@ namespace Welririx.CDR.Planning
                 if ((state != null) && (state.SelectedKey != null))
                 {
                     int handlerKey = int.Parse(state.SelectedKey.ToString());
-                    if (handlerKey > 1)
+                    if (handlerKey > (int)EventHandlerReservedKey.None)
                     {
                         if (sourceID.EndsWith("CheckFormula"))
                         {

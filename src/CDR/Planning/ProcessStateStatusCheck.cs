@@ -63,7 +63,7 @@ namespace Welririx.CDR.Planning
 			{
 				if (m_ProcessState == null)
 					m_ProcessState = new ApplicationProcessState();
-				else if (!m_ProcessState.IsLoaded && m_ProcessState.ProcessStateKey > 1)
+				else if (!m_ProcessState.IsLoaded && m_ProcessState.ProcessStateKey > (int)ApplicationProcessStateReservedKey.Continuous)
 					m_ProcessState.LoadByKey();
 				return m_ProcessState;
 			}
