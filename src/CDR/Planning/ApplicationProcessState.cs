@@ -160,7 +160,7 @@ namespace Welririx.CDR.Planning
 				if (m_Constraints == null || (m_Constraints.Milestone != 0 && m_Constraints.Milestone != ProcessStateKey))
 				{
 					m_Constraints = new ConstraintCollection();
-					m_Constraints.ApplicationTypeKey = (int)ApplicationProcessStateReservedKey.Continuous;
+					m_Constraints.ApplicationTypeKey = (int)ApplicationTypes.PlanningApplication;
 					m_Constraints.Milestone = ProcessStateKey;
 					if (ProcessStateKey != 0)
 						m_Constraints.Load();
@@ -346,7 +346,7 @@ namespace Welririx.CDR.Planning
 				if (constraints.Contains(control))
 					continue;
 				Constraint constraint = Constraint.NewConstraint(control);
-				constraint.ApplicationTypeKey.ApplicationTypeKey = (int)ApplicationProcessStateReservedKey.Continuous;
+				constraint.ApplicationTypeKey.ApplicationTypeKey = (int)ApplicationTypes.PlanningApplication;
 				constraint.Milestone.ProcessStateKey = ProcessStateKey;
 				result += constraints.Add(constraint);
 			}
