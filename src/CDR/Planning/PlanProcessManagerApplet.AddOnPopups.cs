@@ -10,7 +10,7 @@ namespace Welririx.CDR.Planning
 {
     public partial class PlanProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
     {
-        private Result ValidateInspections(IProcessStateInspectionStatusCheck oInsp, IProcessStateStatusCheck obj, bool bAdd)
+        private Result ValidateInspections(IProcessStateInspectionStatusCheck oInsp, IProcessStateStatusCheck statusCheck, bool bAdd)
         {
             Result oResult = Result.Success;
 
@@ -44,7 +44,7 @@ namespace Welririx.CDR.Planning
             }
             if (oResult.IsSuccess && !oResult.IsNoDataFound)
             {
-                foreach (IProcessStateInspectionStatusCheck insp in obj.ProcessStateInspStatusChecks)
+                foreach (IProcessStateInspectionStatusCheck insp in statusCheck.ProcessStateInspStatusChecks)
                 {
                     if (((!bAdd && (insp.ProcessStateInspectionStatusCheckKey != oInsp.ProcessStateInspectionStatusCheckKey)) || bAdd) && (insp.InspectionType.InspectionTypeKey == oInsp.InspectionType.InspectionTypeKey))
                     {
@@ -62,7 +62,7 @@ namespace Welririx.CDR.Planning
             return oResult;
         }
 
-        private Result ValidateReviews(IProcessStateReviewStatusCheck oReview, IProcessStateStatusCheck obj, bool bAdd)
+        private Result ValidateReviews(IProcessStateReviewStatusCheck oReview, IProcessStateStatusCheck statusCheck, bool bAdd)
         {
             Result oResult = Result.Success;
 
@@ -95,7 +95,7 @@ namespace Welririx.CDR.Planning
             }
             if (oResult.IsSuccess && !oResult.IsNoDataFound)
             {
-                foreach (IProcessStateReviewStatusCheck review in obj.ProcessStateReviewStatusChecks)
+                foreach (IProcessStateReviewStatusCheck review in statusCheck.ProcessStateReviewStatusChecks)
                 {
                     if (((!bAdd && (review.ProcessStateReviewStatusCheckKey != oReview.ProcessStateReviewStatusCheckKey)) || bAdd) && (review.ReviewType.ReviewTypeKey == oReview.ReviewType.ReviewTypeKey))
                     {
@@ -305,7 +305,7 @@ namespace Welririx.CDR.Planning
 
             return validationFailed;
         }
-        private bool CheckBeforeAddOrUpdate(IApplicationProcessState obj, bool bUpdate)
+        private bool CheckBeforeAddOrUpdate(IApplicationProcessState processState, bool bUpdate)
         {
             Result oResult = Result.Success;
             bool validationResult = true;
@@ -313,9 +313,9 @@ namespace Welririx.CDR.Planning
             string sGridName = GetGridName("gApplicationTypes");
             string sKey = sGridName + "!" + "gcType";
 
-            if (obj != null && obj.ApplicationType.ApplicationType.Length > 0)
+            if (processState != null && processState.ApplicationType.ApplicationType.Length > 0)
             {
-                oResult = obj.ApplicationType.LoadByID();
+                oResult = processState.ApplicationType.LoadByID();
                 if (oResult.IsNoDataFound)
                 {
                     SetValidationMessage(sKey, "Invalid value for Application Type");
@@ -331,11 +331,11 @@ namespace Welririx.CDR.Planning
                 {
                     foreach ( IApplicationProcessState appls  in oProcessState.ApplicationType.ApplicationProcessStates )
                     {
-                        if (appls.ApplicationType.ApplicationTypeKey == obj.ApplicationType.ApplicationTypeKey)
+                        if (appls.ApplicationType.ApplicationTypeKey == processState.ApplicationType.ApplicationTypeKey)
                         {
                             if (bUpdate)
                             {
-                                if (appls.ProcessStateKey == obj.ProcessStateKey)
+                                if (appls.ProcessStateKey == processState.ProcessStateKey)
                                     break;//find the milestone key to be updated, then break to validate initial state
 
                                 SetValidationMessage(sKey, "Found existing Application Type");

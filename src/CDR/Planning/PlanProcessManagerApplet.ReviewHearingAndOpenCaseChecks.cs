@@ -500,7 +500,7 @@ namespace Welririx.CDR.Planning
         /// <summary>
         /// Validates a condition check: its condition type is one of the application type's, and no other check of the milestone is on the same condition type.
         /// </summary>
-        private Result ValidateConditions(IProcessStateConditionStatusCheck oCond, IProcessStateStatusCheck obj, bool bAdd)
+        private Result ValidateConditions(IProcessStateConditionStatusCheck oCond, IProcessStateStatusCheck statusCheck, bool bAdd)
         {
             Result oResult = Result.Success;
 
@@ -536,7 +536,7 @@ namespace Welririx.CDR.Planning
             }
             if (oResult.IsSuccess && !oResult.IsNoDataFound)
             {
-                foreach (IProcessStateConditionStatusCheck cond in obj.ProcessStateConditionStatusChecks)
+                foreach (IProcessStateConditionStatusCheck cond in statusCheck.ProcessStateConditionStatusChecks)
                 {
                     if (((!bAdd && (cond.ProcessStateConditionStatusCheckKey != oCond.ProcessStateConditionStatusCheckKey)) || bAdd) && (cond.ConditionType.ConditionTypeKey == oCond.ConditionType.ConditionTypeKey))
                     {
