@@ -186,9 +186,9 @@ namespace Welririx.CDR.Planning
                                 }
                                 else if (oCell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeDescription") == 0)
                                 {
-                                    string code = oCell.Value.ToString();
-                                    if (code != null && gridState != null)
-                                        gridState.SetCellValue("_EDITOR_RECORD_", gridState.Columns["gcFeeType"], code);
+                                    string description = oCell.Value.ToString();
+                                    if (description != null && gridState != null)
+                                        gridState.SetCellValue("_EDITOR_RECORD_", gridState.Columns["gcFeeType"], description);
 
                                 }
                                 else if (oCell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeCode") == 0)
@@ -232,11 +232,11 @@ namespace Welririx.CDR.Planning
         {
             if (val != null && val.Length > 0 && val[0] is GridState)
             {
-                GridState row = val[0] as GridState;
-                if (row != null)
+                GridState grid = val[0] as GridState;
+                if (grid != null)
                 {
                     string sCode = "";
-                    sCode = row.SelectedKey == null ? null : row.SelectedKey.ToString();
+                    sCode = grid.SelectedKey == null ? null : grid.SelectedKey.ToString();
                     if (sCode != null)
                     {
                         string sCallBackOwner = (string)VContext.Session[SessionPopupSource];
@@ -251,12 +251,12 @@ namespace Welririx.CDR.Planning
         {
             string sGridName = "";
             string strKey = "";
-            IDictionaryEnumerator row = VContext.ControlValues.GetEnumerator();
-            if (row != null)
+            IDictionaryEnumerator enumerator = VContext.ControlValues.GetEnumerator();
+            if (enumerator != null)
             {
-                while (row.MoveNext())
+                while (enumerator.MoveNext())
                 {
-                    strKey = row.Key.ToString();
+                    strKey = enumerator.Key.ToString();
                     if (strKey.EndsWith(sName))
                     {
                         sGridName = strKey;
@@ -276,26 +276,26 @@ namespace Welririx.CDR.Planning
             string sKey = sGridName + "!" + "gcType";
 
             IApplicationProcessState oProcessState = (IApplicationProcessState)CompList.GetByID(m_PlanProcessState);
-            IApplicationProcessState apTypeProceState = (IApplicationProcessState)CompList.GetByID(m_ApProcessState);
+            IApplicationProcessState apTypeProcessState = (IApplicationProcessState)CompList.GetByID(m_ApProcessState);
 
-            if (oProcessState != null && oProcessState.Code.Length > 0 && oProcessState.Code.CompareTo(" ") != 0 && apTypeProceState != null)
+            if (oProcessState != null && oProcessState.Code.Length > 0 && oProcessState.Code.CompareTo(" ") != 0 && apTypeProcessState != null)
             {
                 IApplicationType oApplType = (IApplicationType)this.NewComponent(ApplicationTypeMoniker, CurrentUser);
                 if (oApplType != null)
                 {
-                    oApplType.ApplicationTypeKey = apTypeProceState.ApplicationType.ApplicationTypeKey;
+                    oApplType.ApplicationTypeKey = apTypeProcessState.ApplicationType.ApplicationTypeKey;
                     if (oApplType.ApplicationTypeKey > 1 &&
-                        apTypeProceState.IsInitialProcessState)
+                        apTypeProcessState.IsInitialProcessState)
                     {
                         oResult = oApplType.LoadByKey();
 
                         if (oResult.IsSuccess)
                         {
                             String sInitialState = "";
-                            if (oApplType.CheckInitialState(ref sInitialState) && (sInitialState.CompareTo(apTypeProceState.Code) != 0))
+                            if (oApplType.CheckInitialState(ref sInitialState) && (sInitialState.CompareTo(apTypeProcessState.Code) != 0))
                             {
                                 SetValidationMessage(sKey, "Another milestone is already an initial state for this Application Type");
-                                apTypeProceState.IsInitialProcessState = false;
+                                apTypeProcessState.IsInitialProcessState = false;
                                 validationFailed = true;
                             }
                         }
@@ -329,13 +329,13 @@ namespace Welririx.CDR.Planning
 
                 if (oProcessState != null)
                 {
-                    foreach ( IApplicationProcessState appls  in oProcessState.ApplicationType.ApplicationProcessStates )
+                    foreach ( IApplicationProcessState state in oProcessState.ApplicationType.ApplicationProcessStates )
                     {
-                        if (appls.ApplicationType.ApplicationTypeKey == processState.ApplicationType.ApplicationTypeKey)
+                        if (state.ApplicationType.ApplicationTypeKey == processState.ApplicationType.ApplicationTypeKey)
                         {
                             if (bUpdate)
                             {
-                                if (appls.ProcessStateKey == processState.ProcessStateKey)
+                                if (state.ProcessStateKey == processState.ProcessStateKey)
                                     break;//find the milestone key to be updated, then break to validate initial state
 
                                 SetValidationMessage(sKey, "Found existing Application Type");
@@ -593,14 +593,14 @@ namespace Welririx.CDR.Planning
                                 {
                                     if (oCell.Column.Bind.CompareTo("ApplicationProcessState.ProcessStateKey") == 0)
                                     {
-                                        int feeKey = Int32.Parse(oCell.Value.ToString());
-                                        if (feeKey > (int)ApplicationProcessStateReservedKey.Continuous)
+                                        int processStateKey = Int32.Parse(oCell.Value.ToString());
+                                        if (processStateKey > (int)ApplicationProcessStateReservedKey.Continuous)
                                         {
                                             IFeeType oFee = (IFeeType)CompList.GetByID(m_FeeType);
                                             if (oFee == null)
                                                 break;
 
-                                            oFee.AddOnProcessState.ProcessStateKey = feeKey;
+                                            oFee.AddOnProcessState.ProcessStateKey = processStateKey;
                                             break;
                                         }
                                     }
