@@ -519,15 +519,15 @@ namespace Welririx.CDR.Planning
 
                     if (!res.IsNoDataFound)
                     {       
-                        // Index of current Processstate component - ignore.
-                        int curr_ps_indx = oPlanProcessState.ProcessStateKey;
+                        // Key of current Processstate component - ignore.
+                        int curr_ps_key = oPlanProcessState.ProcessStateKey;
                     
                         // Check against current.
                         foreach (IApplicationProcessState oAS in oApplicationType.ApplicationProcessStates)
                         {
                             if (oAS.IsCompletedProcessState)
                             {
-                                if (aIsCompleted && oAS.ProcessStateKey != curr_ps_indx)
+                                if (aIsCompleted && oAS.ProcessStateKey != curr_ps_key)
                                 {
                                     OpenMessageBox("Application Type already has a Completed Milestone");
                                     flagsAreGood = false;
@@ -537,7 +537,7 @@ namespace Welririx.CDR.Planning
 
                             if (oAS.IsInitialProcessState)
                             {
-                                if (aIsInitial && oAS.ProcessStateKey != curr_ps_indx)
+                                if (aIsInitial && oAS.ProcessStateKey != curr_ps_key)
                                 {
                                     OpenMessageBox("Application Type already has an Initial Milestone");
                                     flagsAreGood = false;
