@@ -209,7 +209,7 @@ namespace Welririx.CDR.Planning
         public Result NextStateFormulaPopupClosed(params object[] val)
         {
             string sourceID = "";
-            IApplicationProcessState _planProcessState = (IApplicationProcessState) base.CompList.GetByID("ApplicationProcessState");
+            IApplicationProcessState planProcessState = (IApplicationProcessState) base.CompList.GetByID("ApplicationProcessState");
             if (base.VContext.Session[this.SessionPopupSource] != null)
             {
                 sourceID = (string) base.VContext.Session[this.SessionPopupSource];
@@ -231,9 +231,9 @@ namespace Welririx.CDR.Planning
                                 statusCheck.CheckFormula.HandlerKey = handlerKey;
                             }
                         }
-                        else if (_planProcessState != null)
+                        else if (planProcessState != null)
                         {
-                            _planProcessState.NextStateFormula.HandlerKey = handlerKey;
+                            planProcessState.NextStateFormula.HandlerKey = handlerKey;
                         }
                     }
                     if (sourceID != null)
