@@ -50,7 +50,7 @@ namespace Welririx.CDR.Planning
                     {
                         if ((oInsp.InspectionResult.Code.Length == 0 && (insp.InspectionResult.Code.Length == 0 || insp.InspectionResult.Code.CompareTo(" ") == 0)) || (oInsp.InspectionResult.Code.Length > 0 && insp.InspectionResult.Code.ToUpper() == oInsp.InspectionResult.Code.ToUpper()))
                         {
-                            oResult = new Result((long)21, ResultSeverity.Stop, "Found existing Inspection Type and Inspection Result check");
+                            oResult = new Result(21, ResultSeverity.Stop, "Found existing Inspection Type and Inspection Result check");
                             string sGridName = GetGridName("gCheckTypeInspection");
                             string sKey = sGridName + "!" + "gcInspectionType";
                             SetValidationMessage(sKey, "Found existing Inspection Type and Inspection Result check");
@@ -101,7 +101,7 @@ namespace Welririx.CDR.Planning
                     {
                         if ((oReview.ReviewResult.Code.Length == 0 && (review.ReviewResult.Code.Length == 0 || review.ReviewResult.Code.CompareTo(" ") == 0)) || (oReview.ReviewResult.Code.Length > 0 && review.ReviewResult.Code.ToUpper() == oReview.ReviewResult.Code.ToUpper()))
                         {
-                            oResult = new Result((long)21, ResultSeverity.Stop, "Found existing Review Type and Review Result check");
+                            oResult = new Result(21, ResultSeverity.Stop, "Found existing Review Type and Review Result check");
                             string sGridName = GetGridName("gCheckTypeReview");
                             string sKey = sGridName + "!" + "gcReviewType";
                             SetValidationMessage(sKey, "Found existing Review Type and Review Result check");

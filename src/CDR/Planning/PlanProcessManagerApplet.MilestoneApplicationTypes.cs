@@ -19,7 +19,7 @@ namespace Welririx.CDR.Planning
             Result res = Result.Success;
             bool recordsOK = true;
 
-            GridState gridState = (GridState)FindGridState("gApplicationTypes");
+            GridState gridState = FindGridState("gApplicationTypes");
             IApplicationProcessState apTypeProcessState = (IApplicationProcessState)CompList.GetByID(m_PlanProcessState);
 
             if (apTypeProcessState != null && apTypeProcessState.Code.Length > 0 && apTypeProcessState.Code.CompareTo(" ") != 0 && res.IsSuccess)

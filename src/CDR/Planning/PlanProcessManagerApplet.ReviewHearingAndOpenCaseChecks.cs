@@ -540,7 +540,7 @@ namespace Welririx.CDR.Planning
                 {
                     if (((!bAdd && (cond.ProcessStateConditionStatusCheckKey != oCond.ProcessStateConditionStatusCheckKey)) || bAdd) && (cond.ConditionType.ConditionTypeKey == oCond.ConditionType.ConditionTypeKey))
                     {
-                        oResult = new Result((long)21, ResultSeverity.Stop, "Found existing Condition Type check");
+                        oResult = new Result(21, ResultSeverity.Stop, "Found existing Condition Type check");
                         string sGridName = GetGridName("gCheckTypeCond");
                         string sKey = sGridName + "!" + "gcConditionType";
                         SetValidationMessage(sKey, "Found existing Condition Type check");
