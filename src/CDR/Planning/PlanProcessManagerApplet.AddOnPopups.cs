@@ -215,8 +215,7 @@ namespace Welririx.CDR.Planning
                 {
                     if (enumerator.Value.GetType().FullName == "Welririx.UI.Web.Controls.GridState")
                     {
-                        GridState gridState = (GridState)enumerator.Value;
-                        return gridState;
+                        return (GridState)enumerator.Value;
                     }
                 }
             }

@@ -290,8 +290,7 @@ namespace Welririx.CDR.Planning
             try
             {
                 // Delete the grid row
-                object controlValue = GetControlValueContaining("gApplicationTypes");
-                GridState g = (GridState)controlValue;
+                GridState g = (GridState)GetControlValueContaining("gApplicationTypes");
                 if (g == null || g.DeletedKeys.Count == 0)
                     return new Result(100, ResultSeverity.Error, "Could not find grid deleted keys in control list");
 

@@ -184,8 +184,7 @@ namespace Welririx.CDR.Planning
                 if (success.IsSuccess)
                 {
                     welririxEvent.AssociatedEvents.Load();
-                    IEventHandlerCollection associatedEvents = welririxEvent.AssociatedEvents;
-                    foreach (IEventHandler handler in associatedEvents)
+                    foreach (IEventHandler handler in welririxEvent.AssociatedEvents)
                     {
                         if (handler.HandlerDisplayName.Equals(formulaDisplayName, StringComparison.InvariantCultureIgnoreCase))
                         {
@@ -249,7 +248,6 @@ namespace Welririx.CDR.Planning
         {
             string returnStr = "";
             string sKey = null;
-            string sVal = null;
             IDictionaryEnumerator enumerator = base.VContext.ControlValues.GetEnumerator();
             if (enumerator != null)
             {
@@ -258,8 +256,7 @@ namespace Welririx.CDR.Planning
                     sKey = enumerator.Key.ToString();
                     if (sKey.EndsWith(sID))
                     {
-                        sVal = enumerator.Value.ToString();
-                        returnStr = sVal;
+                        returnStr = enumerator.Value.ToString();
                         break;
                     }
                 }
@@ -407,8 +404,7 @@ namespace Welririx.CDR.Planning
         private Result CheckTypeSwap(PlanningProcessStateCheckType nCheckType)
         {
             Result success = Result.Success;
-            PlanningProcessStateCheckType checkType = nCheckType;
-            switch (checkType)
+            switch (nCheckType)
             {
                 case PlanningProcessStateCheckType.CheckTypeConditionRequired:
                     success = this.SwapView("uccCheckTypeGridSwap", base.PagePath + "/" + "PlanProcessManagerStatusCheckConditionApproval.ascx");
