@@ -234,8 +234,7 @@ namespace Welririx.CDR.Planning
                 GridState grid = val[0] as GridState;
                 if (grid != null)
                 {
-                    string sCode = "";
-                    sCode = grid.SelectedKey == null ? null : grid.SelectedKey.ToString();
+                    string sCode = grid.SelectedKey == null ? null : grid.SelectedKey.ToString();
                     if (sCode != null)
                     {
                         string sCallBackOwner = (string)VContext.Session[SessionPopupSource];

@@ -320,7 +320,6 @@ namespace Welririx.CDR.Planning
                     if (check != null)
                     {
                         int col = 0;
-                        col = 0;
                         while (col < state.Columns.Count)
                         {
                             if ((check.CheckType != PlanningProcessStateCheckType.CheckTypeConditionRequired) && (check.CheckType != PlanningProcessStateCheckType.CheckTypeConditionReleased))
