@@ -5,7 +5,7 @@ namespace Welririx.CDR.Planning {
     using Welririx.CDR;
     
     /// <summary>
-    ///    This is the popup screen that displays all classifications <p>Electrical Trades are a list of Electrical trades that will deactivate the Work Site Approval Requirement record by setting Status to Denied and Disable Reactivate to &apos;Y&apos;.</p>
+    ///    This is the popup screen that displays all check types.
     /// </summary>
     public partial class PlanProcessManagerAllCheckTypesPopup : Welririx.UI.Web.Controls.Page {
         
