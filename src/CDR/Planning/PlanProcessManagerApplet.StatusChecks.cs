@@ -267,12 +267,12 @@ namespace Welririx.CDR.Planning
         public Result OnPlanningProcessStateCheckTypesPopup()
         {
             Result success = Result.Success;
-            object[] objArray = new object[2];
-            objArray[0] = true;
+            object[] popupArgs = new object[2];
+            popupArgs[0] = true;
             IApplicationProcessState state = (IApplicationProcessState) base.CompList.GetByID("ApplicationProcessState");
             if (state != null)
             {
-                objArray[1] = state.ApplicationType.ApplicationTypeKey;
+                popupArgs[1] = state.ApplicationType.ApplicationTypeKey;
             }
             base.VContext.Session[this.SessionPopupSource] = base.VContext.SourceID;
             IProcessStateStatusCheck check = (IProcessStateStatusCheck) base.CompList.GetByID("ProcessStateStatusCheck");
@@ -280,11 +280,11 @@ namespace Welririx.CDR.Planning
             {
                 if ((check.CheckType == PlanningProcessStateCheckType.CheckTypeConditionRequired) || (check.CheckType == PlanningProcessStateCheckType.CheckTypeConditionReleased))
                 {
-                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanConditionTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), objArray);
+                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanConditionTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), popupArgs);
                 }
                 else if (check.CheckType == PlanningProcessStateCheckType.CheckTypeReview)
                 {
-                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanReviewTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), objArray);
+                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanReviewTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), popupArgs);
                 }
                 else if (check.CheckType == PlanningProcessStateCheckType.CheckTypeHearing)
                 {
@@ -292,7 +292,7 @@ namespace Welririx.CDR.Planning
                 }
                 else if (check.CheckType == PlanningProcessStateCheckType.CheckTypeInspection)
                 {
-                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanInspectionTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), objArray);
+                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanInspectionTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), popupArgs);
                 }
             }
             return success;
