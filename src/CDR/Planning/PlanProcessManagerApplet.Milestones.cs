@@ -196,7 +196,7 @@ namespace Welririx.CDR.Planning
                 // clear the state node
                 Page.AddCommand(new CmdResetNode(m_PROCESSMANAGER_TREE_ID, strNodeId));
 
-                // Create new Process State - Will be clones of Insp type
+                // Load the milestones of the application type
                 IApplicationProcessStateCollection col = (IApplicationProcessStateCollection)NewComponent("Welririx.CDR.Planning.ApplicationProcessStateCollection", CurrentUser);
                 if ( col == null )
                 {
