@@ -10,7 +10,7 @@ namespace Welririx.CDR.Planning
 {
     public partial class PlanProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
     {
-        private Result ValidateInspections(IProcessStateInspectionStatusCheck oInsp, IProcessStateStatusCheck obj, bool bAdd)
+        private Result ValidateInspections(IProcessStateInspectionStatusCheck oInsp, IProcessStateStatusCheck statusCheck, bool bAdd)
         {
             Result oResult = Result.Success;
 
@@ -44,13 +44,13 @@ namespace Welririx.CDR.Planning
             }
             if (oResult.IsSuccess && !oResult.IsNoDataFound)
             {
-                foreach (IProcessStateInspectionStatusCheck insp in obj.ProcessStateInspStatusChecks)
+                foreach (IProcessStateInspectionStatusCheck insp in statusCheck.ProcessStateInspStatusChecks)
                 {
                     if (((!bAdd && (insp.ProcessStateInspectionStatusCheckKey != oInsp.ProcessStateInspectionStatusCheckKey)) || bAdd) && (insp.InspectionType.InspectionTypeKey == oInsp.InspectionType.InspectionTypeKey))
                     {
                         if ((oInsp.InspectionResult.Code.Length == 0 && (insp.InspectionResult.Code.Length == 0 || insp.InspectionResult.Code.CompareTo(" ") == 0)) || (oInsp.InspectionResult.Code.Length > 0 && insp.InspectionResult.Code.ToUpper() == oInsp.InspectionResult.Code.ToUpper()))
                         {
-                            oResult = new Result((long)21, ResultSeverity.Stop, "Found existing Inspection Type and Inspection Result check");
+                            oResult = new Result(21, ResultSeverity.Stop, "Found existing Inspection Type and Inspection Result check");
                             string sGridName = GetGridName("gCheckTypeInspection");
                             string sKey = sGridName + "!" + "gcInspectionType";
                             SetValidationMessage(sKey, "Found existing Inspection Type and Inspection Result check");
@@ -62,7 +62,7 @@ namespace Welririx.CDR.Planning
             return oResult;
         }
 
-        private Result ValidateReviews(IProcessStateReviewStatusCheck oReview, IProcessStateStatusCheck obj, bool bAdd)
+        private Result ValidateReviews(IProcessStateReviewStatusCheck oReview, IProcessStateStatusCheck statusCheck, bool bAdd)
         {
             Result oResult = Result.Success;
 
@@ -95,13 +95,13 @@ namespace Welririx.CDR.Planning
             }
             if (oResult.IsSuccess && !oResult.IsNoDataFound)
             {
-                foreach (IProcessStateReviewStatusCheck review in obj.ProcessStateReviewStatusChecks)
+                foreach (IProcessStateReviewStatusCheck review in statusCheck.ProcessStateReviewStatusChecks)
                 {
                     if (((!bAdd && (review.ProcessStateReviewStatusCheckKey != oReview.ProcessStateReviewStatusCheckKey)) || bAdd) && (review.ReviewType.ReviewTypeKey == oReview.ReviewType.ReviewTypeKey))
                     {
                         if ((oReview.ReviewResult.Code.Length == 0 && (review.ReviewResult.Code.Length == 0 || review.ReviewResult.Code.CompareTo(" ") == 0)) || (oReview.ReviewResult.Code.Length > 0 && review.ReviewResult.Code.ToUpper() == oReview.ReviewResult.Code.ToUpper()))
                         {
-                            oResult = new Result((long)21, ResultSeverity.Stop, "Found existing Review Type and Review Result check");
+                            oResult = new Result(21, ResultSeverity.Stop, "Found existing Review Type and Review Result check");
                             string sGridName = GetGridName("gCheckTypeReview");
                             string sKey = sGridName + "!" + "gcReviewType";
                             SetValidationMessage(sKey, "Found existing Review Type and Review Result check");
@@ -119,19 +119,19 @@ namespace Welririx.CDR.Planning
             string sGridName = GetGridName("gdCheckHearing");
 
             long result = oHearingStatusCheck.ValidateHearingStatusCheck(oPSStatusCheck);
-            if (result == 4047996L)
+            if (result == ProcessStateHearingStatusCheck.InvalidHearingType)
             {
                 string sKey = sGridName + "!" + "gcHearingType";
                 SetValidationMessage(sKey, "Invalid value for hearing type.");
                 oResult = Result.NoDataFound;
             }
-            else if (result == 4047995L)
+            else if (result == ProcessStateHearingStatusCheck.InvalidHearingResult)
             {
                 string sKey = sGridName + "!" + "gcHearingResult";
                 SetValidationMessage(sKey, "Invalid value for hearing Result");
                 oResult = Result.NoDataFound;
             }
-            else if (result == 4047994L)
+            else if (result == ProcessStateHearingStatusCheck.DuplicateHearingCheck)
             {
                 string sKey = sGridName + "!" + "gcHearingType";
                 SetValidationMessage(sKey, "Found existing Hearing Type and Hearing Result check");
@@ -186,9 +186,9 @@ namespace Welririx.CDR.Planning
                                 }
                                 else if (oCell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeDescription") == 0)
                                 {
-                                    string code = oCell.Value.ToString();
-                                    if (code != null && gridState != null)
-                                        gridState.SetCellValue("_EDITOR_RECORD_", gridState.Columns["gcFeeType"], code);
+                                    string description = oCell.Value.ToString();
+                                    if (description != null && gridState != null)
+                                        gridState.SetCellValue("_EDITOR_RECORD_", gridState.Columns["gcFeeType"], description);
 
                                 }
                                 else if (oCell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeCode") == 0)
@@ -215,8 +215,7 @@ namespace Welririx.CDR.Planning
                 {
                     if (enumerator.Value.GetType().FullName == "Welririx.UI.Web.Controls.GridState")
                     {
-                        GridState gridState = (GridState)enumerator.Value;
-                        return gridState;
+                        return (GridState)enumerator.Value;
                     }
                 }
             }
@@ -232,11 +231,10 @@ namespace Welririx.CDR.Planning
         {
             if (val != null && val.Length > 0 && val[0] is GridState)
             {
-                GridState row = val[0] as GridState;
-                if (row != null)
+                GridState grid = val[0] as GridState;
+                if (grid != null)
                 {
-                    string sCode = "";
-                    sCode = row.SelectedKey == null ? null : row.SelectedKey.ToString();
+                    string sCode = grid.SelectedKey == null ? null : grid.SelectedKey.ToString();
                     if (sCode != null)
                     {
                         string sCallBackOwner = (string)VContext.Session[SessionPopupSource];
@@ -251,12 +249,12 @@ namespace Welririx.CDR.Planning
         {
             string sGridName = "";
             string strKey = "";
-            IDictionaryEnumerator row = VContext.ControlValues.GetEnumerator();
-            if (row != null)
+            IDictionaryEnumerator enumerator = VContext.ControlValues.GetEnumerator();
+            if (enumerator != null)
             {
-                while (row.MoveNext())
+                while (enumerator.MoveNext())
                 {
-                    strKey = row.Key.ToString();
+                    strKey = enumerator.Key.ToString();
                     if (strKey.EndsWith(sName))
                     {
                         sGridName = strKey;
@@ -276,26 +274,26 @@ namespace Welririx.CDR.Planning
             string sKey = sGridName + "!" + "gcType";
 
             IApplicationProcessState oProcessState = (IApplicationProcessState)CompList.GetByID(m_PlanProcessState);
-            IApplicationProcessState apTypeProceState = (IApplicationProcessState)CompList.GetByID(m_ApProcessState);
+            IApplicationProcessState apTypeProcessState = (IApplicationProcessState)CompList.GetByID(m_ApProcessState);
 
-            if (oProcessState != null && oProcessState.Code.Length > 0 && oProcessState.Code.CompareTo(" ") != 0 && apTypeProceState != null)
+            if (oProcessState != null && oProcessState.Code.Length > 0 && oProcessState.Code.CompareTo(" ") != 0 && apTypeProcessState != null)
             {
                 IApplicationType oApplType = (IApplicationType)this.NewComponent(ApplicationTypeMoniker, CurrentUser);
                 if (oApplType != null)
                 {
-                    oApplType.ApplicationTypeKey = apTypeProceState.ApplicationType.ApplicationTypeKey;
+                    oApplType.ApplicationTypeKey = apTypeProcessState.ApplicationType.ApplicationTypeKey;
                     if (oApplType.ApplicationTypeKey > 1 &&
-                        apTypeProceState.IsInitialProcessState)
+                        apTypeProcessState.IsInitialProcessState)
                     {
                         oResult = oApplType.LoadByKey();
 
                         if (oResult.IsSuccess)
                         {
                             String sInitialState = "";
-                            if (oApplType.CheckInitialState(ref sInitialState) && (sInitialState.CompareTo(apTypeProceState.Code) != 0))
+                            if (oApplType.CheckInitialState(ref sInitialState) && (sInitialState.CompareTo(apTypeProcessState.Code) != 0))
                             {
                                 SetValidationMessage(sKey, "Another milestone is already an initial state for this Application Type");
-                                apTypeProceState.IsInitialProcessState = false;
+                                apTypeProcessState.IsInitialProcessState = false;
                                 validationFailed = true;
                             }
                         }
@@ -305,7 +303,7 @@ namespace Welririx.CDR.Planning
 
             return validationFailed;
         }
-        private bool CheckBeforeAddOrUpdate(IApplicationProcessState obj, bool bUpdate)
+        private bool CheckBeforeAddOrUpdate(IApplicationProcessState processState, bool bUpdate)
         {
             Result oResult = Result.Success;
             bool validationResult = true;
@@ -313,9 +311,9 @@ namespace Welririx.CDR.Planning
             string sGridName = GetGridName("gApplicationTypes");
             string sKey = sGridName + "!" + "gcType";
 
-            if (obj != null && obj.ApplicationType.ApplicationType.Length > 0)
+            if (processState != null && processState.ApplicationType.ApplicationType.Length > 0)
             {
-                oResult = obj.ApplicationType.LoadByID();
+                oResult = processState.ApplicationType.LoadByID();
                 if (oResult.IsNoDataFound)
                 {
                     SetValidationMessage(sKey, "Invalid value for Application Type");
@@ -329,13 +327,13 @@ namespace Welririx.CDR.Planning
 
                 if (oProcessState != null)
                 {
-                    foreach ( IApplicationProcessState appls  in oProcessState.ApplicationType.ApplicationProcessStates )
+                    foreach ( IApplicationProcessState state in oProcessState.ApplicationType.ApplicationProcessStates )
                     {
-                        if (appls.ApplicationType.ApplicationTypeKey == obj.ApplicationType.ApplicationTypeKey)
+                        if (state.ApplicationType.ApplicationTypeKey == processState.ApplicationType.ApplicationTypeKey)
                         {
                             if (bUpdate)
                             {
-                                if (appls.ProcessStateKey == obj.ProcessStateKey)
+                                if (state.ProcessStateKey == processState.ProcessStateKey)
                                     break;//find the milestone key to be updated, then break to validate initial state
 
                                 SetValidationMessage(sKey, "Found existing Application Type");
@@ -593,14 +591,14 @@ namespace Welririx.CDR.Planning
                                 {
                                     if (oCell.Column.Bind.CompareTo("ApplicationProcessState.ProcessStateKey") == 0)
                                     {
-                                        int feeKey = Int32.Parse(oCell.Value.ToString());
-                                        if (feeKey > 1)
+                                        int processStateKey = Int32.Parse(oCell.Value.ToString());
+                                        if (processStateKey > (int)ApplicationProcessStateReservedKey.Continuous)
                                         {
                                             IFeeType oFee = (IFeeType)CompList.GetByID(m_FeeType);
                                             if (oFee == null)
                                                 break;
 
-                                            oFee.AddOnProcessState.ProcessStateKey = feeKey;
+                                            oFee.AddOnProcessState.ProcessStateKey = processStateKey;
                                             break;
                                         }
                                     }
@@ -639,7 +637,7 @@ namespace Welririx.CDR.Planning
                                     if (oCell.Column.Bind.CompareTo("ApplicationProcessState.ProcessStateKey") == 0)
                                     {
                                         int processKey = Int32.Parse(oCell.Value.ToString());
-                                        if (processKey > 1)
+                                        if (processKey > (int)ApplicationProcessStateReservedKey.Continuous)
                                         {
                                             break;
                                         }

@@ -19,7 +19,7 @@ namespace Welririx.CDR.Planning
             Result res = Result.Success;
             bool recordsOK = true;
 
-            GridState gridState = (GridState)FindGridState("gApplicationTypes");
+            GridState gridState = FindGridState("gApplicationTypes");
             IApplicationProcessState apTypeProcessState = (IApplicationProcessState)CompList.GetByID(m_PlanProcessState);
 
             if (apTypeProcessState != null && apTypeProcessState.Code.Length > 0 && apTypeProcessState.Code.CompareTo(" ") != 0 && res.IsSuccess)
@@ -49,7 +49,7 @@ namespace Welririx.CDR.Planning
                                 int columnValue = 0;
                                 GridState.GridCell gridCell = (GridState.GridCell)gridRow.Cells["gcKey"];
                                 columnValue = int.Parse(gridCell.Value.ToString());
-                                if (columnValue > 1)
+                                if (columnValue > (int)ApplicationProcessStateReservedKey.Continuous)
                                 {
                                     processState.ProcessStateKey = columnValue;
                                     res = processState.LoadByKey();    
@@ -290,8 +290,7 @@ namespace Welririx.CDR.Planning
             try
             {
                 // Delete the grid row
-                object controlValue = GetControlValueContaining("gApplicationTypes");
-                GridState g = (GridState)controlValue;
+                GridState g = (GridState)GetControlValueContaining("gApplicationTypes");
                 if (g == null || g.DeletedKeys.Count == 0)
                     return new Result(100, ResultSeverity.Error, "Could not find grid deleted keys in control list");
 

@@ -196,7 +196,7 @@ namespace Welririx.CDR.Planning
                 // clear the state node
                 Page.AddCommand(new CmdResetNode(m_PROCESSMANAGER_TREE_ID, strNodeId));
 
-                // Create new Process State - Will be clones of Insp type
+                // Load the milestones of the application type
                 IApplicationProcessStateCollection col = (IApplicationProcessStateCollection)NewComponent("Welririx.CDR.Planning.ApplicationProcessStateCollection", CurrentUser);
                 if ( col == null )
                 {
@@ -519,15 +519,15 @@ namespace Welririx.CDR.Planning
 
                     if (!res.IsNoDataFound)
                     {       
-                        // Index of current Processstate component - ignore.
-                        int curr_ps_indx = oPlanProcessState.ProcessStateKey;
+                        // Key of current Processstate component - ignore.
+                        int curr_ps_key = oPlanProcessState.ProcessStateKey;
                     
                         // Check against current.
                         foreach (IApplicationProcessState oAS in oApplicationType.ApplicationProcessStates)
                         {
                             if (oAS.IsCompletedProcessState)
                             {
-                                if (aIsCompleted && oAS.ProcessStateKey != curr_ps_indx)
+                                if (aIsCompleted && oAS.ProcessStateKey != curr_ps_key)
                                 {
                                     OpenMessageBox("Application Type already has a Completed Milestone");
                                     flagsAreGood = false;
@@ -537,7 +537,7 @@ namespace Welririx.CDR.Planning
 
                             if (oAS.IsInitialProcessState)
                             {
-                                if (aIsInitial && oAS.ProcessStateKey != curr_ps_indx)
+                                if (aIsInitial && oAS.ProcessStateKey != curr_ps_key)
                                 {
                                     OpenMessageBox("Application Type already has an Initial Milestone");
                                     flagsAreGood = false;

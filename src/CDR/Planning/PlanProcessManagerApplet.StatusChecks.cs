@@ -26,7 +26,7 @@ namespace Welririx.CDR.Planning
                 {
                     base.SaveStateValue("CurrentStatusCheckMode", "Update");
                     base.SaveStateValue("CurrentPage", "PlanProcessManagerStatusCheck.aspx");
-                    success = base.OpenModalWindow(base.PagePath + "/" + "PlanProcessManagerStatusCheck.aspx", 600, 0x34c, "Status Check");
+                    success = base.OpenModalWindow(base.PagePath + "/" + "PlanProcessManagerStatusCheck.aspx", 600, 844, "Status Check");
                 }
             }
             return success;
@@ -105,7 +105,7 @@ namespace Welririx.CDR.Planning
                         {
                             check.CheckFormula.Clear();
                         }
-                        else if (check.CheckFormula.HandlerKey > 1)
+                        else if (check.CheckFormula.HandlerKey > (int)EventHandlerReservedKey.None)
                         {
                             check.CheckType = PlanningProcessStateCheckType.Formula;
                         }
@@ -151,18 +151,18 @@ namespace Welririx.CDR.Planning
         {
             Result success = Result.Success;
             string fieldId = "NextStateFormula";
-            int hideSystem = 0x7e8;
-            int hideUnVerified = 0x7e9;
-            int title = 0x7ea;
+            int addAccess = 2024;
+            int updateAccess = 2025;
+            int deleteAccess = 2026;
             base.VContext.Session[this.SessionPopupSource] = base.VContext.SourceID;
             if (base.VContext.SourceID.EndsWith("CheckFormula"))
             {
                 fieldId = "CheckFormula";
-                hideSystem = 0x7f6;
-                hideUnVerified = 0x7f7;
-                title = 0x7f8;
+                addAccess = 2038;
+                updateAccess = 2039;
+                deleteAccess = 2040;
             }
-            success = base.CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet", new EventDelegate(this.NextStateFormulaPopupClosed), new object[] { "Welririx.CDR.Planning.PlanningApplication", fieldId, "Formula Popup", hideSystem, hideUnVerified, title });
+            success = base.CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet", new EventDelegate(this.NextStateFormulaPopupClosed), new object[] { "Welririx.CDR.Planning.PlanningApplication", fieldId, "Formula Popup", addAccess, updateAccess, deleteAccess });
             return success;
         }
 
@@ -184,8 +184,7 @@ namespace Welririx.CDR.Planning
                 if (success.IsSuccess)
                 {
                     welririxEvent.AssociatedEvents.Load();
-                    IEventHandlerCollection associatedEvents = welririxEvent.AssociatedEvents;
-                    foreach (IEventHandler handler in associatedEvents)
+                    foreach (IEventHandler handler in welririxEvent.AssociatedEvents)
                     {
                         if (handler.HandlerDisplayName.Equals(formulaDisplayName, StringComparison.InvariantCultureIgnoreCase))
                         {
@@ -193,7 +192,7 @@ namespace Welririx.CDR.Planning
                             break;
                         }
                     }
-                    if (handlerKey > 1)
+                    if (handlerKey > (int)EventHandlerReservedKey.None)
                     {
                         IProcessStateStatusCheck statusCheck = (IProcessStateStatusCheck) base.CompList.GetByID("ProcessStateStatusCheck");
                         if (statusCheck != null)
@@ -209,7 +208,7 @@ namespace Welririx.CDR.Planning
         public Result NextStateFormulaPopupClosed(params object[] val)
         {
             string sourceID = "";
-            IApplicationProcessState _planProcessState = (IApplicationProcessState) base.CompList.GetByID("ApplicationProcessState");
+            IApplicationProcessState planProcessState = (IApplicationProcessState) base.CompList.GetByID("ApplicationProcessState");
             if (base.VContext.Session[this.SessionPopupSource] != null)
             {
                 sourceID = (string) base.VContext.Session[this.SessionPopupSource];
@@ -221,7 +220,7 @@ namespace Welririx.CDR.Planning
                 if ((state != null) && (state.SelectedKey != null))
                 {
                     int handlerKey = int.Parse(state.SelectedKey.ToString());
-                    if (handlerKey > 1)
+                    if (handlerKey > (int)EventHandlerReservedKey.None)
                     {
                         if (sourceID.EndsWith("CheckFormula"))
                         {
@@ -231,9 +230,9 @@ namespace Welririx.CDR.Planning
                                 statusCheck.CheckFormula.HandlerKey = handlerKey;
                             }
                         }
-                        else if (_planProcessState != null)
+                        else if (planProcessState != null)
                         {
-                            _planProcessState.NextStateFormula.HandlerKey = handlerKey;
+                            planProcessState.NextStateFormula.HandlerKey = handlerKey;
                         }
                     }
                     if (sourceID != null)
@@ -249,7 +248,6 @@ namespace Welririx.CDR.Planning
         {
             string returnStr = "";
             string sKey = null;
-            string sVal = null;
             IDictionaryEnumerator enumerator = base.VContext.ControlValues.GetEnumerator();
             if (enumerator != null)
             {
@@ -258,8 +256,7 @@ namespace Welririx.CDR.Planning
                     sKey = enumerator.Key.ToString();
                     if (sKey.EndsWith(sID))
                     {
-                        sVal = enumerator.Value.ToString();
-                        returnStr = sVal;
+                        returnStr = enumerator.Value.ToString();
                         break;
                     }
                 }
@@ -270,12 +267,12 @@ namespace Welririx.CDR.Planning
         public Result OnPlanningProcessStateCheckTypesPopup()
         {
             Result success = Result.Success;
-            object[] objArray = new object[2];
-            objArray[0] = true;
+            object[] popupArgs = new object[2];
+            popupArgs[0] = true;
             IApplicationProcessState state = (IApplicationProcessState) base.CompList.GetByID("ApplicationProcessState");
             if (state != null)
             {
-                objArray[1] = state.ApplicationType.ApplicationTypeKey;
+                popupArgs[1] = state.ApplicationType.ApplicationTypeKey;
             }
             base.VContext.Session[this.SessionPopupSource] = base.VContext.SourceID;
             IProcessStateStatusCheck check = (IProcessStateStatusCheck) base.CompList.GetByID("ProcessStateStatusCheck");
@@ -283,11 +280,11 @@ namespace Welririx.CDR.Planning
             {
                 if ((check.CheckType == PlanningProcessStateCheckType.CheckTypeConditionRequired) || (check.CheckType == PlanningProcessStateCheckType.CheckTypeConditionReleased))
                 {
-                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanConditionTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), objArray);
+                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanConditionTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), popupArgs);
                 }
                 else if (check.CheckType == PlanningProcessStateCheckType.CheckTypeReview)
                 {
-                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanReviewTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), objArray);
+                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanReviewTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), popupArgs);
                 }
                 else if (check.CheckType == PlanningProcessStateCheckType.CheckTypeHearing)
                 {
@@ -295,7 +292,7 @@ namespace Welririx.CDR.Planning
                 }
                 else if (check.CheckType == PlanningProcessStateCheckType.CheckTypeInspection)
                 {
-                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanInspectionTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), objArray);
+                    success = base.CallChildApplet("Welririx.CDR.Planning.PlanInspectionTypePopupApplet", new EventDelegate(this.AllCheckTypePopupClosed), popupArgs);
                 }
             }
             return success;
@@ -323,7 +320,6 @@ namespace Welririx.CDR.Planning
                     if (check != null)
                     {
                         int col = 0;
-                        col = 0;
                         while (col < state.Columns.Count)
                         {
                             if ((check.CheckType != PlanningProcessStateCheckType.CheckTypeConditionRequired) && (check.CheckType != PlanningProcessStateCheckType.CheckTypeConditionReleased))
@@ -407,8 +403,7 @@ namespace Welririx.CDR.Planning
         private Result CheckTypeSwap(PlanningProcessStateCheckType nCheckType)
         {
             Result success = Result.Success;
-            PlanningProcessStateCheckType checkType = nCheckType;
-            switch (checkType)
+            switch (nCheckType)
             {
                 case PlanningProcessStateCheckType.CheckTypeConditionRequired:
                     success = this.SwapView("uccCheckTypeGridSwap", base.PagePath + "/" + "PlanProcessManagerStatusCheckConditionApproval.ascx");
