@@ -4,7 +4,7 @@ namespace Welririx.CDR.Planning
 	
 	
 	/// <summary>
-	///Lists the item types associated with each alert action type fo alert functionality in the Application Detail Page. 
+	///Lists the initial deposit fee types of a milestone. 
 	/// </summary>
 	public partial class PlanInitialDepositTypesGridMileStone
 	{

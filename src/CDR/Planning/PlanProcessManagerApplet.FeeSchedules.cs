@@ -12,7 +12,7 @@ using Welririx.CDR.CDRCommonApplet;
 namespace Welririx.CDR.Planning
 {
 	/// <summary>
-	/// Summary description for PlanAppProcessManagerApplet.
+	/// Summary description for PlanProcessManagerApplet.
 	/// </summary>
 	public partial class PlanProcessManagerApplet : CDRProcessManagerAppletBase
 	{
