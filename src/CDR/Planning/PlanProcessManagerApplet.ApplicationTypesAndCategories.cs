@@ -565,7 +565,7 @@ namespace Welririx.CDR.Planning
             return result;
         }
 
-        Result DeleteCatogary()
+        Result DeleteCategory()
         {
             Result result = Result.Success;
             try
@@ -623,7 +623,7 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
 
             if (obj.Length > 0 && Converter.CastToString(obj[0]).Equals("Yes"))
-                result += DeleteCatogary();
+                result += DeleteCategory();
 
             return result;
         }
