@@ -509,7 +509,7 @@ namespace Welririx.CDR.Planning {
 			try
 			{
 				IConstraintCollection conColl = (IConstraintCollection)
-					CompList.GetByID(m_ConstriantsCollCompId);
+					CompList.GetByID(m_ConstraintsCollCompId);
 				if (conColl != null)
 				{
 					conColl.Clear();
@@ -519,7 +519,7 @@ namespace Welririx.CDR.Planning {
 					conColl = ServerApplication.NewComponent(
 						"Welririx.CDR.Planning.ConstraintCollection", null, CurrentUser
 						) as IConstraintCollection;
-					CompList.Add(conColl, m_ConstriantsCollCompId);
+					CompList.Add(conColl, m_ConstraintsCollCompId);
 				}
 
 				//Getting the Milestone constraints
@@ -692,7 +692,7 @@ namespace Welririx.CDR.Planning {
 			try
 			{
 				IConstraintCollection oConsColl = (IConstraintCollection)
-					CompList.GetByID(m_ConstriantsCollCompId);
+					CompList.GetByID(m_ConstraintsCollCompId);
 				if (oConsColl == null)
 				{
 					return new Result(100, ResultSeverity.Critical,

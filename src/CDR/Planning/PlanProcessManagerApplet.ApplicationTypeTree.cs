@@ -55,7 +55,7 @@ namespace Welririx.CDR.Planning
 					rule.m_oReferenceRepairItems.Add(m_ApplTypeCompId);
 					ProcessStateCheckRule.m_oReferenceRepairItems.Add("ProcessState");
 
-                    CloningRule rule1 = new CloningRule(m_ConstriantsCollCompId);
+                    CloningRule rule1 = new CloningRule(m_ConstraintsCollCompId);
                     rule1.m_oReferenceRepairItems.Add("Milestone");
 
 					cRule.AddChildCloningRule(rule);
@@ -71,7 +71,7 @@ namespace Welririx.CDR.Planning
 
                 if (objAppType.Constraints.Count > 0)
                 {
-                    CloningRule rule = new CloningRule(m_ConstriantsCollCompId);
+                    CloningRule rule = new CloningRule(m_ConstraintsCollCompId);
                     rule.m_oReferenceRepairItems.Add("ApplicationTypeKey");
                     rule.m_oReferenceRepairItems.Add("Milestone");
                     cRule.AddChildCloningRule(rule);

@@ -195,7 +195,7 @@ namespace Welririx.CDR.Planning
                 {
                     if (dProcStateKey == 1)
                     {
-                        TreeNodeWeb CATNode = new TreeNodeWeb("CSCAT_" + nodeID.Substring(4), m_ConstriantsCollCompId);
+                        TreeNodeWeb CATNode = new TreeNodeWeb("CSCAT_" + nodeID.Substring(4), m_ConstraintsCollCompId);
                         CATNode.IconUrl = "none";
                         Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, CATNode, true));
                         Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, "CSCAT_" + nodeID.Substring(4)));
@@ -203,7 +203,7 @@ namespace Welririx.CDR.Planning
                     else
                     {
                         string newNode = "PSCS_" + dApTypeKey.ToString() + "@" + dProcStateKey.ToString();
-                        TreeNodeWeb CATNode = new TreeNodeWeb(newNode, m_ConstriantsCollCompId);
+                        TreeNodeWeb CATNode = new TreeNodeWeb(newNode, m_ConstraintsCollCompId);
                         CATNode.IconUrl = "none";
                         Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, CATNode, true));
                         Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, newNode));

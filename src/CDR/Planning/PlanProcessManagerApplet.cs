@@ -108,7 +108,7 @@ namespace Welririx.CDR.Planning
       private const string m_FeeType = "FeeType";
       private const string m_FeeTypeLib = "FeeTypeLib";
       private const string m_FeeTypeKey = "FeeTypeKey";
-      private const string m_ConstriantsCollCompId = "Constraints";
+      private const string m_ConstraintsCollCompId = "Constraints";
       private const string m_AppTypeCompId = "ApplType";
       private const string m_BillTypeCompId = "BillType";
       private const string m_CatTypeCompId = "ApplicationTypeCategory";
