@@ -26,10 +26,10 @@ namespace Welririx.CDR.Planning
                 TreeSelectionState selectedNode = GetControlValue(m_PROCESSMANAGER_TREE_ID) as TreeSelectionState;
                 if (selectedNode != null)
                 {
-                    string parenNodeId = selectedNode.ActionNodeId;
+                    string parentNodeId = selectedNode.ActionNodeId;
                     int selCategoryKey;
 
-                    if (parenNodeId == m_APPLICATIONTYPES_ID)
+                    if (parentNodeId == m_APPLICATIONTYPES_ID)
                     {
                         // add to root node
                         selCategoryKey = 1;
@@ -37,7 +37,7 @@ namespace Welririx.CDR.Planning
                     else
                     {
                         // get key from dropped node
-                        selCategoryKey = int.Parse(parenNodeId.Substring(0, parenNodeId.LastIndexOf("@AT")));
+                        selCategoryKey = int.Parse(parentNodeId.Substring(0, parentNodeId.LastIndexOf("@AT")));
                     }
 
                     IApplicationType appType = (IApplicationType)CompList.GetByID(m_AppTypeCompId);
@@ -83,7 +83,7 @@ namespace Welririx.CDR.Planning
                             {
                                 appType.CommitTransaction("SaveApplicationType");
                                 
-                                result = PopulateChildNodes(parenNodeId);
+                                result = PopulateChildNodes(parentNodeId);
                             }
                             else
                             {
@@ -570,38 +570,38 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
             try
             {
-                IApplicationTypeCategory appTypCategory = (IApplicationTypeCategory)CompList.GetByID(m_CatTypeCompId);
+                IApplicationTypeCategory appTypeCategory = (IApplicationTypeCategory)CompList.GetByID(m_CatTypeCompId);
 
-                if (appTypCategory != null && !GetStateValue("Key").Equals(null))
+                if (appTypeCategory != null && !GetStateValue("Key").Equals(null))
                 {
 
-                    appTypCategory.ApplicationTypeCategoryKey = Converter.CastToInt(GetStateValue("Key"));
+                    appTypeCategory.ApplicationTypeCategoryKey = Converter.CastToInt(GetStateValue("Key"));
 
-                    result = appTypCategory.Load();
+                    result = appTypeCategory.Load();
                     if (result.IsSuccess && result != Result.NoDataFound)
                     {
-                        int parCategoryKey = appTypCategory.ParentCategory.ApplicationTypeCategoryKey;
+                        int parentCategoryKey = appTypeCategory.ParentCategory.ApplicationTypeCategoryKey;
 
-                        appTypCategory.BeginTransaction();
-                        result = appTypCategory.Delete();
+                        appTypeCategory.BeginTransaction();
+                        result = appTypeCategory.Delete();
 
                         if (result.IsSuccess)
                         {
-                            appTypCategory.CommitTransaction();
-                            appTypCategory.Clear();
+                            appTypeCategory.CommitTransaction();
+                            appTypeCategory.Clear();
 
-                            if (parCategoryKey == 1)
+                            if (parentCategoryKey == 1)
                             {
                                 result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                             }
                             else
                             {
-                                result = PopulateApplicationTypesChildNodes(parCategoryKey.ToString() + "@AT");
+                                result = PopulateApplicationTypesChildNodes(parentCategoryKey.ToString() + "@AT");
                             }
                         }
                         else
                         {
-                            appTypCategory.RollBackTransaction();
+                            appTypeCategory.RollBackTransaction();
                             OpenMessageBox("Failed to delete the selected application type.");
                         }
                     }
@@ -648,16 +648,16 @@ namespace Welririx.CDR.Planning
                         {
                             appTypeCategory.CommitTransaction();
 
-                            int parCategoryKey = appTypeCategory.ParentCategory.ApplicationTypeCategoryKey;
-                            string parCategoryId = parCategoryKey.ToString() + "@AT";
+                            int parentCategoryKey = appTypeCategory.ParentCategory.ApplicationTypeCategoryKey;
+                            string parentCategoryId = parentCategoryKey.ToString() + "@AT";
 
-                            if (parCategoryKey == 1)
+                            if (parentCategoryKey == 1)
                             {
                                 result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                             }
                             else
                             {
-                                result = PopulateApplicationTypesChildNodes(parCategoryId);
+                                result = PopulateApplicationTypesChildNodes(parentCategoryId);
                             }
                         }
                         else
@@ -707,8 +707,8 @@ namespace Welririx.CDR.Planning
                     CompList.Add(appTypeCategory, m_CatTypeCompId);
                 }
 
-                string parenNodeId = selectedNode.ActionNodeId;
-                int nodeKey = int.Parse(parenNodeId.Substring(0, parenNodeId.LastIndexOf("@AT")));
+                string parentNodeId = selectedNode.ActionNodeId;
+                int nodeKey = int.Parse(parentNodeId.Substring(0, parentNodeId.LastIndexOf("@AT")));
                 if (appTypeCategory != null)
                 {
                     appTypeCategory.ApplicationTypeCategoryKey = nodeKey;
@@ -746,10 +746,10 @@ namespace Welririx.CDR.Planning
                     return result;
                 }
 
-                string parenNodeId = selectedNode.ActionNodeId;
+                string parentNodeId = selectedNode.ActionNodeId;
                 int selectedRootKey;
 
-                if (parenNodeId == m_APPLICATIONTYPES_ID)
+                if (parentNodeId == m_APPLICATIONTYPES_ID)
                 {
                     // add to root node
                     selectedRootKey = 1;
@@ -757,7 +757,7 @@ namespace Welririx.CDR.Planning
                 else
                 {
                     // get key from dropped node
-                    selectedRootKey = int.Parse(parenNodeId.Substring(0, parenNodeId.LastIndexOf("@AT")));
+                    selectedRootKey = int.Parse(parentNodeId.Substring(0, parentNodeId.LastIndexOf("@AT")));
                 }
                 IApplicationTypeCategory appTypeCategory = (IApplicationTypeCategory)CompList.GetByID(m_CatTypeCompId);
                 if (appTypeCategory != null)
@@ -770,7 +770,7 @@ namespace Welririx.CDR.Planning
                     if (result.IsSuccess)
                     {
                         appTypeCategory.CommitTransaction();
-                        result = PopulateChildNodes(parenNodeId);
+                        result = PopulateChildNodes(parentNodeId);
                     }
                     else
                     {
