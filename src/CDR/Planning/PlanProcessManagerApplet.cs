@@ -492,20 +492,20 @@ namespace Welririx.CDR.Planning
                   }
                   else if (sCurrentPage.CompareTo("PlanFeeSetup.aspx") == 0)
                   {
-                     PlanFeeSetup pfsApplet = base.VContext.Page as PlanFeeSetup;
-                     pfsApplet.AddCommand(new CmdSetFocus(pfsApplet.FeeDescription.ClientID));
+                     PlanFeeSetup feeSetupPage = base.VContext.Page as PlanFeeSetup;
+                     feeSetupPage.AddCommand(new CmdSetFocus(feeSetupPage.FeeDescription.ClientID));
                      result = this.InitialLoadFeeSetup(false);
                   }
                   else if (sCurrentPage.CompareTo("PlanFeeSetupAddOn.aspx") == 0)
                   {
-                     PlanFeeSetupAddOn pfsApplet = base.VContext.Page as PlanFeeSetupAddOn;
-                     pfsApplet.AddCommand(new CmdSetFocus(pfsApplet.FeeDescription.ClientID));
+                     PlanFeeSetupAddOn feeSetupPage = base.VContext.Page as PlanFeeSetupAddOn;
+                     feeSetupPage.AddCommand(new CmdSetFocus(feeSetupPage.FeeDescription.ClientID));
                      result = this.InitialLoadFeeSetup(true);
                   }
                   else if (sCurrentPage.CompareTo("PlanFeeStandard.aspx") == 0)
                   {
-                     PlanFeeStandard pfsApplet = base.VContext.Page as PlanFeeStandard;
-                     pfsApplet.AddCommand(new CmdSetFocus(pfsApplet.FeeDescription.ClientID));
+                     PlanFeeStandard feeSetupPage = base.VContext.Page as PlanFeeStandard;
+                     feeSetupPage.AddCommand(new CmdSetFocus(feeSetupPage.FeeDescription.ClientID));
                      result = this.InitialLoadFeeSetup(true);
                   }
                   else if (sCurrentPage.CompareTo("PlanFeeInitialDeposit.aspx") == 0)
