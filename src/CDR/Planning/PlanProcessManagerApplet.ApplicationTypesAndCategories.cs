@@ -864,28 +864,28 @@ namespace Welririx.CDR.Planning
         #endregion  //End Catagory Actions
 
         #region fee access groups
-        Result CreateFeeTypeAccessGroup(ref IFeeType FeeType)
+        Result CreateFeeTypeAccessGroup(ref IFeeType feeType)
         {
               Result result = Result.Success;
             try
             {
 
-                if (FeeType != null)
+                if (feeType != null)
                 {
 
                     Result localResult = Result.Success;
 
                     int groupId = 0;
-                    FeeType.ApplicationType.LoadByKey();
+                    feeType.ApplicationType.LoadByKey();
 
-                    string feeNodeString = string.Format("{0} - {1}", FeeType.FeeLibraryType.FeeCode, FeeType.FeeLibraryType.FeeDescription);
+                    string feeNodeString = string.Format("{0} - {1}", feeType.FeeLibraryType.FeeCode, feeType.FeeLibraryType.FeeDescription);
 
-                    groupId = CurrentUser.GetAccessId("CDR/Planning/Application Types/"+FeeType.ApplicationType.ApplicationType
+                    groupId = CurrentUser.GetAccessId("CDR/Planning/Application Types/"+feeType.ApplicationType.ApplicationType
                         +"/Fee/" + feeNodeString+ "/" + feeNodeString, ref localResult);
                     if (groupId == 0)
                     {
                         // Doesn't exit, need to create
-                        int FeeTemplateId = CurrentUser.GetAccessId("CDR/Planning/Application Types/"+FeeType.ApplicationType.ApplicationType
+                        int FeeTemplateId = CurrentUser.GetAccessId("CDR/Planning/Application Types/"+feeType.ApplicationType.ApplicationType
                             +"/Fee/Fee", ref localResult);
 
                         if (localResult.IsSuccess && FeeTemplateId > 0)

@@ -22,7 +22,7 @@ namespace Welririx.CDR.Planning
     public partial class PlanProcessManagerApplet: CDRProcessManagerAppletBase
     {
 		#region Business Rule - FeeType
-		private Result UpdateFeeTypeAccessGroup( ref IFeeType FeeType )
+		private Result UpdateFeeTypeAccessGroup( ref IFeeType feeType )
 		{
 			Result result = Result.Success;
 			Result returnResult = Result.Success;
@@ -31,33 +31,33 @@ namespace Welririx.CDR.Planning
 			try
 			{
 				
-				if(FeeType!=null)
+				if(feeType!=null)
 				{
 					int nOldAccessGroupId=0;
 					int nNewAccessGroupId =0;
 
-					IFeeType moIFeeTypeOriginal = (IFeeType) NewComponent("Welririx.CDR.Planning.FeeType");
-					if(moIFeeTypeOriginal != null)
+					IFeeType originalFeeType = (IFeeType) NewComponent("Welririx.CDR.Planning.FeeType");
+					if(originalFeeType != null)
 					{
 						//Get the original Fee for changed Bill Name
-						moIFeeTypeOriginal.FeeTypeKey = FeeType.FeeTypeKey;
-						moIFeeTypeOriginal.LoadByKey();
+						originalFeeType.FeeTypeKey = feeType.FeeTypeKey;
+						originalFeeType.LoadByKey();
 						
-						string strBillNameOriginal = string.Format( "{0} - {1}", moIFeeTypeOriginal.FeeLibraryType.FeeCode, moIFeeTypeOriginal.FeeLibraryType.FeeDescription);
-						string strBillNameNew = string.Format( "{0} - {1}", FeeType.FeeLibraryType.FeeCode, FeeType.FeeLibraryType.FeeDescription);
+						string strBillNameOriginal = string.Format( "{0} - {1}", originalFeeType.FeeLibraryType.FeeCode, originalFeeType.FeeLibraryType.FeeDescription);
+						string strBillNameNew = string.Format( "{0} - {1}", feeType.FeeLibraryType.FeeCode, feeType.FeeLibraryType.FeeDescription);
 
 						//check whether the access group exists for the new bill name. If it exists then delete the old one, otherwise rename the old one.
 						nOldAccessGroupId = CurrentUser.GetAccessId( new string[] { "CDR", 
 																		  "Planning", 
 																		  "Application Types", 
-																		  moIFeeTypeOriginal.ApplicationType.ApplicationType, 
+																		  originalFeeType.ApplicationType.ApplicationType, 
 																		  "Fee", 
 																		  strBillNameOriginal, 
 																		  strBillNameOriginal }, out returnResult );
 						nNewAccessGroupId = CurrentUser.GetAccessId( new string[] { "CDR", 
 																		  "Planning", 
 																		  "Application Types", 
-																		  FeeType.ApplicationType.ApplicationType, 
+																		  feeType.ApplicationType.ApplicationType, 
 																		  "Fee", 
 																		  strBillNameNew, 
 																		  strBillNameNew }, out returnResult );
@@ -78,7 +78,7 @@ namespace Welririx.CDR.Planning
 							if(returnResult.Code == 2934002L && nOldAccessGroupId == 0)//creating fee and access group not exit
 							{
 								//check access item exit
-								int accessId  = CurrentUser.GetAccessId("CDR/Planning/Application Types/" + FeeType.ApplicationType.ApplicationType + "/Fee/" + "Fee", out returnResult);
+								int accessId  = CurrentUser.GetAccessId("CDR/Planning/Application Types/" + feeType.ApplicationType.ApplicationType + "/Fee/" + "Fee", out returnResult);
 							
 								IAccessItem ai = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
 								if(ai != null)
@@ -114,26 +114,26 @@ namespace Welririx.CDR.Planning
 			Result result = Result.Success;
 			try
 			{
-				IAccessGroup parentAccessGroup = (IAccessGroup)this.NewComponent("Welririx.Core.AccessControl.AccessGroup");
-				if(parentAccessGroup != null)
+				IAccessGroup newAccessGroup = (IAccessGroup)this.NewComponent("Welririx.Core.AccessControl.AccessGroup");
+				if(newAccessGroup != null)
 				{
 					int nAccessTypeKeyValue = 0;
-					parentAccessGroup.AccessGroupParent.AccessGroupKey = nParentGroupKey;
-					result += parentAccessGroup.AccessGroupParent.LoadByKey();
+					newAccessGroup.AccessGroupParent.AccessGroupKey = nParentGroupKey;
+					result += newAccessGroup.AccessGroupParent.LoadByKey();
 					if(result.IsSuccess && !result.IsNoDataFound)
 					{
 
-						parentAccessGroup.AccessGroupName = sGroupName;
-						parentAccessGroup.SourceGroupKey = nSourceGroupKey;
-						parentAccessGroup.Display = true;
-                        result += (parentAccessGroup.addAccessGrp(ref nAccessTypeKeyValue));
+						newAccessGroup.AccessGroupName = sGroupName;
+						newAccessGroup.SourceGroupKey = nSourceGroupKey;
+						newAccessGroup.Display = true;
+                        result += (newAccessGroup.addAccessGrp(ref nAccessTypeKeyValue));
 						if(result.IsSuccess)
 						{
 							IAccessGroupCollection accessGroupCollection = (IAccessGroupCollection)this.NewComponent("Welririx.Core.AccessControl.AccessGroupCollection");
 							if(accessGroupCollection != null)
 							{
 								int nDetailAccessTypeKeyValue = 0;
-								result += accessGroupCollection.CopyGroups(nSourceGroupKey, parentAccessGroup.AccessGroupKey, out nDetailAccessTypeKeyValue);
+								result += accessGroupCollection.CopyGroups(nSourceGroupKey, newAccessGroup.AccessGroupKey, out nDetailAccessTypeKeyValue);
 							}
 						}
 
@@ -186,34 +186,34 @@ namespace Welririx.CDR.Planning
 			return result;
 		}
 
-		private Result UpdateApplicationTypeAccessGroup(ref IApplicationType ApplicationType)
+		private Result UpdateApplicationTypeAccessGroup(ref IApplicationType appType)
 		{
 			Result result = Result.Success;
 
 			try
 			{
-				if(ApplicationType!=null)
+				if(appType!=null)
 				{
 					Result returnResult = Result.Success;
 					int nAccessGroupId=0;
 
-					IApplicationType childAppType = (IApplicationType) NewComponent(ApplicationTypeMoniker);
-					if(childAppType != null)
+					IApplicationType storedAppType = (IApplicationType) NewComponent(ApplicationTypeMoniker);
+					if(storedAppType != null)
 					{
-						childAppType.ApplicationTypeKey = ApplicationType.ApplicationTypeKey;
-						childAppType.LoadByKey();
-						nAccessGroupId = CurrentUser.GetAccessId( "CDR/Planning/Application Types/" + childAppType.ApplicationType + "/" + childAppType.ApplicationType, out returnResult);
+						storedAppType.ApplicationTypeKey = appType.ApplicationTypeKey;
+						storedAppType.LoadByKey();
+						nAccessGroupId = CurrentUser.GetAccessId( "CDR/Planning/Application Types/" + storedAppType.ApplicationType + "/" + storedAppType.ApplicationType, out returnResult);
 					}
 
 					if(returnResult.IsSuccess && nAccessGroupId > 0)
 					{
-						result += UpdateTypeAccessGroup(nAccessGroupId, ApplicationType.ApplicationType);
+						result += UpdateTypeAccessGroup(nAccessGroupId, appType.ApplicationType);
 					}
 					else if(returnResult.Code == 2934001L)
 					{
 						result += AddTypeAccessGroup(m_ApplTypeParentAccessGroupKey,
 							m_ApplTypeSourceAccessGroupKey,
-							ApplicationType.ApplicationType);
+							appType.ApplicationType);
 					}
 
 				}
