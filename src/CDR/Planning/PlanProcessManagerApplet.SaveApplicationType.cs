@@ -268,28 +268,28 @@ namespace Welririx.CDR.Planning
 
 			if(oBillType != null)
 			{
-				DBOperativeCollection strListBT = new DBOperativeCollection();
-				DBOperativeCollection listBTExpireDate = new DBOperativeCollection();
-				strListBT.Add( new IDOperativeByCommonID( "Billing",
+				DBOperativeCollection billTypeCriteria = new DBOperativeCollection();
+				DBOperativeCollection expireDateCriteria = new DBOperativeCollection();
+				billTypeCriteria.Add( new IDOperativeByCommonID( "Billing",
 					"BillType.BillType",
 					ComparisonOperator.Like,
 					sBillType )
 					);
-				strListBT.Add( new IDOperativeByCommonID( "Billing",
+				billTypeCriteria.Add( new IDOperativeByCommonID( "Billing",
 					"BillType.BillingFamily",
 					ComparisonOperator.Equal,
 					1 ) ); //Planning Bill type
-				listBTExpireDate.Add( new IDOperativeByCommonID( "Billing",
+				expireDateCriteria.Add( new IDOperativeByCommonID( "Billing",
 					"BillType.ExpireDate",
 					ComparisonOperator.GreaterThan,
 					ServerApplication.GetDateNow() ) );
-				listBTExpireDate.Add( new IDOperativeByCommonID( "Billing",
+				expireDateCriteria.Add( new IDOperativeByCommonID( "Billing",
 					"BillType.ExpireDate",
 					ComparisonOperator.Is,
 					DBNull.Value ) );
-				strListBT.Add(new IDOpNestCollection(listBTExpireDate, Concatinator.Or, Concatinator.None ));
+				billTypeCriteria.Add(new IDOpNestCollection(expireDateCriteria, Concatinator.Or, Concatinator.None ));
 
-				oResult = oBillType.Load(strListBT);
+				oResult = oBillType.Load(billTypeCriteria);
 
 				if(oResult.IsSuccess)
 				{
