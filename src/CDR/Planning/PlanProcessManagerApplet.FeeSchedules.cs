@@ -594,19 +594,19 @@ namespace Welririx.CDR.Planning
 					return retValue;
 				}
 
-				DataSet f = null;
+				DataSet feeGroups = null;
 
-				string nAppTypeKey = strNodeId.Substring(3, strNodeId.LastIndexOf("@")- 3);
+				string appTypeKey = strNodeId.Substring(3, strNodeId.LastIndexOf("@")- 3);
 
 				//call the B_FeeGroup.GetFeeGroupsByApplicationType object
 				IFeeGroup feeGroup = (IFeeGroup) NewComponent("Welririx.CDR.Planning.FeeGroup");
 				if (feeGroup != null)
 				{
-					retValue = feeGroup.GetFeeGroupsByApplicationType(ref f, nAppTypeKey);
+					retValue = feeGroup.GetFeeGroupsByApplicationType(ref feeGroups, appTypeKey);
 
-					if(retValue.IsSuccess && retValue != Result.NoDataFound && f != null)
+					if(retValue.IsSuccess && retValue != Result.NoDataFound && feeGroups != null)
 					{
-						System.Data.DataTable dtFeeGroups = f.Tables[0];
+						System.Data.DataTable dtFeeGroups = feeGroups.Tables[0];
 
 						foreach(DataRow dr in dtFeeGroups.Rows)
 						{

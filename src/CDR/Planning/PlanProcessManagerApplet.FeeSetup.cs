@@ -292,7 +292,7 @@ namespace Welririx.CDR.Planning
         public Result OnFeeInspectionReviewPopupClose(params object[] val)
         {
             Result result = Result.Success;
-            bool bag = false;
+            bool alreadyLinked = false;
             if (val != null)
             {
                 if (val.Length > 0)
@@ -318,11 +318,11 @@ namespace Welririx.CDR.Planning
                                             {
                                                 if (existing.InspectionType.InspectionTypeKey == inspectionTypeKey)
                                                 {
-                                                    bag = true;
+                                                    alreadyLinked = true;
                                                     break;
                                                 }
                                             }
-                                            if (!bag)
+                                            if (!alreadyLinked)
                                             {
                                                 IFeeInspectionTypeLink feeInspectionType = (IFeeInspectionTypeLink)NewComponent("Welririx.CDR.Planning.FeeInspectionTypeLink");
                                                 if (feeInspectionType != null)
@@ -352,12 +352,12 @@ namespace Welririx.CDR.Planning
                                             {
                                                 if (existing.ReviewType.ReviewTypeKey == reviewTypeKey)
                                                 {
-                                                    bag = true;
+                                                    alreadyLinked = true;
                                                     break;
                                                 }
 
                                             }
-                                            if (!bag)
+                                            if (!alreadyLinked)
                                             {
                                                 IFeeReviewTypeLink feeReviewType = (IFeeReviewTypeLink)NewComponent("Welririx.CDR.Planning.FeeReviewTypeLink");
                                                 if (feeReviewType != null)
@@ -657,14 +657,14 @@ namespace Welririx.CDR.Planning
                             }
                             else if (nodeId.EndsWith(m_ProcessStateNodeSuffix))
                             {
-                                int IsProcessKey = Int32.Parse(nodeId.Substring(7, nodeId.IndexOf("*") - 7));
+                                int processStateKey = Int32.Parse(nodeId.Substring(7, nodeId.IndexOf("*") - 7));
 
                                 int temp = nodeId.IndexOf("*") + 1;
                                 int AppTypeKey = Int32.Parse(nodeId.Substring(temp, nodeId.IndexOf("@") - temp));
 
                                 apptype.ApplicationTypeKey = AppTypeKey;
                                 apptype.FeeTypes.ApplicationType = AppTypeKey;
-                                apptype.FeeTypes.AddOnProcessState = IsProcessKey;
+                                apptype.FeeTypes.AddOnProcessState = processStateKey;
                                 result = apptype.FeeTypes.Load();
 
                                 IFeeType Milestone_FeeType = (IFeeType)NewComponent("Welririx.CDR.Planning.FeeType");
@@ -672,7 +672,7 @@ namespace Welririx.CDR.Planning
                                 CompList.Add(Milestone_FeeType, m_FeeType);
                                 Milestone_FeeType.Clear();
 
-                                Milestone_FeeType.AddOnProcessState.ProcessStateKey = IsProcessKey;
+                                Milestone_FeeType.AddOnProcessState.ProcessStateKey = processStateKey;
                                 Milestone_FeeType.ApplicationType.ApplicationTypeKey = AppTypeKey;
                                 Milestone_FeeType.FeeTypeKey = 1;
                                 Milestone_FeeType.FeeLibraryType.CDRProductFamily = CDRProductFamily.PlanDev;
@@ -769,14 +769,14 @@ namespace Welririx.CDR.Planning
                             }
                             else if (nodeId.EndsWith(m_ProcessStateNodeSuffix))
                             {
-                                int IsProcessKey = Int32.Parse(nodeId.Substring(8, nodeId.IndexOf("*") - 8));
+                                int processStateKey = Int32.Parse(nodeId.Substring(8, nodeId.IndexOf("*") - 8));
 
                                 int temp = nodeId.IndexOf("*") + 1;
                                 int AppTypeKey = Int32.Parse(nodeId.Substring(temp, nodeId.IndexOf("@") - temp));
 
                                 apptype.ApplicationTypeKey = AppTypeKey;
                                 apptype.FeeTypes.ApplicationType = AppTypeKey;
-                                apptype.FeeTypes.AddOnProcessState = IsProcessKey;
+                                apptype.FeeTypes.AddOnProcessState = processStateKey;
                                 result = apptype.FeeTypes.Load();
 
                                 IFeeType Milestone_FeeType = (IFeeType)NewComponent("Welririx.CDR.Planning.FeeType");
@@ -784,7 +784,7 @@ namespace Welririx.CDR.Planning
                                 CompList.Add(Milestone_FeeType, m_FeeType);
                                 Milestone_FeeType.Clear();
 
-                                Milestone_FeeType.AddOnProcessState.ProcessStateKey = IsProcessKey;
+                                Milestone_FeeType.AddOnProcessState.ProcessStateKey = processStateKey;
                                 Milestone_FeeType.ApplicationType.ApplicationTypeKey = AppTypeKey;
                                 Milestone_FeeType.FeeTypeKey = 1;
                                 Milestone_FeeType.FeeLibraryType.CDRProductFamily = CDRProductFamily.PlanDev;

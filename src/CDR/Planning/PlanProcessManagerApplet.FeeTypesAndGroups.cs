@@ -434,11 +434,11 @@ namespace Welririx.CDR.Planning
 					else 
 					{
 						int nProcessStateKey = Int32.Parse(tss.ActionNodeId.Substring(3, tss.ActionNodeId.IndexOf("*")-3));
-						int nDashStartPos	 = tss.ActionNodeId.IndexOf("*") + 1;
-						int nProductKey		 = Int32.Parse(tss.ActionNodeId.Substring(nDashStartPos, tss.ActionNodeId.IndexOf("@")-nDashStartPos));
-						cmpApplType.ApplicationTypeKey = nProductKey;
+						int nAppTypeStart	 = tss.ActionNodeId.IndexOf("*") + 1;
+						int nAppTypeKey		 = Int32.Parse(tss.ActionNodeId.Substring(nAppTypeStart, tss.ActionNodeId.IndexOf("@")-nAppTypeStart));
+						cmpApplType.ApplicationTypeKey = nAppTypeKey;
 
-						cmpApplType.FeeTypes.GetApplicationTypeFeeType.ApplicationType = nProductKey;
+						cmpApplType.FeeTypes.GetApplicationTypeFeeType.ApplicationType = nAppTypeKey;
 						cmpApplType.FeeTypes.GetApplicationTypeFeeType.AddOnProcessState = nProcessStateKey;
 						result = cmpApplType.FeeTypes.Load();
 
@@ -448,7 +448,7 @@ namespace Welririx.CDR.Planning
 						CompList.Add(cmpFeeType, m_FeeType);
 						cmpFeeType.Clear();
 						cmpFeeType.AddOnProcessState.ProcessStateKey = nProcessStateKey;
-						cmpFeeType.ApplicationType.ApplicationTypeKey = nProductKey;
+						cmpFeeType.ApplicationType.ApplicationTypeKey = nAppTypeKey;
 						cmpFeeType.FeeTypeKey = 1;
 
 						cmpFeeType.FeeLibraryType.CDRProductFamily = Welririx.CDR.CDRProductFamily.Planning;
