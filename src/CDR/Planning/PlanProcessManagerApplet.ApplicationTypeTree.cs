@@ -264,7 +264,7 @@ namespace Welririx.CDR.Planning
             IPlanHearingType objType = null;
             IHearingDetailType objTypeDetail = null;
 			Hashtable ht = new Hashtable();
-			VisualContext HearingDetailTypeCtx= new VisualContext(VContext.SourceID, VContext.Page, ht,
+			VisualContext hearingTypeCtx= new VisualContext(VContext.SourceID, VContext.Page, ht,
 				null,  "Welririx.CDR.Planning.HearingTemplateApplet", VContext.Data, null);
 
 			VisualContext theCtx = null;
@@ -274,7 +274,7 @@ namespace Welririx.CDR.Planning
 				if (result.IsSuccess == false) break;
 				objType = theitem;
 
-				result += VisualApplet.CallEventProc(HearingDetailTypeCtx, "CreateHearingTypeAccessGroup", null, new object[]{objType});
+				result += VisualApplet.CallEventProc(hearingTypeCtx, "CreateHearingTypeAccessGroup", null, new object[]{objType});
 
 				if (result.IsSuccess && objType.HearingDetailTypes.Count>0)
 				{

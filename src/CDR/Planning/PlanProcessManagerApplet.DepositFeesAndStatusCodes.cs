@@ -840,43 +840,43 @@ namespace Welririx.CDR.Planning
             bHandled = true;
             try
             {
-                IApplicationDetailTypeCollection applType = null;
+                IApplicationDetailTypeCollection applDetailTypes = null;
                 if (nodeID.EndsWith("@APPLICATIONTYPE"))
                 {
-                        applType = (IApplicationDetailTypeCollection)CompList.GetByID(m_APPLICATIONDETAILTYPECOLLECTION_ID);
-                        if (applType == null)
+                        applDetailTypes = (IApplicationDetailTypeCollection)CompList.GetByID(m_APPLICATIONDETAILTYPECOLLECTION_ID);
+                        if (applDetailTypes == null)
                         {
-                            applType = (IApplicationDetailTypeCollection)NewComponent(ApplDetailTypeCollectionMoniker);
-                            if (applType != null)
+                            applDetailTypes = (IApplicationDetailTypeCollection)NewComponent(ApplDetailTypeCollectionMoniker);
+                            if (applDetailTypes != null)
                             {
-                                CompList.Add(applType, m_APPLICATIONDETAILTYPECOLLECTION_ID);
+                                CompList.Add(applDetailTypes, m_APPLICATIONDETAILTYPECOLLECTION_ID);
                             }
                         }
 
                         // retrieve the application type (AT ID) from node selected
-                        applType.Clear();
-                        applType.ApplicationType = int.Parse(nodeID.Substring(m_ApplicationDetailsNodePrefix.Length, nodeID.Length - m_ApplicationDetailsNodePrefix.Length - "@APPLICATIONTYPE".Length));
-                        applType.Load();
+                        applDetailTypes.Clear();
+                        applDetailTypes.ApplicationType = int.Parse(nodeID.Substring(m_ApplicationDetailsNodePrefix.Length, nodeID.Length - m_ApplicationDetailsNodePrefix.Length - "@APPLICATIONTYPE".Length));
+                        applDetailTypes.Load();
                         CmdSwapView decorator;
                         SwapView("uccTypes", PagePath + ApplicationDetailsATPage, out decorator);
                 }
                 else if (nodeID.EndsWith(m_ProcessStateNodeSuffix))
                 {
                     SaveStateValue("PROCESSSTATE", "Details");
-                    applType = (IApplicationDetailTypeCollection)CompList.GetByID(m_APPLICATIONDETAILTYPECOLLECTION_ID);
-                    if (applType == null)
+                    applDetailTypes = (IApplicationDetailTypeCollection)CompList.GetByID(m_APPLICATIONDETAILTYPECOLLECTION_ID);
+                    if (applDetailTypes == null)
                     {
-                        applType = (IApplicationDetailTypeCollection)NewComponent(ApplDetailTypeCollectionMoniker);
-                        if (applType != null)
+                        applDetailTypes = (IApplicationDetailTypeCollection)NewComponent(ApplDetailTypeCollectionMoniker);
+                        if (applDetailTypes != null)
                         {
-                            CompList.Add(applType, m_APPLICATIONDETAILTYPECOLLECTION_ID);
+                            CompList.Add(applDetailTypes, m_APPLICATIONDETAILTYPECOLLECTION_ID);
                         }
                     }
 
                     // retrieve the process state from node selected
-                    applType.Clear();
-                    applType.AddOnProcessState = int.Parse(nodeID.Substring(m_ApplicationDetailsNodePrefix.Length, nodeID.Length - m_ApplicationDetailsNodePrefix.Length - m_ProcessStateNodeSuffix.Length));
-                    applType.Load();
+                    applDetailTypes.Clear();
+                    applDetailTypes.AddOnProcessState = int.Parse(nodeID.Substring(m_ApplicationDetailsNodePrefix.Length, nodeID.Length - m_ApplicationDetailsNodePrefix.Length - m_ProcessStateNodeSuffix.Length));
+                    applDetailTypes.Load();
                     CmdSwapView decorator;
                     SwapView("uccTypes", PagePath + ApplicationDetailsPSPage, out decorator);
                 }
