@@ -249,9 +249,9 @@ namespace Welririx.CDR.Planning
                         {
                             if (!rslt.IsSuccess) break;
 
-                            int key1 = category.ApplicationTypeCategoryKey;
+                            int categoryKey = category.ApplicationTypeCategoryKey;
                             string strName = category.CategoryName;
-                            string nodeId = key1.ToString() + "@AT";
+                            string nodeId = categoryKey.ToString() + "@AT";
 
                             TreeNodeWeb node = new TreeNodeWeb(nodeId, strName) { IconUrl = "folder" };
 
@@ -259,7 +259,7 @@ namespace Welririx.CDR.Planning
                             rslt += Page.AddCommand(new CmdAddTreeNode(m_Category_Tree_ID, nodeID, node));
 
                             bool bChildNodes = false;
-                            rslt += CategoryHasChildNodes(key1, out bChildNodes);
+                            rslt += CategoryHasChildNodes(categoryKey, out bChildNodes);
                             if (rslt.IsSuccess && !bChildNodes)
                                 Page.AddCommand(new CmdNoMoreTreeNodes(m_Category_Tree_ID, nodeId));
                         }

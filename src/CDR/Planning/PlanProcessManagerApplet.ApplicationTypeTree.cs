@@ -361,70 +361,70 @@ namespace Welririx.CDR.Planning
 
 		private bool CategoryHasChildNodes(int nodeKey)
 		{
-			bool createExpNode = false;
+			bool hasChildNodes = false;
 
-			IApplicationTypeCategoryCollection coll = (IApplicationTypeCategoryCollection)
+			IApplicationTypeCategoryCollection categories = (IApplicationTypeCategoryCollection)
 				NewComponent("Welririx.CDR.Planning.ApplicationTypeCategoryCollection", CurrentUser);
 
-			if (coll == null)
+			if (categories == null)
 				throw new Exception("Failed to create ApplicationTypeCategoryCollection component.");
 
-			coll.ParentCategory = nodeKey;
+			categories.ParentCategory = nodeKey;
 
-			Result collRes = coll.Load();
+			Result loadResult = categories.Load();
 
-			if (collRes.IsSuccess && collRes != Result.NoDataFound)
+			if (loadResult.IsSuccess && loadResult != Result.NoDataFound)
 			{
-				createExpNode = true;
+				hasChildNodes = true;
 			}
 			else
 			{
-				IApplicationTypeCollection coll1 = (IApplicationTypeCollection)
+				IApplicationTypeCollection appTypes = (IApplicationTypeCollection)
 					NewComponent("Welririx.CDR.Planning.ApplicationTypeCollection", CurrentUser);
 
-				if (coll1 == null)
+				if (appTypes == null)
 					throw new Exception("Failed to create ApplicationTypeCollection component.");
 
-				coll1.ApplicationTypeCategory = nodeKey;
+				appTypes.ApplicationTypeCategory = nodeKey;
 
-				collRes = coll1.Load();
+				loadResult = appTypes.Load();
 
-				if (collRes.IsSuccess && collRes != Result.NoDataFound)
+				if (loadResult.IsSuccess && loadResult != Result.NoDataFound)
 				{
-					createExpNode = true;
+					hasChildNodes = true;
 				}
 			}
 
-			return createExpNode;
+			return hasChildNodes;
 		}
 
 		private Result AddAppTypeNodes(int key, string nodeID)
 		{
 			//Get all folders for the category
-			Result coll1Res = Result.Success;
+			Result result = Result.Success;
 
 			try
 			{
-				IApplicationTypeCollection coll1 = (IApplicationTypeCollection)
+				IApplicationTypeCollection appTypes = (IApplicationTypeCollection)
 					NewComponent("Welririx.CDR.Planning.ApplicationTypeCollection", CurrentUser);
 
-				if (coll1 == null)
+				if (appTypes == null)
 				{
 					OpenMessageBox("Failed to create ApplicationTypeCollection component.");
-					return coll1Res;
+					return result;
 				}
 
-				coll1.ApplicationTypeCategory = key;
+				appTypes.ApplicationTypeCategory = key;
 
-				coll1Res = coll1.Load();
+				result = appTypes.Load();
 
-				if (coll1Res.IsSuccess && coll1Res != Result.NoDataFound)
+				if (result.IsSuccess && result != Result.NoDataFound)
 				{
-					foreach (IApplicationType appType in coll1)
+					foreach (IApplicationType appType in appTypes)
 					{
-						coll1Res = appType.Load();
+						result = appType.Load();
 
-						if (coll1Res.IsSuccess)
+						if (result.IsSuccess)
 						{
 							string appTypeName = appType.ApplicationType;
 							int appTypeKey = appType.ApplicationTypeKey;
@@ -457,43 +457,43 @@ namespace Welririx.CDR.Planning
 					}
 				}
 
-				return coll1Res;
+				return result;
 			}
 
 			catch (Exception e)
 			{
 				OpenErrorBox(e);
-				return coll1Res;
+				return result;
 			}
 		}
 
 		private Result AddAppCategoryNodes(int key, string nodeID)
 		{
 			//Get all child categories for the openened project category (2nd and deeper levels)
-			Result coll1Res = Result.Success;
+			Result result = Result.Success;
 
 			try
 			{
-				IApplicationTypeCategoryCollection coll1 = (IApplicationTypeCategoryCollection)
+				IApplicationTypeCategoryCollection categories = (IApplicationTypeCategoryCollection)
 					NewComponent("Welririx.CDR.Planning.ApplicationTypeCategoryCollection", CurrentUser);
 
-				if (coll1 == null)
+				if (categories == null)
 				{
 					OpenMessageBox("Failed to create ApplicationTypeCategoryCollection component.");
-					return coll1Res;
+					return result;
 				}
 
-				coll1.ParentCategory = key;
+				categories.ParentCategory = key;
 
-				coll1Res = coll1.Load();
+				result = categories.Load();
 
-				if (coll1Res.IsSuccess && coll1Res != Result.NoDataFound)
+				if (result.IsSuccess && result != Result.NoDataFound)
 				{
-					foreach (IApplicationTypeCategory appTypeCategory in coll1)
+					foreach (IApplicationTypeCategory appTypeCategory in categories)
 					{
-						coll1Res = appTypeCategory.Load();
+						result = appTypeCategory.Load();
 
-						if (coll1Res.IsSuccess)
+						if (result.IsSuccess)
 						{
 							int appTypeCategoryKey = appTypeCategory.ApplicationTypeCategoryKey;
 							string categoryName = appTypeCategory.CategoryName;
@@ -527,47 +527,47 @@ namespace Welririx.CDR.Planning
 						}
 						else
 						{
-							return coll1Res;
+							return result;
 						}
 					}
 				}
 
-				return coll1Res;
+				return result;
 			}
 
 			catch (Exception e)
 			{
 				OpenErrorBox(e);
-				return coll1Res;
+				return result;
 			}
 		}
 
 		private Result PopulateApplicationCategory(int key, string nodeID)
 		{
-			Result self = Result.Success;
+			Result result = Result.Success;
 
 			try
 			{
-				self = AddAppCategoryNodes(key, nodeID);
+				result = AddAppCategoryNodes(key, nodeID);
 
-				if (self.IsSuccess)
+				if (result.IsSuccess)
 				{
 					return AddAppTypeNodes(key, nodeID);				
 				}
 
-				return self;
+				return result;
 			}
 
 			catch (Exception e)
 			{
 				OpenErrorBox(e);
-				return self;
+				return result;
 			}
 		}
 
 		private Result AddConditionCategoryNode(int dApTypeKey, int dProcStateKey, string nodeID)
 		{
-			Result self = Result.Success;
+			Result result = Result.Success;
 
 			try
 			{
@@ -594,19 +594,19 @@ namespace Welririx.CDR.Planning
 					}
 				}
 								
-				return self;
+				return result;
 			}
 
 			catch (Exception e)
 			{
 				OpenErrorBox(e);
-				return self;
+				return result;
 			}
 		}
 
 		private Result AddPlanReviewCategoryNode(int dApTypeKey, int dProcStateKey, string nodeID)
 		{
-			Result self = Result.Success;
+			Result result = Result.Success;
 
 			try
 			{
@@ -633,19 +633,19 @@ namespace Welririx.CDR.Planning
 					}
 				}
 
-				return self;
+				return result;
 			}
 
 			catch (Exception e)
 			{
 				OpenErrorBox(e);
-				return self;
+				return result;
 			}
 		}
 
 		private Result AddInspectionCategoryNode(int dApTypeKey, int dProcStateKey, string nodeID)
 		{
-			Result self = Result.Success;
+			Result result = Result.Success;
 
 			try
 			{
@@ -672,13 +672,13 @@ namespace Welririx.CDR.Planning
 					}
 				}
 
-				return self;
+				return result;
 			}
 
 			catch (Exception e)
 			{
 				OpenErrorBox(e);
-				return self;
+				return result;
 			}
 		}
 	}
