@@ -336,7 +336,7 @@ namespace Welririx.CDR.Planning
         }
 
 
-        bool AppTypeHasApplicationNodes(int appKey)
+        bool AppTypeHasApplications(int appKey)
         {
             IPlanningApplicationCollection appCol = (IPlanningApplicationCollection)ServerApplication.NewComponent("Welririx.CDR.Planning.PlanningApplicationCollection", null, CurrentUser);
             if (appCol == null)
@@ -422,7 +422,7 @@ namespace Welririx.CDR.Planning
                     return result;
                 }
 
-                if (AppTypeHasApplicationNodes(selectedKey))
+                if (AppTypeHasApplications(selectedKey))
                 {
                     OpenMessageBox("Unable to delete the record.  Planning Applications are currently using this type.");
                     return result;

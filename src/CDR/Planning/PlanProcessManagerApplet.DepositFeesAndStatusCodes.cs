@@ -319,7 +319,7 @@ namespace Welririx.CDR.Planning
 				{
 					if (VContext.Session[SessionPopupSource] != null)
 					{
-						string sMessageSource = (string)VContext.Session[SessionPopupSource];
+						string sSourceId = (string)VContext.Session[SessionPopupSource];
 						VContext.Session.Remove(SessionPopupSource);
 
 						GridState grid = info[0] as GridState;
@@ -347,7 +347,7 @@ namespace Welririx.CDR.Planning
 							}
 							if ((grid.SelectedKey) != null)
 							{
-								return SetControlValue(sMessageSource, Welririx.Core.Converter.CastToString(grid.SelectedKey));
+								return SetControlValue(sSourceId, Welririx.Core.Converter.CastToString(grid.SelectedKey));
 							}
 						}
 					}
@@ -559,13 +559,13 @@ namespace Welririx.CDR.Planning
 				{
 					if (VContext.Session[SessionPopupSource] != null)
 					{
-						string sMessageSource = (string)VContext.Session[SessionPopupSource];
+						string sSourceId = (string)VContext.Session[SessionPopupSource];
 						VContext.Session.Remove(SessionPopupSource);
 
 						GridState grid = info[0] as GridState;
 						if ((grid.SelectedKey) != null)
 						{
-							return SetControlValue(sMessageSource, Welririx.Core.Converter.CastToString(grid.SelectedKey));
+							return SetControlValue(sSourceId, Welririx.Core.Converter.CastToString(grid.SelectedKey));
 						}
 					}
 				}
@@ -630,13 +630,13 @@ namespace Welririx.CDR.Planning
 		/// </summary>
 		/// <param name="commands"></param>
 		/// <param name="sDisplayText"></param>
-		/// <param name="sRule"></param>
+		/// <param name="sHandler"></param>
 		/// <param name="nViewAccessId"></param>
-        private void AddPopupMenuCommand(ref MenuCommandCollection commands, string sDisplayText, string sRule, int nViewAccessId)
+        private void AddPopupMenuCommand(ref MenuCommandCollection commands, string sDisplayText, string sHandler, int nViewAccessId)
 		{
 			try
 			{
-                MenuCommand cmd = new MenuCommand(sDisplayText, sRule);
+                MenuCommand cmd = new MenuCommand(sDisplayText, sHandler);
 				cmd.ViewAccessId = nViewAccessId;
 
 				commands.Add(cmd);
