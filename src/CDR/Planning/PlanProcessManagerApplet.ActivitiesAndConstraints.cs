@@ -223,7 +223,7 @@ namespace Welririx.CDR.Planning {
 				// Check if the user selected the Application Types help text trap.
 				if (nodeID == m_APPLICATIONTYPES_ID)
 				{
-					key = 1;
+					key = m_RootKey;
 				}
 				else
 				{
@@ -575,7 +575,7 @@ namespace Welririx.CDR.Planning {
 					{
 						string tempAppType = nodeID.Substring(6, nodeID.LastIndexOf("@") - 6);
 						conColl.ApplicationTypeKey = int.Parse(tempAppType);
-						conColl.Milestone = 1;
+						conColl.Milestone = (int)ApplicationProcessStateReservedKey.Continuous;
 						conColl.Load();
 						if (swapView)
 						{

@@ -32,7 +32,7 @@ namespace Welririx.CDR.Planning
                     if (parentNodeId == m_APPLICATIONTYPES_ID)
                     {
                         // add to root node
-                        selCategoryKey = 1;
+                        selCategoryKey = m_RootKey;
                     }
                     else
                     {
@@ -139,7 +139,7 @@ namespace Welririx.CDR.Planning
                             {
                                 appType.CommitTransaction("UpdateApplicationType");
                                 int selCategoryKey = appType.ApplicationTypeCategory.ApplicationTypeCategoryKey;
-                                if (selCategoryKey == 1 || refreshCategoryTree)
+                                if (selCategoryKey == m_RootKey || refreshCategoryTree)
                                 {
                                     result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                                 }
@@ -480,7 +480,7 @@ namespace Welririx.CDR.Planning
                                 {
                                     appType.CommitTransaction("OnDeleteApplicationType");
                                     appType.Clear();
-                                    if (categoryKey == 1)
+                                    if (categoryKey == m_RootKey)
                                     {
                                         result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                                     }
@@ -590,7 +590,7 @@ namespace Welririx.CDR.Planning
                             appTypeCategory.CommitTransaction();
                             appTypeCategory.Clear();
 
-                            if (parentCategoryKey == 1)
+                            if (parentCategoryKey == m_RootKey)
                             {
                                 result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                             }
@@ -651,7 +651,7 @@ namespace Welririx.CDR.Planning
                             int parentCategoryKey = appTypeCategory.ParentCategory.ApplicationTypeCategoryKey;
                             string parentCategoryId = parentCategoryKey.ToString() + "@AT";
 
-                            if (parentCategoryKey == 1)
+                            if (parentCategoryKey == m_RootKey)
                             {
                                 result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                             }
@@ -752,7 +752,7 @@ namespace Welririx.CDR.Planning
                 if (parentNodeId == m_APPLICATIONTYPES_ID)
                 {
                     // add to root node
-                    selectedRootKey = 1;
+                    selectedRootKey = m_RootKey;
                 }
                 else
                 {

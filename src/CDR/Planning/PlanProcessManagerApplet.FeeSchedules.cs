@@ -709,7 +709,7 @@ namespace Welririx.CDR.Planning
 						{
 							string strMessage="";
 
-							rRes = IsFeeTypeInUse(feeType.FeeTypeKey, 3, out strMessage);
+							rRes = IsFeeTypeInUse(feeType.FeeTypeKey, (int)CDRProductFamily.Planning, out strMessage);
 
 							if(rRes.IsSuccess)
 							{

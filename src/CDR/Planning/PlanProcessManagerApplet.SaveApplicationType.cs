@@ -687,7 +687,7 @@ namespace Welririx.CDR.Planning
 												int nDestAppTypeCategory = (int)GetStateValue("CategoryKey");
 												StringBuilder nodeId=new StringBuilder();
 												
-												if(nSourceAppTypeCategory != 1 &&
+												if(nSourceAppTypeCategory != m_RootKey &&
 													nSourceAppTypeCategory == nDestAppTypeCategory)
 												{
 
