@@ -765,7 +765,7 @@ namespace Welririx.CDR.Planning
 											else
 											{
 												//show message that no access group found to delete
-												string msg = LoadLocalString("FeeTypeDeletedNoAccessGroupFound", ((Welririx.CDR.IFeeTypeCommon)feeType).FeeCode, ((Welririx.CDR.IFeeTypeCommon)feeType).FeeDescription);
+												string msg = LoadLocalString("FeeTypeDeletedNoAccessGroupFound", feeType.FeeCode, feeType.FeeDescription);
 												this.OpenMessageBox(msg);
 											}
 										}

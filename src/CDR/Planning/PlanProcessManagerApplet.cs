@@ -19,7 +19,7 @@ namespace Welririx.CDR.Planning
       {
          get
          {
-            return ((Context)this.VContext).InstanceId + "_SOURCE";
+            return this.VContext.InstanceId + "_SOURCE";
          }
       }
 
