@@ -227,7 +227,7 @@ namespace Welririx.CDR.Planning {
 				}
 				else
 				{
-					// Get the application type
+					// Get the category key
 					key = Int32.Parse(nodeID.Substring(0, nodeID.LastIndexOf("@AT")));
 				}
 

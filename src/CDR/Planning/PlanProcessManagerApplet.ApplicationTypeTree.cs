@@ -400,7 +400,7 @@ namespace Welririx.CDR.Planning
 
 		private Result AddAppTypeNodes(int key, string nodeID)
 		{
-			//Get all folders for the category
+			//Get all application types of the category
 			Result result = Result.Success;
 
 			try

@@ -98,7 +98,7 @@ namespace Welririx.CDR.Planning
 							  if (nodeid.EndsWith(m_ProcessStateNodeSuffix))
 							  {
 								//PS
-								//retrieve the process state (AT ID) from node selected
+								//retrieve the process state (PS ID) from node selected
 								int nProcessStateKey = int.Parse(nodeid.Substring(18, nodeid.IndexOf("*") - 18));
 
 								//retrieve the application type (AT ID) from node selected
@@ -225,7 +225,7 @@ namespace Welririx.CDR.Planning
 
                                     //PS
 
-                                    //retrieve the process state (AT ID) from node selected
+                                    //retrieve the process state (PS ID) from node selected
                                     int nProcessStateKey = int.Parse(nodeid.Substring(15, nodeid.IndexOf("*") - 15));
 
                                     //retrieve the application type (AT ID) from node selected

@@ -16,7 +16,7 @@ namespace Welririx.CDR.Planning
 	/// </summary>
 	public partial class PlanProcessManagerApplet : CDRProcessManagerAppletBase
 	{
-		#region Methods closed on session
+		#region Type grids and fee formula popups
 
 		public bool LoadApplicationTypes(string nodeID)
 		{
@@ -418,7 +418,7 @@ namespace Welririx.CDR.Planning
 			return res;
 		}
 		
-		#endregion Methods closed on session
+		#endregion Type grids and fee formula popups
 
 		/// <summary>
 		/// Called from JavaScript when the user selects an option from the quantity drop

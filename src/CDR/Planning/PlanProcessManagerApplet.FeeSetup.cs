@@ -485,12 +485,12 @@ namespace Welririx.CDR.Planning
 
             result = CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet",
                                         new EventDelegate(FeeSetupCalcIDPopupClosed),
-                    /* Window Title */        new object[] { "Welririx.CDR.Planning.PlanningApplication",
-                    /* Formula Root */              "MinimumBalance",
-                    /* Description */               "Formula Popup",
-                    /* Min Message Key */            9857,
-                    /* Max Message Key */            9858,
-                    /* Precson Message Key */       9859});
+                    /* Owner */               new object[] { "Welririx.CDR.Planning.PlanningApplication",
+                    /* Event */                     "MinimumBalance",
+                    /* Window Title */              "Formula Popup",
+                    /* Add Access Id */              9857,
+                    /* Update Access Id */           9858,
+                    /* Delete Access Id */          9859});
             return result;
         }
 
@@ -505,12 +505,12 @@ namespace Welririx.CDR.Planning
 
             result = CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet",
                                         new EventDelegate(FeeSetupCalcIDPopupClosed),
-                    /* Window Title */        new object[] { "Welririx.CDR.Planning.PlanningApplication",
-                    /* Formula Root */              "ReviewAtCostFeeValue",
-                    /* Description */               "Formula Popup",
-                    /* Min Message Key */            9861,
-                    /* Max Message Key */            9863,
-                    /* Precson Message Key */       9862});
+                    /* Owner */               new object[] { "Welririx.CDR.Planning.PlanningApplication",
+                    /* Event */                     "ReviewAtCostFeeValue",
+                    /* Window Title */              "Formula Popup",
+                    /* Add Access Id */              9861,
+                    /* Update Access Id */           9863,
+                    /* Delete Access Id */          9862});
             return result;
         }
 
@@ -525,12 +525,12 @@ namespace Welririx.CDR.Planning
 
             result = CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet",
                                         new EventDelegate(FeeSetupCalcIDPopupClosed),
-                    /* Window Title */        new object[] { "Welririx.CDR.Planning.PlanningApplication",
-                    /* Formula Root */              "ReviewAtCostFeeQty",
-                    /* Description */               "Formula Popup",
-                    /* Min Message Key */            9865,
-                    /* Max Message Key */            9866,
-                    /* Precson Message Key */       9867});
+                    /* Owner */               new object[] { "Welririx.CDR.Planning.PlanningApplication",
+                    /* Event */                     "ReviewAtCostFeeQty",
+                    /* Window Title */              "Formula Popup",
+                    /* Add Access Id */              9865,
+                    /* Update Access Id */           9866,
+                    /* Delete Access Id */          9867});
             return result;
         }
 
