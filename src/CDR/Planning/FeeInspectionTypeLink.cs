@@ -4,7 +4,7 @@ namespace Welririx.CDR.Planning
 	using Welririx.Core.Business;
 
 	/// <summary>
-	/// A inspection type whose inspections an at cost fee type is charged for.
+	/// An inspection type whose inspections an at cost fee type is charged for.
 	/// </summary>
 	public interface IFeeInspectionTypeLink : IBusinessComponent
 	{

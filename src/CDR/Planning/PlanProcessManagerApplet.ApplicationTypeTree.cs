@@ -469,7 +469,7 @@ namespace Welririx.CDR.Planning
 
 		private Result AddAppCategoryNodes(int key, string nodeID)
 		{
-			//Get all child categories for the openened project category (2nd and deeper levels)
+			//Get all child categories for the opened project category (2nd and deeper levels)
 			Result result = Result.Success;
 
 			try

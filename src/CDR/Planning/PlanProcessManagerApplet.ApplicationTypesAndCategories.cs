@@ -301,12 +301,12 @@ namespace Welririx.CDR.Planning
                     IApplicationType appType = (IApplicationType)CompList.GetByID(m_AppTypeCompId);
                     if (appType != null)
                     {
-                        //Create APPLICATIONTYPE key so we can display a catagory name
+                        //Create APPLICATIONTYPE key so we can display a category name
                         appType.ApplicationTypeKey = selectedKey;
 
                         result += appType.LoadByKey();
 
-                        //Open Change Catagory Page
+                        //Open Change Category Page
                         if (result.IsSuccess && result != Result.NoDataFound)
                         {
                             SaveStateValue("CurrentPage", "PlanChangeApplicationTypeCategory.aspx");
@@ -681,7 +681,7 @@ namespace Welririx.CDR.Planning
             return result;
         }
 
-        #endregion.. update category
+        #endregion update category
 
 
         public Result OnUpdateCategory()
@@ -762,7 +762,7 @@ namespace Welririx.CDR.Planning
                 IApplicationTypeCategory appTypeCategory = (IApplicationTypeCategory)CompList.GetByID(m_CatTypeCompId);
                 if (appTypeCategory != null)
                 {
-                    //Add catagory beneath selected root key
+                    //Add category beneath selected root key
                     appTypeCategory.ParentCategory.ApplicationTypeCategoryKey = selectedRootKey;
 
                     appTypeCategory.BeginTransaction();
@@ -793,7 +793,7 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
             try
             {
-                //check if category exit
+                //check if category exists
                 IApplicationTypeCategory appCategory = (IApplicationTypeCategory)ServerApplication.NewComponent("Welririx.CDR.Planning.ApplicationTypeCategory", null, CurrentUser);
                 string name = (string)GetControlValue("ebCatName") ;
                 name = name.Trim();
@@ -861,7 +861,7 @@ namespace Welririx.CDR.Planning
             return result;
         }
 
-        #endregion  //End Catagory Actions
+        #endregion  //End Category Actions
 
         #region fee access groups
         Result CreateFeeTypeAccessGroup(ref IFeeType feeType)
@@ -884,7 +884,7 @@ namespace Welririx.CDR.Planning
                         +"/Fee/" + feeNodeString+ "/" + feeNodeString, ref localResult);
                     if (groupId == 0)
                     {
-                        // Doesn't exit, need to create
+                        // Doesn't exist, need to create
                         int FeeTemplateId = CurrentUser.GetAccessId("CDR/Planning/Application Types/"+feeType.ApplicationType.ApplicationType
                             +"/Fee/Fee", ref localResult);
 

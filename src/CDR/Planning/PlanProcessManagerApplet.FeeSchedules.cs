@@ -290,7 +290,7 @@ namespace Welririx.CDR.Planning
 		/// <returns></returns>
 		public Result FeeConditionFormulaPopupClosed(params object[] val)
 		{
-			//This method recieves the GridState of the grid from the formula popup. The GridState object
+			//This method receives the GridState of the grid from the formula popup. The GridState object
 			//is the only object in the 'val' array.
 			string dispBox = "";
 			IFeeType feeType = (IFeeType) CompList.GetByID(m_FeeType);
@@ -326,7 +326,7 @@ namespace Welririx.CDR.Planning
 				//specialize what grid will be retrieved from the event handler. e.g. GetByValidity or Active valid event handlers only
 				new object[]{
 								true, 
-								"Welririx.CDR.Planning.PlanningApplication", //Object Contraints	
+								"Welririx.CDR.Planning.PlanningApplication", //Object Constraints	
 								"AddOnCondition",//The event ID to fetch - corresponds to tableproperty.id column.
 								-1,
 								"Formula Popup",
@@ -344,7 +344,7 @@ namespace Welririx.CDR.Planning
 				new Welririx.UI.Web.Events.EventDelegate(this.FeeSetupCalcIDPopupClosed), 
 				//specialize what grid will be retrieved from the event handler. e.g. GetByValidity or Active valid event handlers only
 				new object[]{
-								"Welririx.CDR.Planning.PlanningApplication", //Object Contraints	
+								"Welririx.CDR.Planning.PlanningApplication", //Object Constraints	
 								"CalcQuantity",//The event ID to fetch - corresponds to tableproperty.id column.
 								"Formula Popup",
 								1886,
@@ -359,7 +359,7 @@ namespace Welririx.CDR.Planning
 		/// <returns></returns>
 		public Result FeeSetupCalcIDPopupClosed(params object[] val)
 		{
-			//This method recieves the GridState of the grid from the formula popup. The GridState object
+			//This method receives the GridState of the grid from the formula popup. The GridState object
 			//is the only object in the 'val' array.
 			string dispBox = "";
 			IFeeType feeType = (IFeeType) CompList.GetByID(m_FeeType);
@@ -408,7 +408,7 @@ namespace Welririx.CDR.Planning
 				new Welririx.UI.Web.Events.EventDelegate(this.FeeSetupCalcIDPopupClosed), 
 				//specialize what grid will be retrieved from the event handler. e.g. GetByValidity or Active valid event handlers only
 				new object[]{
-								"Welririx.CDR.Planning.PlanningApplication", //Object Contraints	
+								"Welririx.CDR.Planning.PlanningApplication", //Object Constraints	
 								"CalcValue",//The event ID to fetch - corresponds to tableproperty.id column.
 								"Formula Popup",
 								1890,
@@ -777,7 +777,7 @@ namespace Welririx.CDR.Planning
 										feeType.RollBackTransaction();
 
 										// A problem happened. Inform every one. Note we are refreshing for both the success and failure. This is necessary
-										// to ensure the grid and the data are in sync. The grid has a delete record before it even tires to do it.
+										// to ensure the grid and the data are in sync. The grid has a delete record before it even tries to do it.
 										// We could (should) code out the notification here and explicitly remove the row from the grid state.
 										// This shortcut of refreshing does hit the DB a little harder, but for anything other than an exceptional 
 										// case, this is just noise.
@@ -789,7 +789,7 @@ namespace Welririx.CDR.Planning
 									// Inform the user that a problem happened - BOO wrong record type
 									OpenMessageBox(strMessage);
 									// A problem happened. Inform every one. Note we are refreshing for both the success and failure. This is necessary
-									// to ensure the grid and the data are in sync. The grid has a delete record before it even tires to do it.
+									// to ensure the grid and the data are in sync. The grid has a delete record before it even tries to do it.
 									// We could (should) code out the notification here and explicitly remove the row from the grid state.
 									// This shortcut of refreshing does hit the DB a little harder, but for anything other than an exceptional 
 									// case, this is just noise.

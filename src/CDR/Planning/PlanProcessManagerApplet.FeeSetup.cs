@@ -158,7 +158,7 @@ namespace Welririx.CDR.Planning
         }
 
         /// <summary>
-        /// Initial loading of Intial Deposit Fee grid and controls
+        /// Initial loading of Initial Deposit Fee grid and controls
         /// </summary>
         private Result InitialLoadInitialDepositFeeSetup(bool bAddOn)
         {

@@ -158,7 +158,7 @@ namespace Welririx.CDR.Planning
 				{
 					//User's entry '' for Add-On Condition Formula must delete any old formula.
 					//But '' entry will not trigger onValidate event in the server. And if the user
-					//enter then clears the field back to '', outdated old forumla may not be cleared.
+					//enter then clears the field back to '', outdated old formula may not be cleared.
 					//Clear and reload what is already loaded when user entered '' to ensure it's cleared.
 					string sAddOnConditionFormula = (string) GetControlValueContaining("ebConditionFormula");
 					if (sAddOnConditionFormula != null && sAddOnConditionFormula.Trim().Length == 0)

@@ -75,9 +75,9 @@ namespace Welririx.CDR.Planning
 						}
 						else
 						{
-							if(returnResult.Code == 2934002L && nOldAccessGroupId == 0)//creating fee and access group not exit
+							if(returnResult.Code == 2934002L && nOldAccessGroupId == 0)//creating fee and access group not exist
 							{
-								//check access item exit
+								//check access item exists
 								int accessId  = CurrentUser.GetAccessId("CDR/Planning/Application Types/" + feeType.ApplicationType.ApplicationType + "/Fee/" + "Fee", out returnResult);
 							
 								IAccessItem ai = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
