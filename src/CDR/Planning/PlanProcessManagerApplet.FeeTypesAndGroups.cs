@@ -169,7 +169,7 @@ namespace Welririx.CDR.Planning
 
 					nAppTypeKey	= cmpFeeType.ApplicationType.ApplicationTypeKey;
 
-					// check if fee library type is correct For Planning	Jan.27.2006
+					// check if fee library type is correct For Planning
 					Result rslt = Result.Success;
 					cmpFeeType.FeeLibraryType.CDRProductFamily = Welririx.CDR.CDRProductFamily.Planning;
 					rslt = cmpFeeType.FeeLibraryType.LoadByID();
