@@ -43,8 +43,8 @@ namespace Welririx.CDR.Planning
                     else if (nodeID.EndsWith(m_ProcessStateNodeSuffix))
                     {
                         int ProcessState = Int32.Parse(nodeID.Substring(7, nodeID.IndexOf("*") - 7));
-                        int temp = nodeID.IndexOf("*") + 1;
-                        int AppType = Int32.Parse(nodeID.Substring(temp, nodeID.IndexOf("@") - temp));
+                        int appTypeStart = nodeID.IndexOf("*") + 1;
+                        int AppType = Int32.Parse(nodeID.Substring(appTypeStart, nodeID.IndexOf("@") - appTypeStart));
 
                         // Load the Application Type component with its Key from the node value
                         apptype.ApplicationTypeKey = AppType;
@@ -96,8 +96,8 @@ namespace Welririx.CDR.Planning
                     else if (nodeID.EndsWith(m_ProcessStateNodeSuffix))
                     {
                         int ProcessState = Int32.Parse(nodeID.Substring(8, nodeID.IndexOf("*") - 8));
-                        int temp = nodeID.IndexOf("*") + 1;
-                        int AppType = Int32.Parse(nodeID.Substring(temp, nodeID.IndexOf("@") - temp));
+                        int appTypeStart = nodeID.IndexOf("*") + 1;
+                        int AppType = Int32.Parse(nodeID.Substring(appTypeStart, nodeID.IndexOf("@") - appTypeStart));
 
                         // Load the Application Type component with its Key from the node value                        
                         apptype.ApplicationTypeKey = AppType;
@@ -659,8 +659,8 @@ namespace Welririx.CDR.Planning
                             {
                                 int processStateKey = Int32.Parse(nodeId.Substring(7, nodeId.IndexOf("*") - 7));
 
-                                int temp = nodeId.IndexOf("*") + 1;
-                                int AppTypeKey = Int32.Parse(nodeId.Substring(temp, nodeId.IndexOf("@") - temp));
+                                int appTypeStart = nodeId.IndexOf("*") + 1;
+                                int AppTypeKey = Int32.Parse(nodeId.Substring(appTypeStart, nodeId.IndexOf("@") - appTypeStart));
 
                                 apptype.ApplicationTypeKey = AppTypeKey;
                                 apptype.FeeTypes.ApplicationType = AppTypeKey;
@@ -752,11 +752,11 @@ namespace Welririx.CDR.Planning
                                 CompList.RemoveByID(m_FeeType);
                                 CompList.Add(feeType, m_FeeType);
 
-                                Welririx.CDR.IFeeType Standard_FeeTypeCommon = (Welririx.CDR.IFeeType)NewComponent("Welririx.CDR.FeeType");
+                                Welririx.CDR.IFeeType standardFeeLibraryType = (Welririx.CDR.IFeeType)NewComponent("Welririx.CDR.FeeType");
                                 CompList.RemoveByID(m_FeeTypeLib);
-                                CompList.Add(Standard_FeeTypeCommon, m_FeeTypeLib);
+                                CompList.Add(standardFeeLibraryType, m_FeeTypeLib);
 
-                                feeType.FeeLibraryType = Standard_FeeTypeCommon;
+                                feeType.FeeLibraryType = standardFeeLibraryType;
 
                                 feeType.ApplicationType.ApplicationTypeKey = Int32.Parse(nodeId.Substring(8, nodeId.IndexOf("@") - 8));
 
@@ -771,8 +771,8 @@ namespace Welririx.CDR.Planning
                             {
                                 int processStateKey = Int32.Parse(nodeId.Substring(8, nodeId.IndexOf("*") - 8));
 
-                                int temp = nodeId.IndexOf("*") + 1;
-                                int AppTypeKey = Int32.Parse(nodeId.Substring(temp, nodeId.IndexOf("@") - temp));
+                                int appTypeStart = nodeId.IndexOf("*") + 1;
+                                int AppTypeKey = Int32.Parse(nodeId.Substring(appTypeStart, nodeId.IndexOf("@") - appTypeStart));
 
                                 apptype.ApplicationTypeKey = AppTypeKey;
                                 apptype.FeeTypes.ApplicationType = AppTypeKey;
