@@ -278,7 +278,7 @@ namespace Welririx.CDR.Planning
 				billTypeCriteria.Add( new IDOperativeByCommonID( "Billing",
 					"BillType.BillingFamily",
 					ComparisonOperator.Equal,
-					1 ) ); //Planning Bill type
+					(int)BillingFamily.CDR ) ); //Planning Bill type
 				expireDateCriteria.Add( new IDOperativeByCommonID( "Billing",
 					"BillType.ExpireDate",
 					ComparisonOperator.GreaterThan,
