@@ -598,7 +598,7 @@ namespace Welririx.CDR.Planning
 
 				string appTypeKey = strNodeId.Substring(3, strNodeId.LastIndexOf("@")- 3);
 
-				//call the B_FeeGroup.GetFeeGroupsByApplicationType object
+				//call the FeeGroup.GetFeeGroupsByApplicationType method
 				IFeeGroup feeGroup = (IFeeGroup) NewComponent("Welririx.CDR.Planning.FeeGroup");
 				if (feeGroup != null)
 				{
