@@ -223,11 +223,11 @@ namespace Welririx.CDR.Planning {
 				// Check if the user selected the Application Types help text trap.
 				if (nodeID == m_APPLICATIONTYPES_ID)
 				{
-					key = 1;
+					key = m_RootKey;
 				}
 				else
 				{
-					// Get the application type
+					// Get the category key
 					key = Int32.Parse(nodeID.Substring(0, nodeID.LastIndexOf("@AT")));
 				}
 
@@ -509,7 +509,7 @@ namespace Welririx.CDR.Planning {
 			try
 			{
 				IConstraintCollection conColl = (IConstraintCollection)
-					CompList.GetByID(m_ConstriantsCollCompId);
+					CompList.GetByID(m_ConstraintsCollCompId);
 				if (conColl != null)
 				{
 					conColl.Clear();
@@ -519,7 +519,7 @@ namespace Welririx.CDR.Planning {
 					conColl = ServerApplication.NewComponent(
 						"Welririx.CDR.Planning.ConstraintCollection", null, CurrentUser
 						) as IConstraintCollection;
-					CompList.Add(conColl, m_ConstriantsCollCompId);
+					CompList.Add(conColl, m_ConstraintsCollCompId);
 				}
 
 				//Getting the Milestone constraints
@@ -575,7 +575,7 @@ namespace Welririx.CDR.Planning {
 					{
 						string tempAppType = nodeID.Substring(6, nodeID.LastIndexOf("@") - 6);
 						conColl.ApplicationTypeKey = int.Parse(tempAppType);
-						conColl.Milestone = 1;
+						conColl.Milestone = (int)ApplicationProcessStateReservedKey.Continuous;
 						conColl.Load();
 						if (swapView)
 						{
@@ -692,7 +692,7 @@ namespace Welririx.CDR.Planning {
 			try
 			{
 				IConstraintCollection oConsColl = (IConstraintCollection)
-					CompList.GetByID(m_ConstriantsCollCompId);
+					CompList.GetByID(m_ConstraintsCollCompId);
 				if (oConsColl == null)
 				{
 					return new Result(100, ResultSeverity.Critical,

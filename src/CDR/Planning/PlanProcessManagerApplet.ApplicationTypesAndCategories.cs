@@ -26,18 +26,18 @@ namespace Welririx.CDR.Planning
                 TreeSelectionState selectedNode = GetControlValue(m_PROCESSMANAGER_TREE_ID) as TreeSelectionState;
                 if (selectedNode != null)
                 {
-                    string parenNodeId = selectedNode.ActionNodeId;
+                    string parentNodeId = selectedNode.ActionNodeId;
                     int selCategoryKey;
 
-                    if (parenNodeId == m_APPLICATIONTYPES_ID)
+                    if (parentNodeId == m_APPLICATIONTYPES_ID)
                     {
                         // add to root node
-                        selCategoryKey = 1;
+                        selCategoryKey = m_RootKey;
                     }
                     else
                     {
                         // get key from dropped node
-                        selCategoryKey = int.Parse(parenNodeId.Substring(0, parenNodeId.LastIndexOf("@AT")));
+                        selCategoryKey = int.Parse(parentNodeId.Substring(0, parentNodeId.LastIndexOf("@AT")));
                     }
 
                     IApplicationType appType = (IApplicationType)CompList.GetByID(m_AppTypeCompId);
@@ -83,7 +83,7 @@ namespace Welririx.CDR.Planning
                             {
                                 appType.CommitTransaction("SaveApplicationType");
                                 
-                                result = PopulateChildNodes(parenNodeId);
+                                result = PopulateChildNodes(parentNodeId);
                             }
                             else
                             {
@@ -139,7 +139,7 @@ namespace Welririx.CDR.Planning
                             {
                                 appType.CommitTransaction("UpdateApplicationType");
                                 int selCategoryKey = appType.ApplicationTypeCategory.ApplicationTypeCategoryKey;
-                                if (selCategoryKey == 1 || refreshCategoryTree)
+                                if (selCategoryKey == m_RootKey || refreshCategoryTree)
                                 {
                                     result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                                 }
@@ -301,12 +301,12 @@ namespace Welririx.CDR.Planning
                     IApplicationType appType = (IApplicationType)CompList.GetByID(m_AppTypeCompId);
                     if (appType != null)
                     {
-                        //Create APPLICATIONTYPE key so we can display a catagory name
+                        //Create APPLICATIONTYPE key so we can display a category name
                         appType.ApplicationTypeKey = selectedKey;
 
                         result += appType.LoadByKey();
 
-                        //Open Change Catagory Page
+                        //Open Change Category Page
                         if (result.IsSuccess && result != Result.NoDataFound)
                         {
                             SaveStateValue("CurrentPage", "PlanChangeApplicationTypeCategory.aspx");
@@ -336,7 +336,7 @@ namespace Welririx.CDR.Planning
         }
 
 
-        bool AppTypeHasApplicationNodes(int appKey)
+        bool AppTypeHasApplications(int appKey)
         {
             IPlanningApplicationCollection appCol = (IPlanningApplicationCollection)ServerApplication.NewComponent("Welririx.CDR.Planning.PlanningApplicationCollection", null, CurrentUser);
             if (appCol == null)
@@ -422,7 +422,7 @@ namespace Welririx.CDR.Planning
                     return result;
                 }
 
-                if (AppTypeHasApplicationNodes(selectedKey))
+                if (AppTypeHasApplications(selectedKey))
                 {
                     OpenMessageBox("Unable to delete the record.  Planning Applications are currently using this type.");
                     return result;
@@ -480,7 +480,7 @@ namespace Welririx.CDR.Planning
                                 {
                                     appType.CommitTransaction("OnDeleteApplicationType");
                                     appType.Clear();
-                                    if (categoryKey == 1)
+                                    if (categoryKey == m_RootKey)
                                     {
                                         result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                                     }
@@ -565,43 +565,43 @@ namespace Welririx.CDR.Planning
             return result;
         }
 
-        Result DeleteCatogary()
+        Result DeleteCategory()
         {
             Result result = Result.Success;
             try
             {
-                IApplicationTypeCategory appTypCategory = (IApplicationTypeCategory)CompList.GetByID(m_CatTypeCompId);
+                IApplicationTypeCategory appTypeCategory = (IApplicationTypeCategory)CompList.GetByID(m_CatTypeCompId);
 
-                if (appTypCategory != null && !GetStateValue("Key").Equals(null))
+                if (appTypeCategory != null && !GetStateValue("Key").Equals(null))
                 {
 
-                    appTypCategory.ApplicationTypeCategoryKey = Converter.CastToInt(GetStateValue("Key"));
+                    appTypeCategory.ApplicationTypeCategoryKey = Converter.CastToInt(GetStateValue("Key"));
 
-                    result = appTypCategory.Load();
+                    result = appTypeCategory.Load();
                     if (result.IsSuccess && result != Result.NoDataFound)
                     {
-                        int parCategoryKey = appTypCategory.ParentCategory.ApplicationTypeCategoryKey;
+                        int parentCategoryKey = appTypeCategory.ParentCategory.ApplicationTypeCategoryKey;
 
-                        appTypCategory.BeginTransaction();
-                        result = appTypCategory.Delete();
+                        appTypeCategory.BeginTransaction();
+                        result = appTypeCategory.Delete();
 
                         if (result.IsSuccess)
                         {
-                            appTypCategory.CommitTransaction();
-                            appTypCategory.Clear();
+                            appTypeCategory.CommitTransaction();
+                            appTypeCategory.Clear();
 
-                            if (parCategoryKey == 1)
+                            if (parentCategoryKey == m_RootKey)
                             {
                                 result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                             }
                             else
                             {
-                                result = PopulateApplicationTypesChildNodes(parCategoryKey.ToString() + "@AT");
+                                result = PopulateApplicationTypesChildNodes(parentCategoryKey.ToString() + "@AT");
                             }
                         }
                         else
                         {
-                            appTypCategory.RollBackTransaction();
+                            appTypeCategory.RollBackTransaction();
                             OpenMessageBox("Failed to delete the selected application type.");
                         }
                     }
@@ -623,7 +623,7 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
 
             if (obj.Length > 0 && Converter.CastToString(obj[0]).Equals("Yes"))
-                result += DeleteCatogary();
+                result += DeleteCategory();
 
             return result;
         }
@@ -648,16 +648,16 @@ namespace Welririx.CDR.Planning
                         {
                             appTypeCategory.CommitTransaction();
 
-                            int parCategoryKey = appTypeCategory.ParentCategory.ApplicationTypeCategoryKey;
-                            string parCategoryId = parCategoryKey.ToString() + "@AT";
+                            int parentCategoryKey = appTypeCategory.ParentCategory.ApplicationTypeCategoryKey;
+                            string parentCategoryId = parentCategoryKey.ToString() + "@AT";
 
-                            if (parCategoryKey == 1)
+                            if (parentCategoryKey == m_RootKey)
                             {
                                 result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                             }
                             else
                             {
-                                result = PopulateApplicationTypesChildNodes(parCategoryId);
+                                result = PopulateApplicationTypesChildNodes(parentCategoryId);
                             }
                         }
                         else
@@ -681,7 +681,7 @@ namespace Welririx.CDR.Planning
             return result;
         }
 
-        #endregion.. update category
+        #endregion update category
 
 
         public Result OnUpdateCategory()
@@ -707,8 +707,8 @@ namespace Welririx.CDR.Planning
                     CompList.Add(appTypeCategory, m_CatTypeCompId);
                 }
 
-                string parenNodeId = selectedNode.ActionNodeId;
-                int nodeKey = int.Parse(parenNodeId.Substring(0, parenNodeId.LastIndexOf("@AT")));
+                string parentNodeId = selectedNode.ActionNodeId;
+                int nodeKey = int.Parse(parentNodeId.Substring(0, parentNodeId.LastIndexOf("@AT")));
                 if (appTypeCategory != null)
                 {
                     appTypeCategory.ApplicationTypeCategoryKey = nodeKey;
@@ -746,23 +746,23 @@ namespace Welririx.CDR.Planning
                     return result;
                 }
 
-                string parenNodeId = selectedNode.ActionNodeId;
+                string parentNodeId = selectedNode.ActionNodeId;
                 int selectedRootKey;
 
-                if (parenNodeId == m_APPLICATIONTYPES_ID)
+                if (parentNodeId == m_APPLICATIONTYPES_ID)
                 {
                     // add to root node
-                    selectedRootKey = 1;
+                    selectedRootKey = m_RootKey;
                 }
                 else
                 {
                     // get key from dropped node
-                    selectedRootKey = int.Parse(parenNodeId.Substring(0, parenNodeId.LastIndexOf("@AT")));
+                    selectedRootKey = int.Parse(parentNodeId.Substring(0, parentNodeId.LastIndexOf("@AT")));
                 }
                 IApplicationTypeCategory appTypeCategory = (IApplicationTypeCategory)CompList.GetByID(m_CatTypeCompId);
                 if (appTypeCategory != null)
                 {
-                    //Add catagory beneath selected root key
+                    //Add category beneath selected root key
                     appTypeCategory.ParentCategory.ApplicationTypeCategoryKey = selectedRootKey;
 
                     appTypeCategory.BeginTransaction();
@@ -770,7 +770,7 @@ namespace Welririx.CDR.Planning
                     if (result.IsSuccess)
                     {
                         appTypeCategory.CommitTransaction();
-                        result = PopulateChildNodes(parenNodeId);
+                        result = PopulateChildNodes(parentNodeId);
                     }
                     else
                     {
@@ -793,7 +793,7 @@ namespace Welririx.CDR.Planning
             Result result = Result.Success;
             try
             {
-                //check if category exit
+                //check if category exists
                 IApplicationTypeCategory appCategory = (IApplicationTypeCategory)ServerApplication.NewComponent("Welririx.CDR.Planning.ApplicationTypeCategory", null, CurrentUser);
                 string name = (string)GetControlValue("ebCatName") ;
                 name = name.Trim();
@@ -861,31 +861,31 @@ namespace Welririx.CDR.Planning
             return result;
         }
 
-        #endregion  //End Catagory Actions
+        #endregion  //End Category Actions
 
         #region fee access groups
-        Result CreateFeeTypeAccessGroup(ref IFeeType FeeType)
+        Result CreateFeeTypeAccessGroup(ref IFeeType feeType)
         {
               Result result = Result.Success;
             try
             {
 
-                if (FeeType != null)
+                if (feeType != null)
                 {
 
                     Result localResult = Result.Success;
 
                     int groupId = 0;
-                    FeeType.ApplicationType.LoadByKey();
+                    feeType.ApplicationType.LoadByKey();
 
-                    string feeNodeString = string.Format("{0} - {1}", FeeType.FeeLibraryType.FeeCode, FeeType.FeeLibraryType.FeeDescription);
+                    string feeNodeString = string.Format("{0} - {1}", feeType.FeeLibraryType.FeeCode, feeType.FeeLibraryType.FeeDescription);
 
-                    groupId = CurrentUser.GetAccessId("CDR/Planning/Application Types/"+FeeType.ApplicationType.ApplicationType
+                    groupId = CurrentUser.GetAccessId("CDR/Planning/Application Types/"+feeType.ApplicationType.ApplicationType
                         +"/Fee/" + feeNodeString+ "/" + feeNodeString, ref localResult);
                     if (groupId == 0)
                     {
-                        // Doesn't exit, need to create
-                        int FeeTemplateId = CurrentUser.GetAccessId("CDR/Planning/Application Types/"+FeeType.ApplicationType.ApplicationType
+                        // Doesn't exist, need to create
+                        int FeeTemplateId = CurrentUser.GetAccessId("CDR/Planning/Application Types/"+feeType.ApplicationType.ApplicationType
                             +"/Fee/Fee", ref localResult);
 
                         if (localResult.IsSuccess && FeeTemplateId > 0)

@@ -98,7 +98,7 @@ namespace Welririx.CDR.Planning
 							  if (nodeid.EndsWith(m_ProcessStateNodeSuffix))
 							  {
 								//PS
-								//retrieve the process state (AT ID) from node selected
+								//retrieve the process state (PS ID) from node selected
 								int nProcessStateKey = int.Parse(nodeid.Substring(18, nodeid.IndexOf("*") - 18));
 
 								//retrieve the application type (AT ID) from node selected
@@ -225,7 +225,7 @@ namespace Welririx.CDR.Planning
 
                                     //PS
 
-                                    //retrieve the process state (AT ID) from node selected
+                                    //retrieve the process state (PS ID) from node selected
                                     int nProcessStateKey = int.Parse(nodeid.Substring(15, nodeid.IndexOf("*") - 15));
 
                                     //retrieve the application type (AT ID) from node selected
@@ -319,7 +319,7 @@ namespace Welririx.CDR.Planning
 				{
 					if (VContext.Session[SessionPopupSource] != null)
 					{
-						string sMessageSource = (string)VContext.Session[SessionPopupSource];
+						string sSourceId = (string)VContext.Session[SessionPopupSource];
 						VContext.Session.Remove(SessionPopupSource);
 
 						GridState grid = info[0] as GridState;
@@ -347,7 +347,7 @@ namespace Welririx.CDR.Planning
 							}
 							if ((grid.SelectedKey) != null)
 							{
-								return SetControlValue(sMessageSource, Welririx.Core.Converter.CastToString(grid.SelectedKey));
+								return SetControlValue(sSourceId, Welririx.Core.Converter.CastToString(grid.SelectedKey));
 							}
 						}
 					}
@@ -559,13 +559,13 @@ namespace Welririx.CDR.Planning
 				{
 					if (VContext.Session[SessionPopupSource] != null)
 					{
-						string sMessageSource = (string)VContext.Session[SessionPopupSource];
+						string sSourceId = (string)VContext.Session[SessionPopupSource];
 						VContext.Session.Remove(SessionPopupSource);
 
 						GridState grid = info[0] as GridState;
 						if ((grid.SelectedKey) != null)
 						{
-							return SetControlValue(sMessageSource, Welririx.Core.Converter.CastToString(grid.SelectedKey));
+							return SetControlValue(sSourceId, Welririx.Core.Converter.CastToString(grid.SelectedKey));
 						}
 					}
 				}
@@ -630,13 +630,13 @@ namespace Welririx.CDR.Planning
 		/// </summary>
 		/// <param name="commands"></param>
 		/// <param name="sDisplayText"></param>
-		/// <param name="sRule"></param>
+		/// <param name="sHandler"></param>
 		/// <param name="nViewAccessId"></param>
-        private void AddPopupMenuCommand(ref MenuCommandCollection commands, string sDisplayText, string sRule, int nViewAccessId)
+        private void AddPopupMenuCommand(ref MenuCommandCollection commands, string sDisplayText, string sHandler, int nViewAccessId)
 		{
 			try
 			{
-                MenuCommand cmd = new MenuCommand(sDisplayText, sRule);
+                MenuCommand cmd = new MenuCommand(sDisplayText, sHandler);
 				cmd.ViewAccessId = nViewAccessId;
 
 				commands.Add(cmd);
@@ -840,43 +840,43 @@ namespace Welririx.CDR.Planning
             bHandled = true;
             try
             {
-                IApplicationDetailTypeCollection applType = null;
+                IApplicationDetailTypeCollection applDetailTypes = null;
                 if (nodeID.EndsWith("@APPLICATIONTYPE"))
                 {
-                        applType = (IApplicationDetailTypeCollection)CompList.GetByID(m_APPLICATIONDETAILTYPECOLLECTION_ID);
-                        if (applType == null)
+                        applDetailTypes = (IApplicationDetailTypeCollection)CompList.GetByID(m_APPLICATIONDETAILTYPECOLLECTION_ID);
+                        if (applDetailTypes == null)
                         {
-                            applType = (IApplicationDetailTypeCollection)NewComponent(ApplDetailTypeCollectionMoniker);
-                            if (applType != null)
+                            applDetailTypes = (IApplicationDetailTypeCollection)NewComponent(ApplDetailTypeCollectionMoniker);
+                            if (applDetailTypes != null)
                             {
-                                CompList.Add(applType, m_APPLICATIONDETAILTYPECOLLECTION_ID);
+                                CompList.Add(applDetailTypes, m_APPLICATIONDETAILTYPECOLLECTION_ID);
                             }
                         }
 
                         // retrieve the application type (AT ID) from node selected
-                        applType.Clear();
-                        applType.ApplicationType = int.Parse(nodeID.Substring(m_ApplicationDetailsNodePrefix.Length, nodeID.Length - m_ApplicationDetailsNodePrefix.Length - "@APPLICATIONTYPE".Length));
-                        applType.Load();
+                        applDetailTypes.Clear();
+                        applDetailTypes.ApplicationType = int.Parse(nodeID.Substring(m_ApplicationDetailsNodePrefix.Length, nodeID.Length - m_ApplicationDetailsNodePrefix.Length - "@APPLICATIONTYPE".Length));
+                        applDetailTypes.Load();
                         CmdSwapView decorator;
                         SwapView("uccTypes", PagePath + ApplicationDetailsATPage, out decorator);
                 }
                 else if (nodeID.EndsWith(m_ProcessStateNodeSuffix))
                 {
                     SaveStateValue("PROCESSSTATE", "Details");
-                    applType = (IApplicationDetailTypeCollection)CompList.GetByID(m_APPLICATIONDETAILTYPECOLLECTION_ID);
-                    if (applType == null)
+                    applDetailTypes = (IApplicationDetailTypeCollection)CompList.GetByID(m_APPLICATIONDETAILTYPECOLLECTION_ID);
+                    if (applDetailTypes == null)
                     {
-                        applType = (IApplicationDetailTypeCollection)NewComponent(ApplDetailTypeCollectionMoniker);
-                        if (applType != null)
+                        applDetailTypes = (IApplicationDetailTypeCollection)NewComponent(ApplDetailTypeCollectionMoniker);
+                        if (applDetailTypes != null)
                         {
-                            CompList.Add(applType, m_APPLICATIONDETAILTYPECOLLECTION_ID);
+                            CompList.Add(applDetailTypes, m_APPLICATIONDETAILTYPECOLLECTION_ID);
                         }
                     }
 
                     // retrieve the process state from node selected
-                    applType.Clear();
-                    applType.AddOnProcessState = int.Parse(nodeID.Substring(m_ApplicationDetailsNodePrefix.Length, nodeID.Length - m_ApplicationDetailsNodePrefix.Length - m_ProcessStateNodeSuffix.Length));
-                    applType.Load();
+                    applDetailTypes.Clear();
+                    applDetailTypes.AddOnProcessState = int.Parse(nodeID.Substring(m_ApplicationDetailsNodePrefix.Length, nodeID.Length - m_ApplicationDetailsNodePrefix.Length - m_ProcessStateNodeSuffix.Length));
+                    applDetailTypes.Load();
                     CmdSwapView decorator;
                     SwapView("uccTypes", PagePath + ApplicationDetailsPSPage, out decorator);
                 }

@@ -12,11 +12,11 @@ using Welririx.CDR.CDRCommonApplet;
 namespace Welririx.CDR.Planning
 {
 	/// <summary>
-	/// Summary description for PlanAppProcessManagerApplet.
+	/// Summary description for PlanProcessManagerApplet.
 	/// </summary>
 	public partial class PlanProcessManagerApplet : CDRProcessManagerAppletBase
 	{
-		#region Methods closed on session
+		#region Type grids and fee formula popups
 
 		public bool LoadApplicationTypes(string nodeID)
 		{
@@ -290,7 +290,7 @@ namespace Welririx.CDR.Planning
 		/// <returns></returns>
 		public Result FeeConditionFormulaPopupClosed(params object[] val)
 		{
-			//This method recieves the GridState of the grid from the formula popup. The GridState object
+			//This method receives the GridState of the grid from the formula popup. The GridState object
 			//is the only object in the 'val' array.
 			string dispBox = "";
 			IFeeType feeType = (IFeeType) CompList.GetByID(m_FeeType);
@@ -326,7 +326,7 @@ namespace Welririx.CDR.Planning
 				//specialize what grid will be retrieved from the event handler. e.g. GetByValidity or Active valid event handlers only
 				new object[]{
 								true, 
-								"Welririx.CDR.Planning.PlanningApplication", //Object Contraints	
+								"Welririx.CDR.Planning.PlanningApplication", //Object Constraints	
 								"AddOnCondition",//The event ID to fetch - corresponds to tableproperty.id column.
 								-1,
 								"Formula Popup",
@@ -344,7 +344,7 @@ namespace Welririx.CDR.Planning
 				new Welririx.UI.Web.Events.EventDelegate(this.FeeSetupCalcIDPopupClosed), 
 				//specialize what grid will be retrieved from the event handler. e.g. GetByValidity or Active valid event handlers only
 				new object[]{
-								"Welririx.CDR.Planning.PlanningApplication", //Object Contraints	
+								"Welririx.CDR.Planning.PlanningApplication", //Object Constraints	
 								"CalcQuantity",//The event ID to fetch - corresponds to tableproperty.id column.
 								"Formula Popup",
 								1886,
@@ -359,7 +359,7 @@ namespace Welririx.CDR.Planning
 		/// <returns></returns>
 		public Result FeeSetupCalcIDPopupClosed(params object[] val)
 		{
-			//This method recieves the GridState of the grid from the formula popup. The GridState object
+			//This method receives the GridState of the grid from the formula popup. The GridState object
 			//is the only object in the 'val' array.
 			string dispBox = "";
 			IFeeType feeType = (IFeeType) CompList.GetByID(m_FeeType);
@@ -408,7 +408,7 @@ namespace Welririx.CDR.Planning
 				new Welririx.UI.Web.Events.EventDelegate(this.FeeSetupCalcIDPopupClosed), 
 				//specialize what grid will be retrieved from the event handler. e.g. GetByValidity or Active valid event handlers only
 				new object[]{
-								"Welririx.CDR.Planning.PlanningApplication", //Object Contraints	
+								"Welririx.CDR.Planning.PlanningApplication", //Object Constraints	
 								"CalcValue",//The event ID to fetch - corresponds to tableproperty.id column.
 								"Formula Popup",
 								1890,
@@ -418,7 +418,7 @@ namespace Welririx.CDR.Planning
 			return res;
 		}
 		
-		#endregion Methods closed on session
+		#endregion Type grids and fee formula popups
 
 		/// <summary>
 		/// Called from JavaScript when the user selects an option from the quantity drop
@@ -594,19 +594,19 @@ namespace Welririx.CDR.Planning
 					return retValue;
 				}
 
-				DataSet f = null;
+				DataSet feeGroups = null;
 
-				string nAppTypeKey = strNodeId.Substring(3, strNodeId.LastIndexOf("@")- 3);
+				string appTypeKey = strNodeId.Substring(3, strNodeId.LastIndexOf("@")- 3);
 
-				//call the B_FeeGroup.GetFeeGroupsByApplicationType object
+				//call the FeeGroup.GetFeeGroupsByApplicationType method
 				IFeeGroup feeGroup = (IFeeGroup) NewComponent("Welririx.CDR.Planning.FeeGroup");
 				if (feeGroup != null)
 				{
-					retValue = feeGroup.GetFeeGroupsByApplicationType(ref f, nAppTypeKey);
+					retValue = feeGroup.GetFeeGroupsByApplicationType(ref feeGroups, appTypeKey);
 
-					if(retValue.IsSuccess && retValue != Result.NoDataFound && f != null)
+					if(retValue.IsSuccess && retValue != Result.NoDataFound && feeGroups != null)
 					{
-						System.Data.DataTable dtFeeGroups = f.Tables[0];
+						System.Data.DataTable dtFeeGroups = feeGroups.Tables[0];
 
 						foreach(DataRow dr in dtFeeGroups.Rows)
 						{
@@ -709,7 +709,7 @@ namespace Welririx.CDR.Planning
 						{
 							string strMessage="";
 
-							rRes = IsFeeTypeInUse(feeType.FeeTypeKey, 3, out strMessage);
+							rRes = IsFeeTypeInUse(feeType.FeeTypeKey, (int)CDRProductFamily.Planning, out strMessage);
 
 							if(rRes.IsSuccess)
 							{
@@ -765,7 +765,7 @@ namespace Welririx.CDR.Planning
 											else
 											{
 												//show message that no access group found to delete
-												string msg = LoadLocalString("FeeTypeDeletedNoAccessGroupFound", ((Welririx.CDR.IFeeTypeCommon)feeType).FeeCode, ((Welririx.CDR.IFeeTypeCommon)feeType).FeeDescription);
+												string msg = LoadLocalString("FeeTypeDeletedNoAccessGroupFound", feeType.FeeCode, feeType.FeeDescription);
 												this.OpenMessageBox(msg);
 											}
 										}
@@ -777,7 +777,7 @@ namespace Welririx.CDR.Planning
 										feeType.RollBackTransaction();
 
 										// A problem happened. Inform every one. Note we are refreshing for both the success and failure. This is necessary
-										// to ensure the grid and the data are in sync. The grid has a delete record before it even tires to do it.
+										// to ensure the grid and the data are in sync. The grid has a delete record before it even tries to do it.
 										// We could (should) code out the notification here and explicitly remove the row from the grid state.
 										// This shortcut of refreshing does hit the DB a little harder, but for anything other than an exceptional 
 										// case, this is just noise.
@@ -789,7 +789,7 @@ namespace Welririx.CDR.Planning
 									// Inform the user that a problem happened - BOO wrong record type
 									OpenMessageBox(strMessage);
 									// A problem happened. Inform every one. Note we are refreshing for both the success and failure. This is necessary
-									// to ensure the grid and the data are in sync. The grid has a delete record before it even tires to do it.
+									// to ensure the grid and the data are in sync. The grid has a delete record before it even tries to do it.
 									// We could (should) code out the notification here and explicitly remove the row from the grid state.
 									// This shortcut of refreshing does hit the DB a little harder, but for anything other than an exceptional 
 									// case, this is just noise.

@@ -43,8 +43,8 @@ namespace Welririx.CDR.Planning
                     else if (nodeID.EndsWith(m_ProcessStateNodeSuffix))
                     {
                         int ProcessState = Int32.Parse(nodeID.Substring(7, nodeID.IndexOf("*") - 7));
-                        int temp = nodeID.IndexOf("*") + 1;
-                        int AppType = Int32.Parse(nodeID.Substring(temp, nodeID.IndexOf("@") - temp));
+                        int appTypeStart = nodeID.IndexOf("*") + 1;
+                        int AppType = Int32.Parse(nodeID.Substring(appTypeStart, nodeID.IndexOf("@") - appTypeStart));
 
                         // Load the Application Type component with its Key from the node value
                         apptype.ApplicationTypeKey = AppType;
@@ -96,8 +96,8 @@ namespace Welririx.CDR.Planning
                     else if (nodeID.EndsWith(m_ProcessStateNodeSuffix))
                     {
                         int ProcessState = Int32.Parse(nodeID.Substring(8, nodeID.IndexOf("*") - 8));
-                        int temp = nodeID.IndexOf("*") + 1;
-                        int AppType = Int32.Parse(nodeID.Substring(temp, nodeID.IndexOf("@") - temp));
+                        int appTypeStart = nodeID.IndexOf("*") + 1;
+                        int AppType = Int32.Parse(nodeID.Substring(appTypeStart, nodeID.IndexOf("@") - appTypeStart));
 
                         // Load the Application Type component with its Key from the node value                        
                         apptype.ApplicationTypeKey = AppType;
@@ -158,7 +158,7 @@ namespace Welririx.CDR.Planning
         }
 
         /// <summary>
-        /// Initial loading of Intial Deposit Fee grid and controls
+        /// Initial loading of Initial Deposit Fee grid and controls
         /// </summary>
         private Result InitialLoadInitialDepositFeeSetup(bool bAddOn)
         {
@@ -292,7 +292,7 @@ namespace Welririx.CDR.Planning
         public Result OnFeeInspectionReviewPopupClose(params object[] val)
         {
             Result result = Result.Success;
-            bool bag = false;
+            bool alreadyLinked = false;
             if (val != null)
             {
                 if (val.Length > 0)
@@ -318,11 +318,11 @@ namespace Welririx.CDR.Planning
                                             {
                                                 if (existing.InspectionType.InspectionTypeKey == inspectionTypeKey)
                                                 {
-                                                    bag = true;
+                                                    alreadyLinked = true;
                                                     break;
                                                 }
                                             }
-                                            if (!bag)
+                                            if (!alreadyLinked)
                                             {
                                                 IFeeInspectionTypeLink feeInspectionType = (IFeeInspectionTypeLink)NewComponent("Welririx.CDR.Planning.FeeInspectionTypeLink");
                                                 if (feeInspectionType != null)
@@ -352,12 +352,12 @@ namespace Welririx.CDR.Planning
                                             {
                                                 if (existing.ReviewType.ReviewTypeKey == reviewTypeKey)
                                                 {
-                                                    bag = true;
+                                                    alreadyLinked = true;
                                                     break;
                                                 }
 
                                             }
-                                            if (!bag)
+                                            if (!alreadyLinked)
                                             {
                                                 IFeeReviewTypeLink feeReviewType = (IFeeReviewTypeLink)NewComponent("Welririx.CDR.Planning.FeeReviewTypeLink");
                                                 if (feeReviewType != null)
@@ -485,12 +485,12 @@ namespace Welririx.CDR.Planning
 
             result = CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet",
                                         new EventDelegate(FeeSetupCalcIDPopupClosed),
-                    /* Window Title */        new object[] { "Welririx.CDR.Planning.PlanningApplication",
-                    /* Formula Root */              "MinimumBalance",
-                    /* Description */               "Formula Popup",
-                    /* Min Message Key */            9857,
-                    /* Max Message Key */            9858,
-                    /* Precson Message Key */       9859});
+                    /* Owner */               new object[] { "Welririx.CDR.Planning.PlanningApplication",
+                    /* Event */                     "MinimumBalance",
+                    /* Window Title */              "Formula Popup",
+                    /* Add Access Id */              9857,
+                    /* Update Access Id */           9858,
+                    /* Delete Access Id */          9859});
             return result;
         }
 
@@ -505,12 +505,12 @@ namespace Welririx.CDR.Planning
 
             result = CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet",
                                         new EventDelegate(FeeSetupCalcIDPopupClosed),
-                    /* Window Title */        new object[] { "Welririx.CDR.Planning.PlanningApplication",
-                    /* Formula Root */              "ReviewAtCostFeeValue",
-                    /* Description */               "Formula Popup",
-                    /* Min Message Key */            9861,
-                    /* Max Message Key */            9863,
-                    /* Precson Message Key */       9862});
+                    /* Owner */               new object[] { "Welririx.CDR.Planning.PlanningApplication",
+                    /* Event */                     "ReviewAtCostFeeValue",
+                    /* Window Title */              "Formula Popup",
+                    /* Add Access Id */              9861,
+                    /* Update Access Id */           9863,
+                    /* Delete Access Id */          9862});
             return result;
         }
 
@@ -525,12 +525,12 @@ namespace Welririx.CDR.Planning
 
             result = CallChildApplet("Welririx.CDR.Planning.PlanFeeSetupCalcIDPopupApplet",
                                         new EventDelegate(FeeSetupCalcIDPopupClosed),
-                    /* Window Title */        new object[] { "Welririx.CDR.Planning.PlanningApplication",
-                    /* Formula Root */              "ReviewAtCostFeeQty",
-                    /* Description */               "Formula Popup",
-                    /* Min Message Key */            9865,
-                    /* Max Message Key */            9866,
-                    /* Precson Message Key */       9867});
+                    /* Owner */               new object[] { "Welririx.CDR.Planning.PlanningApplication",
+                    /* Event */                     "ReviewAtCostFeeQty",
+                    /* Window Title */              "Formula Popup",
+                    /* Add Access Id */              9865,
+                    /* Update Access Id */           9866,
+                    /* Delete Access Id */          9867});
             return result;
         }
 
@@ -657,14 +657,14 @@ namespace Welririx.CDR.Planning
                             }
                             else if (nodeId.EndsWith(m_ProcessStateNodeSuffix))
                             {
-                                int IsProcessKey = Int32.Parse(nodeId.Substring(7, nodeId.IndexOf("*") - 7));
+                                int processStateKey = Int32.Parse(nodeId.Substring(7, nodeId.IndexOf("*") - 7));
 
-                                int temp = nodeId.IndexOf("*") + 1;
-                                int AppTypeKey = Int32.Parse(nodeId.Substring(temp, nodeId.IndexOf("@") - temp));
+                                int appTypeStart = nodeId.IndexOf("*") + 1;
+                                int AppTypeKey = Int32.Parse(nodeId.Substring(appTypeStart, nodeId.IndexOf("@") - appTypeStart));
 
                                 apptype.ApplicationTypeKey = AppTypeKey;
                                 apptype.FeeTypes.ApplicationType = AppTypeKey;
-                                apptype.FeeTypes.AddOnProcessState = IsProcessKey;
+                                apptype.FeeTypes.AddOnProcessState = processStateKey;
                                 result = apptype.FeeTypes.Load();
 
                                 IFeeType Milestone_FeeType = (IFeeType)NewComponent("Welririx.CDR.Planning.FeeType");
@@ -672,7 +672,7 @@ namespace Welririx.CDR.Planning
                                 CompList.Add(Milestone_FeeType, m_FeeType);
                                 Milestone_FeeType.Clear();
 
-                                Milestone_FeeType.AddOnProcessState.ProcessStateKey = IsProcessKey;
+                                Milestone_FeeType.AddOnProcessState.ProcessStateKey = processStateKey;
                                 Milestone_FeeType.ApplicationType.ApplicationTypeKey = AppTypeKey;
                                 Milestone_FeeType.FeeTypeKey = 1;
                                 Milestone_FeeType.FeeLibraryType.CDRProductFamily = CDRProductFamily.PlanDev;
@@ -752,11 +752,11 @@ namespace Welririx.CDR.Planning
                                 CompList.RemoveByID(m_FeeType);
                                 CompList.Add(feeType, m_FeeType);
 
-                                Welririx.CDR.IFeeType Standard_FeeTypeCommon = (Welririx.CDR.IFeeType)NewComponent("Welririx.CDR.FeeType");
+                                Welririx.CDR.IFeeType standardFeeLibraryType = (Welririx.CDR.IFeeType)NewComponent("Welririx.CDR.FeeType");
                                 CompList.RemoveByID(m_FeeTypeLib);
-                                CompList.Add(Standard_FeeTypeCommon, m_FeeTypeLib);
+                                CompList.Add(standardFeeLibraryType, m_FeeTypeLib);
 
-                                feeType.FeeLibraryType = Standard_FeeTypeCommon;
+                                feeType.FeeLibraryType = standardFeeLibraryType;
 
                                 feeType.ApplicationType.ApplicationTypeKey = Int32.Parse(nodeId.Substring(8, nodeId.IndexOf("@") - 8));
 
@@ -769,14 +769,14 @@ namespace Welririx.CDR.Planning
                             }
                             else if (nodeId.EndsWith(m_ProcessStateNodeSuffix))
                             {
-                                int IsProcessKey = Int32.Parse(nodeId.Substring(8, nodeId.IndexOf("*") - 8));
+                                int processStateKey = Int32.Parse(nodeId.Substring(8, nodeId.IndexOf("*") - 8));
 
-                                int temp = nodeId.IndexOf("*") + 1;
-                                int AppTypeKey = Int32.Parse(nodeId.Substring(temp, nodeId.IndexOf("@") - temp));
+                                int appTypeStart = nodeId.IndexOf("*") + 1;
+                                int AppTypeKey = Int32.Parse(nodeId.Substring(appTypeStart, nodeId.IndexOf("@") - appTypeStart));
 
                                 apptype.ApplicationTypeKey = AppTypeKey;
                                 apptype.FeeTypes.ApplicationType = AppTypeKey;
-                                apptype.FeeTypes.AddOnProcessState = IsProcessKey;
+                                apptype.FeeTypes.AddOnProcessState = processStateKey;
                                 result = apptype.FeeTypes.Load();
 
                                 IFeeType Milestone_FeeType = (IFeeType)NewComponent("Welririx.CDR.Planning.FeeType");
@@ -784,7 +784,7 @@ namespace Welririx.CDR.Planning
                                 CompList.Add(Milestone_FeeType, m_FeeType);
                                 Milestone_FeeType.Clear();
 
-                                Milestone_FeeType.AddOnProcessState.ProcessStateKey = IsProcessKey;
+                                Milestone_FeeType.AddOnProcessState.ProcessStateKey = processStateKey;
                                 Milestone_FeeType.ApplicationType.ApplicationTypeKey = AppTypeKey;
                                 Milestone_FeeType.FeeTypeKey = 1;
                                 Milestone_FeeType.FeeLibraryType.CDRProductFamily = CDRProductFamily.PlanDev;

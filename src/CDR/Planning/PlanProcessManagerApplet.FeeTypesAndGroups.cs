@@ -158,7 +158,7 @@ namespace Welririx.CDR.Planning
 				{
 					//User's entry '' for Add-On Condition Formula must delete any old formula.
 					//But '' entry will not trigger onValidate event in the server. And if the user
-					//enter then clears the field back to '', outdated old forumla may not be cleared.
+					//enter then clears the field back to '', outdated old formula may not be cleared.
 					//Clear and reload what is already loaded when user entered '' to ensure it's cleared.
 					string sAddOnConditionFormula = (string) GetControlValueContaining("ebConditionFormula");
 					if (sAddOnConditionFormula != null && sAddOnConditionFormula.Trim().Length == 0)
@@ -169,7 +169,7 @@ namespace Welririx.CDR.Planning
 
 					nAppTypeKey	= cmpFeeType.ApplicationType.ApplicationTypeKey;
 
-					// check if fee library type is correct For Planning	Jan.27.2006
+					// check if fee library type is correct For Planning
 					Result rslt = Result.Success;
 					cmpFeeType.FeeLibraryType.CDRProductFamily = Welririx.CDR.CDRProductFamily.Planning;
 					rslt = cmpFeeType.FeeLibraryType.LoadByID();
@@ -434,11 +434,11 @@ namespace Welririx.CDR.Planning
 					else 
 					{
 						int nProcessStateKey = Int32.Parse(tss.ActionNodeId.Substring(3, tss.ActionNodeId.IndexOf("*")-3));
-						int nDashStartPos	 = tss.ActionNodeId.IndexOf("*") + 1;
-						int nProductKey		 = Int32.Parse(tss.ActionNodeId.Substring(nDashStartPos, tss.ActionNodeId.IndexOf("@")-nDashStartPos));
-						cmpApplType.ApplicationTypeKey = nProductKey;
+						int nAppTypeStart	 = tss.ActionNodeId.IndexOf("*") + 1;
+						int nAppTypeKey		 = Int32.Parse(tss.ActionNodeId.Substring(nAppTypeStart, tss.ActionNodeId.IndexOf("@")-nAppTypeStart));
+						cmpApplType.ApplicationTypeKey = nAppTypeKey;
 
-						cmpApplType.FeeTypes.GetApplicationTypeFeeType.ApplicationType = nProductKey;
+						cmpApplType.FeeTypes.GetApplicationTypeFeeType.ApplicationType = nAppTypeKey;
 						cmpApplType.FeeTypes.GetApplicationTypeFeeType.AddOnProcessState = nProcessStateKey;
 						result = cmpApplType.FeeTypes.Load();
 
@@ -448,7 +448,7 @@ namespace Welririx.CDR.Planning
 						CompList.Add(cmpFeeType, m_FeeType);
 						cmpFeeType.Clear();
 						cmpFeeType.AddOnProcessState.ProcessStateKey = nProcessStateKey;
-						cmpFeeType.ApplicationType.ApplicationTypeKey = nProductKey;
+						cmpFeeType.ApplicationType.ApplicationTypeKey = nAppTypeKey;
 						cmpFeeType.FeeTypeKey = 1;
 
 						cmpFeeType.FeeLibraryType.CDRProductFamily = Welririx.CDR.CDRProductFamily.Planning;
